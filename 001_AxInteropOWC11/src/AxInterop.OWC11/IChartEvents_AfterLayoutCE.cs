@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_AfterLayoutEventHandler(object sender, IChartEvents_AfterLayoutEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_AfterRenderEventHandler(object sender, IChartEvents_AfterRenderEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_BeforeContextMenuEventHandler(object sender, IChartEvents_BeforeContextMenuEvent e);
+}

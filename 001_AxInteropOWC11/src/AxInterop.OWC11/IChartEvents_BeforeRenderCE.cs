@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_BeforeRenderEventHandler(object sender, IChartEvents_BeforeRenderEvent e);
+}

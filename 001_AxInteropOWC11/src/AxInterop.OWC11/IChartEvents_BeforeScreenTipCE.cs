@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_BeforeScreenTipEventHandler(object sender, IChartEvents_BeforeScreenTipEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_CommandBeforeExecuteEventHandler(object sender, IChartEvents_CommandBeforeExecuteEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_CommandCheckedEventHandler(object sender, IChartEvents_CommandCheckedEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_CommandEnabledEventHandler(object sender, IChartEvents_CommandEnabledEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_KeyDownEventHandler(object sender, IChartEvents_KeyDownEvent e);
+}

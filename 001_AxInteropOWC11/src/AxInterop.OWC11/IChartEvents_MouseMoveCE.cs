@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_MouseMoveEventHandler(object sender, IChartEvents_MouseMoveEvent e);
+}

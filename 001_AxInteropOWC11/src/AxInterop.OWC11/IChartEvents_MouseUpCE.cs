@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_MouseUpEventHandler(object sender, IChartEvents_MouseUpEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IChartEvents_MouseWheelEventHandler(object sender, IChartEvents_MouseWheelEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IPivotControlEvents_BeforeContextMenuEventHandler(object sender, IPivotControlEvents_BeforeContextMenuEvent e);
+}

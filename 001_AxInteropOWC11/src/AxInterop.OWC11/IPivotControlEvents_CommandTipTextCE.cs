@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IPivotControlEvents_CommandTipTextEventHandler(object sender, IPivotControlEvents_CommandTipTextEvent e);
+}

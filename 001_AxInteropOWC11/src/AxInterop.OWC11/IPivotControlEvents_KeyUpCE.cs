@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IPivotControlEvents_KeyUpEventHandler(object sender, IPivotControlEvents_KeyUpEvent e);
+}

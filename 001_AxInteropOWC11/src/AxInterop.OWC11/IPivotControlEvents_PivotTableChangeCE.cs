@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void IPivotControlEvents_PivotTableChangeEventHandler(object sender, IPivotControlEvents_PivotTableChangeEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_BeforeKeyDownEventHandler(object sender, ISpreadsheetEventSink_BeforeKeyDownEvent e);
+}

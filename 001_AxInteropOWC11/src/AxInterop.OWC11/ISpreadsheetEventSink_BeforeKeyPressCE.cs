@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_BeforeKeyPressEventHandler(object sender, ISpreadsheetEventSink_BeforeKeyPressEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_CommandExecuteEventHandler(object sender, ISpreadsheetEventSink_CommandExecuteEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_KeyPressEventHandler(object sender, ISpreadsheetEventSink_KeyPressEvent e);
+}

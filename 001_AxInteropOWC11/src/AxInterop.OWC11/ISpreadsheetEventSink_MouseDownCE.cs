@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_MouseDownEventHandler(object sender, ISpreadsheetEventSink_MouseDownEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_RowReadyEventHandler(object sender, ISpreadsheetEventSink_RowReadyEvent e);
+}

@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_SheetActivateEventHandler(object sender, ISpreadsheetEventSink_SheetActivateEvent e);
+}

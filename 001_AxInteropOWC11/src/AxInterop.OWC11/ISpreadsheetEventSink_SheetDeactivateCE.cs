@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void ISpreadsheetEventSink_SheetDeactivateEventHandler(object sender, ISpreadsheetEventSink_SheetDeactivateEvent e);
+}

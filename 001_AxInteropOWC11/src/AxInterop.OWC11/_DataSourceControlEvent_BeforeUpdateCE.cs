@@ -1,0 +1,5 @@
+namespace AxOWC11 {
+    
+    
+    public delegate void _DataSourceControlEvent_BeforeUpdateEventHandler(object sender, _DataSourceControlEvent_BeforeUpdateEvent e);
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace Minevan.Core.App
+{
+	public class DxRemoteConnector : MarshalByRefObject
+	{
+		public DxRemoteConnector()
+		{
+		}
+	}
+}

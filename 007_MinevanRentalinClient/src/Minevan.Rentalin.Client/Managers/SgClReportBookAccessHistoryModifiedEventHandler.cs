@@ -1,0 +1,9 @@
+#region Using Directives
+
+
+#endregion
+
+namespace Minevan.Rentalin.Client.Managers
+{
+    public delegate void SgClReportBookAccessHistoryModifiedEventHandler(object aSource, SgClReportBookAccessHistoryModifiedEventArgs aEvent);
+}

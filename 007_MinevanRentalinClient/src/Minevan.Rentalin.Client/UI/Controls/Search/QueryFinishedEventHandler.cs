@@ -1,0 +1,4 @@
+namespace Minevan.Rentalin.Client.UI.Controls.Search
+{
+    public delegate void QueryFinishedEventHandler(object sender);
+}

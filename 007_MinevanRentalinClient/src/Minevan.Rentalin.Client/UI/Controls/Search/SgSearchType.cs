@@ -1,0 +1,13 @@
+#region Using Directives
+
+
+#endregion
+
+namespace Minevan.Rentalin.Client.UI.Controls.Search
+{
+    public enum SgSearchType
+    {
+        Simple,
+        Advanced
+    }
+}

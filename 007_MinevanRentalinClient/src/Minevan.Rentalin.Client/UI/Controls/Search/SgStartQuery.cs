@@ -1,0 +1,9 @@
+#region Using Directives
+
+
+#endregion
+
+namespace Minevan.Rentalin.Client.UI.Controls.Search
+{
+    public delegate void SgStartQuery();
+}

@@ -1,0 +1,8 @@
+namespace Minevan.Rentalin.Client.UI.Forms
+{
+    public enum SgSimpleAdvancedSearchType
+    {
+        Simple,
+        Advanced
+    }
+}

@@ -1,0 +1,13 @@
+namespace Minevan.Rentalin.Common.EventScheduler
+{
+	public enum DiaDeSemana
+	{
+		Domingo,
+		Lunes,
+		Martes,
+		Miércoles,
+		Jueves,
+		Viernes,
+		Sábado
+	}
+}

@@ -1,0 +1,9 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgEdition
+	{
+		DalreliaLite,
+		Lite,
+		Professional
+	}
+}

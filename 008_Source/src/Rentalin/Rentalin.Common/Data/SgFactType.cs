@@ -1,0 +1,12 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgFactType
+	{
+		Totales,
+		Acumulados,
+		Saldos,
+		Indices,
+		Tasas,
+		Otros
+	}
+}

@@ -1,0 +1,8 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgReportType
+	{
+		PivotTable,
+		PivotChart
+	}
+}

@@ -1,0 +1,7 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgToolType
+	{
+		ExcelFile
+	}
+}

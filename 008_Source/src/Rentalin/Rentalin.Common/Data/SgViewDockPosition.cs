@@ -1,0 +1,11 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgViewDockPosition
+	{
+		Top,
+		Left,
+		Right,
+		Bottom,
+		Floating
+	}
+}

@@ -1,0 +1,4 @@
+namespace Minevan.Rentalin.Common.EventScheduler
+{
+	public delegate void Invoke(string scheduleName);
+}

@@ -1,0 +1,11 @@
+namespace Minevan.Rentalin.Common.EventScheduler
+{
+	public enum SgEventScheduleType
+	{
+		ONCE,
+		INTERVAL,
+		DAILY,
+		WEEKLY,
+		MONTHLY,
+	}
+}

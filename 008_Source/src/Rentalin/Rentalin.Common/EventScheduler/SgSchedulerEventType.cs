@@ -1,0 +1,9 @@
+namespace Minevan.Rentalin.Common.EventScheduler
+{
+	public enum SgSchedulerEventType
+	{
+		CREATED,
+		DELETED,
+		INVOKED
+	}
+}

@@ -1,0 +1,7 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public interface ISgAccessible
+	{
+		SgAccessLevel AccessLevel{get;set;}
+	}
+}

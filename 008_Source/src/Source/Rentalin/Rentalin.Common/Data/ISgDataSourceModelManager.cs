@@ -1,0 +1,10 @@
+using System.Collections;
+using Minevan.Core.Data;
+
+namespace Minevan.Rentalin.Common.Data
+{
+	public interface ISgDataSourceModelManager : IDxModelManager, IDxXmlSerializable
+	{
+		IList GetModelsByFolderID(int aID);
+	}
+}

@@ -1,0 +1,9 @@
+using Minevan.Core.Data;
+
+namespace Minevan.Rentalin.Common.Data
+{
+	public interface ISgUpdateFilesModelManager : IDxModelManager, IDxXmlSerializable
+	{
+		SgModelUpdateFile GetModelByName(string aName);	
+	}
+}

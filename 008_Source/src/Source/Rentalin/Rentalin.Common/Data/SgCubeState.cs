@@ -1,0 +1,12 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgCubeState
+	{
+		NotCreated,
+		Created,
+		Building,
+		Failed,
+		Downloading,
+		Outdated
+	}
+}

@@ -1,0 +1,11 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgFrequencyType 
+	{
+		Day = 0,
+		Weekday = 1,
+		NDays = 2,
+		NWeeks = 3,
+		None = 4
+	}
+}

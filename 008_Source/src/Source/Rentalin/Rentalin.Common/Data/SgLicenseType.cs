@@ -1,0 +1,10 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgLicenseType
+	{
+		Evaluation,
+		Perpetual,
+		Suscription
+	}
+
+}

@@ -1,0 +1,11 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgScheduleType
+	{
+		Diario,
+		Semanal,
+		Mensual,
+		Unica,
+		Nunca
+	}
+}

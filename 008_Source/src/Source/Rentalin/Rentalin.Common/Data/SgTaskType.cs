@@ -1,0 +1,9 @@
+namespace Minevan.Rentalin.Common.Data
+{
+	public enum SgTaskType
+	{
+		Etl,
+		RemoteLoading,
+		DataProvider
+	}
+}

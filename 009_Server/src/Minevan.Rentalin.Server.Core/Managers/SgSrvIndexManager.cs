@@ -1,0 +1,8 @@
+namespace Minevan.Rentalin.Server.Managers
+{
+    public enum IndexBuildOperation
+    {
+        Build,
+        Rebuild
+    }
+}
