@@ -1,6 +1,5 @@
 namespace Minevan.Core.UI {
     using Minevan.Core.Actions;
-    using MagicLibrary;
     using System;
     using System.Collections;
     using System.Drawing;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Windows.Forms;
-using Minevan.Core.Script;
 using Minevan.Core.Actions;
 using Magic = Crownwood.Magic;
 

@@ -4,7 +4,6 @@ using System.Drawing.Drawing2D;
 using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
-using Minevan.Core.Script;
 using Minevan.Core.Actions;
 using Magic = Crownwood.Magic;
 

@@ -1,4 +1,5 @@
 using System.Windows.Forms;
+using System.Windows.Forms.VisualStyles;
 using System.Drawing;
 
 namespace Minevan.Core.UI

@@ -1,6 +1,6 @@
 namespace Minevan.Core.Db
 {
-    using ByteFX.Data.MySqlClient;
+    using MySql.Data.MySqlClient;
     using System;
     using System.Data;
     using System.Data.Common;

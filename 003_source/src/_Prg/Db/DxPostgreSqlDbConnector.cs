@@ -15,13 +15,13 @@ namespace Minevan.Core.Db
 
         public static string GetConnectionString (string aServer, string aDataBase, string aUser, string aPassword, int aTimeout, bool aPersistentSecurityInfo)
         {
-            string Connection = "Server=" + aServer + ";Database=" + aDataBase + ";Timeout=" + aTimeout + ";User=" + aUser + ";Password=" + aPassword + ";Port=5432;Encoding=UNICODE";
+            string Connection = "Server=" + aServer + ";Database=" + aDataBase + ";Timeout=" + aTimeout + ";Username=" + aUser + ";Password=" + aPassword + ";Port=5432";
             return (Connection);
         }
 
         public static string GetConnectionString (string aServer, int aPort, string aDataBase, string aUser, string aPassword, int aTimeout, bool aPersistentSecurityInfo)
         {
-            string Connection = "Server=" + aServer + ";Database=" + aDataBase + ";Timeout=" + aTimeout + ";User=" + aUser + ";Password=" + aPassword + ";Port=" + aPort + ";Encoding=UNICODE";
+            string Connection = "Server=" + aServer + ";Database=" + aDataBase + ";Timeout=" + aTimeout + ";Username=" + aUser + ";Password=" + aPassword + ";Port=" + aPort;
             return (Connection);
         }
 

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 
 using Minevan.Core.App;
 using Minevan.Core.Actions;
-using Minevan.Core.Permissions;
 
 namespace Minevan.Core.UI
 {

@@ -9,7 +9,6 @@ using Crownwood.Magic.Menus;
 
 using Minevan.Core.App;
 using Minevan.Core.Actions;
-using Minevan.Core.Permissions;
 
 namespace Minevan.Core.UI
 {

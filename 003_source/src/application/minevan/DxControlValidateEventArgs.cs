@@ -3,7 +3,6 @@ using System.Collections;
 
 using Minevan.Core.App;
 using Minevan.Core.Actions;
-using Minevan.Core.Permissions;
 
 namespace Minevan.Core.UI
 {

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 
 using Minevan.Core.Actions;
 using Minevan.Core.App;
-using Minevan.Core.Images;
-using Minevan.Core.Security;
 
 namespace Minevan.Core.UI
 {
