@@ -5,11 +5,17 @@ using System.Windows.Forms;
 
 namespace Minevan.Core.UI
 {
-	public class DxMdiContainerPanel : DxPanel
+	public class DxFormContainerPanel : DxPanel
 	{
 		protected ArrayList mForms;
+		protected DxForm mSelectedForm;
 
-		public DxMdiContainerPanel(DxForm aContainerForm) : base(aContainerForm)
+		/// <summary>
+		/// Raised when another contained form is selected (the sender is the panel).
+		/// </summary>
+		public event EventHandler SelectionChanged;
+
+		public DxFormContainerPanel(DxForm aContainerForm) : base(aContainerForm)
 		{
 			InitializeControl();
 		}
@@ -33,6 +39,7 @@ namespace Minevan.Core.UI
 			Controls.Add(aForm);
 			aForm.Show();
 			aForm.BringToFront();
+			SelectForm(aForm);
 		}
 
 		public void RemoveForm(DxForm aForm)
@@ -42,10 +49,52 @@ namespace Minevan.Core.UI
 			aForm.Close();
 			aForm.Controls.Clear();
 			aForm.Dispose();
+			if (aForm == mSelectedForm)
+				SelectForm(mForms.Count > 0 ? (DxForm)mForms[mForms.Count - 1] : null);
 		}
 
 		public IList Forms {
 			get { return mForms; }
+		}
+
+		/// <summary>
+		/// The form last added or clicked.
+		/// </summary>
+		public DxForm SelectedForm {
+			get { return mSelectedForm; }
+		}
+
+		protected void SelectForm(DxForm aForm)
+		{
+			if (aForm == mSelectedForm)
+				return;
+			mSelectedForm = aForm;
+			if (SelectionChanged != null)
+				SelectionChanged(this, EventArgs.Empty);
+		}
+
+		/// <summary>
+		/// Lays the forms over each other, each one a step down and right.
+		/// </summary>
+		public void Cascade()
+		{
+			for (int i = 0; i < mForms.Count; i++) {
+				DxForm lForm = (DxForm)mForms[i];
+				lForm.SetBounds(i << 5, i << 5, Math.Max(200, ClientSize.Width * 2 / 3), Math.Max(150, ClientSize.Height * 2 / 3));
+				lForm.BringToFront();
+			}
+		}
+
+		/// <summary>
+		/// Lays the forms one under another, sharing the panel's height.
+		/// </summary>
+		public void TileHorizontally()
+		{
+			if (mForms.Count == 0)
+				return;
+			int lHeight = ClientSize.Height / mForms.Count;
+			for (int i = 0; i < mForms.Count; i++)
+				((DxForm)mForms[i]).SetBounds(0, i * lHeight, ClientSize.Width, lHeight);
 		}
 
 		protected void AddFormEvents(Control aControl)
@@ -62,8 +111,11 @@ namespace Minevan.Core.UI
 
 			if (tControl is IDxControl) {
 				((Control)((IDxControl)tControl).ContainerForm).BringToFront();
+				SelectForm(((IDxControl)tControl).ContainerForm);
 			} else {
 				tControl.BringToFront();
+				if (tControl is DxForm)
+					SelectForm((DxForm)tControl);
 			}
 		}
 		

@@ -36,7 +36,7 @@ namespace Minevan.Core.UI
 		{
 			Contents.Add(aDockablePane);
 
-			Magic.Docking.WindowContent lWindowContent = AddContentWithState(aDockablePane, aPosition);
+			Magic.Docking.WindowContent lWindowContent = AddContentWithState(aDockablePane, (Magic.Docking.State)aPosition);
 			aDockablePane.WindowContent = lWindowContent; 
 		}
 
