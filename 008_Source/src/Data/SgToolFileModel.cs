@@ -34,6 +34,13 @@ namespace Minevan.Rentalin.Common.Data {
 		public SgToolFileModel(int aID) : base(aID) {}
 
 		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgToolFileModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
+		/// <summary>
 		/// Constructor
 		/// </summary>
 		/// <param name="aElement">Deserializes the object from this element in a XML document.</param>

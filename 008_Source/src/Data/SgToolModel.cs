@@ -36,6 +36,13 @@ namespace Minevan.Rentalin.Common.Data {
 		}
 
 		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgToolModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
+		/// <summary>
 		/// Constructor
 		/// </summary>
 		/// <param name="aElement">Deserializes the object from this element in a XML document.</param>

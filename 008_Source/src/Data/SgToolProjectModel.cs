@@ -31,6 +31,13 @@ namespace Minevan.Rentalin.Common.Data {
 		public SgToolProjectModel(int aID) : base(aID) {}
 
 		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgToolProjectModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
+		/// <summary>
 		/// Constructor
 		/// </summary>
 		/// <param name="aElement">Deserializes the object from this element in a XML document.</param>

@@ -18,6 +18,13 @@ namespace Minevan.Rentalin.Common.Data
 		{
 		}
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgModelUpdateFile(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgModelUpdateFile(XmlElement aElement, SgXmlInstantiator aInstantiator) : base(aElement, aInstantiator)
 		{
 			mPathFile = aElement.GetAttribute("pathFile");

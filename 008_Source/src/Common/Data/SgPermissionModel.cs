@@ -19,6 +19,13 @@ namespace Minevan.Rentalin.Common.Data
 		{
 		}
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgPermissionModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgPermissionModel(XmlElement aElement, SgXmlInstantiator aInstantiator) : base(aElement, aInstantiator)
 		{
 			mUserRolePermissionGroupId = int.Parse(aElement.GetAttribute("userrolepermissiongroupid"));

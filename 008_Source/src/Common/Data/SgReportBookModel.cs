@@ -30,6 +30,13 @@ namespace Minevan.Rentalin.Common.Data
 			mCode = "";
 		}
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgReportBookModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgReportBookModel(XmlElement aElement, SgXmlInstantiator aInstantiator) : base(aElement, aInstantiator)
 		{
 			mFolderID = int.Parse(aElement.GetAttribute("folderID"));

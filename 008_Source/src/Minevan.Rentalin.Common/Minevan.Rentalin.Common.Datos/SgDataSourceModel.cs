@@ -265,7 +265,7 @@ namespace Minevan.Rentalin.Common.Data
 					{
 						foreach(string driverName in aListOfDrivers)
 						{
-							if(driverName.ToLower().IndexOf(SgDataSourceDbDbms.PostgreSql.ToString().ToLower())>=0)
+							if(driverName.ToLower().IndexOf("postgresql")>=0)
 							{
 								aCsConnectionString = aCsConnectionString.Replace(CsProvider,driverName);
 								break;

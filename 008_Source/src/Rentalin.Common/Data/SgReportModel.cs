@@ -42,6 +42,13 @@ namespace Minevan.Rentalin.Common.Data
             mAutoUpdate = true;
         }
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgReportModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgReportModel(XmlElement aElement, SgXmlInstantiator aInstantiator)
 			: base(aElement, aInstantiator)
 		{

@@ -20,6 +20,13 @@ namespace Minevan.Rentalin.Common.Data
 		{
 		}
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgReportParameterModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public	SgReportParameterModel(XmlElement aElement, SgXmlInstantiator aInstantiator)
 			: base (aElement, aInstantiator)
 		{

@@ -33,6 +33,13 @@ namespace Minevan.Rentalin.Common.Data
 			mPort = "";
         }
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgRepositoryModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgRepositoryModel(XmlElement aElement, SgXmlInstantiator aInstantiator)
 			: base(aElement, aInstantiator)
 		{
@@ -182,12 +189,25 @@ namespace Minevan.Rentalin.Common.Data
             set { mFolderID = value; }
         }
 
+		/// <summary>
+		/// The declared name of a DBMS (ToString() of an enum with alias members may give any of its spellings).
+		/// </summary>
+		private static string DbmsName(SgDataSourceDbDbms aDbms)
+		{
+			foreach (System.Reflection.FieldInfo lField in typeof(SgDataSourceDbDbms).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static))
+			{
+				if (aDbms.Equals(lField.GetValue(null)))
+					return lField.Name;
+			}
+			return aDbms.ToString();
+		}
+
 		public Hashtable ModelParameters
 		{
 			get
 			{
 				Hashtable aParameters = new Hashtable();
-				aParameters.Add("VENDOR", this.Type.ToString().ToUpper());
+				aParameters.Add("VENDOR", DbmsName(this.Type).ToUpper());
 
                 string lDelimiter;
                 if (this.Type == SgDataSourceDbDbms.Texto)

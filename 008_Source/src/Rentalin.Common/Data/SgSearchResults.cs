@@ -1,6 +1,5 @@
 using System.Xml;
 using System.Collections;
-using Minevan.Core.Xml.Serialization;
 using Minevan.Core.Data;
 
 namespace Minevan.Rentalin.Common.Data

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Xml;
 using System.Data;
 
-using Minevan.Rentalin.Common.Documents;
 
 namespace Minevan.Rentalin.Common.Data
 {

@@ -4,15 +4,11 @@ using System.Xml;
 using System.Collections;
 
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Documents;
-using Minevan.Rentalin.Common.Documents.Layers;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Core.App;
-using Minevan.Core.IO;
 using Minevan.Core.Data;
 using System.Threading;
 using ICSharpCode.SharpZipLib.Zip;
-using Minevan.Core.Rentalin.Config;
 
 namespace Minevan.Rentalin.Common.Data
 {
@@ -59,6 +55,13 @@ namespace Minevan.Rentalin.Common.Data
             mTodayDate = SgDateTimeTools.MinDate;
 
             mLicenseType = SgLicenseType.Evaluation;
+        }
+
+        /// <summary>
+        /// Reads the model back from the XML its Serialize writes.
+        /// </summary>
+        public SgSessionModel(XmlElement aElement) : this(aElement, null)
+        {
         }
 
         public SgSessionModel( XmlElement aElement, SgXmlInstantiator aInstantiator )

@@ -42,6 +42,13 @@ namespace Minevan.Rentalin.Common.Data
             mModelID = 0;
         }
 
+        /// <summary>
+        /// Reads the model back from the XML its Serialize writes.
+        /// </summary>
+        public SgBlockInfoModel(XmlElement aElement) : this(aElement, null)
+        {
+        }
+
         public SgBlockInfoModel(XmlElement aElement, SgXmlInstantiator aInstantiator)
             : base(aElement, aInstantiator)
         {

@@ -17,7 +17,15 @@ namespace Minevan.Rentalin.Common.Tools
 		public enum RegisterState {
 			DateModified = 0,
 			SpimExpired = 1,
-			SpimOK = 2
+			SpimOK = 2,
+
+			// Other spellings used by the callers (the server refuses a login in the first two; a refusal
+			// while the SPIM date is fine comes from the expired evaluation date)
+			BACKGROUND_PROCESS = DateModified,
+			regIsOk = DateModified,
+			SPIMDATE_EXPIRED = SpimExpired,
+			regWithOutRegister = SpimExpired,
+			EXPIRATION_DATE_EXPIRED = SpimOK
 		}
 		private static string key = "Software\\$company\\$product\\ServerConsole";
 		private static int dayLicense = 60;

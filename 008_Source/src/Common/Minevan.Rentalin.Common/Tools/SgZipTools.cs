@@ -17,7 +17,7 @@ namespace Minevan.Rentalin.Common.Tools
 
 		public static void UnzipFiles(string source, string target, string password){
 
-			ZipConstants.DefaultCodePage = 850;
+			ZipStrings.CodePage = 850;
 			CreateFolder(target);
             using (ZipInputStream s = new ZipInputStream(File.OpenRead(source)))
             {

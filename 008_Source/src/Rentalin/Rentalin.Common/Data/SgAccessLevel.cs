@@ -5,6 +5,33 @@ namespace Minevan.Rentalin.Common.Data
 		Private,
 		Protected,
 		Public,
-		External
+		External,
+
+		// Meanings the callers use that had no member
+		Sistema,
+
+		// Other spellings used by the callers
+		PRIVATE = Private,
+		Privado = Private,
+		ForAdministrator = Private,
+		Hidden = Private,
+		Administrator = Private,
+		PROTECTED = Protected,
+		PrivateToGroup = Protected,
+		SuperUser = Protected,
+		PUBLIC = Public,
+		Publico = Public,
+		ForAllID = Public,
+		UNSECURE = Public,
+		Autorized = Public,
+		SPIM = External,
+		Spim = External,
+		ForSPIM = External,
+		ExternalWrite = Sistema,
+		ForUser = Sistema,
+		MINEVAN = Sistema,
+		Minevan = Sistema,
+		ReadOnly = Sistema,
+		Administration = Sistema
 	}
 }

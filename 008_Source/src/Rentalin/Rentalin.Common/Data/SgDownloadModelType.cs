@@ -10,6 +10,15 @@ namespace Minevan.Rentalin.Common.Data
 		Index,
 		ModelsIndex,
 		Updatefile,
-		CubeIndex
+		CubeIndex,
+
+		// Meanings the callers use that had no member
+		CubesDataIndex,
+
+		// Other spellings used by the callers
+		CUBE = Cube,
+		Related_Cube_Index = Index,
+		INDEX = ModelsIndex,
+		CubeIndexDownload = CubeIndex
 	}
 }

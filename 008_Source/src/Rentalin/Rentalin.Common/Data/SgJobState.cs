@@ -4,6 +4,15 @@ namespace Minevan.Rentalin.Common.Data
 	{
 		Running,
 		Queued,
-		Stopped
+		Stopped,
+
+		// Other spellings used by the callers
+		RUNNING = Running,
+		EXECUTED = Running,
+		QUEUED = Queued,
+		Pending = Queued,
+		FINISHED = Stopped,
+		Stoped = Stopped,
+		INACTIVE = Stopped
 	}
 }

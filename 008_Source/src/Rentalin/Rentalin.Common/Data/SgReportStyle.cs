@@ -4,6 +4,13 @@ namespace Minevan.Rentalin.Common.Data
 	{
 		Cascade,
 		Tile,
-		Tabbed
+		Tabbed,
+
+		// Other spellings used by the callers
+		CASCADE = Cascade,
+		Horizontal = Cascade,
+		TILE = Tile,
+		Vertical = Tile,
+		TABBED = Tabbed
 	}
 }

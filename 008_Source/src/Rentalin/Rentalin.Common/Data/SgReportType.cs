@@ -3,6 +3,17 @@ namespace Minevan.Rentalin.Common.Data
 	public enum SgReportType
 	{
 		PivotTable,
-		PivotChart
+		PivotChart,
+
+		// Meanings the callers use that had no member
+		Jasper,
+		TEMPLATE,
+
+		// Other spellings used by the callers
+		TableReport = PivotTable,
+		RPT = PivotTable,
+		CHART = PivotChart,
+		Chart = PivotChart,
+		ChartReport = PivotChart
 	}
 }

@@ -4,6 +4,23 @@ namespace Minevan.Rentalin.Common.Data
 	{
 		Activo,
 		Inactivo,
-		Deleted
+		Deleted,
+
+		// Meanings the callers use that had no member
+		NotDeclared,
+
+		// Other spellings used by the callers
+		ACTIVATED = Activo,
+		ACTIVE = Activo,
+		Active = Activo,
+		SgActiveUser = Activo,
+		Enabled = Activo,
+		INACTIVE = Inactivo,
+		Inactive = Inactivo,
+		SgUnActiveUser = Inactivo,
+		Disabled = Inactivo,
+		REMOVED = Deleted,
+		sgDeleted = Deleted,
+		SG_USER_STATE_OBSOLETE = Deleted
 	}
 }

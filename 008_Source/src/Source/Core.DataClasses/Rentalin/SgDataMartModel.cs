@@ -28,6 +28,17 @@ namespace Minevan.Rentalin.Common.Data
 			this.mCode = "";
 		}
 
+		public SgDataMartModel() : this(0)
+		{
+		}
+
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgDataMartModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgDataMartModel( XmlElement aElement, SgXmlInstantiator aInstantiator ) : base( aElement, aInstantiator )
 		{
 			this.mFolderID = int.Parse( aElement.GetAttribute( "folderID" ) );

@@ -45,7 +45,7 @@ namespace Minevan.Rentalin.Common.Data
 		{
 			get
 			{
-				return "cubeparameter";
+				return "datamartparameter";
 			}
 		}
 

@@ -30,6 +30,13 @@ namespace Minevan.Rentalin.Common.Data
 			mDependsOn  = new Hashtable();
 		}
 
+		/// <summary>
+		/// Reads the model back from the XML its Serialize writes.
+		/// </summary>
+		public SgTaskModel(XmlElement aElement) : this(aElement, null)
+		{
+		}
+
 		public SgTaskModel( XmlElement aElement, SgXmlInstantiator aInstantiator ) : base( aElement, aInstantiator )
 		{
 			mJobID = int.Parse( aElement.GetAttribute( "jobID" ) );

@@ -6,6 +6,23 @@ namespace Minevan.Rentalin.Common.Data
 		OODbms,
 		OlapCube,
 		OLAP,
-		NotDb
+		NotDb,
+
+		// Other spellings used by the callers
+		DBMS = RDbms,
+		Database = RDbms,
+		DbTypeSql = RDbms,
+		DbType_Relational = RDbms,
+		RELATIONAL = RDbms,
+		Relational = RDbms,
+		RelationalDB = RDbms,
+		SQL = RDbms,
+		STANDARD = RDbms,
+		Unknown = RDbms,
+		OfflineCube = OlapCube,
+		DbType_OfflineCube = OlapCube,
+		Cube = OlapCube,
+		ADO = OlapCube,
+		DbType_OlapCube = OLAP
 	}
 }

@@ -6,6 +6,17 @@ namespace Minevan.Rentalin.Common.Data
 		DataMart,
 		DataSource,
 		Report,
-		Job
+		Job,
+
+		// Other spellings used by the callers
+		CReport = Repository,
+		FT_SGEN_DATA_MART = DataMart,
+		Folder = DataMart,
+		DataSourceFolder = DataSource,
+		DataSourceFolderType = DataSource,
+		Directory = Report,
+		Private = Report,
+		PrivateReport = Report,
+		ReportBookType = Report
 	}
 }

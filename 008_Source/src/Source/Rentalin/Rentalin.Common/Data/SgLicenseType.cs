@@ -4,7 +4,15 @@ namespace Minevan.Rentalin.Common.Data
 	{
 		Evaluation,
 		Perpetual,
-		Suscription
-	}
+		Suscription,
 
+		// Other spellings used by the callers
+		sgEvaluation = Evaluation,
+		Trial = Evaluation,
+		SgUnlimited = Perpetual,
+		sgServer = Perpetual,
+		sgSubscription = Suscription,
+		Sucribed = Suscription,
+		Secure = Suscription
+	}
 }

@@ -6,6 +6,19 @@ namespace Minevan.Rentalin.Common.Data
 		Semanal,
 		Mensual,
 		Unica,
-		Nunca
+		Nunca,
+
+		// Other spellings used by the callers
+		Daily = Diario,
+		SG_SCHEDULE_DAILY = Diario,
+		Weekly = Semanal,
+		SG_SCHEDULE_WEEKLY = Semanal,
+		Monthly = Mensual,
+		SG_SCHEDULE_MONTHLY = Mensual,
+		OneTime = Unica,
+		SG_SCHEDULE_ONE_TIME = Unica,
+		None = Nunca,
+		NoSchedule = Nunca,
+		SG_SCHEDULE_NONE = Nunca
 	}
 }
