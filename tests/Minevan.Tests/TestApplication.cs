@@ -5,6 +5,8 @@ using Minevan.Core.Actions;
 using Minevan.Core.App;
 using Minevan.Core.Data;
 
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Minevan.Tests
 {
 	/// <summary>
