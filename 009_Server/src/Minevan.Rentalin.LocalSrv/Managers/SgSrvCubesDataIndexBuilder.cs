@@ -28,7 +28,6 @@ namespace Minevan.Rentalin.Server.Managers
     using Lucene.Net.QueryParsers;
     using Lucene.Net.Search;
     using ICSharpCode.SharpZipLib.Zip;
-    using ICSharpCode.SharpZipLib.Checksums;
 	using Tokens = System.Collections.ArrayList;
 	using Hashtable = System.Collections.Hashtable;
 	#endregion //Usings
@@ -364,7 +363,7 @@ namespace Minevan.Rentalin.Server.Managers
                 }
                 //
 				string[] files = Directory.GetFiles(this.CubesIndexDirPath);
-				ZipConstants.DefaultCodePage = 850;
+				ZipStrings.CodePage = 850;
 				//
 				using (ZipOutputStream memStream = new ZipOutputStream(File.Create(this.CubesIndexZipPath)))
 				{
@@ -1251,7 +1250,7 @@ namespace Minevan.Rentalin.Server.Managers
 				string aFilename, string aPassword)
 		{
 			string zipFilePath = aZipFilePath;
-			ZipConstants.DefaultCodePage = 850;
+			ZipStrings.CodePage = 850;
 			ZipInputStream stream = new ZipInputStream(System.IO.File.OpenRead(zipFilePath));
 			stream.Password = aPassword;
 			string baseDirectory = Path.GetFullPath(aDirectory).TrimEnd(Path.DirectorySeparatorChar);

@@ -24,12 +24,13 @@ namespace Minevan.Rentalin.Server.Actions
 	public class SgSrvTaskAction : SgTaskAction
 	{
 		#region private fields
-		protected Queue			mTaskExecutionQueue;
-		protected Hashtable		mTaskSourceTable;
-		protected Hashtable		mTaskDataTable;
-		protected Hashtable		mTaskIDTable;
-		protected ArrayList		mExecutingTaskList;
-		protected ArrayList		mExecutingTaskIDList;
+		// One task queue for all the registered instances (one per action name).
+		protected static Queue			mTaskExecutionQueue = new Queue();
+		protected static Hashtable		mTaskSourceTable = new Hashtable();
+		protected static Hashtable		mTaskDataTable = new Hashtable();
+		protected static Hashtable		mTaskIDTable = new Hashtable();
+		protected static ArrayList		mExecutingTaskList = new ArrayList();
+		protected static ArrayList		mExecutingTaskIDList = new ArrayList();
 		protected int			mSimultaneousTaskNumber;
 		private delegate object BackgroundTaskExecute(object aSource, object aData);
 		public static object mSyncExecutingTaskList = new object(); 
@@ -39,12 +40,6 @@ namespace Minevan.Rentalin.Server.Actions
 		public SgSrvTaskAction(SgActionName aActionName) : base(aActionName)
 		{
 			mSimultaneousTaskNumber = Int32.Parse(SgSrvApplication.Application.ConfigurationReader["ParallelTasks"]);
-			mTaskExecutionQueue = new Queue();
-			mTaskSourceTable = new Hashtable();
-			mTaskDataTable = new Hashtable();
-			mTaskIDTable = new Hashtable();
-			mExecutingTaskList = new ArrayList();
-			mExecutingTaskIDList = new ArrayList();
 		}
 		#endregion
 

@@ -13,15 +13,11 @@ using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Server.Data;
 using Minevan.Rentalin.Server.Collections;
 
-using Minevan.Xtral;
 using Minevan.Core;
 using Minevan.Core.Data;
 using Minevan.Core.App;
-using Minevan.Xtral.DataBase;
 using Minevan.Rentalin.Common.Tools;
 
-using QueryBuilderPostgreSQL;
-using QueryBuilder;
 
 using ADODB;
 using Lucene.Net.Search;
@@ -417,7 +413,7 @@ namespace Minevan.Rentalin.Server.Managers
 
                 compressedItems = System.IO.Directory.GetFiles(this.CubesIndexDirPath);
 
-                ZipConstants.DefaultCodePage = 850;
+                ZipStrings.CodePage = 850;
 
                 using (ZipOutputStream zOut = new ZipOutputStream(System.IO.File.Create(this.CubesIndexZipPath)))
                 {
@@ -1252,7 +1248,7 @@ namespace Minevan.Rentalin.Server.Managers
         private void ExtractZipCubeFile(string aZipFilePath, string aDirectory, string aFilename, string aPassword)
         {
             string zipFilePath = aZipFilePath;
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
 
             ZipInputStream zInputStr = new ZipInputStream(File.OpenRead(zipFilePath));
 

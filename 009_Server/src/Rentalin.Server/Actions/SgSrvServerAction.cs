@@ -5,13 +5,11 @@ using System.Xml;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Rentalin.Common.Cube;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Server.Data;
-using Minevan.Rentalin.Server.Cube;
 
 namespace Minevan.Rentalin.Server.Actions {
     public class SgSrvServerAction : SgServerAction {

@@ -5,7 +5,6 @@ using System.Threading;
 using Minevan.Core.Data;
 using Minevan.Core.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Server.Data;
 using Minevan.Rentalin.Server.App;

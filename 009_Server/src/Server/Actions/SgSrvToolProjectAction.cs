@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Minevan.Core.Data;
 using Minevan.Core.App;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.Data;
 using Minevan.Rentalin.Common.Actions;

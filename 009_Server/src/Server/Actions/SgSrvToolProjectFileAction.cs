@@ -3,7 +3,6 @@ using System.Xml;
 using System.IO;
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;

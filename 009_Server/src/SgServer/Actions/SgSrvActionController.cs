@@ -24,7 +24,7 @@ namespace Minevan.Rentalin.Server.Actions
 
         public XmlDocument ExecuteAction(int aSessionID, SgActionName aActionName, IList aParameterList)
         {
-            return (XmlDocument) ExecuteAction(aSessionID, aActionName, aParameterList);
+            return (XmlDocument) ExecuteAction((object) aSessionID, (object) aActionName, (object) aParameterList);
         }
 
         public override object ExecuteAction(object aSessionID, object aActionName, object aData)
@@ -163,218 +163,210 @@ namespace Minevan.Rentalin.Server.Actions
             return tAction.Execute(aSessionID, tData);
         }       
 
+        /// <summary>
+        /// Registers every server action once for each name its base class handles (the case labels of SgAction.cs);
+        /// the other spellings in SgActionName are aliases of these names and reach the same registration.
+        /// </summary>
         protected void AddActions()
         {
-            //
-			//Model Actions
-			//
-			AddAction(new SgSrvModelAction(SgActionName.SERVER_GET_MODEL));
-			
-			//
-			//User Actions
-			//
-			AddAction(new SgSrvUserAction(SgActionName.SERVER_ADD_USER));
-			AddAction(new SgSrvUserAction(SgActionName.SERVER_GET_USERS));
-			AddAction(new SgSrvUserAction(SgActionName.SERVER_REMOVE_USER));
-			AddAction(new SgSrvUserAction(SgActionName.SERVER_UPDATE_USER));  
-			
-			//
-			//Folder Actions
-			//
-			AddAction(new SgSrvFolderAction(SgActionName.SERVER_ADD_FOLDER));
-			AddAction(new SgSrvFolderAction(SgActionName.SERVER_REMOVE_FOLDER));
-			AddAction(new SgSrvFolderAction(SgActionName.SERVER_UPDATE_FOLDER));
-			
-			//
-			//ReportBook Actions
-			//
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_ADD_ALLOTMENT));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_ADD_PAGE));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_ADD_PAGE_ARRAY));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_REMOVE_ALLOTMENT));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_REMOVE_PAGE));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_UPDATE_ALLOTMENT));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_UPDATE_PAGE));
-			AddAction(new SgSrvReportBookAction(SgActionName.SERVER_UPDATE_PAGE_ARRAY));
+            // Model Actions
+            AddAction(new SgSrvModelAction(SgActionName.ModelGetMainModel));
 
-			//
-			//Tool Actions
-			//
-			AddAction(new SgSrvToolAction(SgActionName.SERVER_ADD_PROJECT));
-			AddAction(new SgSrvToolAction(SgActionName.SERVER_ADD_TOOL));
+            // User Actions
+            AddAction(new SgSrvUserAction(SgActionName.UserNew));
+            AddAction(new SgSrvUserAction(SgActionName.UserDelete));
+            AddAction(new SgSrvUserAction(SgActionName.UserProperties));
+            AddAction(new SgSrvUserAction(SgActionName.UserLogin));
+            AddAction(new SgSrvUserAction(SgActionName.UserLoginValidate));
+            AddAction(new SgSrvUserAction(SgActionName.UserChangePassword));
 
-			//
-			//ToolProject Actions
-			//
-			AddAction(new SgSrvToolProjectAction(SgActionName.SERVER_GET_TOOL_PROJECT));
-			AddAction(new SgSrvToolProjectAction(SgActionName.SERVER_ADD_FOLDER_TOOL_PROJECT));
+            // UserRole Actions
+            AddAction(new SgSrvUserRoleAction(SgActionName.UserRoleNew));
+            AddAction(new SgSrvUserRoleAction(SgActionName.UserRoleDelete));
+            AddAction(new SgSrvUserRoleAction(SgActionName.UserRoleProperties));
 
-			//
-			//ToolProjectFile Actions
-			//
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_ADD_PROJECT_FILE));
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_UPDATE_PROJECT_FILE));
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_GET_PROJECT_FILE));
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_GET_PROJECT_FILE_REVISION));
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_GET_PROJECT_FILE_ITEM));
-			AddAction(new SgSrvToolProjectFileAction(SgActionName.SERVER_GET_PROJECT_FILE_ITEM_REVISION));
+            // UserRolePermission Actions
+            AddAction(new SgSrvUserRolePermissionAction(SgActionName.UserRolePermissionNew));
+            AddAction(new SgSrvUserRolePermissionAction(SgActionName.UserRolePermissionDelete));
 
-			AddAction(new SgSrvToolProjectFileModificationAction(SgActionName.SERVER_ADD_PROJECT_FILE_MODIFICATION));
-			
-			//
-			//Report Actions
-			//
-			AddAction(new SgSrvReportAction(SgActionName.SERVER_ADD_REPORT));
-			AddAction(new SgSrvReportAction(SgActionName.SERVER_GET_REPORT_STATUS));
-			AddAction(new SgSrvReportAction(SgActionName.SERVER_GET_REPORT));
-			AddAction(new SgSrvReportAction(SgActionName.SERVER_GET_REPORT_REQUEST));
+            // Folder Actions
+            AddAction(new SgSrvFolderAction(SgActionName.FolderNew));
+            AddAction(new SgSrvFolderAction(SgActionName.FolderDelete));
+            AddAction(new SgSrvFolderAction(SgActionName.FolderProperties));
 
-			//
-			//Server Actions
-			//
-			AddAction(new SgSrvServerAction(SgActionName.SERVER_GET_CONNECTION_DATA));
-			AddAction(new SgSrvServerAction(SgActionName.SERVER_GET_LOGIN_DATA));
-			AddAction(new SgSrvServerAction(SgActionName.SERVER_GET_LOGOUT));
-			AddAction(new SgSrvServerAction(SgActionName.SERVER_GET_SERVER_LIST));
-			AddAction(new SgSrvServerAction(SgActionName.SERVER_GET_SERVER_STATUS));
-			
-			//
-			//Repository Actions
-			//
-			AddAction(new SgSrvRepositoryAction(SgActionName.SERVER_ADD_REPOSITORY));
-			AddAction(new SgSrvRepositoryAction(SgActionName.SERVER_GET_REPOSITORY));
-			AddAction(new SgSrvRepositoryAction(SgActionName.SERVER_UPDATE_REPOSITORY));
-			
-			//
-			//DataSource Actions
-			//
-			AddAction(new SgSrvDataSourceAction(SgActionName.SERVER_ADD_DATASOURCE));
-			AddAction(new SgSrvDataSourceAction(SgActionName.SERVER_GET_DATASOURCE));
-			AddAction(new SgSrvDataSourceAction(SgActionName.SERVER_UPDATE_DATASOURCE));
+            // ReportBook Actions
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookNew));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookOpen));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookClose));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookDelete));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookPublish));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookPublishCopy));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookClone));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookProperties));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookUpdateReportStyle));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookExport));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookImport));
+            AddAction(new SgSrvReportBookAction(SgActionName.ReportBookOfflineImport));
 
-			//
-			//Job Actions
-			//
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_ADD_JOB));
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_UPDATE_JOB));
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_REMOVE_JOB));
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_GET_JOBS));
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_GET_JOB_REQUESTS));
-			AddAction(new SgSrvJobAction(SgActionName.SERVER_UPDATE_JOB_REQUEST));
+            // Report Actions
+            AddAction(new SgSrvReportAction(SgActionName.ReportNew));
+            AddAction(new SgSrvReportAction(SgActionName.ReportNew2));
+            AddAction(new SgSrvReportAction(SgActionName.ReportUpdate));
+            AddAction(new SgSrvReportAction(SgActionName.ReportDelete));
+            AddAction(new SgSrvReportAction(SgActionName.ReportProperties));
+            AddAction(new SgSrvReportAction(SgActionName.ReportOpen));
+            AddAction(new SgSrvReportAction(SgActionName.ClientReportTabbed));
+            AddAction(new SgSrvReportAction(SgActionName.ClientReportCascade));
+            AddAction(new SgSrvReportAction(SgActionName.ClientReportTile));
+            AddAction(new SgSrvReportAction(SgActionName.ReportCreateChart));
+            AddAction(new SgSrvReportAction(SgActionName.ReportCreateIndependentChart));
+            AddAction(new SgSrvReportAction(SgActionName.ReportCubeInfo));
 
-			//
-			//Task Actions
-			//
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK_LOG));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK_REQUEST));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASKS));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASKS_BY_REQUEST));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK_FILES));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK_FILE_LOG));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_GET_TASK_STATISTIC));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_UPDATE_TASK));
-			AddAction(new SgSrvTaskAction(SgActionName.SERVER_REPORT_TASK_PROGRESS));
+            // Repository Actions
+            AddAction(new SgSrvRepositoryAction(SgActionName.RepositoryNew));
+            AddAction(new SgSrvRepositoryAction(SgActionName.RepositoryDelete));
+            AddAction(new SgSrvRepositoryAction(SgActionName.RepositoryProperties));
 
-			//
-			//Cube Actions
-			//
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_ADD_CUBE));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_REMOVE_CUBE));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_UPDATE_CUBE));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_REMOVE_CUBE_INVENTORY));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CUBE));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CUBE_INVENTORY));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CUBE_LOG));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CUBE_ATTRIBUTE));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CELL));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_GET_CELLS_BY_AUTHORIZED));
+            // DataSource Actions
+            AddAction(new SgSrvDataSourceAction(SgActionName.DataSourceNew));
+            AddAction(new SgSrvDataSourceAction(SgActionName.DataSourceDelete));
+            AddAction(new SgSrvDataSourceAction(SgActionName.DataSourceProperties));
 
-			//
-			//Mart Actions
-			//
-			AddAction(new SgSrvDataMartAction(SgActionName.SERVER_ADD_DATAMART));
-			AddAction(new SgSrvDataMartAction(SgActionName.SERVER_GET_DATAMART));
-			AddAction(new SgSrvDataMartAction(SgActionName.SERVER_UPDATE_DATAMART));
-			AddAction(new SgSrvDataMartAction(SgActionName.SERVER_REMOVE_DATAMART));
-			
-			//
-			//Help Actions
-			//
-			AddAction(new SgSrvClientHelpAction(SgActionName.SERVER_GET_OBJECT_HELP));
-			AddAction(new SgSrvClientHelpAction(SgActionName.SERVER_ADD_OBJECT_HELP));
+            // DataMart Actions
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartNew));
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartDelete));
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartProperties));
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartRetrieveUpdates));
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartSaveData));
+            AddAction(new SgSrvDataMartAction(SgActionName.DataMartCreateUpdateXML));
 
-			//
-			//License Actions
-			//
-			AddAction(new SgSrvLicenseAction(SgActionName.SERVER_ADD_LICENSE));
-			AddAction(new SgSrvLicenseAction(SgActionName.SERVER_GET_LICENSE));
-			AddAction(new SgSrvLicenseAction(SgActionName.SERVER_UPDATE_LICENSE));
+            // Job Actions
+            AddAction(new SgSrvJobAction(SgActionName.JobNew));
+            AddAction(new SgSrvJobAction(SgActionName.JobDelete));
+            AddAction(new SgSrvJobAction(SgActionName.JobProperties));
+            AddAction(new SgSrvJobAction(SgActionName.JobExecute));
+            AddAction(new SgSrvJobAction(SgActionName.JobExecuteNow));
+            AddAction(new SgSrvJobAction(SgActionName.JobExecute2));
 
-			//
-			//ClientApplication Actions
-			//
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_APPLICATION));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_APPLICATION_PLUGIN));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_APPLICATION_PLUGIN_LIST));
-			//
-			//UserRole Actions
-			//
-			AddAction(new SgSrvUserRoleAction(SgActionName.SERVER_ADD_USERROLE));
-			AddAction(new SgSrvUserRoleAction(SgActionName.SERVER_REMOVE_USERROLE));
-			AddAction(new SgSrvUserRoleAction(SgActionName.SERVER_UPDATE_USERROLE));
+            // Task Actions (the instances share one task queue)
+            AddAction(new SgSrvTaskAction(SgActionName.TaskNew));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskETLNew));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskCubeNew));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskRETLNew));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskDelete));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskProperties));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskExecute));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskExecuteNow));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskExecute2));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskGetHistory));
+            AddAction(new SgSrvTaskAction(SgActionName.TaskArchiveHistory));
 
-			//
-			//UserRolePermission Actions
-			//
-			AddAction(new SgSrvUserRolePermissionAction(SgActionName.SERVER_ADD_USERROLE_PERMISSION));
-			AddAction(new SgSrvUserRolePermissionAction(SgActionName.SERVER_REMOVE_USERROLE_PERMISSION));
+            // Cube Actions
+            AddAction(new SgSrvCubeAction(SgActionName.CubeNew));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeDelete));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeProperties));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeCreateLogicalPhysical));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeCreatePhysical));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeGetPhysicalInformation));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeGetPhysicalCube));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeChangeState));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeChangeLocalState));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeShowDownloadWindow));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeCreateCodes));
+            AddAction(new SgSrvCubeAction(SgActionName.CubePropertiesNoRecreate));
+            AddAction(new SgSrvCubeAction(SgActionName.CubeVerify));
 
-			//
-			//Search Actions
-			//
-			AddAction(new SgSrvSearchAction(SgActionName.SERVER_FIND_CUBE_MATCHING_LITERAL_FROM_ATTRIBUTE));
-			AddAction(new SgSrvSearchAction(SgActionName.SERVER_GET_CUBE_COLUMNS_TEMPORAL_INFORMATION));
+            // Tool Actions
+            AddAction(new SgSrvToolAction(SgActionName.ToolNew));
+            AddAction(new SgSrvToolAction(SgActionName.ToolDelete));
+            AddAction(new SgSrvToolAction(SgActionName.ToolProperties));
 
-			//
-			// Miscelaneous Actions
-			//
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_CLIENT_ATTACH_URIS));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_CLIENT_PROPERTIES));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_CLIENT_ALL_PROPERTIES));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_SET_CLIENT_PROPERTIES));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_SET_CLIENT_ATTACH_URI));
-			AddAction(new SgSrvCubeAction(SgActionName.SERVER_SET_CUBE_DISPLAY_DESCRIPTION_SETTINGS));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_GET_CLIENT_COMPONENT_URI));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_SET_CLIENT_COMPONENT_URI));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_SET_APPLICATION_PLUGINS));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_SET_APPLICATION_PLUGIN));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_UPDATE_APPLICATION_PLUGIN));
-			AddAction(new SgSrvClientApplicationAction(SgActionName.SERVER_UPDATE_APPLICATION_PLUGIN_LIST));
-		}
+            // ToolProject Actions
+            AddAction(new SgSrvToolProjectAction(SgActionName.ToolProjectNew));
+            AddAction(new SgSrvToolProjectAction(SgActionName.ToolProjectDelete));
+            AddAction(new SgSrvToolProjectAction(SgActionName.ToolProjectProperties));
+            AddAction(new SgSrvToolProjectAction(SgActionName.ToolProjectOpen));
+
+            // ToolProjectFile Actions
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileNew));
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileDelete));
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileProperties));
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileOpen));
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileCheckin));
+            AddAction(new SgSrvToolProjectFileAction(SgActionName.ToolProjectFileCheckout));
+
+            // ToolProjectFileModification Actions
+            AddAction(new SgSrvToolProjectFileModificationAction(SgActionName.ToolProjectFileModificationNew));
+
+            // Server Actions
+            AddAction(new SgSrvServerAction(SgActionName.ServerGetUpdates));
+            AddAction(new SgSrvServerAction(SgActionName.ServerFirstTime));
+            AddAction(new SgSrvServerAction(SgActionName.ServerRegisterException));
+            AddAction(new SgSrvServerAction(SgActionName.ServerGetBlock));
+            AddAction(new SgSrvServerAction(SgActionName.ServerRemoveBlock));
+            AddAction(new SgSrvServerAction(SgActionName.ServerPing));
+
+            // ClientApplication Actions
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationExit));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationFirstTime));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationPauseActivities));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationResumeActivities));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationDeleteIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationCheckIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetModelsIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationDeleteModelsIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationCheckModelsIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationRecreateIndexes));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetIndexesState));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetEdition));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetUpdateFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetSessionModelUpdateFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationDeleteCubesIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetCubesIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationCheckCubesIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetCRCsIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetCRCsModelsIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationGetCRCsCubesIndexFile));
+            AddAction(new SgSrvClientApplicationAction(SgActionName.ApplicationReloadUpdateFiles));
+
+            // ClientHelp Actions
+            AddAction(new SgSrvClientHelpAction(SgActionName.ClientHelpUserContents));
+            AddAction(new SgSrvClientHelpAction(SgActionName.ClientHelpAdminContents));
+            AddAction(new SgSrvClientHelpAction(SgActionName.ClientHelpAbout));
+            AddAction(new SgSrvClientHelpAction(SgActionName.ClientHelpBlock));
+            AddAction(new SgSrvClientHelpAction(SgActionName.ClientHelpInfoProvider));
+
+            // Search Actions
+            AddAction(new SgSrvSearchAction(SgActionName.SearchNew));
+            AddAction(new SgSrvSearchAction(SgActionName.SearchExecute));
+
+            // License Actions
+            AddAction(new SgSrvLicenseAction(SgActionName.LicenseUserSessionCheck));
+            AddAction(new SgSrvLicenseAction(SgActionName.LicenseUploadLicense));
+            AddAction(new SgSrvLicenseAction(SgActionName.LicenseNewUserCheck));
+        }
+
 
         public void ExecuteASyncAction(int aSessionID, SgActionName aActionName, IList aParameterList)
         {
             SgSrvApplication.Application.Log.Write(this, "Before execute ASync Action", DxLogLevel.DEBUG);
-            ExecuteASyncAction(aSessionID, aActionName, aParameterList);
+            ExecuteASyncAction((object) aSessionID, (object) aActionName, (object) aParameterList);
             SgSrvApplication.Application.Log.Write(this, "After execute ASync Action", DxLogLevel.DEBUG);
         }
 
-        private object mSessionID, mActionName, mData;
         private static readonly Object variablesLock = new Object();
+        /// <summary>
+        /// Runs the action on a background thread; each call hands its own arguments to its thread.
+        /// </summary>
         public void ExecuteASyncAction(object aSessionID, object aActionName, object aData)
         {
-            mSessionID = aSessionID;
-            mActionName = aActionName;
-            mData = aData;
-
-            ThreadStart tThreadStart = new ThreadStart(ProcessThread);
-            Thread tThread = new Thread(tThreadStart);
+            Thread tThread = new Thread(delegate() { ProcessThread(aSessionID, aActionName, aData); });
             tThread.IsBackground = true;
             tThread.Start();
         }
 
-        protected void ProcessThread()
+        protected void ProcessThread(object aSessionID, object aActionName, object aData)
         {
             try
             {
@@ -384,14 +376,14 @@ namespace Minevan.Rentalin.Server.Actions
                 Object tData = null;
                 lock (variablesLock)
                 {
-                    tAction = GetActionByName(mActionName);
+                    tAction = GetActionByName(aActionName);
                     if (tAction == null)
                     {
-                        DxApplication.Application.Log.Write(this, mActionName + " is not implemented", DxLogLevel.ERROR);
-                        throw (new NotImplementedException(mActionName + " is not implemented"));
+                        DxApplication.Application.Log.Write(this, aActionName + " is not implemented", DxLogLevel.ERROR);
+                        throw (new NotImplementedException(aActionName + " is not implemented"));
                     }
 
-                    tSessionID = (int)mSessionID;
+                    tSessionID = (int)aSessionID;
                     if (tSessionID != 0)
                     {
                         SgSessionModel tSessionModel = (SgSessionModel)SgSrvApplication.Application.SrvMainModel.SessionModelManager.GetModelByID(tSessionID);
@@ -412,10 +404,10 @@ namespace Minevan.Rentalin.Server.Actions
                     //
 
                     tData = null;
-                    if (mData != null)
+                    if (aData != null)
                     {
                         XmlDocument tDocument = new XmlDocument();
-                        tDocument.LoadXml((string)mData);
+                        tDocument.LoadXml((string)aData);
                         tData = tDocument;
                     }
                 }

@@ -66,6 +66,26 @@
 			}	
 			#endregion
 
+			#region ISgRepositoryModelManager Members
+			/// <summary>
+			/// Repositories kept in the folder aID.
+			/// </summary>
+			public virtual IList GetModelsByFolderID(int aID)
+			{
+				ArrayList lModels = new ArrayList();
+				string lSQL = "SELECT * FROM " + SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar + DbTableName + SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar + " WHERE folderid = " + aID;
+				DataSet lSet = SgSrvApplication.Application.DatabaseManager.ExecuteQuery(lSQL);
+				if (lSet.Tables.Count == 0) return lModels;
+				int i = 0;
+				if (lSet.Tables.Count > 1) i++;
+				foreach (DataRow lRow in lSet.Tables[i].Rows)
+				{
+					lModels.Add(GetModelFromDataRow(lRow));
+				}
+				return lModels;
+			}
+			#endregion
+
 			#region SgRepositoryModelManager
 			public string GetADOConnectionString(int aRepositoryID)
 			{

@@ -388,7 +388,7 @@ namespace Minevan.Rentalin.Server.Managers
                     }
                 }
                 SgSrvApplication.Application.Log.Write(this, "IndexDir.zip on Compress before Zipping", DxLogLevel.Debug);
-                ZipConstants.DefaultCodePage = 850;
+                ZipStrings.CodePage = 850;
                 using (var file = System.IO.File.Create(IndexDir + "IndexDir.zip"))
                 {
                     using (var stream = new ZipOutputStream(file))
@@ -546,7 +546,7 @@ namespace Minevan.Rentalin.Server.Managers
         private void ExtractZipCubeFile(string aZipFilePath,string aDirectory,string aFilename,string aPassword)
         {
             string aCubeZipFilePath = aZipFilePath;
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
             ZipInputStream s = new ZipInputStream(File.OpenRead(aCubeZipFilePath));
             s.Password = aPassword;
             string baseFullPath = Path.GetFullPath(aDirectory).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;

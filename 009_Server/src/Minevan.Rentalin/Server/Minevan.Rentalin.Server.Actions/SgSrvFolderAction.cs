@@ -1,5 +1,4 @@
 using Minevan.Core.Data;
-using Minevan.Lucene.Common.App;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;

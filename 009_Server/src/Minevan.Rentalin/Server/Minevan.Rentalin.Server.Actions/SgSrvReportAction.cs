@@ -1,5 +1,4 @@
 using Minevan.Core.Data;
-using Minevan.Lucene.Common.App;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
@@ -153,5 +152,13 @@ namespace Minevan.Rentalin.Server.Actions
         {
             return null;
         }
+
+        #region client-only actions (a server has no window: nothing to do)
+        protected override object ExecuteOpenAction(object aSource, object aData) { return null; }
+        protected override object ExecuteClientReportTabbedAction(object aSource, object aData) { return null; }
+        protected override object ExecuteClientReportCascadeAction(object aSource, object aData) { return null; }
+        protected override object ExecuteClientReportTileAction(object aSource, object aData) { return null; }
+        protected override object ExecuteClientCreateChart(object aSource, object aData) { return null; }
+        #endregion
     }
 }

@@ -428,7 +428,7 @@ namespace Minevan.Rentalin.Server.Managers
                 }
 
                 string[] lFileNamesArray = Directory.GetFiles(ModelsIndexDirPath);
-                ZipConstants.DefaultCodePage = 850;
+                ZipStrings.CodePage = 850;
                 ZipOutputStream lOutputStream = new ZipOutputStream(File.Create(ModelsIndexZipPath));
                 try
                 {

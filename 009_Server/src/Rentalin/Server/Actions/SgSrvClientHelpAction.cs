@@ -17,6 +17,11 @@ namespace Minevan.Rentalin.Server.Actions
         {
             return null;
         }
+        #region client-only help pages (a server has no window: nothing to do)
+        protected override Object ExecuteUserContents(object aSource, Object aData) { return null; }
+        protected override Object ExecuteAdminContents(object aSource, Object aData) { return null; }
+        protected override Object ExecuteAbout(object aSource, Object aData) { return null; }
+        #endregion
         protected override Object ExecuteInfoProvider(object aSource, Object aData)
         {
             SgSrvApplication.Application.Log.Write(this, "InfoProviderServerManager: [{0}]", DxLogLevel.LOG_DEBUG, SgSrvApplication.Application.InfoProviderServerManager);

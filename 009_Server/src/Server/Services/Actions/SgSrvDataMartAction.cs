@@ -13,7 +13,6 @@ using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Rentalin.Server.App;
-using Minevan.Rentalin.Server.Net;
 using System.Globalization;
 
 namespace Minevan.Rentalin.Server.Actions

@@ -5,9 +5,6 @@ using System.Collections;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.Xml;
-using Minevan.Core.DataBase;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 
@@ -50,7 +47,7 @@ namespace Minevan.Rentalin.Server.Data
                          SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar +
                          "cubeparameter" +
                          SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar + 
-                         " WHERE viewid = " + aID;
+                         " WHERE cubeid = " + aID;
             
 			DataSet models = SgSrvApplication.Application.DatabaseManager.ExecuteQuery(sql);
 			if(models.Tables.Count==0) return null;

@@ -1,4 +1,3 @@
-using Minevan.Rentalin.Common.Agreements;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 using Minevan.Core.App;

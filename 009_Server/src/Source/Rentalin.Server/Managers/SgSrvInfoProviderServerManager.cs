@@ -7,14 +7,11 @@ using System.Runtime.Remoting;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
-using Minevan.Core.Xml;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Remote;
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Rentalin.Common.Agreements;
 
 
 

@@ -5,9 +5,9 @@ using System.Collections;
 using System.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Minevan.Rentalin.Common.Data;
+using Minevan.Rentalin.Common.Actions;
 
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
 
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Common.Tools;

@@ -5,10 +5,7 @@ using System.Xml;
 using System.Collections;
 
 using Minevan.Core.App;
-using Minevan.Core.DataBase;
 using Minevan.Core.Data;
-using Minevan.Core.Xml;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Rentalin.Server.App;
@@ -365,7 +362,7 @@ namespace Minevan.Rentalin.Server.Data
         private string GetCrcFromZip(string aZipPath, string aCompressFileName, string aPassword)
         {
             string lZipPath = aZipPath;
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
             var z = new ZipInputStream(File.OpenRead(lZipPath));
             z.Password = aPassword;
             ZipEntry zipEntry;

@@ -51,7 +51,7 @@ namespace Minevan.Rentalin.Server.Data
       DataSet lSet;
       string lSQL = "SELECT * FROM ";
       lSQL += SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar + "datamartparameter" + SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
-      lSQL += " WHERE viewid = " + aID;
+      lSQL += " WHERE datamartid = " + aID;
 
       lSet = SgSrvApplication.Application.DatabaseManager.ExecuteQuery(lSQL);
       if (lSet.Tables.Count == 0) return null;

@@ -8,12 +8,9 @@ using Minevan.Core.Db;
 using Minevan.Core.Data;
 
 using Minevan.XTral.DataBase;
-using Minevan.XTral.DataBase.QBuilderPostgreSQL;
 
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Rentalin.Common.Data.Context;
 
 using Minevan.Rentalin.Server.App;
 
@@ -23,9 +20,6 @@ using Lucene.Net.Index;
 using Lucene.Net.Analysis.Standard;
 using Lucene.Net.Analysis;
 
-using Minevan.Lucene.Net.Analysis;
-using Minevan.Lucene.Net.Analysis.Standard;
-using Minevan.Lucene.Net.Analysis.ISOLatin1;
 
 namespace Minevan.Rentalin.Server.Data
 {
@@ -249,10 +243,10 @@ namespace Minevan.Rentalin.Server.Data
 
       switch (aSearchParameters.UpdateType) 
       {
-        case DxSearchParameters.DxSearchItemUpdateType.eCreationDate:
+        case DxSearchParameters.DxSearchItemUpdateType.Created:
           lSQLQuery += " AND creationdate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
-        case DxSearchParameters.DxSearchItemUpdateType.eModificationDate:
+        case DxSearchParameters.DxSearchItemUpdateType.Updated:
           lSQLQuery += " AND lastchangedate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
       }

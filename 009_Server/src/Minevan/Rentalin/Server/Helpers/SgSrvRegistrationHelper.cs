@@ -6,10 +6,6 @@ using Minevan.Rentalin.Server.App;
 using Minevan.Core.Data;
 using Minevan.XTral.DataBase;
 using Minevan.Core.App;
-using Minevan.Core.Remote;
-using Minevan.Core.Query;
-using Minevan.Rentalin.Common.Log;
-using Minevan.Rentalin.Server.Crypto;
 
 namespace Minevan.Rentalin.Server.Helpers
 {

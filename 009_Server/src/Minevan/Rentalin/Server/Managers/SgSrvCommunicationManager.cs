@@ -7,19 +7,13 @@ using System.Runtime.Remoting.Channels;
 using System.Runtime.Remoting.Channels.Http; 
 using System.Runtime.Remoting.Channels.Tcp;
 using Minevan.Core.Data;
-using Minevan.Core.Xml;
-using Minevan.Rentalin.Common.Interfaces;
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Server.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Remote;
 using Minevan.XTral.DataBase;
 using Minevan.Core.App;
-using Minevan.Core.Managers;
-using Minevan.Core.Query;
-using Minevan.Rentalin.Common.Log;
 using System.Collections.Generic;
-using Minevan.Rentalin.Server.Remote;
 
 namespace Minevan.Rentalin.Server.Managers
 {

@@ -5,7 +5,6 @@ using System.Data;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 

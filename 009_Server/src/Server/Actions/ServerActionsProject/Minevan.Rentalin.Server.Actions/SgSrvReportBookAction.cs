@@ -84,6 +84,12 @@ namespace Minevan.Rentalin.Server.Actions
 			return null;
 		}
 
+        /// <summary>Closing a report book is a client window job: nothing to do on the server.</summary>
+        protected override object ExecuteClose(object aSource, object aData)
+        {
+			return null;
+		}
+
 		/// <summary>
 		/// Implementation of publish action.
 		/// </summary>

@@ -2,22 +2,14 @@ using System;
 using System.Data;
 using System.Xml;
 using System.Collections;
-using Minevan.Lucene.Common;
-using Minevan.Lucene.Common.Model;
-using Minevan.Lucene.Net.Analysis.DxCatalan;
 using Minevan.Rentalin.Server.App;
-using Minevan.Autonumeric;
-using Minevan.Rentalin.Common.App;
-using Minevan.Core.Xml;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Filters;
 using Minevan.Rentalin.Common.Remote;
 using Minevan.Rentalin.Server.Data;
 using Minevan.Rentalin.Common.Tools;
 using System.Collections.Generic;
 using Minevan.Core.Data;
 using Minevan.Core.App;
-using Minevan.Core.Query;
 using Lucene.Net.Index;
 using Lucene.Net.Documents;
 
@@ -169,14 +161,14 @@ namespace Minevan.Rentalin.Server.Data
                 sqlSearchClause += " AND creationuserid = " + aSearchParameters.UserId;
             }
             // Last change date in model
-            SgApplication.Application.Log.Write(this, "Update type:{0}", DxLogLevel.DEBUG, aSearchParameters.UpdateType);
+            SgSrvApplication.Application.Log.Write(this, "Update type:{0}", DxLogLevel.DEBUG, aSearchParameters.UpdateType);
             switch (aSearchParameters.UpdateType)
             {
-                case DxSearchParameters.DxSearchItemUpdateType.CreationDate:
+                case DxSearchParameters.DxSearchItemUpdateType.Created:
                     sqlSearchClause += " AND creationdate >= " +
                                             SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
                     break;
-                case DxSearchParameters.DxSearchItemUpdateType.LastChangeDate:
+                case DxSearchParameters.DxSearchItemUpdateType.Updated:
                     sqlSearchClause += " AND lastchangedate >= " +
                                             SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
                     break;

@@ -1,22 +1,12 @@
 using System.Data;
 using System.Xml;
-using Minevan.Lucene.Common;
-using Minevan.Lucene.Common.Model;
-using Minevan.Lucene.Net.Analysis.DxCatalan;
 using Minevan.Rentalin.Server.App;
-using Minevan.Autonumeric;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Filters;
 using Minevan.Rentalin.Common.Remote;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Core.Query;
 using Minevan.Core.Data;
-using Minevan.Core.Xml;
-using Minevan.Core.Sys;
 using Minevan.XTral.DataBase;
 using Minevan.Core.App;
-using Minevan.Rentalin.Common.Log;
 
 namespace Minevan.Rentalin.Server.Data
 {

@@ -1,4 +1,4 @@
-using System;using System.Xml;using System.Data;using Minevan.Core.Data;using Minevan.Lucene.Common;using Minevan.Rentalin.Common.Data;
+using System;using System.Xml;using System.Data;using Minevan.Core.Data;using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 
 namespace Minevan.Rentalin.Server.Data

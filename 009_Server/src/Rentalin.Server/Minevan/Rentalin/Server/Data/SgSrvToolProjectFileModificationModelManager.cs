@@ -1,4 +1,4 @@
-using System;using System.Collections;using System.Data;using System.Xml;using Minevan.Core.Data;using Minevan.Lucene.Common;using Minevan.Rentalin.Common.Data;
+using System;using System.Collections;using System.Data;using System.Xml;using Minevan.Core.Data;using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 
 namespace Minevan.Rentalin.Server.Data

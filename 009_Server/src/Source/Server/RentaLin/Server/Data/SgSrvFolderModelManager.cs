@@ -5,10 +5,8 @@ using System.Xml;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.IO;
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Lucene.Common;
 
 namespace Minevan.Rentalin.Server.Data
 {

@@ -9,7 +9,6 @@ using Minevan.Core.App;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Server.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Lucene.Common;
 
 
 namespace Minevan.Rentalin.Server.Data

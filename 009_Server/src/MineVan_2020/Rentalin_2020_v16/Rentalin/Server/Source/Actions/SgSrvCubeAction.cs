@@ -932,7 +932,7 @@ namespace Minevan.Rentalin.Server.Actions
 			string lFileName = string.Format("{0}.cub", aCubeName);
 			string lZipFileName = string.Format("{0}\\{1}", lCubesDir, lFileName).Replace(".cub", ".dxc");
 
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
             ZipOutputStream criptedFile = new ZipOutputStream(File.Create(lZipFileName));
 
             criptedFile.SetLevel(9); // 0 - store only to 9 - means best compression
@@ -1022,7 +1022,7 @@ namespace Minevan.Rentalin.Server.Actions
 
             String lArchivoZip = aZipPath;
 
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
 
             ZipInputStream lZipStream = new ZipInputStream(File.OpenRead(lArchivoZip));
 
