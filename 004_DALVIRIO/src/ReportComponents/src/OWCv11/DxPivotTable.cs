@@ -426,6 +426,15 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 		{
 			this.OnClick(new EventArgs());
 		}
+
+		/// <summary>
+		/// Passes (or stops passing) the pivot table's clicks on as this control's Click.
+		/// </summary>
+		public override void ClickEventEnable(bool aEnable){
+			mPivotTable.ClickEvent -= new EventHandler(ClickEventRaise);
+			if(aEnable)
+				mPivotTable.ClickEvent += new EventHandler(ClickEventRaise);
+		}
 		
 		/// <summary>
 		/// Convert the entire number format of a pivot axis in standar format

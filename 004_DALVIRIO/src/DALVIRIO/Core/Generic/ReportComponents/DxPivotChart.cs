@@ -8,6 +8,7 @@ using System.Threading;
 
 using OWC11;
 using System.Reflection;
+using Excel = Microsoft.Office.Interop.Excel;
 using System.Drawing;
 
 using System.Collections.Generic;
