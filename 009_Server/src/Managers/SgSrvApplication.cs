@@ -84,7 +84,6 @@ namespace Minevan.Rentalin.Server.App
             {
                 mMainModel = new SgSrvMainModel();
                 mActionController = new SgSrvActionController();
-                mCommunicationManager = new SgSrvCommunicationManager();
                 mLicenseManager = new SgSrvLicenseManager();
                 mInfoProviderServerManager = new SgSrvInfoProviderServerManager();
                 mScheduleManager = new SgSrvScheduleManager();
@@ -95,6 +94,8 @@ namespace Minevan.Rentalin.Server.App
                 mModelsIndexBuilder = new SgSrvModelsIndexBuilder();
                 #endregion
                 mUpdateManager = new SgSrvUpdateManager();
+                // Requests are taken once every manager they reach exists.
+                mCommunicationManager = new SgSrvCommunicationManager();
             }
             catch (Exception exc)
             {
@@ -395,12 +396,12 @@ namespace Minevan.Rentalin.Server.App
                 {
                     SgModelUpdateFile lModelFile = new SgModelUpdateFile(i);
                     lModelFile.Name = FileVersionInfo.GetVersionInfo(path).OriginalFilename;
-                    if (lModelFile.Name == "")
+                    if (string.IsNullOrEmpty(lModelFile.Name))
                     {
                         lModelFile.Name = System.IO.Path.GetFileName(path);
                     }
                     lModelFile.Version = FileVersionInfo.GetVersionInfo(path).FileVersion;
-                    if (lModelFile.Version.Trim() == "")
+                    if (string.IsNullOrEmpty(lModelFile.Version) || lModelFile.Version.Trim() == "")
                     {
                         lModelFile.Version = SgCRCReader.GetCRC(path);
                     }

@@ -169,11 +169,6 @@ namespace Minevan.Rentalin.Server.Actions
 				{
 					SgTaskModel newModel = new SgTaskModel(aXmlData.DocumentElement, null);
 					SgRETLTaskModel Model = new SgRETLTaskModel(newModel.ID);
-					
-					#region also update the id of the task model from task table
-					int newTaskID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("task");
-					Model.ID = newTaskID;
-					#endregion
 
 					Model.Name = newModel.Name;
 					Model.Description = newModel.Description;
@@ -273,19 +268,21 @@ namespace Minevan.Rentalin.Server.Actions
 						int blockCount = theBlockInfoModel.BlockCount;
 
 
-						StringBuilder builder = new StringBuilder();
+						// Each block is the base64 of a piece of the file (SgSessionModel.GetBlock).
+						MemoryStream builder = new MemoryStream();
 						for(int i=0; i < blockCount; i++)
 						{
 							string currentBlock = SgSrvApplication.Application.InfoProviderServerManager.GetNextBlock(theBlockInfoModel);
 							theBlockInfoModel.CurrentIndex = theBlockInfoModel.CurrentIndex + 1;
-							builder.Append(currentBlock);
+							byte[] currentBytes = Convert.FromBase64String(currentBlock);
+							builder.Write(currentBytes, 0, currentBytes.Length);
 							Thread.Sleep(5);
 						}
 
 						SgSrvApplication.Application.InfoProviderServerManager.ExecuteAction(SgActionName.DataMartMetaInformationUpdated, theBlockInfoModel);
 
 						XmlDocument updateInfo = new XmlDocument();
-						updateInfo.LoadXml(builder.ToString());
+						updateInfo.LoadXml(Encoding.UTF8.GetString(builder.ToArray()));
 						SgSrvApplication.Application.Log.Write(this, "This is the XML:" + updateInfo.OuterXml, DxLogLevel.Warn);
 
 						SgDataMartUpdateModel dataMartUpdateModel = new SgDataMartUpdateModel(updateInfo.DocumentElement, null);

@@ -62,7 +62,9 @@ namespace Minevan.Rentalin.Server.Managers
         {
             get
             {
-                return "Desactivado, consulte nueva versión";
+                if (mRebuildingIndex)
+                    return "Reconstruyendo índices";
+                return mCubesOperationsList.MoreToProcess ? "Procesando cubos" : "OK";
             }
         }
 
@@ -156,6 +158,9 @@ namespace Minevan.Rentalin.Server.Managers
             mPreviousUpdate = DxModelUpdateType.None;
             mQueueProccessingSecondsInterval = 20;
             ReadConfigSettings();
+            Initialize();
+            ((SgSrvCubeModelManager)(object)SgSrvMainModel.MainModel.CubeModelManager).CubeBuilded += new DxModelUpdateEventHandler(CubeBuildedEvent);
+            SgSrvMainModel.MainModel.CubeModelManager.ModelRemoved += new DxModelUpdateEventHandler(CubeModelRemovedEvent);
         }
 
         #endregion
@@ -165,6 +170,8 @@ namespace Minevan.Rentalin.Server.Managers
         {
             mProcessingThread = new Thread(new ThreadStart(ProcessUpdates));
             mProcessingThread.Name = AppDomain.CurrentDomain.FriendlyName + " Processing Cube Indexing Initialize";
+            mProcessingThread.IsBackground = true;
+            mProcessingThread.Start();
         }
 
         protected void ReadConfigSettings()

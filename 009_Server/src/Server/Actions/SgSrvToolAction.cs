@@ -67,7 +67,7 @@ namespace Minevan.Rentalin.Server.Actions
 			lToolFileModel.LastChangeDate = lToolModel.LastChangeDate;
 			lToolFileModel.LastChangeTime = lToolModel.LastChangeTime;
 			lToolFileModel.ToolID = lToolModel.ID;
-			String[] lPathArray = lToolFileContent.FilePath.Split(new char[] {'\\'});
+			String[] lPathArray = lToolFileContent.FilePath.Split(new char[] {'\\', '/'});
 			String lFileName = lToolModel.Name;
 		    if(lPathArray.Length>0)
 			{			
@@ -163,7 +163,7 @@ namespace Minevan.Rentalin.Server.Actions
 				lToolFileModel.LastChangeDate = lToolModel.LastChangeDate;
 				lToolFileModel.LastChangeTime = lToolModel.LastChangeTime;
 				lToolFileModel.ToolID = lOldToolFileModel.ToolID;
-				String[] lPathArray = lNewToolFileContent.FilePath.Split(new char[] {'\\'});
+				String[] lPathArray = lNewToolFileContent.FilePath.Split(new char[] {'\\', '/'});
 				String lFileName = lToolModel.Name;
 				if(lPathArray.Length>0)
 				{			
@@ -219,7 +219,7 @@ namespace Minevan.Rentalin.Server.Actions
 				Directory.CreateDirectory(lToolDir);
 			}
 			//We save ToolFileContent file into the disk.
-			String[] pathArray = aFileContent.FilePath.Split(new char[] {'\\'});
+			String[] pathArray = aFileContent.FilePath.Split(new char[] {'\\', '/'});
 			String lFileName = aToolModel.Name;
 		    if(pathArray.Length>0)
 			{			
@@ -291,7 +291,7 @@ namespace Minevan.Rentalin.Server.Actions
 				Directory.CreateDirectory(lToolDirNew);
 			}
 			//We save ToolFileContent file into the disk.
-			String[] pathArray = aFileContent.FilePath.Split(new char[] {'\\'});
+			String[] pathArray = aFileContent.FilePath.Split(new char[] {'\\', '/'});
 			String lFileName = aNewToolModel.Name;
 			if(pathArray.Length>0)
 			{			

@@ -64,7 +64,7 @@ namespace Minevan.Rentalin.Server.Actions
 			lToolProjectModel.ID = lNewID;
 			//Then we add it to the project (the tool constructor automatically add
 			//it to the tree node)
-			SgSrvApplication.Application.SrvMainModel.FolderModelManager.AddModel(lToolProjectModel);
+			SgSrvApplication.Application.SrvMainModel.ToolProjectModelManager.AddModel(lToolProjectModel);
 			
 			//We save the log
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.TOOL_PROJECT_NEW,lToolProjectModel);

@@ -382,15 +382,8 @@ namespace Minevan.Rentalin.Server.Managers
                 if (data.Tables[index].Rows[0]["MaxID"].ToString().Trim().Equals(""))
                     return 1;
 
-                object obj = data.Tables[index].Rows[0]["MaxID"];
-                if (!(obj is int))
-                {
-                    return 1;
-                }
-                else
-                {
-                    return 1 + (int)obj;
-                }
+                // MAX comes back as Int64 from SQLite (and MySQL for some columns)
+                return 1 + Convert.ToInt32(data.Tables[index].Rows[0]["MaxID"]);
             }
         }
 

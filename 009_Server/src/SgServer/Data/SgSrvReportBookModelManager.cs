@@ -74,8 +74,9 @@
 				IList lReportBooks = new ArrayList();
 
 				char    lOmega   = SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
+				char    lQuote   = SgSrvApplication.Application.DatabaseManager.Connector.StringEnclosingChar;
 
-				System.String lSql = "SELECT * FROM " + lOmega + "reportbook" + lOmega + " WHERE folderid = " + aID + " AND accesslevel = " + lOmega + aAccessLevel.ToString() + lOmega;
+				System.String lSql = "SELECT * FROM " + lOmega + "reportbook" + lOmega + " WHERE folderid = " + aID + " AND accesslevel = " + lQuote + aAccessLevel.ToString() + lQuote;
 				System.Data.DataSet     lRs = SgSrvApplication.Application.DatabaseManager.ExecuteQuery( lSql );
 				
 				if( lRs.Tables.Count == 0 ) return lReportBooks;

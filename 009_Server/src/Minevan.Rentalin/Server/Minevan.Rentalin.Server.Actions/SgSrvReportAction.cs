@@ -137,9 +137,10 @@ namespace Minevan.Rentalin.Server.Actions
 			return aStringParameter;
 		}
 
+        /// <summary>The second new-report path (report saved as new) stores the report like ReportNew.</summary>
         protected override object ExecuteNewReport2Action(object aSource, object aData)
         {
-            return null;
+            return ExecuteNewReportAction(aSource, aData);
         }
 
 

@@ -45,7 +45,9 @@ namespace Minevan.Rentalin.Server.Managers
         {
             get
             {
-                return "Desactivado, consulte nueva versión";
+                if (mRebuildingIndex)
+                    return "Reconstruyendo índices";
+                return mModelsOperationsList.MoreToProcess ? "Procesando modelos" : "OK";
             }
         }
 
@@ -130,6 +132,13 @@ namespace Minevan.Rentalin.Server.Managers
 			mPreviousUpdate = DxModelUpdateType.NONE;
 			mQueueProccessingSecondsInterval = 20;
 			ReadConfigSettings();
+			LoadModelManagers();
+			foreach (SgSrvModelManager lManager in mModelManagersHashtable.Values)
+			{
+				lManager.ModelAdded += new DxModelUpdateEventHandler(ProcessModelOperationNeeded);
+				lManager.ModelRemoved += new DxModelUpdateEventHandler(ProcessModelOperationNeeded);
+			}
+			Initialize();
 		}
 		#endregion		
 	
@@ -138,7 +147,9 @@ namespace Minevan.Rentalin.Server.Managers
 		protected void InitializeProcessingThread() 
 		{
 			mProcessingThread = new Thread(new ThreadStart(ProcessUpdates));
-			mProcessingThread.Name = AppDomain.CurrentDomain.FriendlyName + " Processing Models Indexing Initialize";			
+			mProcessingThread.Name = AppDomain.CurrentDomain.FriendlyName + " Processing Models Indexing Initialize";
+			mProcessingThread.IsBackground = true;
+			mProcessingThread.Start();
 		}
 		
 		protected void LoadModelManagers()

@@ -127,7 +127,7 @@ namespace Minevan.Rentalin.Server.Actions
 			String tempFile = Path.GetTempPath() + (int)DateTime.Now.Ticks;
 			FileStream outputFileStream;
 			outputFileStream = File.OpenWrite(tempFile);
-			byte[] byteData = Convert.FromBase64String(dataMartUpdatemodelSerialize.OuterXml);
+			byte[] byteData = System.Text.Encoding.UTF8.GetBytes(dataMartUpdatemodelSerialize.OuterXml);
 			outputFileStream.Write(byteData, 0, byteData.Length); 
 			outputFileStream.Close();
 		

@@ -238,11 +238,10 @@ namespace Minevan.Rentalin.Server.Managers
 		/// </summary>
 		public bool IsValideEncryptedLicenseString(string aLicenseString)
 		{
-			string szLicense=SgCryptographyTools.DecryptText(aLicenseString);
 			SgLicenseModel lm=null;
 			try
 			{
-				lm=CreateFromXmlDocumentString(szLicense);
+				lm=CreateFromXmlDocumentString(SgCryptographyTools.DecryptText(aLicenseString));
 			}
 			catch(Exception)
 			{

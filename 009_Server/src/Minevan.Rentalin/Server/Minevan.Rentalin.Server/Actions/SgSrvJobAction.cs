@@ -4,6 +4,9 @@ using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Server.App;
 using System.Collections;
 using Minevan.Core.App;
+using System;
+using Minevan.Rentalin.Common.Tools;
+using Minevan.Rentalin.Server.Data;
 
 namespace Minevan.Rentalin.Server.Actions
 {
@@ -83,7 +86,9 @@ namespace Minevan.Rentalin.Server.Actions
 			foreach (SgTaskModel taskModel in taskModelList)
 			{
 				SgSrvApplication.Application.Log.Write(this, "Starting Execution of task: " + taskModel.Name, DxLogLevel.DEBUG);
+				StartTaskHistory(taskModel);
 				SgSrvApplication.Application.ActionController.ExecuteAction(0, SgActionName.EXECUTE_CLIENT_TASK, taskModel.Serialize().OuterXml);
+				EndTaskHistory(taskModel.ID);
 			}
 
 
@@ -95,6 +100,34 @@ namespace Minevan.Rentalin.Server.Actions
 
 
 			return jobModel;
+		}
+
+		/// <summary>Adds the task's history row (started) before the job runs it, as the task queue does.</summary>
+		private void StartTaskHistory(SgTaskModel aTask)
+		{
+			SgTaskHistoryModel lHistory = new SgTaskHistoryModel(SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("taskhistory"));
+			DateTime lNow = DateTime.Now;
+			lHistory.Name = aTask.Name;
+			lHistory.CreationDate = lHistory.LastChangeDate = SgDateTimeTools.ToIntDate(lNow);
+			lHistory.CreationTime = lHistory.LastChangeTime = SgDateTimeTools.ToIntTime(lNow);
+			lHistory.TaskState = SgTaskState.STARTED;
+			lHistory.TaskID = aTask.ID;
+			lHistory.Message = "";
+			SgSrvMainModel.MainModel.TaskHistoryModelManager.ChangeStatusForTaskID(aTask.ID);
+			SgSrvMainModel.MainModel.TaskHistoryModelManager.AddModel(lHistory);
+		}
+
+		/// <summary>Marks the task's history row ended, unless the task marked it failed.</summary>
+		private void EndTaskHistory(int aTaskID)
+		{
+			SgTaskHistoryModel lHistory = SgSrvMainModel.MainModel.TaskHistoryModelManager.GetHistoryByTaskID(aTaskID);
+			if (lHistory == null || lHistory.TaskState == SgTaskState.FAIL)
+				return;
+			DateTime lNow = DateTime.Now;
+			lHistory.LastChangeDate = SgDateTimeTools.ToIntDate(lNow);
+			lHistory.LastChangeTime = SgDateTimeTools.ToIntTime(lNow);
+			lHistory.TaskState = SgTaskState.ENDED;
+			SgSrvMainModel.MainModel.TaskHistoryModelManager.UpdateModel(lHistory);
 		}
 
 		protected override object ExecuteJob2(object aSource, object aData)

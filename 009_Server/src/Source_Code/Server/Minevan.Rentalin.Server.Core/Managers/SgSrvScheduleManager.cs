@@ -64,6 +64,8 @@ namespace Minevan.Rentalin.Server.Managers
         {
             
             string lJobName = aModel.ID.ToString();
+            // UpdateModel also raises ModelAdded: a job has one schedule at a time.
+            SgScheduler.RemoveSchedule(lJobName);
 
             SgSrvApplication.Application.Log.Write(this, "Starting Job: " + lJobName, DxLogLevel.SG_LOG_LEVEL_LEVEL_2);
             SgSrvApplication.Application.Log.Write(this, "JobTime: " + aModel.StartTime, DxLogLevel.SG_LOG_LEVEL_LEVEL_2);

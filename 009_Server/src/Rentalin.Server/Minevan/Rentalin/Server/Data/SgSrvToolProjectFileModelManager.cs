@@ -107,7 +107,7 @@ namespace Minevan.Rentalin.Server.Data
 				workingDir=GetToolsWorkingDir();
 				//Application config dosyasından kurulu toolların dizini
 				installDir=GetToolsDir();
-				sourcePath=installDir+@"\"+toolFileModel.ID+@"\"+toolFileModel.FilePath;
+				sourcePath=installDir+@"\"+toolFileModel.ToolID+@"\"+toolFileModel.FilePath;
 				targetPath=workingDir+@"\"+model.ID+@"\";
 				if(!Directory.Exists(targetPath)) Directory.CreateDirectory(targetPath);
 				targetPath=targetPath+model.FilePath;
