@@ -12,6 +12,7 @@ using System.Text;
 using System.Threading;
 using System.Xml;
 using Minevan.Core.App;
+using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Remote;
@@ -219,7 +220,7 @@ namespace Minevan.Tests.Server
 		}
 
 		/// <summary>Same, with a model (or any IDxXmlSerializable) serialized as the client's communication manager does.</summary>
-		public XmlDocument Execute(int aSessionID, SgActionName aAction, Minevan.Core.Data.IDxXmlSerializable aParams)
+		public XmlDocument Execute(int aSessionID, SgActionName aAction, IDxXmlSerializable aParams)
 		{
 			return Execute(aSessionID, aAction, aParams == null ? null : aParams.Serialize().OuterXml);
 		}
