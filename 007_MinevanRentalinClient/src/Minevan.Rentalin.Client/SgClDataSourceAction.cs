@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Collections;
 
-using Minevan.Lucene.Net.Index;
 using Minevan.Core.Data;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Tools;

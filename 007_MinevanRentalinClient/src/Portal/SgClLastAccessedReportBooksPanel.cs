@@ -10,7 +10,6 @@ using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Managers;
 using System.Windows.Forms;
 
 #endregion

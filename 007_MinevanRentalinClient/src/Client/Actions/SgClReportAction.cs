@@ -3,16 +3,13 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using Minevan.Core.IO;
 using Minevan.Core.Actions;
 using Minevan.Core.Data;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.IO;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Expressions;
 using Minevan.Rentalin.Common.Tools;
 
 using Minevan.Rentalin.Client.App;

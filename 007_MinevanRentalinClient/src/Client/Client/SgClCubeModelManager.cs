@@ -5,10 +5,8 @@ using Minevan.Core.Data;
 using Minevan.Core.App;
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Data.Exceptions;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Users;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using ICSharpCode.SharpZipLib.Zip;
@@ -333,7 +331,7 @@ namespace Minevan.Rentalin.Client.Data
 		{
 			string aPath = aZipPath;
 			string fileCrc = null;
-			ZipConstants.DefaultCodePage = 850;
+			ZipStrings.CodePage = 850;
 			try
 			{
 				using (ZipInputStream zipInput = new ZipInputStream(File.OpenRead(aPath)))

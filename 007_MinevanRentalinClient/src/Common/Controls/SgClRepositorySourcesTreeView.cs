@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Core.Data;
-using Minevan.Core.Report.UI.Controls;
 using Minevan.Rentalin.Client.App;
 
 namespace Minevan.Rentalin.Client.UI.Controls

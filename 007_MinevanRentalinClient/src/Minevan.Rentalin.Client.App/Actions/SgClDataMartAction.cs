@@ -13,14 +13,8 @@ using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.App;
 
 using Minevan.Rentalin.Common;
-using Minevan.Rentalin.Common.App;
-using Minevan.Rentalin.Common.App.Permissions;
-using Minevan.Rentalin.Common.UI;
-using Minevan.Rentalin.Common.IO;
-using Minevan.Rentalin.Common.Util;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Data.Events;
 
 using Minevan.Rentalin.Common.Tools;
 using System.Text;

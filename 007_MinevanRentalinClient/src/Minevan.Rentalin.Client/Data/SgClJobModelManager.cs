@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.Data.Actions;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 

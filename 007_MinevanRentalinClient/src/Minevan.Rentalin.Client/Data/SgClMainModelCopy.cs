@@ -3,7 +3,6 @@ using System.Xml;
 using System.Windows.Forms;
 
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.Data.Actions;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 

@@ -313,21 +313,21 @@ namespace Minevan.Rentalin.Client.UI
             // menuItem para Abrir
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookOpen);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookOpen) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen) as SgPermissionModel;
             lMenuItem.Text = "Abrir";
             lContextMenu.MenuItems.Add(lMenuItem);
 
             // menuItem para Eliminar
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookDelete);
-            lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookDelete) as SgPermissionModel;
+            lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDelete) as SgPermissionModel;
             lMenuItem.Text = "Eliminar";
             lContextMenu.MenuItems.Add(lMenuItem);
 
             // menuItem para Propiedades              
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookProperties);
-            lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookProperties) as SgPermissionModel;
+            lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookProperties) as SgPermissionModel;
             lMenuItem.Text = "Propiedades";
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -349,7 +349,7 @@ namespace Minevan.Rentalin.Client.UI
 			// Ítem 'Abrir'
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookOpenReport);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookOpenReport) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpenReport) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lMenuItem.Text = "Abrir";
             lContextMenu.MenuItems.Add(lMenuItem);
@@ -357,7 +357,7 @@ namespace Minevan.Rentalin.Client.UI
             // PBI 157125 - Borrado de Reporte
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel );
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookDeleteReport);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookDeleteReport) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDeleteReport) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lMenuItem.Text = "Eliminar";
             lContextMenu.MenuItems.Add(lMenuItem);
@@ -367,7 +367,7 @@ namespace Minevan.Rentalin.Client.UI
 			// Ítem 'Propiedades'
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookReportProperties);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ReportBookReportProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookReportProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lMenuItem.Text = "Propiedades";
             lContextMenu.MenuItems.Add(lMenuItem);
@@ -390,7 +390,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hProjectManagerNewProject);
             lMenuItem.Text = "Nuevo Proyecto";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ProjectManagerNewProject) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ProjectManagerNewProject) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -401,7 +401,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Text = "Propiedades";
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hProjectManagerToolProperties);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ToolToolProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ToolToolProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
             return lContextMenu;
@@ -423,7 +423,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Text = "Abrir";
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hToolFileOpen);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ToolProjectFileOpen) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ToolProjectFileOpen) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -435,7 +435,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Text = "Apropiar";
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hToolFileAdopt);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ToolProjectFileAdopt) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ToolProjectFileAdopt) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
             
@@ -443,7 +443,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Text = "Publicar";
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hToolFileRelease);            
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ToolProjectFileRelease) as SgPermissionModel;            
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ToolProjectFileRelease) as SgPermissionModel;            
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -455,7 +455,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Text = "Propiedades";
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hToolFileProperties);
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.ToolProjectFileProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ToolProjectFileProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);           
 
@@ -507,7 +507,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataMartRepositoryDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.RepositoryDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.RepositoryDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -517,7 +517,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataMartRepositoryProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.RepositoryPropesties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.RepositoryPropesties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
             
@@ -538,7 +538,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataSourceModelDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataSourceDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -548,7 +548,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataSourceModelProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataSourceProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -569,7 +569,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hCubeModelDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartCubeDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartCubeDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -579,7 +579,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hCubeModelProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartCubeProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartCubeProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -600,7 +600,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataMartCubeDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -618,7 +618,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hDataMartCubePropertis);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -639,7 +639,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hJobModelNewTask);
             lMenuItem.Text = "Nueva tarea";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartJobTaskNew) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartJobTaskNew) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -649,7 +649,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hJobModelDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartJobDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartJobDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -659,7 +659,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hJobModelProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartJobProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartJobProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -669,7 +669,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hJobModelExecuteNow);
             lMenuItem.Text = "Ejecutar ahora";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.JobModelExecute) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.JobModelExecute) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -690,7 +690,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hTaskModelDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartJobTaskDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartJobTaskDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -700,7 +700,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hTaskModelProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.DataMartJobTaskProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataMartJobTaskProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -710,7 +710,7 @@ namespace Minevan.Rentalin.Client.UI
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hTaskModelExecuteNow);
             lMenuItem.Text = "Ejecutar ahora";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.TaskModelExecute) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.TaskModelExecute) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -731,7 +731,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hUserModelDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.AdministrationUserDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -741,7 +741,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hUserModelProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.AdministrationUserProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 			return lContextMenu;
@@ -761,7 +761,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hUserRoleDelete);
             lMenuItem.Text = "Eliminar";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.AdministrationRoleDelete) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationRoleDelete) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -771,7 +771,7 @@ namespace Minevan.Rentalin.Client.UI
             lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hUserRoleProperties);
             lMenuItem.Text = "Propiedades";
-            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(SgClUserRolePermissionManager.Permission.AdministrationRoleProperties) as SgPermissionModel;
+            lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationRoleProperties) as SgPermissionModel;
             lMenuItem.VerifyPermission();
             lContextMenu.MenuItems.Add(lMenuItem);
 			return lContextMenu;

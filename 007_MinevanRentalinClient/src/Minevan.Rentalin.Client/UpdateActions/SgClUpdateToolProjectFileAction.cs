@@ -49,6 +49,20 @@ namespace Minevan.Rentalin.Client.UpdateActions
             return aData;
         }
 
+        protected override object ProcessDelete(object aSource, object aData)
+        {
+            SgMainModel.MainModel.ToolProjectFileModelManager.RemoveModel(((DxModel)aData).ID);
+            return aData;
+        }
+
+        protected override object ProcessProperties(object aSource, object aData)
+        {
+            SgMainModel.MainModel.ToolProjectFileModelManager.UpdateModel((DxModel)aData);
+            return aData;
+        }
+
+        protected override object ProcessOpen(object aSource, object aData) { return null; }
+
         #endregion
     }
 }

@@ -5,14 +5,12 @@ using System.Xml;
 using System.IO;
 
 using Minevan.Core.UI;
-using Minevan.Core.Security;
 using Minevan.Core.Data;
 
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls;
 using Minevan.Rentalin.Client.Data;
-using Minevan.Rentalin.Client.Tools;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
@@ -230,6 +228,9 @@ namespace Minevan.Rentalin.Client.Actions
         /// <param name="aData">datos</param>
         /// <returns>objeto ; NULL </returns>
         /// <date>2006-02-23</date>
+        /// <summary>Publishing already offers to keep a private copy.</summary>
+        protected override object ExecutePublishCopy(object aSource, object aData) { return ExecutePublish(aSource, aData); }
+
         protected override object ExecutePublish(object aSource, object aData)
         {
 			SgReportBookModel vReportBookModel = null;
@@ -843,7 +844,7 @@ namespace Minevan.Rentalin.Client.Actions
 					vMm.Serialize().WriteTo(vXmlTextWriter);
 					vXmlTextWriter.Close();
 					ICSharpCode.SharpZipLib.Zip.FastZip vFastZip =new ICSharpCode.SharpZipLib.Zip.FastZip();
-					ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 850;
+					ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 850;
 					vFastZip.CreateZip(vFileDialog.FileName,vPath,true,vFileName + ".xmlrep");
 					File.Delete(vPath + @"\" + vFileName + ".xmlrep");
 					break;
@@ -891,7 +892,7 @@ namespace Minevan.Rentalin.Client.Actions
 						ICSharpCode.SharpZipLib.Zip.FastZip vFastZip =new ICSharpCode.SharpZipLib.Zip.FastZip();
 						string vFileName = Path.GetFileNameWithoutExtension(vFileDialog.FileName);
 						string vPath = Path.GetTempPath();
-						ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 850;
+						ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 850;
 						vFastZip.ExtractZip(vFileDialog.FileName,vPath,vFileName + ".xmlrep");
 						vXmlDocument.Load(vPath + @"\" + vFileName + ".xmlrep");
 						File.Delete(vPath + @"\" + vFileName + ".xmlrep");
@@ -1079,7 +1080,7 @@ namespace Minevan.Rentalin.Client.Actions
 						ICSharpCode.SharpZipLib.Zip.FastZip vFastZip =new ICSharpCode.SharpZipLib.Zip.FastZip();
 						string vFileName = Path.GetFileNameWithoutExtension(vFileDialog.FileName);
 						string vPath = Path.GetTempPath();
-						ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage = 850;
+						ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 850;
 						vFastZip.ExtractZip(vFileDialog.FileName,vPath,vFileName + ".xmlrep");
 						vXmlDocument.Load(vPath + @"\" + vFileName + ".xmlrep");
 						File.Delete(vPath + @"\" + vFileName + ".xmlrep");

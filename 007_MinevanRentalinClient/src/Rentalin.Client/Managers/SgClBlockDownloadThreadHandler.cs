@@ -4,15 +4,12 @@ using System.Threading;
 using System.IO;
 
 using Minevan.Core.App;
-using Minevan.Core.Helpers;
-using Minevan.Core.Communicaton.Index;
 using Minevan.Rentalin.Client.App;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.Helpers;
 using Minevan.Rentalin.Common.Actions;
 
-using Minevan.Core.App.ConfigurationManager;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Client.UI.Controls;
 using System.Windows.Forms;

@@ -1,6 +1,5 @@
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Client.UI.ToolWindows;
 
 namespace Minevan.Rentalin.Client.UI.Controls
 {

@@ -5,17 +5,12 @@ using System.Xml;
 using Minevan.Core.UI;
 using Minevan.Core.Actions;
 using Minevan.Core.Data;
-using Minevan.Rentalin.Common.Queries;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Attributes;
-using Minevan.Rentalin.Common.Criterias;
 
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.UI.ToolWindows;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.Managers;
-using Minevan.Rentalin.Client.UI.Controls.Wizard;
 
 
 namespace Minevan.Rentalin.Client.UI.Controls

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Data;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Data.Exceptions;
-using Minevan.Rentalin.Common.Users;
 using DataTable = System.Data.DataTable;
 
 namespace Minevan.Rentalin.Client.Data

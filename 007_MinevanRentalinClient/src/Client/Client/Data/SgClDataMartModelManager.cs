@@ -3,8 +3,6 @@ using System.Xml;
 using System.Collections;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Data.Exceptions;
-using Minevan.Rentalin.Common.Users;
 using Minevan.Rentalin.Client.App;
 
 namespace Minevan.Rentalin.Client.Data

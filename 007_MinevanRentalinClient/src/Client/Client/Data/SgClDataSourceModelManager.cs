@@ -4,8 +4,6 @@ using System.Collections;
 using Minevan.Core.Data;
 using Minevan.Core.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Data.Exceptions;
-using Minevan.Rentalin.Common.Users;
 using Minevan.Rentalin.Client.App;
 
 namespace Minevan.Rentalin.Client.Data

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using Minevan.Core.Data;
 using Minevan.Core.App;
 using Minevan.Core.UI;
-using Minevan.Core.UI.Forms;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.App;

@@ -6,13 +6,10 @@ using System.Windows.Forms;
 using System.Xml;
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.IO;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.IO;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.EventLogging;
 
 namespace Minevan.Rentalin.Client.UI.Controls {
 	/// <summary>

@@ -2,13 +2,11 @@ using System;
 using System.Windows.Forms;
 using Minevan.Core.UI;
 using Minevan.Core.Data;
-using Minevan.Core.Utilities;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Actions;
-using Minevan.Rentalin.Common.Utilities;
 
 namespace Minevan.Rentalin.Client.UI.Controls
 {

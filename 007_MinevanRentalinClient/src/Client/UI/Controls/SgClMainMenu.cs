@@ -5,22 +5,12 @@ using Minevan.Core.UI;
 using Minevan.Core.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Action;
 using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls;
-using Minevan.Rentalin.Client.Controllers.HelpController;
-using Minevan.Rentalin.Client.UI.Dialogs;
-using Minevan.Rentalin.Common.Constants;
-using Minevan.Rentalin.Common.CommentClasses;
-using Minevan.Rentalin.Common.Errors;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
-using Minevan.Lucene.Net.Search;
-using Minevan.Lucene.Net.Analysis;
-using Minevan.Rentalin.Common.Licensing;
-using Minevan.Rentalin.Client.Controllers.DataConnectorController;
 using Minevan.Core.Data;
 
 namespace Minevan.Rentalin.Client.UI.Controls

@@ -1,12 +1,10 @@
 using System.Windows.Forms;
 using Minevan.Core.UI;
 using Minevan.Core.Data;
-using Minevan.Core.Utilities;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Common.Utilities;
 
 namespace Minevan.Rentalin.Client.UI.Controls
 {

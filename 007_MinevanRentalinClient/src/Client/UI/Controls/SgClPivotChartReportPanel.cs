@@ -235,7 +235,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 			string zipPathAndFile=aZipFilePath;
 
-			ICSharpCode.SharpZipLib.Zip.ZipConstants.DefaultCodePage=850;
+			ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage=850;
 			ICSharpCode.SharpZipLib.Zip.ZipInputStream s = new ICSharpCode.SharpZipLib.Zip.ZipInputStream(File.OpenRead(zipPathAndFile));
 
 			s.Password = aPassword; 

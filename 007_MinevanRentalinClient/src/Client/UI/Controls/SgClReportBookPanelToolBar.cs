@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Minevan.Core.App;
-using Minevan.Core.Tools;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Common.Actions;
@@ -167,7 +166,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
     /// </summary>
     private void RemoveReportToolBar() {
       if (mLeftControls.Count > 0)
-        RemoveItem(mLeftControls[0], DxToolBar.ControlPosition.Left);
+        RemoveItem((IDxControl)mLeftControls[0], DxToolBar.ControlPosition.Left);
     }
 
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Minevan.Core.App;
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Client.App;

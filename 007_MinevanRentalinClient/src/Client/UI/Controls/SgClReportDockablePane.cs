@@ -7,7 +7,6 @@ using Minevan.Core.UI;
 
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
-using Minevan.Rentalin.Client.UI.Controls.Security;
 
 using Minevan.Rentalin.Common.Data;
 

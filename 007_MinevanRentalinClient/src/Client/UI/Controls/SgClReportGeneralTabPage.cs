@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 
-using Minevan.Core.Tools;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Common.Data;

@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using System;
 using Minevan.Core.Data;
 using Minevan.Core.App;
-using Minevan.Core.Logging;
 using Minevan.Core.UI;
-using Minevan.Core.UI.Data;
-using Minevan.Core.Threading;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 
 using Minevan.Core.UI;
 using Minevan.Core.Data;
-using Minevan.Core.Misc;
 using Minevan.Rentalin.Common.Data;
 
 namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeInformationPanels

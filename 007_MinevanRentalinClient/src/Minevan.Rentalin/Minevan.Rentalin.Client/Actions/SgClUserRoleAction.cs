@@ -7,11 +7,9 @@ using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Rentalin.Common.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Client.UI.Controls;
-using Minevan.Rentalin.Client.UI.Wizards;
 using Minevan.Rentalin.Client.UI.Forms;
 
 

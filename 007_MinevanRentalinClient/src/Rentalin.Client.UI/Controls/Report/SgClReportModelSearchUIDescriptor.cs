@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 
-using MagicLibrary;
 
 using Minevan.Core.Actions;
 using Minevan.Core.Data;
-using Minevan.Core.FileManagement;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Client.App;

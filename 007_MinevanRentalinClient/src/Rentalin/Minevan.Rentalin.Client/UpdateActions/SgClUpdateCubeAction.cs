@@ -17,7 +17,8 @@ namespace Minevan.Rentalin.Client.UpdateActions
 	public class SgClUpdateCubeAction : SgCubeAction
 	{
         private string mPath = Environment.GetFolderPath(Environment.SpecialFolder.CommonDocuments) + "\\RENTALIN";
-		public SgClUpdateCubeAction(SgActionName aActionName) : base(aActionName){}	
+		public SgClUpdateCubeAction(SgActionName aActionName) : base(aActionName){}
+		protected override object ExecuteNewLogicalPhysical(object aSource, object aData) { return ExecuteNew(aSource, aData); }	
 
 		protected override object ExecuteNew(object aSource,object aData)
 		{
@@ -183,7 +184,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
         private void ExtractZipCubeFile(string aZipFilePath, string aDirectory, string aFilename, string aPassword)
         {            
             String zipFileName = aZipFilePath;
-            ZipConstants.DefaultCodePage = 850;
+            ZipStrings.CodePage = 850;
             ZipInputStream s = new ZipInputStream(File.OpenRead(zipFileName));
             s.Password = aPassword;
             ZipEntry theEntry;

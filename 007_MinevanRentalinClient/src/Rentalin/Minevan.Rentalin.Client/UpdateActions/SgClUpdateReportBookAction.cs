@@ -13,6 +13,10 @@ namespace Minevan.Rentalin.Client.UpdateActions
 	{
         public SgClUpdateReportBookAction(SgActionName aActionName) : base(aActionName) { }
 
+        // Opening and closing are screen work: nothing to do on a model update.
+        protected override object ExecuteOpen(object aSource, object aData) { return null; }
+        protected override object ExecuteClose(object aSource, object aData) { return null; }
+
         protected override object ExecuteNew(object aSource, object aData)
         {
             SgClReportBookModelManager lManager = (SgClReportBookModelManager)SgMainModel.MainModel.ReportBookModelManager;

@@ -16,5 +16,19 @@ namespace Minevan.Rentalin.Client.UpdateActions
 
             return aData;
         }
+
+        protected override object ProcessDelete(object aSource, object aData)
+        {
+            SgMainModel.MainModel.ToolProjectModelManager.RemoveModel(((DxModel)aData).ID);
+            return aData;
+        }
+
+        protected override object ProcessProperties(object aSource, object aData)
+        {
+            SgMainModel.MainModel.ToolProjectModelManager.UpdateModel((DxModel)aData);
+            return aData;
+        }
+
+        protected override object ProcessOpen(object aSource, object aData) { return null; }
     }
  }

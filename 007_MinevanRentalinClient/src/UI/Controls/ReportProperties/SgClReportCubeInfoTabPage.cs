@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using Minevan.Core.UI;
-using Minevan.Core.Exceptions;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.UI.Controls;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms; 
-using Minevan.Core.Util;
 using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Windows.Forms;
 using Minevan.Core.UI;
-using Minevan.Core.Exceptions;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.UI.Controls;

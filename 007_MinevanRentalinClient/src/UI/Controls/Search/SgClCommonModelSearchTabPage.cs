@@ -114,13 +114,13 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             switch ((String)mTimeKindComboBox.SelectedItem)
             {
                 case "Creación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.CreationDate;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
                     break;
                 case "Modificación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.ModificationDate;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
                     break;
                 default:
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Null;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
                     break;
             }
             switch ((String)mTimeComboBox.SelectedItem)
@@ -132,7 +132,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
                     break;
                 case "Los ultimos 7 dias":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Last7days;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
                     break;
                 case "Este mes":
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;
@@ -141,7 +141,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth;
                     break;
                 default:
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Undefined;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
                     break;
             }
         }

@@ -1,4 +1,5 @@
 using System;
+using Minevan.Core.App;
 using System.Collections;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Client.App;

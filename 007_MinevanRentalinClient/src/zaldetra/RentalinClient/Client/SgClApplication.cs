@@ -24,8 +24,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using Minevan.Core.ReportComponents;
-using Minevan.Core.UI.TreeView;
-using Minevan.Core.UI.Controls;
 using Minevan.Rentalin.Client.UI.Controls;
 using System.ComponentModel;
 
@@ -196,6 +194,9 @@ namespace Minevan.Rentalin.Client.App
                 this.mBlockDownloadManager = new SgClBlockDownloadManager();
                 if (!Application.WorkingOffline)
                 {
+                    //  the edition is the server's
+                    this.mEdition = (SgEdition)Enum.Parse(typeof(SgEdition),
+                        this.mCommunicationManager.ExecuteAction(SgActionName.ApplicationGetEdition, null, false).DocumentElement.Name);
                     if (this.InitUpdateFile())
                     {
                         this.Exit();
@@ -395,7 +396,7 @@ namespace Minevan.Rentalin.Client.App
             {
                 XmlTextWriter writer =
                     new XmlTextWriter(
-                    Application.ConfigurationReader["DataPath"] + @"\DataxRentalin.xml",
+                    Application.ConfigurationReader["DataPath"] + @"\MinevanRentalin.xml",
                     System.Text.Encoding.UTF8);
                 writer.Formatting = System.Xml.Formatting.Indented;
 

@@ -7,7 +7,6 @@ using Minevan.Core.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Attributes;
 using Minevan.Rentalin.Common.Data;
 
 using Minevan.Rentalin.Client.UI.Controls.UserWizard;

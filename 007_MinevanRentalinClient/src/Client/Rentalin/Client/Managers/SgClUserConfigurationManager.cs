@@ -9,7 +9,6 @@ using	Minevan.Rentalin.Client.App;
 
 namespace Minevan.Rentalin.Client.Managers
 {
-public delegate void SgClReportBookAccessHistoryModifiedEventHandler( object aSender, SgClReportBookAccessHistoryModifiedEventArgs aEvent );
 
 /// <summary>
 /// Summary description for SgClUserConfigurationManager.

@@ -76,7 +76,14 @@ namespace Minevan.Rentalin.Client.Managers
 			ReportBookShowCubeDownload = 61,
 			ReportBookExport = 62,
 			ReportBookImport = 63,
-			ReportBookOfflineImport = 64
+			ReportBookOfflineImport = 64,
+
+			// Other spellings used by the callers
+			ProjectManagerNewProject = ToolNewProject,
+			ToolProjectFileAdopt = ToolProjectFileCheckout,
+			ToolProjectFileRelease = ToolProjectFileCheckin,
+			JobModelExecute = JobExecuteNow,
+			TaskModelExecute = TaskExecuteNow
 		}
 
 		static public int PERMISSION_GROUP_REPORTS				= 1;

@@ -6,7 +6,6 @@ using Minevan.Core.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.UI.Forms;
-using Minevan.Rentalin.Common.Data.Sql;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataMartProperties
 {

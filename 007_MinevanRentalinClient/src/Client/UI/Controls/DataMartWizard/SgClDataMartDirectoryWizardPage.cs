@@ -3,13 +3,11 @@ using System.Windows.Forms;
 using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Core.Actions;
-using Minevan.Core.XmlExchange;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Actions;
-using Minevan.Rentalin.Common.Data.Sql;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataMartWizard
 {

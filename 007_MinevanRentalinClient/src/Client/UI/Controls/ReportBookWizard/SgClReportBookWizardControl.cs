@@ -9,14 +9,10 @@ using Minevan.Core.App;
 using Crownwood;
 
 using Minevan.Rentalin.Common;
-using Minevan.Rentalin.Common.JITS;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.SQL;
-using Minevan.Rentalin.Common.Pools;
 using Minevan.Rentalin.Common.Tools;
 
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.UI.Controls.JITS;
 
 namespace Minevan.Rentalin.Client.UI.Controls {
   /// <summary>

@@ -8,7 +8,6 @@ using Minevan.Core.UI;
 
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
-using SG = Minevan.Rentalin.Client.UI.Controls.SgController;
 
 namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard
 {

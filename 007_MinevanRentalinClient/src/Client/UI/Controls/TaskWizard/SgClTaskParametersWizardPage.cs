@@ -4,7 +4,6 @@ using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Common.Data;
 
-using SG = Minevan.Rentalin.Client.UI.Controls.SgController;
 using Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels;
 
 namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 
 using Minevan.Core.UI;
 
-using SG = Minevan.Rentalin.Client.UI.Controls.SgController;
 using Minevan.Rentalin.Common.Data;
 
 namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard

@@ -6,7 +6,6 @@ using Minevan.Rentalin.Client.UI.Controls.Permissions;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Common.Reporting;
 using System.Data.OleDb;
 using Minevan.Rentalin.Client.UI.Forms;
 

@@ -1,7 +1,6 @@
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Rentalin.Common.Reporting;
 using System;
 using System.Collections;
 

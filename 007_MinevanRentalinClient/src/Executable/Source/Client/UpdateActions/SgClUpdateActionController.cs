@@ -31,6 +31,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
 			AddAction(new SgClUpdateReportBookAction(SgActionName.ReportBookUnlocked));
 			AddAction(new SgClUpdateReportBookAction(SgActionName.ReportBookToolChanged));
 			AddAction(new SgClUpdateReportBookAction(SgActionName.ReportBookToolProjectChanged));
+			AddAction(new SgClUpdateReportBookAction(SgActionName.ReportBookUpdateReportStyle));
 
 			// Tool
 			AddAction(new SgClUpdateToolAction(SgActionName.ToolAdded));
@@ -38,11 +39,14 @@ namespace Minevan.Rentalin.Client.UpdateActions
 
 			// ToolProject
 			AddAction(new SgClUpdateToolProjectAction(SgActionName.ToolProjectUpdated));
+			AddAction(new SgClUpdateToolProjectAction(SgActionName.ToolProjectNew));
 
 			// ToolProjectFile
 			AddAction(new SgClUpdateToolProjectFileAction(SgActionName.ToolProjectFileAdded));
 			AddAction(new SgClUpdateToolProjectFileAction(SgActionName.ToolProjectFileRemoved));
 			AddAction(new SgClUpdateToolProjectFileAction(SgActionName.ToolProjectFileUpdated));
+			AddAction(new SgClUpdateToolProjectFileAction(SgActionName.ToolProjectFileCheckin));
+			AddAction(new SgClUpdateToolProjectFileAction(SgActionName.ToolProjectFileCheckout));
 			AddAction(new SgClUpdateToolProjectFileModificationAction(SgActionName.ToolProjectFileModificationUpdated));
 
 			// Report
@@ -101,6 +105,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
 
 			// Application
 			AddAction(new SgClUpdateApplicationAction(SgActionName.ApplicationExit));
+			AddAction(new SgClUpdateApplicationAction(SgActionName.ApplicationGetUpdateFile));
 			AddAction(new SgClUpdateApplicationAction(SgActionName.ApplicationFirstTime));
 			AddAction(new SgClUpdateApplicationAction(SgActionName.ApplicationPauseActivity));
 			AddAction(new SgClUpdateApplicationAction(SgActionName.ApplicationResumeActivity));

@@ -11,7 +11,6 @@ using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.Managers;
-using Minevan.Core.Exceptions;
 
 namespace Minevan.Rentalin.Client.UpdateActions
 {
@@ -37,7 +36,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
 			System.Windows.Forms.MessageBox.Show("Se perdió la conexión a la base de datos,\npodrá seguir usando la consola pero con limitaciones", "Desconexión en el servidor", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			SgClApplication.Application.MainForm.UnSetUserModelDelegate();
 			SgClApplication.Application.ConnectionLost = true;
-			(SgClApplication.Application.MainModel.UserRolePermissionModelManager as SgClUserRolePermissionModelManager).RemoveAllPermissions();
+			(((SgMainModel)SgClApplication.Application.MainModel).UserRolePermissionModelManager as SgClUserRolePermissionModelManager).RemoveAllPermissions();
 			SgClApplication.Application.MainForm.ApplyUserRoleRights();
 
 			return null;
@@ -47,7 +46,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
 		{
 			System.Windows.Forms.MessageBox.Show("Se restableció la conexión a la base de datos,\nse quitan las limitaciones", "Reconexión en el servidor", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			SgClApplication.Application.ConnectionLost = false;
-			(SgClApplication.Application.MainModel.UserRolePermissionModelManager as SgClUserRolePermissionModelManager).RestoreAllPermissions();
+			(((SgMainModel)SgClApplication.Application.MainModel).UserRolePermissionModelManager as SgClUserRolePermissionModelManager).RestoreAllPermissions();
 			SgClApplication.Application.MainForm.ApplyUserRoleRights();
 			SgClApplication.Application.MainForm.SetUserModelDelegate();
 

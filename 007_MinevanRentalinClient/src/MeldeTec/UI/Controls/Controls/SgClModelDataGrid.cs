@@ -13,7 +13,6 @@ using Minevan.Rentalin.Client.UI.Forms;
 using System.Drawing;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Core.Actions;
-using Minevan.Rentalin.Client.UI.Utils;
 using Minevan.Rentalin.Client.Data;
 
 #endregion
@@ -74,7 +73,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 				lImage = GetModelImage(lModel);
 
-				AddRow(lModel, lImage, lModel.ID, lModel.Name, lCreationDateTime, lUserName);
+				AddRow(lModel, new object[] { lImage, lModel.ID, lModel.Name, lCreationDateTime, lUserName });
 			}
 
 			Apply();

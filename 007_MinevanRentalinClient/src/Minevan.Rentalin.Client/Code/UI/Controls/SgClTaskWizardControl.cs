@@ -2,13 +2,10 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 
-using Minevan.Core.Base;
 using Minevan.Core.Data;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Security;
-using Minevan.Rentalin.Common.Files;
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Client.UI.Controls.TaskWizard;
 

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Minevan.Core.Data;
-using Minevan.Core.Event;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;

@@ -5,12 +5,9 @@ using System.Collections;
 
 using Minevan.Core.Data; 
 using Minevan.Core.UI;
-using Minevan.Core.Exceptions;
-using Minevan.Core.Files;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common;
-using Minevan.Rentalin.Common.Security;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;

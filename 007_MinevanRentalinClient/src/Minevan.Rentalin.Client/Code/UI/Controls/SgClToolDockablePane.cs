@@ -1,10 +1,8 @@
 using System.Windows.Forms;
 
 using Minevan.Core.Data;
-using Minevan.Core.Exceptions; 
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Security;
 using Minevan.Rentalin.Common;
 
 namespace Minevan.Rentalin.Client.UI.Controls

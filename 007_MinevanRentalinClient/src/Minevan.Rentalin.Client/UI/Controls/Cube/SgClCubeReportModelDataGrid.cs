@@ -13,7 +13,7 @@ using Minevan.Rentalin.Client.UI.Controls.Cube.Search;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.UI.Controls.Report;
 using Minevan.Rentalin.Client.UI.Forms;
-using SgClModelUITools;
+using Minevan.Rentalin.Client.UI;
 
 namespace Minevan.Rentalin.Client.UI.Controls.Cube
 {
@@ -176,7 +176,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 				lCreationDate = SgDateTimeTools.ToDateTime(lCurrentCubeModel.CreationDate, lCurrentCubeModel.CreationTime);
 				lImage = GetModelImage(lCurrentCubeModel);
 				
-				AddRow(lCurrentCubeModel, lImage, lCurrentCubeModel.ID, lCurrentCubeModel.Name, lCreationDate, lCreatedBy);
+				AddRow(lCurrentCubeModel, new object[] { lImage, lCurrentCubeModel.ID, lCurrentCubeModel.Name, lCreationDate, lCreatedBy });
 			}
 		}
 
@@ -199,7 +199,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 			lCreationDate = SgDateTimeTools.ToDateTime(aReportModel.CreationDate, aReportModel.CreationTime);
 			lImage = GetModelImage(aReportModel);
 
-			AddChildTableRow(aReportModel, lImage, aReportModel.ID, aReportModel.Name, lReportBook.Name, lCreationDate, lCreatedBy, aCubeId);
+			AddChildTableRow(aReportModel, new object[] { lImage, aReportModel.ID, aReportModel.Name, lReportBook.Name, lCreationDate, lCreatedBy, aCubeId });
 		}
 
 		/// <summary>

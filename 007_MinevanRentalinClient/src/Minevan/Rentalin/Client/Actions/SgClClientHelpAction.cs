@@ -5,8 +5,6 @@ using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 
-using Minevan.Lucene.Net.ComponentModel;
-using Minevan.Lucene.Net.Data;
 
 namespace Minevan.Rentalin.Client.Actions
 {

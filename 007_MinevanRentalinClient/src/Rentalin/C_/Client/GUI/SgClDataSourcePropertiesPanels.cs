@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Crownwood.Magic.Controls;
-using Minevan.Core.Events;
 using Minevan.Core.UI;
-using Minevan.Core.Net;
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanels;

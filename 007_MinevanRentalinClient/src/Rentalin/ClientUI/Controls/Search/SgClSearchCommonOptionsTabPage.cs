@@ -4,10 +4,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Minevan.Core.Data;
 using Minevan.Core.App;
-using Minevan.Core.Logging;
 using Minevan.Core.UI;
-using Minevan.Core.UI.Data;
-using Minevan.Core.Threading;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
@@ -141,26 +138,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeValue"))
             {
-                DxSearchParameters.DxSearchItemUpdateTimeOptions value =Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
+                DxSearchParameters.DxSearchItemUpdateTimeOptions value =Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
                 value = (DxSearchParameters.DxSearchItemUpdateTimeOptions)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateTimeOptions), SgClApplication.Application.SettingsManager["SearchTimeValue"]);
                 switch (value)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Today:
                         mTimeComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday:
                         mTimeComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays:
                         mTimeComboBox.SelectedIndex = 3;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth:
                         mTimeComboBox.SelectedIndex = 4;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth:
                         mTimeComboBox.SelectedIndex = 5;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime:
                         mTimeComboBox.SelectedIndex = 0;
                         break;
                 }
@@ -168,17 +165,17 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeType"))
             {
-                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType;
+                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None;
                 type = (DxSearchParameters.DxSearchItemUpdateType)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateType), SgClApplication.Application.SettingsManager["SearchTimeType"]);
                 switch (type)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.CreationType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Created:
                         mTimeKindComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.ModificationType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Updated:
                         mTimeKindComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None:
                         mTimeKindComboBox.SelectedIndex = 0;
                         break;
 
@@ -202,34 +199,34 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             switch (mTimeKindComboBox.SelectedItem as string)
             {
                 case "Creación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.CreationType;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
                     break;
                 case "Modificación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.ModificationType;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
                     break;
                 default:
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.NoType;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
                     break;
             }
             switch (mTimeComboBox.SelectedItem as string)
             {
                 case "Hoy":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Today;
                     break;
                 case "Ayer":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
                     break;
                 case "Los ultimos 7 dias":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
                     break;
                 case "Este mes":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;
                     break;
                 case "El mes pasado":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth;
                     break;
                 default:
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
                     break;
             }
 
@@ -307,26 +304,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             }
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeValue"))
             {
-                DxSearchParameters.DxSearchItemUpdateTimeOptions value = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
+                DxSearchParameters.DxSearchItemUpdateTimeOptions value = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
                 value = (DxSearchParameters.DxSearchItemUpdateTimeOptions)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateTimeOptions), SgClApplication.Application.SettingsManager["SearchTimeValue"]);
                 switch (value)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Today:
                         mTimeComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday:
                         mTimeComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays:
                         mTimeComboBox.SelectedIndex = 3;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth:
                         mTimeComboBox.SelectedIndex = 4;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth:
                         mTimeComboBox.SelectedIndex = 5;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime:
                         mTimeComboBox.SelectedIndex = 0;
                         break;
                 }
@@ -334,17 +331,17 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeType"))
             {
-                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType;
+                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None;
                 type = (DxSearchParameters.DxSearchItemUpdateType)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateType), SgClApplication.Application.SettingsManager["SearchTimeType"]);
                 switch (type)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.CreationType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Created:
                         mTimeKindComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.ModificationType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Updated:
                         mTimeKindComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None:
                         mTimeKindComboBox.SelectedIndex = 0;
                         break;
 

@@ -10,8 +10,6 @@ using Minevan.Core.Data;
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Constants;
-using Minevan.Rentalin.Common.ExtensionMethods;
 using UI=Minevan.Core.UI;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.App;

@@ -115,12 +115,12 @@ namespace Minevan.Rentalin.Client.Data
             String xFilterFieldValue3Lt = null;
             switch (xSearchParameters.UpdateType)
             {
-                case DxSearchParameters.DxSearchItemUpdateType.Creation:
+                case DxSearchParameters.DxSearchItemUpdateType.Created:
                     xFilterFieldName2 = "creationdate";
                     xFilterFieldValue2Gte   = SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()).ToString();
                     xFilterFieldValue2Lt = SgDateTimeTools.ToIntDate(System.DateTime.Now).ToString();
                     break;
-                case DxSearchParameters.DxSearchItemUpdateType.LastModification:
+                case DxSearchParameters.DxSearchItemUpdateType.Updated:
                     xFilterFieldName3 = "modificationdate";
                     xFilterFieldValue3Gte = SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()).ToString();
                     xFilterFieldValue3Lt = SgDateTimeTools.ToIntDate(System.DateTime.Now).ToString();
@@ -184,12 +184,12 @@ namespace Minevan.Rentalin.Client.Data
                     {
                         switch(xSearchParameters.UpdateType)
                         {
-                            case DxSearchParameters.DxSearchItemUpdateType.Creation:
+                            case DxSearchParameters.DxSearchItemUpdateType.Created:
                                 if (((SgModel)xModel).CreationDate 
                                     < SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()))
                                     xMatch = false;
                                 break;
-                            case DxSearchParameters.DxSearchItemUpdateType.LastModification:
+                            case DxSearchParameters.DxSearchItemUpdateType.Updated:
                                 if (((SgModel)xModel).LastChangeDate
                                     < SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()))
                                     xMatch = false;

@@ -4,7 +4,6 @@ using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Data;
-using Minevan.Rentalin.Client.Runtime.Remoting;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.UI.Controls.TaskWizard;
 using Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels;

@@ -18,6 +18,9 @@ namespace Minevan.Rentalin.Client.Data
 		{
 		}
 
+		/// <summary>Execution IDs are given by the server only.</summary>
+		public int NewExecutionID(int aJobID) { throw new NotSupportedException(); }
+
 		#region Serialization
 
 		public override String ModelManagerSerializableName

@@ -5,7 +5,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.Permissions
 	using Minevan.Rentalin.Client.App;
 	using Minevan.Rentalin.Client.Managers;
 	using Minevan.Rentalin.Common.Data;
-	using Minevan.Rentalin.Common.Util;
 
 
 	/// <summary>

@@ -11,7 +11,6 @@ using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Core.Actions;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.App;
@@ -205,6 +204,25 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
         protected int mResultsDisplayedCount;
 
 
+
+        #endregion
+        #region "Constructor"
+
+        /// <summary>
+        /// Creates the panel: an HTML view of the results whose links run the models' actions.
+        /// </summary>
+        public SgClSearchResultsPanel(DxForm aContainerForm) : base(aContainerForm)
+        {
+            mResultsStringsArrayList = new ArrayList();
+            mResultsArrayList = new ArrayList();
+            mPageResults = -1;
+            mHtmlEditor = new HtmlEditor();
+            mHtmlEditor.Dock = DockStyle.Fill;
+            AddControl(mHtmlEditor);
+            ((HTMLDocumentEvents2_Event)mHtmlEditor.Document).onclick += new HTMLDocumentEvents2_onclickEventHandler(ProcessHtmlClickEvent);
+            ClearResults();
+            LoadModelUpdateEvents();
+        }
 
         #endregion
         #region "LoadModelUpdateEvents"

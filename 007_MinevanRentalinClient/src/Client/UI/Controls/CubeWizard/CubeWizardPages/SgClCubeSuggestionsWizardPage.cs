@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using Minevan.Core.UI;
-using Minevan.Core.Utilities;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Utilities;
 using Minevan.Rentalin.Client.App;
 
 using Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels;

@@ -4,7 +4,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 	using System.Collections;
 	using System.Windows.Forms;
 	using Minevan.Core.UI;
-	using Minevan.Core.Common;
 	using Minevan.Rentalin.Common.Data;
 	using Minevan.Rentalin.Client.App;
 
@@ -67,7 +66,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 
 		private void PopulateCubeComboBox()
 		{
-			IList cubeModelList = SgClApplication.Application.MainModel.CubeModelManager.GetModelsByDataMartID(this.mJobModel.DataMartID);
+			IList cubeModelList = ((SgMainModel)SgClApplication.Application.MainModel).CubeModelManager.GetModelsByDataMartID(this.mJobModel.DataMartID);
 			if(cubeModelList.Count > 0)
 			{
 				foreach(SgCubeModel iCubeModel in cubeModelList)
@@ -83,7 +82,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 		{
 			if(aTaskModel is SgCubeTaskModel)
 			{
-				this.mCubeComboBox.SelectedItem = SgClApplication.Application.MainModel.CubeModelManager.GetModelByID(((SgCubeTaskModel)aTaskModel).CubeID);
+				this.mCubeComboBox.SelectedItem = ((SgMainModel)SgClApplication.Application.MainModel).CubeModelManager.GetModelByID(((SgCubeTaskModel)aTaskModel).CubeID);
 			}        
 		}
 		

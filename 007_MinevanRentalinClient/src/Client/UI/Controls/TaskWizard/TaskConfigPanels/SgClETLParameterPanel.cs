@@ -5,7 +5,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 	using System.Collections;
 	using System.Windows.Forms;
 	using Minevan.Core.UI;
-	using Minevan.Core.Common;
 	using Minevan.Rentalin.Common.Data;
 	using Minevan.Rentalin.Client.App;
 
@@ -104,8 +103,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 
 		private void PopulateDBSourceComboBox()
 		{
-			SgDataMartModel vDataMartModel = (SgDataMartModel)SgClApplication.Application.MainModel.DataMartModelManager.GetModelByID(this.mJobModel.DataMartID);
-			IList repositoryModelList = SgClApplication.Application.MainModel.RepositoryModelManager.GetModelsByDataMartID(vDataMartModel.ID);
+			SgDataMartModel vDataMartModel = (SgDataMartModel)((SgMainModel)SgClApplication.Application.MainModel).DataMartModelManager.GetModelByID(this.mJobModel.DataMartID);
+			IList repositoryModelList = ((SgMainModel)SgClApplication.Application.MainModel).RepositoryModelManager.GetModelsByDataMartID(vDataMartModel.ID);
 			if(repositoryModelList.Count == 0)
 			{
 				return;
@@ -257,7 +256,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 		{
 			if(aTaskModel is SgETLTaskModel)
 			{
-				this.mDBSourceComboBox.SelectedItem = SgClApplication.Application.MainModel.RepositoryModelManager.GetModelByID(((SgETLTaskModel)aTaskModel).SourceRepositoryID);
+				this.mDBSourceComboBox.SelectedItem = ((SgMainModel)SgClApplication.Application.MainModel).RepositoryModelManager.GetModelByID(((SgETLTaskModel)aTaskModel).SourceRepositoryID);
 			}        
 		}
 

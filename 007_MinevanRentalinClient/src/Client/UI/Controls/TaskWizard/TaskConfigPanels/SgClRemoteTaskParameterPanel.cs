@@ -3,7 +3,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 	using System;
 	using System.Windows.Forms;
 	using Minevan.Core.UI;
-	using Minevan.Core.Common;
 	using Minevan.Rentalin.Common.Data;
 	using Minevan.Rentalin.Client.App;
 

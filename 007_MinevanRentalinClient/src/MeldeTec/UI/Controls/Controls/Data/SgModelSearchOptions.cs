@@ -8,16 +8,10 @@ using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.UI.Forms;
-using Minevan.Rentalin.Client.PL;
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.PL.QueryManager;
-using Minevan.Rentalin.Client.Tools;
-using Minevan.Core.Security;
-using Minevan.Rentalin.Client.Security;
 
 namespace Minevan.Rentalin.Client.UI.Controls.Base.Search
 {
@@ -330,13 +324,13 @@ public class SgModelSearchTabPage :   DxAbstractModelSearchTabPage
         switch ((string)mTimeKindComboBox.SelectedItem)
         {
             case "Creación":
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Creation;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
                 break;
             case "Modificación":
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.LastUpdate;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
                 break;
             default:
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Ignore;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
                 break;
         }
 
@@ -350,7 +344,7 @@ public class SgModelSearchTabPage :   DxAbstractModelSearchTabPage
                 aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
                 break;
             case "Los ultimos 7 dias":
-                aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Last7Days;
+                aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
                 break;
             case "Este mes":
                 aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;

@@ -226,7 +226,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 			
 			switch (aParameters.UpdateType) 
 			{
-				case DxSearchParameters.DxSearchItemUpdateType.CreatedAfter:
+				case DxSearchParameters.DxSearchItemUpdateType.Created:
 						if(lCubeModel.CreationDate >= SgDateTimeTools.ToIntDate(aParameters.GetModificationMinDate()))
 					{
 						lControlDate = true;
@@ -235,7 +235,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 						lControlDate = false;
 					}
 					break;
-				case DxSearchParameters.DxSearchItemUpdateType.ModifiedAfter:
+				case DxSearchParameters.DxSearchItemUpdateType.Updated:
 						if(lCubeModel.LastChangeDate >= SgDateTimeTools.ToIntDate(aParameters.GetModificationMinDate()))
 					{
 						lControlDate = true;
@@ -244,7 +244,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 						lControlDate = false;
 					}
 					break;
-				case DxSearchParameters.DxSearchItemUpdateType.Ignore:
+				case DxSearchParameters.DxSearchItemUpdateType.None:
 					lControlDate = true;
 					break;
 			}

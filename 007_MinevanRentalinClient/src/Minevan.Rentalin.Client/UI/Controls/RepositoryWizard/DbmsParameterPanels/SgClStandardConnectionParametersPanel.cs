@@ -5,12 +5,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
 	using System.Reflection;
 
 
-	using Minevan.Core.Util;
-	using Minevan.Core.Logic;
 	using Minevan.Core.UI;
-	using Minevan.Core.FileHandling;
 	using Minevan.Rentalin.Common.Data;
-	using Minevan.Rentalin.Common.Security;
 	using Minevan.Rentalin.Client.UI;
 
 

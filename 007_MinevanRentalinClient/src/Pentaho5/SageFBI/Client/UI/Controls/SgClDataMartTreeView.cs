@@ -10,7 +10,6 @@ using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Client.Managers;
-using Minevan.Rentalin.Client.UI.Actions;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
 
 namespace Minevan.Rentalin.Client.UI.Controls

@@ -189,7 +189,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     if (mIdFolder > 0 && !mShowDirectory)
                     {
 					    //Verificar que el nombre no se repita en la carpeta
-					    ArrayList lDataSrcModelList = SgMainModel.MainModel.DataSourceModelManager.GetModelsByFolderID(mIdFolder);
+					    IList lDataSrcModelList = SgMainModel.MainModel.DataSourceModelManager.GetModelsByFolderID(mIdFolder);
 					    foreach(SgDataSourceModel lDataSrc in lDataSrcModelList)
 					    {
 						    if (mNamePage.NameTextBox.Text.Trim().Equals(lDataSrc.Name))
@@ -203,7 +203,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     }
                     else if (mShowDirectory && mDirectoryPage.SelectedFolder != null)
                     {
-                        ArrayList lDataSrcModelList = SgMainModel.MainModel.DataSourceModelManager.GetModelsByFolderID(mDirectoryPage.SelectedFolder.ID);
+                        IList lDataSrcModelList = SgMainModel.MainModel.DataSourceModelManager.GetModelsByFolderID(mDirectoryPage.SelectedFolder.ID);
 
                         foreach (SgDataSourceModel lDataSrc in lDataSrcModelList)
                         {

@@ -25,7 +25,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard
             : base(aControl)
         {
             mDirectoryTreeView.RootNode.Tag =
-                (SgReportBookModelManager)SgClApplication.Application.MainModel.ReportBookModelManager;
+                ((SgMainModel)SgClApplication.Application.MainModel).ReportBookModelManager;
         }
 
         #endregion

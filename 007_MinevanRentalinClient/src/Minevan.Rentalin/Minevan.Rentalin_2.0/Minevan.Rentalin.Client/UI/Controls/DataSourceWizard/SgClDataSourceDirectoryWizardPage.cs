@@ -11,7 +11,6 @@ using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
 
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.Drag;
 
 #endregion
 

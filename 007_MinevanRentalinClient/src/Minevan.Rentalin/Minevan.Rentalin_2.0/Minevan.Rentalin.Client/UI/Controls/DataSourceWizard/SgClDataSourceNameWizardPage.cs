@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using Minevan.Core.UI;
 using Minevan.Core.Data;
 using Minevan.Core.Actions;
-using Minevan.Core.Drag;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;

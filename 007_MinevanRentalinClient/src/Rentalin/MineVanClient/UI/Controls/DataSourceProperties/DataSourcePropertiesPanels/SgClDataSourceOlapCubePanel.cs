@@ -5,7 +5,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Security;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanels;
 

@@ -8,13 +8,11 @@ using ADODB;
 
 using Minevan.Core;
 using Minevan.Core.App;
-using Minevan.Core.UX;
 using Minevan.Core.Db;
 using Minevan.Core.UI;
 
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.App;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanels
 {

@@ -3,12 +3,8 @@ using System.Windows.Forms;
 using System.Data;
 using MsOlap=ADODB;
 using Minevan.Core.UI;
-using Minevan.Core.Language;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.Exceptions;
-using Minevan.Core.Common.Tools;
 using Minevan.Rentalin.Common.Tools;
-using Minevan.Rentalin.Common.ConfigServer;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanels
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using System.Collections;
-using Minevan.Core.Language;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
-using Minevan.Rentalin.Common.ConfigServer;
 using Minevan.Rentalin.Common.Tools;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanels

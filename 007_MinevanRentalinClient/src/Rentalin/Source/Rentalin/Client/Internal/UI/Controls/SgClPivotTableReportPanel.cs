@@ -263,7 +263,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 		private void ExtractZipCubeFile(string aZipFilePath, string aDirectory, string aFilename, string aPassword)
 		{
 			string filePath = aZipFilePath;
-			ZipConstants.DefaultCodePage = 850;
+			ZipStrings.CodePage = 850;
 			ZipInputStream zipStream = new ZipInputStream(File.OpenRead(filePath));
 			zipStream.Password = aPassword;
 			ZipEntry zipEntry;

@@ -6,7 +6,6 @@ using System.Data;
 using Minevan.Core;
 using Minevan.Core.UI;
 
-using Minevan.Core.Exceptions;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;

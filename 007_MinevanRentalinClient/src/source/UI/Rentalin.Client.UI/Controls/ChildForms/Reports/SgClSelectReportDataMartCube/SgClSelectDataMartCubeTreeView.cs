@@ -4,7 +4,6 @@ using System.Collections;
 
 using Minevan.Core.Data;
 using Minevan.Core.UI;
-using Minevan.Core.Reporting;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.Data;
