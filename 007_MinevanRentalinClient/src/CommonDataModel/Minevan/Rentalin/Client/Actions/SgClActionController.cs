@@ -52,14 +52,14 @@ namespace Minevan.Rentalin.Client.Actions
 			AddAction(new SgClTreeReportDefaultAction());
 		
 			// Repository Actions
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNew));
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNewCopy));
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryModify));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNew));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryDelete));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryProperties));
 
 			// Datasource Actions
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceModify));
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceToggleBlock));
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceNew));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceNew));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceDelete));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceProperties));
 
 
 			// Data Mart Actions

@@ -628,7 +628,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
 		/// <summary>Loads the connection info of a standard repository model</summary>
 		public void LoadInfo(SgRepositoryModel aModel)
 		{
-			if(aModel.Type != SgDataSourceDbType.STANDARD)
+			if(aModel.Type != SgDataSourceDbDbms.MySql && aModel.Type != SgDataSourceDbDbms.SqlServer)
 				return;
 
 			mServerTextBox.Text = aModel.Server;
