@@ -200,7 +200,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
             mServerPortTextBox.Text = aModel.Port;
 
             mUserTextBox.Text = aModel.UserName;
-            mUserPasswordTextBox.Text = SgCryptographyTools.DecryptText(aModel.UserPassword);
+            mUserPasswordTextBox.Text = aModel.UserPassword;
 
             mDataBaseTextBox.Text = aModel.DbName;
             mTimeoutNumericUpDown.Value = aModel.Timeout;
