@@ -66,7 +66,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgDataSourceDbType.OLAP, Parse<SgDataSourceDbType>(lRow["dbtype"]));
 			Assert.Equal(lCube, lRow["dbipaddress"]);
 			Assert.Equal("Ventas", lRow["dbcatalog"]);
-			Assert.Equal(Path.GetFileNameWithoutExtension(lCube), lRow["dbname"]);
+			Assert.Equal(Path.GetFileNameWithoutExtension(lCube.Replace('\\', '/')), lRow["dbname"]);
 		}
 
 		[Fact]
@@ -79,7 +79,7 @@ namespace Minevan.Tests.Client
 			DataRow lRow = Row("datasource", "Offline" + mSuffix, lLog);
 			Assert.Equal(SgDataSourceDbType.OlapCube, Parse<SgDataSourceDbType>(lRow["dbtype"]));
 			Assert.Contains("Compras", (string)lRow["csdatamember"] + (string)lRow["dbcatalog"]);
-			Assert.Contains(Path.GetFileName(lCube), (string)lRow["csconnectionstring"]);
+			Assert.Contains(Path.GetFileName(lCube.Replace('\\', '/')), (string)lRow["csconnectionstring"]);
 		}
 
 		[Fact]
@@ -230,10 +230,13 @@ namespace Minevan.Tests.Client
 			return (T)Enum.Parse(typeof(T), (string)aValue);
 		}
 
-		/// <summary>A local cube file with one cube, built through the ADODB stand-in as the server builds cubes.</summary>
+		/// <summary>
+		/// A local cube file with one cube, built through the ADODB stand-in as the server builds cubes; its path is
+		/// written as the client's users write it, with '\' (the fields refuse '/'; MONO_IOMAP maps it).
+		/// </summary>
 		private string BuildLocalCube(string aCubeName)
 		{
-			string lFile = Path.Combine(Path.GetTempPath(), "minevan-cube" + mSuffix.Trim() + "-" + aCubeName + ".cub");
+			string lFile = Path.Combine(Path.GetTempPath(), "minevan-cube" + mSuffix.Trim() + "-" + aCubeName + ".cub").Replace('/', '\\');
 			ADODB.Connection lConnection = new ADODB.Connection();
 			lConnection.Open("Provider=MSOLAP;LOCATION=" + lFile + ";CREATECUBE=CREATE CUBE [" + aCubeName + "] (DIMENSION [Tiempo], LEVEL [Todo] TYPE ALL, LEVEL [Anio], MEASURE [Monto] FUNCTION SUM)", "", "", -1);
 			lConnection.Close();
@@ -473,6 +476,11 @@ namespace Minevan.Tests.Client
 						try
 						{
 							lHandler(lShown);
+							if (lShown.Visible)
+							{
+								mLog.Add("error|" + lShown.GetType().Name + " was left open");
+								lShown.Close();
+							}
 						}
 						catch (Exception lException)
 						{
