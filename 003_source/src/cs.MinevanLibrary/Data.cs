@@ -75,7 +75,26 @@ namespace Minevan.Core.Data
 		{
 			None = 0,
 			Created = 1,
-			Updated = 2
+			Updated = 2,
+
+			// Other spellings used by the callers
+			NoType = None,
+			Ignore = None,
+			Null = None,
+			Creation = Created,
+			CreationType = Created,
+			CreationDate = Created,
+			eCreationDate = Created,
+			CreatedAfter = Created,
+			NEW_ITEMS = Created,
+			LastModification = Updated,
+			ModificationType = Updated,
+			ModificationDate = Updated,
+			eModificationDate = Updated,
+			ModifiedAfter = Updated,
+			MODIFIED_ITEMS = Updated,
+			LastChangeDate = Updated,
+			LastUpdate = Updated
 		}
 
 		public enum DxSearchItemUpdateTimeOptions
@@ -85,7 +104,18 @@ namespace Minevan.Core.Data
 			Yesterday = 2,
 			LastSevenDays = 3,
 			ThisMonth = 4,
-			LastMonth = 5
+			LastMonth = 5,
+
+			// Other spellings used by the callers
+			NoTimeValue = AnyTime,
+			Undefined = AnyTime,
+			TodayValue = Today,
+			YesterdayValue = Yesterday,
+			LastSevenDaysValue = LastSevenDays,
+			Last7Days = LastSevenDays,
+			Last7days = LastSevenDays,
+			ThisMonthValue = ThisMonth,
+			PassedMonthValue = LastMonth
 		}
 		public DateTime GetModificationMinDate()
 		{

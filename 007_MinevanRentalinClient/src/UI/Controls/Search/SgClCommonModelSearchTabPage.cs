@@ -114,13 +114,13 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             switch ((String)mTimeKindComboBox.SelectedItem)
             {
                 case "Creación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.CreationDate;
                     break;
                 case "Modificación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.ModificationDate;
                     break;
                 default:
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Null;
                     break;
             }
             switch ((String)mTimeComboBox.SelectedItem)
@@ -132,7 +132,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
                     break;
                 case "Los ultimos 7 dias":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Last7days;
                     break;
                 case "Este mes":
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;
@@ -141,7 +141,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                     aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth;
                     break;
                 default:
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Undefined;
                     break;
             }
         }

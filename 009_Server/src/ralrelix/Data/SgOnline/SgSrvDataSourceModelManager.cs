@@ -110,10 +110,10 @@ namespace Minevan.Rentalin.Server.Data
       DxApplication.Application.Log.Write(this, "Update type:{0}", DxLogLevel.DEBUG , aSearchParameters.UpdateType);
       switch(aSearchParameters.UpdateType)
       {
-        case DxSearchParameters.DxSearchItemUpdateType.Created:
+        case DxSearchParameters.DxSearchItemUpdateType.NEW_ITEMS:
           lTermsStatement +=" AND creationdate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
-        case DxSearchParameters.DxSearchItemUpdateType.Updated:
+        case DxSearchParameters.DxSearchItemUpdateType.MODIFIED_ITEMS:
           lTermsStatement +=" AND lastchangedate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
       }

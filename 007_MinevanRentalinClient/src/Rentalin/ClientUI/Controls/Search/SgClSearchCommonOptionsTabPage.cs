@@ -138,26 +138,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeValue"))
             {
-                DxSearchParameters.DxSearchItemUpdateTimeOptions value =Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
+                DxSearchParameters.DxSearchItemUpdateTimeOptions value =Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
                 value = (DxSearchParameters.DxSearchItemUpdateTimeOptions)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateTimeOptions), SgClApplication.Application.SettingsManager["SearchTimeValue"]);
                 switch (value)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Today:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue:
                         mTimeComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue:
                         mTimeComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue:
                         mTimeComboBox.SelectedIndex = 3;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue:
                         mTimeComboBox.SelectedIndex = 4;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue:
                         mTimeComboBox.SelectedIndex = 5;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue:
                         mTimeComboBox.SelectedIndex = 0;
                         break;
                 }
@@ -165,17 +165,17 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeType"))
             {
-                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None;
+                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType;
                 type = (DxSearchParameters.DxSearchItemUpdateType)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateType), SgClApplication.Application.SettingsManager["SearchTimeType"]);
                 switch (type)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Created:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.CreationType:
                         mTimeKindComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Updated:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.ModificationType:
                         mTimeKindComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType:
                         mTimeKindComboBox.SelectedIndex = 0;
                         break;
 
@@ -199,34 +199,34 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             switch (mTimeKindComboBox.SelectedItem as string)
             {
                 case "Creación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.CreationType;
                     break;
                 case "Modificación":
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.ModificationType;
                     break;
                 default:
-                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
+                    aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.NoType;
                     break;
             }
             switch (mTimeComboBox.SelectedItem as string)
             {
                 case "Hoy":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Today;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue;
                     break;
                 case "Ayer":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue;
                     break;
                 case "Los ultimos 7 dias":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue;
                     break;
                 case "Este mes":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue;
                     break;
                 case "El mes pasado":
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue;
                     break;
                 default:
-                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
+                    aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
                     break;
             }
 
@@ -304,26 +304,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             }
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeValue"))
             {
-                DxSearchParameters.DxSearchItemUpdateTimeOptions value = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime;
+                DxSearchParameters.DxSearchItemUpdateTimeOptions value = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue;
                 value = (DxSearchParameters.DxSearchItemUpdateTimeOptions)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateTimeOptions), SgClApplication.Application.SettingsManager["SearchTimeValue"]);
                 switch (value)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Today:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.TodayValue:
                         mTimeComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.YesterdayValue:
                         mTimeComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDaysValue:
                         mTimeComboBox.SelectedIndex = 3;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonthValue:
                         mTimeComboBox.SelectedIndex = 4;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.LastMonth:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.PassedMonthValue:
                         mTimeComboBox.SelectedIndex = 5;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.AnyTime:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateTimeOptions.NoTimeValue:
                         mTimeComboBox.SelectedIndex = 0;
                         break;
                 }
@@ -331,17 +331,17 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             if (SgClApplication.Application.SettingsManager.ContainsKey("SearchTimeType"))
             {
-                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None;
+                DxSearchParameters.DxSearchItemUpdateType type = Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType;
                 type = (DxSearchParameters.DxSearchItemUpdateType)System.Enum.Parse(typeof(DxSearchParameters.DxSearchItemUpdateType), SgClApplication.Application.SettingsManager["SearchTimeType"]);
                 switch (type)
                 {
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Created:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.CreationType:
                         mTimeKindComboBox.SelectedIndex = 1;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.Updated:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.ModificationType:
                         mTimeKindComboBox.SelectedIndex = 2;
                         break;
-                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.None:
+                    case Minevan.Core.Data.DxSearchParameters.DxSearchItemUpdateType.NoType:
                         mTimeKindComboBox.SelectedIndex = 0;
                         break;
 

@@ -115,12 +115,12 @@ namespace Minevan.Rentalin.Client.Data
             String xFilterFieldValue3Lt = null;
             switch (xSearchParameters.UpdateType)
             {
-                case DxSearchParameters.DxSearchItemUpdateType.Created:
+                case DxSearchParameters.DxSearchItemUpdateType.Creation:
                     xFilterFieldName2 = "creationdate";
                     xFilterFieldValue2Gte   = SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()).ToString();
                     xFilterFieldValue2Lt = SgDateTimeTools.ToIntDate(System.DateTime.Now).ToString();
                     break;
-                case DxSearchParameters.DxSearchItemUpdateType.Updated:
+                case DxSearchParameters.DxSearchItemUpdateType.LastModification:
                     xFilterFieldName3 = "modificationdate";
                     xFilterFieldValue3Gte = SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()).ToString();
                     xFilterFieldValue3Lt = SgDateTimeTools.ToIntDate(System.DateTime.Now).ToString();
@@ -184,12 +184,12 @@ namespace Minevan.Rentalin.Client.Data
                     {
                         switch(xSearchParameters.UpdateType)
                         {
-                            case DxSearchParameters.DxSearchItemUpdateType.Created:
+                            case DxSearchParameters.DxSearchItemUpdateType.Creation:
                                 if (((SgModel)xModel).CreationDate 
                                     < SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()))
                                     xMatch = false;
                                 break;
-                            case DxSearchParameters.DxSearchItemUpdateType.Updated:
+                            case DxSearchParameters.DxSearchItemUpdateType.LastModification:
                                 if (((SgModel)xModel).LastChangeDate
                                     < SgDateTimeTools.ToIntDate(((DxSearchParameters)aSearchParameters).GetModificationMinDate()))
                                     xMatch = false;

@@ -243,10 +243,10 @@ namespace Minevan.Rentalin.Server.Data
 
       switch (aSearchParameters.UpdateType) 
       {
-        case DxSearchParameters.DxSearchItemUpdateType.Created:
+        case DxSearchParameters.DxSearchItemUpdateType.eCreationDate:
           lSQLQuery += " AND creationdate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
-        case DxSearchParameters.DxSearchItemUpdateType.Updated:
+        case DxSearchParameters.DxSearchItemUpdateType.eModificationDate:
           lSQLQuery += " AND lastchangedate >= " + SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
           break;
       }

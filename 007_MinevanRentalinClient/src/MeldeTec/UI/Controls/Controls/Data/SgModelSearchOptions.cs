@@ -324,13 +324,13 @@ public class SgModelSearchTabPage :   DxAbstractModelSearchTabPage
         switch ((string)mTimeKindComboBox.SelectedItem)
         {
             case "Creación":
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Created;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Creation;
                 break;
             case "Modificación":
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Updated;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.LastUpdate;
                 break;
             default:
-                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.None;
+                aSearchParameters.UpdateType = DxSearchParameters.DxSearchItemUpdateType.Ignore;
                 break;
         }
 
@@ -344,7 +344,7 @@ public class SgModelSearchTabPage :   DxAbstractModelSearchTabPage
                 aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Yesterday;
                 break;
             case "Los ultimos 7 dias":
-                aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.LastSevenDays;
+                aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.Last7Days;
                 break;
             case "Este mes":
                 aSearchParameters.UpdateTimeOptions = DxSearchParameters.DxSearchItemUpdateTimeOptions.ThisMonth;

@@ -226,7 +226,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 			
 			switch (aParameters.UpdateType) 
 			{
-				case DxSearchParameters.DxSearchItemUpdateType.Created:
+				case DxSearchParameters.DxSearchItemUpdateType.CreatedAfter:
 						if(lCubeModel.CreationDate >= SgDateTimeTools.ToIntDate(aParameters.GetModificationMinDate()))
 					{
 						lControlDate = true;
@@ -235,7 +235,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 						lControlDate = false;
 					}
 					break;
-				case DxSearchParameters.DxSearchItemUpdateType.Updated:
+				case DxSearchParameters.DxSearchItemUpdateType.ModifiedAfter:
 						if(lCubeModel.LastChangeDate >= SgDateTimeTools.ToIntDate(aParameters.GetModificationMinDate()))
 					{
 						lControlDate = true;
@@ -244,7 +244,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 						lControlDate = false;
 					}
 					break;
-				case DxSearchParameters.DxSearchItemUpdateType.None:
+				case DxSearchParameters.DxSearchItemUpdateType.Ignore:
 					lControlDate = true;
 					break;
 			}

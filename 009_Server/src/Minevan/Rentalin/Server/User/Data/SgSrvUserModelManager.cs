@@ -164,11 +164,11 @@ namespace Minevan.Rentalin.Server.Data
             SgSrvApplication.Application.Log.Write(this, "Update type:{0}", DxLogLevel.DEBUG, aSearchParameters.UpdateType);
             switch (aSearchParameters.UpdateType)
             {
-                case DxSearchParameters.DxSearchItemUpdateType.Created:
+                case DxSearchParameters.DxSearchItemUpdateType.CreationDate:
                     sqlSearchClause += " AND creationdate >= " +
                                             SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
                     break;
-                case DxSearchParameters.DxSearchItemUpdateType.Updated:
+                case DxSearchParameters.DxSearchItemUpdateType.LastChangeDate:
                     sqlSearchClause += " AND lastchangedate >= " +
                                             SgDateTimeTools.ToIntDate(aSearchParameters.GetModificationMinDate());
                     break;
