@@ -19,6 +19,20 @@ namespace Crownwood.Magic.Collections
 
 		public MenuCommand this[int aIndex] { get { return (MenuCommand)List[aIndex]; } }
 
+		/// <summary>The command with the given text (null when none has it).</summary>
+		public MenuCommand this[string aText]
+		{
+			get
+			{
+				foreach (MenuCommand lCommand in List)
+				{
+					if (lCommand.Text == aText)
+						return lCommand;
+				}
+				return null;
+			}
+		}
+
 		public MenuCommand Add(MenuCommand aCommand)
 		{
 			List.Add(aCommand);

@@ -637,9 +637,9 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lAddMenuItem.MenuItems.Add(lAddReportMenuItem);
                 }
                 DxMenuItem lAddMenuItem0 = (DxMenuItem)this.mRootFolderModelContextMenu.MenuItems[0];
-                SgClPMenuItem lAddFolderMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Carpeta");
-                SgClPMenuItem lAddReportBookMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Libro de reportes");
-                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Reporte");
+                SgClPMenuItem lAddFolderMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Carpeta"];
+                SgClPMenuItem lAddReportBookMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Libro de reportes"];
+                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Reporte"];
 
                 //Verifying rights
 
@@ -739,11 +739,11 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     mFolderModelContextMenu.MenuItems.Add(lEditMenuItem);
                 }
                 DxMenuItem lAddMenuItem0 = (DxMenuItem)this.mFolderModelContextMenu.MenuItems[0];
-                SgClPMenuItem lAddFolderMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Carpeta");
-                SgClPMenuItem lAddReportBookMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Libro de reportes");
-                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)MenuItemByText(lAddMenuItem0.MenuItems, "Reporte");
-                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mFolderModelContextMenu.MenuItems, "Eliminar");
-                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mFolderModelContextMenu.MenuItems, "Propiedades");
+                SgClPMenuItem lAddFolderMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Carpeta"];
+                SgClPMenuItem lAddReportBookMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Libro de reportes"];
+                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Reporte"];
+                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)this.mFolderModelContextMenu.MenuItems["Eliminar"];
+                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)this.mFolderModelContextMenu.MenuItems["Propiedades"];
 
                 switch (lFolderModel.AccessLevel)
                 {
@@ -873,7 +873,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lEditMenuItem.Text = "Propiedades";
                     mReportBookModelContextMenu.MenuItems.Add(lEditMenuItem);
                 }
-                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Propiedades");
+                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Propiedades"];
                 switch (lParentModel.AccessLevel)
                 {
                     case SgAccessLevel.External:
@@ -886,21 +886,21 @@ namespace Minevan.Rentalin.Client.UI.Controls
                         lEditMenuItem0.Tag = mPrivateReportRootNode.TreeView.SelectedNode.Tag;
                         break;
                 }
-                SgClPMenuItem lOpenMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Abrir");
-                SgClPMenuItem lCloseMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Cerrar");
-                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Añadir reporte al libro");
+                SgClPMenuItem lOpenMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Abrir"];
+                SgClPMenuItem lCloseMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Cerrar"];
+                SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Añadir reporte al libro"];
                 SgClPMenuItem lCopyToPublicMenuItem0 = null;
                 SgClPMenuItem lExportarMenuItem0 = null;
                 SgClPMenuItem lloadTask0 = null;
                 if (SgClApplication.Application.Edition == SgEdition.SGEF)
                 {
-                    lCopyToPublicMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Publicar");
-                    lExportarMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Exportar");
-                    lloadTask0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Actualizar de archivo fuera de linea guardado");
+                    lCopyToPublicMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Publicar"];
+                    lExportarMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Exportar"];
+                    lloadTask0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Actualizar de archivo fuera de linea guardado"];
                 }
-                SgClPMenuItem lSaveAsMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, SgClApplication.Application.Edition == SgEdition.SGEF ? "Clonar a privado" : "Guardar como");
-                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Eliminar");
-                SgClPMenuItem lEditMenuItem0_2 = (SgClPMenuItem)MenuItemByText(this.mReportBookModelContextMenu.MenuItems, "Propiedades");
+                SgClPMenuItem lSaveAsMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems[SgClApplication.Application.Edition == SgEdition.SGEF ? "Clonar a privado" : "Guardar como"];
+                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Eliminar"];
+                SgClPMenuItem lEditMenuItem0_2 = (SgClPMenuItem)this.mReportBookModelContextMenu.MenuItems["Propiedades"];
                 if (SgClApplication.Application.MainForm.MainIDETabControl.
                     GetTabPageByReportBookModel(lReportBookModel) == null)
                 {
@@ -991,8 +991,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lEditMenuItem.Text = "Propiedades";
                     mReportModelContextMenu.MenuItems.Add(lEditMenuItem);
                 }
-                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportModelContextMenu.MenuItems, "Propiedades");
-                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)MenuItemByText(this.mReportModelContextMenu.MenuItems, "Eliminar");
+                SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)this.mReportModelContextMenu.MenuItems["Propiedades"];
+                SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)this.mReportModelContextMenu.MenuItems["Eliminar"];
                 switch (lReportModel.AccessLevel)
                 {
                     case SgAccessLevel.External:
@@ -1057,15 +1057,6 @@ namespace Minevan.Rentalin.Client.UI.Controls
         }
 
         #endregion Process User Actions
-
-        /// <summary>The menu item of a collection that has the given text (null when none has).</summary>
-        private static Crownwood.Magic.Menus.MenuCommand MenuItemByText(Crownwood.Magic.Collections.MenuCommandCollection aItems, string aText)
-        {
-            foreach (Crownwood.Magic.Menus.MenuCommand lItem in aItems)
-                if (lItem.Text == aText)
-                    return lItem;
-            return null;
-        }
 
         public void ApplyUserRoleRights()
         {
