@@ -18,7 +18,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 	{
 		#region Protected Attributes.
 
-		protected SgClRoleParametersWizardPage mParametersPage;
+		protected SgClNameDescriptionWizardPage mParametersPage;
 		protected SgClOverviewWizardPage mOverviewPage;
 		protected SgClRolePermissionsWizardPage mRolePermissionPage;
 		private string mText = "Nombre del rol : ";
@@ -59,7 +59,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 		private void InitParametersPage()
 		{
-			this.mParametersPage = new SgClRoleParametersWizardPage( this );
+			this.mParametersPage = new SgClNameDescriptionWizardPage( this );
 			this.mParametersPage.Title = "Asistente de roles - Nombre del rol";
 			this.mParametersPage.Description = "Introduzca el nombre del rol";
 			this.AddPage( mParametersPage );
@@ -97,7 +97,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 		#region Public Properties.
 
-		public SgClRoleParametersWizardPage ParametersPage 
+		public SgClNameDescriptionWizardPage ParametersPage 
 		{
 			get	{ return this.mParametersPage; }
 		}

@@ -591,8 +591,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 		protected void SetCheckoutNodeImage( TreeNode aNode )
 		{
-			aNode.ImageIndex											= ( int ) SgClImageIndexName.EXCEL_FILE ;
-			aNode.SelectedImageIndex									= ( int ) SgClImageIndexName.EXCEL_FILE ;
+			aNode.ImageIndex											= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECK_OUT ;
+			aNode.SelectedImageIndex									= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECK_OUT ;
 		}
 
 		protected TreeNode CreateToolProjectTreeNode( SgToolProjectModel aModel )
