@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Xml;
 using System.Windows.Forms;
 
@@ -63,7 +62,7 @@ namespace Minevan.Rentalin.Client.Actions
 
 			DxXmlSerializableArrayList lData = new DxXmlSerializableArrayList();
 			lData.Add(lToolModel);
-			lData.Add(ReadToolFile(lForm.WizardControl.ParameterWizardPage.ToolFileTextBox.Text));
+			lData.Add(new SgToolFileContent(lForm.WizardControl.ParameterWizardPage.ToolFileTextBox.Text));
 
 			XmlDocument lResponse = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ToolNew, lData, true);
 			return new SgToolModel(lResponse.DocumentElement);
@@ -112,20 +111,11 @@ namespace Minevan.Rentalin.Client.Actions
 			lData.Add(lToolModel);
 			string lFilePath = lForm.ToolParametersTabPage.ParametersPage.ToolFileTextBox.Text.Trim();
 			if (lFilePath != "")
-				lData.Add(ReadToolFile(lFilePath));
+				lData.Add(new SgToolFileContent(lFilePath));
 
 			XmlDocument lResponse = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ToolProperties, lData, true);
 			if (lResponse.DocumentElement.Name == "NULL") return null;
 			return new SgToolModel(lResponse.DocumentElement);
-		}
-
-		/// <summary>
-		/// Reads a tool file. The server keeps the part of the path after the last '\\' as the
-		/// file's name, so the local path is handed over with '\\' separators.
-		/// </summary>
-		protected SgToolFileContent ReadToolFile(string aFilePath)
-		{
-			return new SgToolFileContent(aFilePath.Replace(Path.DirectorySeparatorChar, '\\'));
 		}
 
 		#endregion
