@@ -1,47 +1,67 @@
-using Minevan.Rentalin.Common.Data;
+using System;
+using System.Collections;
+using System.Windows.Forms;
+
+using Minevan.Core.UI;
 using Minevan.Rentalin.Client.UI.Controls.UserProperties;
+using Minevan.Rentalin.Common.Data;
 
 namespace Minevan.Rentalin.Client.UI.Forms
 {
 	/// <summary>
-	/// Properties dialog of a user: the user's parameters (names, e-mail, state, role and
-	/// the "Cambiar contraseña" button).
+	/// Properties of a user (SgClUserParametersTabPage) with OK and Cancel; OK validates the page.
 	/// </summary>
-	public class SgClUserPropertiesForm : SgClPropertiesForm
+	public class SgClUserPropertiesForm : DxForm
 	{
-		#region Constructors and initialization methods
+		#region Attributes
+		protected DxIDETabControl mTabControl;
+		protected SgClUserParametersTabPage mUserParametersTabPage;
+		protected DxButtonPanel mButtonPanel;
+		protected bool mOkPressed;
+		#endregion
 
-		/// <summary>
-		/// Creates the dialog for the given user.
-		/// </summary>
-		public SgClUserPropertiesForm(SgUserModel aModel)
+		#region Constructor
+		public SgClUserPropertiesForm(SgUserModel aUserModel)
 		{
-			Text = "Propiedades del usuario " + aModel.ToString();
-			mUserParametersTabPage = new SgClUserParametersTabPage(mTabControl, aModel);
-			AddTabPage(mUserParametersTabPage);
-		}
+			Text = "Propiedades de " + aUserModel.Name;
+			ClientSize = new System.Drawing.Size(480, 360);
+			FormBorderStyle = FormBorderStyle.FixedDialog;
+			MaximizeBox = false;
+			MinimizeBox = false;
+			ShowInTaskbar = false;
+			StartPosition = FormStartPosition.CenterParent;
 
+			mTabControl = new DxIDETabControl(this);
+			mTabControl.Dock = DockStyle.Fill;
+			mUserParametersTabPage = new SgClUserParametersTabPage(mTabControl, aUserModel);
+			mTabControl.TabPages.Add(mUserParametersTabPage);
+			Controls.Add(mTabControl);
+
+			mButtonPanel = new DxButtonPanel(this, true, false, false, true);
+			mButtonPanel.Dock = DockStyle.Bottom;
+			mButtonPanel.OkButton.Click += new EventHandler(ProcessOkClick);
+			mButtonPanel.CancelButton.DialogResult = DialogResult.Cancel;
+			Controls.Add(mButtonPanel);
+		}
 		#endregion
 
 		#region Properties
+		public SgClUserParametersTabPage UserParametersTabPage { get { return mUserParametersTabPage; } }
 
-		/// <summary>
-		/// The parameters tab page; its ParametersPage holds the edited values.
-		/// </summary>
-		public SgClUserParametersTabPage UserParametersTabPage
-		{
-			get { return mUserParametersTabPage; }
-		}
-
+		/// <summary>Whether OK was pressed.</summary>
+		public bool OkPressed { get { return mOkPressed; } }
 		#endregion
 
-		#region Attributes
-
-		/// <summary>
-		/// The parameters tab page
-		/// </summary>
-		protected SgClUserParametersTabPage mUserParametersTabPage;
-
+		#region Events
+		private void ProcessOkClick(object aSource, EventArgs aEvent)
+		{
+			ArrayList lErrors = new ArrayList();
+			mUserParametersTabPage.ValidateControl(lErrors);
+			if (ShowValidationErrorMessageBox(lErrors))
+				return;
+			mOkPressed = true;
+			Close();
+		}
 		#endregion
 	}
 }

@@ -10,8 +10,6 @@ using Minevan.Core.Data;
 using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
-using Minevan.Rentalin.Common.Constants;
-using Minevan.Rentalin.Common.ExtensionMethods;
 using UI=Minevan.Core.UI;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.App;
@@ -591,8 +589,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 		protected void SetCheckoutNodeImage( TreeNode aNode )
 		{
-			aNode.ImageIndex											= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECK_OUT ;
-			aNode.SelectedImageIndex									= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECK_OUT ;
+			aNode.ImageIndex											= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECKED_OUT ;
+			aNode.SelectedImageIndex									= ( int ) SgClImageIndexName.TOOL_PROJECT_FILE_CHECKED_OUT ;
 		}
 
 		protected TreeNode CreateToolProjectTreeNode( SgToolProjectModel aModel )
