@@ -114,30 +114,29 @@ namespace Minevan.Rentalin.Client.Actions
 			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskPauseActivities));
 
 			// User Actions
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserAdd));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserNew));
 			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserDelete));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserModify));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserAssignToRole));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserUnassignFromRole));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserChangeACD));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserProperties));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserChangePassword));
 
 			// UserRole Actions
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleCreate));
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleDelete));
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleModify));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleNew));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleDelete));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleProperties));
 
 			// Tools
-			// AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectNew));
-			// AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectDelete));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectNew));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectDelete));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectProperties));
 
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCreateFolder));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileRenameFolder));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileRenameFile));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileDelete));
-			// AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileOpen));
-			// AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCreateEmptyFile));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileNew));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileDelete));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileOpen));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCheckout));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCheckin));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileProperties));
 
-			// AddAction(new SgClToolProjectFileModificationAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileSave));
+			AddAction(new SgClToolProjectFileModificationAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileModificationNew));
 
 			// Cubes
 			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeReprocess));
@@ -149,8 +148,9 @@ namespace Minevan.Rentalin.Client.Actions
 			AddAction(new SgClLicenseAction(Rentalin.Common.Actions.SgActionName.LicenseAddKeys));
 
 			// Tool Actions
-            // AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolExecuteFile));
-			// AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolOpenDesignFile));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolNew));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolDelete));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolProperties));
 
             // Search Actions
             AddAction(new SgClSearchAction(SgActionName.SearchAll));
