@@ -1,84 +1,46 @@
-using System;
-using System.Collections;
-using System.Windows.Forms;
-
-using Minevan.Core.UI;
 using Minevan.Rentalin.Client.UI.Controls;
 
 namespace Minevan.Rentalin.Client.UI.Forms
 {
 	/// <summary>
-	/// New-user wizard (SgClUserWizardControl) with Back, Next, Finish and Cancel; Finish validates the current page.
+	/// Wizard dialog for a new user: overview, then the user's parameters
+	/// (names, password, e-mail, state and role).
 	/// </summary>
-	public class SgClUserWizardForm : DxForm
+	public class SgClUserWizardForm : SgClWizardHostForm
 	{
-		#region Attributes
-		protected SgClUserWizardControl mWizardControl;
-		protected DxButtonPanel mButtonPanel;
-		protected bool mOkPressed;
-		#endregion
+		#region Constructors and initialization methods
 
-		#region Constructor
+		/// <summary>
+		/// Creates the dialog with its user wizard.
+		/// </summary>
 		public SgClUserWizardForm()
 		{
 			Text = "Nuevo usuario";
-			ClientSize = new System.Drawing.Size(560, 400);
-			FormBorderStyle = FormBorderStyle.FixedDialog;
-			MaximizeBox = false;
-			MinimizeBox = false;
-			ShowInTaskbar = false;
-			StartPosition = FormStartPosition.CenterParent;
-
 			mWizardControl = new SgClUserWizardControl(this);
-			mWizardControl.Dock = DockStyle.Fill;
-			mWizardControl.SelectedPageChanged += new EventHandler(ProcessSelectedPageChanged);
-			Controls.Add(mWizardControl);
-
-			mButtonPanel = new DxButtonPanel(this, false, false, false, true, true, true, true, false, null, false, null, false, null, false, null);
-			mButtonPanel.Dock = DockStyle.Bottom;
-			mButtonPanel.BackButton.Click += new EventHandler(ProcessBackClick);
-			mButtonPanel.NextButton.Click += new EventHandler(ProcessNextClick);
-			mButtonPanel.FinishButton.Click += new EventHandler(ProcessFinishClick);
-			mButtonPanel.CancelButton.DialogResult = DialogResult.Cancel;
-			Controls.Add(mButtonPanel);
-			ProcessSelectedPageChanged(this, EventArgs.Empty);
+			SetWizardControl(mWizardControl);
 		}
+
 		#endregion
 
 		#region Properties
-		public SgClUserWizardControl WizardControl { get { return mWizardControl; } }
 
-		/// <summary>Whether the wizard was finished.</summary>
-		public bool OkPressed { get { return mOkPressed; } }
+		/// <summary>
+		/// The user wizard; its ParametersPage holds what the user typed.
+		/// </summary>
+		public SgClUserWizardControl WizardControl
+		{
+			get { return mWizardControl; }
+		}
+
 		#endregion
 
-		#region Events
-		private void ProcessSelectedPageChanged(object aSource, EventArgs aEvent)
-		{
-			mButtonPanel.BackButton.Enabled = mWizardControl.SelectedPageIndex > 0;
-			mButtonPanel.NextButton.Enabled = mWizardControl.SelectedPageIndex < mWizardControl.Pages.Count - 1;
-		}
+		#region Attributes
 
-		private void ProcessBackClick(object aSource, EventArgs aEvent)
-		{
-			mWizardControl.SelectedPageIndex--;
-		}
+		/// <summary>
+		/// The user wizard
+		/// </summary>
+		protected SgClUserWizardControl mWizardControl;
 
-		private void ProcessNextClick(object aSource, EventArgs aEvent)
-		{
-			mWizardControl.SelectedPageIndex++;
-		}
-
-		private void ProcessFinishClick(object aSource, EventArgs aEvent)
-		{
-			ArrayList lErrors = new ArrayList();
-			foreach (DxWizardPage lPage in mWizardControl.Pages)
-				lPage.ValidateControl(lErrors);
-			if (ShowValidationErrorMessageBox(lErrors))
-				return;
-			mOkPressed = true;
-			Close();
-		}
 		#endregion
 	}
 }
