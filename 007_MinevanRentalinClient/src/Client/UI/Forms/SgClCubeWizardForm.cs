@@ -9,7 +9,7 @@ using Minevan.Rentalin.Common.Data;
 namespace Minevan.Rentalin.Client.UI.Forms
 {
 	/// <summary>
-	/// New cube wizard (SgClCubeWizardControl) of a data mart with Back, Next, Finish and Cancel; Finish validates the pages.
+	/// New cube wizard (SgClCubeWizardControl) of a data mart with Back, Next, Finish and Cancel; Finish (on the last page, the later pages build their panels when shown) validates the pages.
 	/// </summary>
 	public class SgClCubeWizardForm : DxForm
 	{
@@ -60,6 +60,7 @@ namespace Minevan.Rentalin.Client.UI.Forms
 		{
 			mButtonPanel.BackButton.Enabled = mWizardControl.SelectedPageIndex > 0;
 			mButtonPanel.NextButton.Enabled = mWizardControl.SelectedPageIndex < mWizardControl.Pages.Count - 1;
+			mButtonPanel.FinishButton.Enabled = !mButtonPanel.NextButton.Enabled;
 		}
 
 		private void ProcessBackClick(object aSource, EventArgs aEvent)
