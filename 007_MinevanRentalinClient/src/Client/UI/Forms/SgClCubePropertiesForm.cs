@@ -25,19 +25,19 @@ namespace Minevan.Rentalin.Client.UI.Forms
 
 			mGeneralTabPage = new SgClGeneralTabPage(TabControl, aCubeModel);
 			mGeneralTabPage.ShowAccessLevel = false;
-			TabControl.TabPages.Add(mGeneralTabPage);
+			AddTabPage(mGeneralTabPage);
 
 			mCubeParametersTabPage = new SgClCubeParametersTabPage(TabControl, aCubeModel);
-			TabControl.TabPages.Add(mCubeParametersTabPage);
+			AddTabPage(mCubeParametersTabPage);
 
 			mCubeInformationTabPage = new SgClCubeInformationTabPage(TabControl, aCubeModel);
-			TabControl.TabPages.Add(mCubeInformationTabPage);
+			AddTabPage(mCubeInformationTabPage);
 
 			mCubeSuggestionsTabPage = new SgClCubeSuggestionsTabPage(TabControl, aCubeModel);
-			TabControl.TabPages.Add(mCubeSuggestionsTabPage);
+			AddTabPage(mCubeSuggestionsTabPage);
 
 			mCubeParamsTabPage = new SgClCubeParamsTabPage(TabControl, aCubeModel);
-			TabControl.TabPages.Add(mCubeParamsTabPage);
+			AddTabPage(mCubeParamsTabPage);
 		}
 		#endregion
 

@@ -29,7 +29,7 @@ namespace Minevan.Rentalin.Client.UI.Forms
 
 			mGeneralTabPage = new SgClGeneralTabPage(TabControl, aDataMartModel);
 			mGeneralTabPage.ShowAccessLevel = false;
-			TabControl.TabPages.Add(mGeneralTabPage);
+			AddTabPage(mGeneralTabPage);
 
 			mTargetTabPage = new DxIDETabPage(TabControl);
 			mTargetTabPage.Title = "Repositorio destino";
@@ -50,13 +50,13 @@ namespace Minevan.Rentalin.Client.UI.Forms
 					mTargetComboBox.SelectedItem = lRepository;
 			}
 			mTargetTabPage.Controls.Add(mTargetComboBox);
-			TabControl.TabPages.Add(mTargetTabPage);
+			AddTabPage(mTargetTabPage);
 
 			mSourceRepositoriesTabPage = new SgClDataMartSourceRepositoriesTabPage(TabControl, aDataMartModel);
-			TabControl.TabPages.Add(mSourceRepositoriesTabPage);
+			AddTabPage(mSourceRepositoriesTabPage);
 
 			mDataMartParamsTabPage = new SgClDataMartParamsTabPage(TabControl, aDataMartModel);
-			TabControl.TabPages.Add(mDataMartParamsTabPage);
+			AddTabPage(mDataMartParamsTabPage);
 		}
 		#endregion
 

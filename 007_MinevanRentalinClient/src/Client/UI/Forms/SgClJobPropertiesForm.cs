@@ -23,13 +23,13 @@ namespace Minevan.Rentalin.Client.UI.Forms
 
 			mGeneralTabPage = new SgClGeneralTabPage(TabControl, aJobModel);
 			mGeneralTabPage.ShowAccessLevel = false;
-			TabControl.TabPages.Add(mGeneralTabPage);
+			AddTabPage(mGeneralTabPage);
 
 			mScheduleTabPage = new SgClJobScheduleTabPage(TabControl, aJobModel);
-			TabControl.TabPages.Add(mScheduleTabPage);
+			AddTabPage(mScheduleTabPage);
 
 			mTaskOrderTabPage = new SgClJobTaskOrderTabPage(TabControl, aJobModel);
-			TabControl.TabPages.Add(mTaskOrderTabPage);
+			AddTabPage(mTaskOrderTabPage);
 		}
 		#endregion
 

@@ -23,13 +23,13 @@ namespace Minevan.Rentalin.Client.UI.Forms
 
 			mGeneralTabPage = new SgClGeneralTabPage(TabControl, aTaskModel);
 			mGeneralTabPage.ShowAccessLevel = false;
-			TabControl.TabPages.Add(mGeneralTabPage);
+			AddTabPage(mGeneralTabPage);
 
 			mParametersTabPage = new SgClTaskParametersTabPage(TabControl, aTaskModel);
-			TabControl.TabPages.Add(mParametersTabPage);
+			AddTabPage(mParametersTabPage);
 
 			mDependsOnTabPage = new SgClTaskDependsOnTabPage(TabControl, aTaskModel);
-			TabControl.TabPages.Add(mDependsOnTabPage);
+			AddTabPage(mDependsOnTabPage);
 		}
 		#endregion
 
