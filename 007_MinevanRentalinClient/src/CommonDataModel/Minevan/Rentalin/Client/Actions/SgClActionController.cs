@@ -63,11 +63,11 @@ namespace Minevan.Rentalin.Client.Actions
 
 
 			// Data Mart Actions
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNew));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNewCopy));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModify));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModifyValues));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModifyVisibility));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNew));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartProperties));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartDelete));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartSaveData));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartCreateUpdateXML));
 
 			// Folder Actions
 			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderAdd));
@@ -101,17 +101,17 @@ namespace Minevan.Rentalin.Client.Actions
             // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewHistory));
 
             //Jobs
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobLaunchNow));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobEnqueue));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobAbort));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobGetStatus));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobNew));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobProperties));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobDelete));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobExecuteNow));
 			// Task (Actividades Administrativas) Actions
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskBackup));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskRestore));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskRestart));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskSchedule));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskStandAloneMode));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskPauseActivities));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskNew));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskProperties));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskDelete));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskExecuteNow));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskCubeNew));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskGetHistory));
 
 			// User Actions
 			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserAdd));
@@ -140,10 +140,10 @@ namespace Minevan.Rentalin.Client.Actions
 			// AddAction(new SgClToolProjectFileModificationAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileSave));
 
 			// Cubes
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeReprocess));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeReprocessNoBackup));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeRestoreFromBackup));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeVersionViewCubeBrowser));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeNew));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeProperties));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeDelete));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeShowDownloadWindow));
 
 			// Key Actions
 			AddAction(new SgClLicenseAction(Rentalin.Common.Actions.SgActionName.LicenseAddKeys));
