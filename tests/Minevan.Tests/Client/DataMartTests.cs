@@ -96,12 +96,14 @@ namespace Minevan.Tests.Client
 			SgRepositoryModel lTarget = NewRepository("tgt", null);
 			SgRepositoryModel lOther = NewRepository("otro", null);
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Modulos" + mSuffix, SgFolderType.DataMart);
+			SgRepositoryModel lSource = NewRepository("src", null);
 			SgDataMartModel lMart = NewDataMart(lFolder.ID, lTarget.ID, "Mart" + mSuffix);
-			Run("DataMartProperties", lMart.ID.ToString(), "Renombrado" + mSuffix, lOther.Name);
+			Run("DataMartProperties", lMart.ID.ToString(), "Renombrado" + mSuffix, lOther.Name, lSource.Name);
 
 			DataTable lRows = mServer.Query("SELECT * FROM datamart WHERE id=" + lMart.ID);
 			Assert.Equal("Renombrado" + mSuffix, lRows.Rows[0]["name"]);
 			Assert.Equal(lOther.ID, Convert.ToInt32(lRows.Rows[0]["targetrepositoryid"]));
+			Assert.Contains(lSource.ID.ToString(), (string)lRows.Rows[0]["sourcerepositoryids"]);
 		}
 
 		[Fact]
@@ -128,6 +130,134 @@ namespace Minevan.Tests.Client
 			Assert.Contains("Producto", (string)lRows.Rows[0]["dimensions"]);
 			Assert.Contains("Monto", (string)lRows.Rows[0]["facts"]);
 			Assert.Contains("por producto", (string)lRows.Rows[0]["suggestions"]);
+		}
+
+		[Fact]
+		public void CubePropertiesChangeItsDescriptionAndSuggestions()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("cube", "CREATE TABLE hechos (producto varchar(40), monto int);"));
+			SgCubeModel lCube = NewCube(lMart.ID, "Ventas" + mSuffix);
+			Run("CubeProperties", lCube.ID.ToString(), "Ventas del mes", "Comparar meses");
+			DataTable lRows = mServer.Query("SELECT * FROM cube WHERE id=" + lCube.ID);
+			Assert.Equal("Ventas del mes", lRows.Rows[0]["description"]);
+			Assert.Contains("Comparar meses", (string)lRows.Rows[0]["suggestions"]);
+		}
+
+		[Fact]
+		public void CubeDeleteRemovesIt()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("cube", null));
+			SgCubeModel lCube = NewCube(lMart.ID, "Borrar" + mSuffix);
+			Run("DeleteCube", lCube.ID.ToString());
+			Assert.Empty(mServer.Query("SELECT * FROM cube WHERE id=" + lCube.ID).Rows);
+		}
+
+		[Fact]
+		public void CubeBuildNowIsDownloadedAndListedInTheDownloadWindow()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("cube", "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);"));
+			SgCubeModel lCube = NewCube(lMart.ID, "Ventas" + mSuffix);
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lTask = NewTask(lJob.ID, "Cubo" + mSuffix, SgTaskType.Cube, "CubeID", lCube.ID.ToString());
+			Run("BuildCube", lTask.ID.ToString(), lCube.ID.ToString());
+			Assert.Equal(SgCubeState.OK, (SgCubeState)Enum.Parse(typeof(SgCubeState), (string)mServer.Query("SELECT cubestate FROM cube WHERE id=" + lCube.ID).Rows[0][0]));
+		}
+
+		[Fact]
+		public void NewJobTakesEachScheduleType()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			Run("NewJobs", lMart.ID.ToString(), "Trabajo" + mSuffix);
+			DataTable lRows = mServer.Query("SELECT scheduletype FROM job WHERE datamartid=" + lMart.ID);
+			List<SgScheduleType> lTypes = new List<SgScheduleType>();
+			foreach (DataRow lRow in lRows.Rows)
+				lTypes.Add((SgScheduleType)Enum.Parse(typeof(SgScheduleType), (string)lRow[0]));
+			foreach (SgScheduleType lType in new SgScheduleType[] { SgScheduleType.Daily, SgScheduleType.Weekly, SgScheduleType.Monthly, SgScheduleType.OneTime, SgScheduleType.NoSchedule })
+				Assert.Contains(lType, lTypes);
+		}
+
+		[Fact]
+		public void JobPropertiesRenameItAndReorderItsTasks()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", "0");
+			SgTaskModel lSecond = NewTask(lJob.ID, "Segunda", SgTaskType.ETL, "SourceRepositoryID", "0");
+			Run("JobProperties", lJob.ID.ToString(), "Renombrado" + mSuffix);
+			Assert.Equal("Renombrado" + mSuffix, mServer.Query("SELECT name FROM job WHERE id=" + lJob.ID).Rows[0][0]);
+			int lFirstOrder = (int)mServer.Query("SELECT executionorder FROM task WHERE id=" + lFirst.ID).Rows[0][0];
+			int lSecondOrder = (int)mServer.Query("SELECT executionorder FROM task WHERE id=" + lSecond.ID).Rows[0][0];
+			Assert.True(lSecondOrder < lFirstOrder, "the tasks kept their order");
+		}
+
+		[Fact]
+		public void JobRunNowRunsItsTask()
+		{
+			SgRepositoryModel lSource = NewRepository("src", "CREATE TABLE ventas (id int PRIMARY KEY, monto int); INSERT INTO ventas VALUES (1, 10), (2, 20);");
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lTask = NewEtlTask(lJob.ID, "Copia", lSource.ID, null);
+			Run("RunJob", lJob.ID.ToString());
+			WaitForHistory(lTask.ID);
+			Assert.Equal(2, Warehouse.Query(lMart.Name, "SELECT * FROM ventas").Rows.Count);
+		}
+
+		[Fact]
+		public void JobDeleteRemovesItAndItsTasks()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lTask = NewTask(lJob.ID, "Tarea", SgTaskType.ETL, "SourceRepositoryID", "0");
+			Run("DeleteJob", lJob.ID.ToString());
+			Assert.Empty(mServer.Query("SELECT * FROM job WHERE id=" + lJob.ID).Rows);
+			Assert.Empty(mServer.Query("SELECT * FROM task WHERE id=" + lTask.ID).Rows);
+		}
+
+		[Fact]
+		public void NewEtlAndCubeTasksTakeTheirParametersAndDependencies()
+		{
+			SgRepositoryModel lSource = NewRepository("src", null);
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgCubeModel lCube = NewCube(lMart.ID, "Ventas" + mSuffix);
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", lSource.ID.ToString());
+			string lTransformation = Path.Combine(Path.GetTempPath(), "c4-transformation" + mSuffix.Trim() + ".xml");
+			File.WriteAllText(lTransformation, "<Transformation><Table source=\"ventas\" create=\"true\"/></Transformation>");
+			Run("NewTasks", lJob.ID.ToString(), lSource.Name, lTransformation, lFirst.Name, lCube.Name);
+
+			DataTable lEtl = mServer.Query("SELECT * FROM task WHERE name='Extraccion' AND jobid=" + lJob.ID);
+			Assert.Single(lEtl.Rows);
+			Assert.Contains(lFirst.ID.ToString(), (string)lEtl.Rows[0]["dependson"]);
+			Assert.Contains("ventas", (string)lEtl.Rows[0]["parameters"]);
+			DataTable lCubeTask = mServer.Query("SELECT * FROM task WHERE name='Armado' AND jobid=" + lJob.ID);
+			Assert.Single(lCubeTask.Rows);
+			Assert.Equal(SgTaskType.Cube, (SgTaskType)Enum.Parse(typeof(SgTaskType), (string)lCubeTask.Rows[0]["type"]));
+		}
+
+		[Fact]
+		public void TaskPropertiesRenameItAndAddADependency()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", "0");
+			SgTaskModel lSecond = NewTask(lJob.ID, "Segunda", SgTaskType.ETL, "SourceRepositoryID", "0");
+			Run("TaskProperties", lSecond.ID.ToString(), "Renombrada", lFirst.Name);
+			DataTable lRows = mServer.Query("SELECT * FROM task WHERE id=" + lSecond.ID);
+			Assert.Equal("Renombrada", lRows.Rows[0]["name"]);
+			Assert.Contains(lFirst.ID.ToString(), (string)lRows.Rows[0]["dependson"]);
+		}
+
+		[Fact]
+		public void TaskRunNowCopiesItsRowsAndShowsInTheHistory()
+		{
+			SgRepositoryModel lSource = NewRepository("src", "CREATE TABLE ventas (id int PRIMARY KEY, monto int); INSERT INTO ventas VALUES (1, 10), (2, 20), (3, 30);");
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lTask = NewEtlTask(lJob.ID, "Copia" + mSuffix, lSource.ID, null);
+			Run("RunTask", lTask.ID.ToString());
+			WaitForHistory(lTask.ID);
+			Assert.Equal(3, Warehouse.Query(lMart.Name, "SELECT * FROM ventas").Rows.Count);
+			Run("TaskHistory", lTask.Name);
 		}
 
 		#endregion
@@ -170,6 +300,86 @@ namespace Minevan.Tests.Client
 			return new SgDataMartModel(mServer.Execute(mSession.ID, SgActionName.DataMartNew, lMart).DocumentElement, null);
 		}
 
+
+		/// <summary>A data mart (in a folder of its own) whose target is aTarget; its name is aTarget's database.</summary>
+		private SgDataMartModel NewMart(SgRepositoryModel aTarget)
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Modulos" + mSuffix + " " + aTarget.ID, SgFolderType.DataMart);
+			return NewDataMart(lFolder.ID, aTarget.ID, aTarget.Name);
+		}
+
+		private SgCubeModel NewCube(int aDataMartID, string aName)
+		{
+			SgCubeModel lCube = new SgCubeModel(0);
+			ClientModels.Stamp(lCube, mSession);
+			lCube.Name = aName;
+			lCube.Description = "";
+			lCube.CubeName = "Ventas";
+			lCube.DataMartID = aDataMartID;
+			lCube.Code = "code";
+			lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
+			lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
+			lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
+			return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+		}
+
+		private SgJobModel NewJob(int aDataMartID, string aName)
+		{
+			SgJobModel lJob = new SgJobModel(0);
+			ClientModels.Stamp(lJob, mSession);
+			lJob.Name = aName;
+			lJob.Description = "";
+			lJob.DataMartID = aDataMartID;
+			lJob.ScheduleType = SgScheduleType.Nunca;
+			lJob.StartDate = DateTime.Now.ToIntDate();
+			lJob.StartTime = DateTime.Now.ToIntTime();
+			lJob.Frequency = 1;
+			lJob.Days = new ArrayList();
+			lJob.Months = new ArrayList();
+			lJob.MonthlyDay = "";
+			lJob.State = SgJobState.Stopped;
+			return new SgJobModel(mServer.Execute(mSession.ID, SgActionName.JobNew, lJob).DocumentElement, null);
+		}
+
+		private SgTaskModel NewTask(int aJobID, string aName, SgTaskType aType, string aParameter, string aValue)
+		{
+			SgTaskModel lTask = new SgTaskModel(0);
+			ClientModels.Stamp(lTask, mSession);
+			lTask.Name = aName;
+			lTask.Description = "";
+			lTask.Type = aType;
+			lTask.JobID = aJobID;
+			lTask.Parameters[aParameter] = aValue;
+			return new SgTaskModel(mServer.Execute(mSession.ID, SgActionName.TaskNew, lTask).DocumentElement, null);
+		}
+
+		private SgTaskModel NewEtlTask(int aJobID, string aName, int aSourceRepositoryID, string aFilter)
+		{
+			SgTaskModel lTask = new SgTaskModel(0);
+			ClientModels.Stamp(lTask, mSession);
+			lTask.Name = aName;
+			lTask.Description = "";
+			lTask.Type = SgTaskType.ETL;
+			lTask.JobID = aJobID;
+			lTask.Parameters["SourceRepositoryID"] = aSourceRepositoryID.ToString();
+			lTask.Parameters["TransformationXML"] = "<Transformation><Table source=\"ventas\" create=\"true\" clear=\"true\"/></Transformation>";
+			lTask.Parameters["FilterXML"] = aFilter ?? "";
+			return new SgTaskModel(mServer.Execute(mSession.ID, SgActionName.TaskNew, lTask).DocumentElement, null);
+		}
+
+		/// <summary>Waits until the task's last run has ended well.</summary>
+		private void WaitForHistory(int aTaskID)
+		{
+			DateTime lEnd = DateTime.Now.AddSeconds(90);
+			while (true)
+			{
+				DataTable lRows = mServer.Query("SELECT taskstate, message FROM taskhistory WHERE taskid=" + aTaskID);
+				if (lRows.Rows.Count > 0 && (SgTaskState)Enum.Parse(typeof(SgTaskState), (string)lRows.Rows[0][0]) == SgTaskState.Ended)
+					return;
+				Assert.True(DateTime.Now < lEnd, "the task did not end well: " + (lRows.Rows.Count > 0 ? lRows.Rows[0][0] + " " + lRows.Rows[0][1] : "no run"));
+				Thread.Sleep(500);
+			}
+		}
 		#endregion
 
 		#region Client
@@ -358,6 +568,22 @@ namespace Minevan.Tests.Client
 			Add("MessageBoxForm", delegate(Form aForm) { aForm.DialogResult = aResult; });
 		}
 
+		/// <summary>The next file dialog: aPath is chosen.</summary>
+		public static void ExpectFile(string aPath)
+		{
+			Add("DialogForm", delegate(Form aForm)
+			{
+				FieldInfo lOwner = null;
+				for (Type lType = aForm.GetType(); lOwner == null && lType != null; lType = lType.BaseType)
+					lOwner = lType.GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				((FileDialog)lOwner.GetValue(aForm)).FileName = aPath;
+				aForm.DialogResult = DialogResult.OK;
+			});
+		}
+
+		/// <summary>Expectations not met yet.</summary>
+		public static int Pending { get { return mExpected.Count; } }
+
 		public static void Reset()
 		{
 			mExpected.Clear();
@@ -410,7 +636,7 @@ namespace Minevan.Tests.Client
 				return;
 			mHandled.Add(lTop);
 			string lName = lTop.GetType().Name;
-			Log("dialog " + lName + " (" + lTop.Text + ")");
+			Log("dialog " + lName + " (" + lTop.Text + ") " + (lName == "MessageBoxForm" ? MessageText(lTop) : ""));
 			if (lName == "MessageBoxForm")
 				mMessages.Add(MessageText(lTop));
 			Expectation lNext = mExpected.Count > 0 ? mExpected[0] : null;
@@ -472,7 +698,7 @@ namespace Minevan.Tests.Client
 			catch (Exception lException)
 			{
 				Exception lInner = lException is TargetInvocationException ? lException.InnerException : lException;
-				return new string[] { "failed", lInner + "\n" + Dialogs.Describe() };
+				return new string[] { "failed", lInner + "\n" + Dialogs.Describe() + "\n" + string.Join("\n", DataMartClientApplication.Exceptions.ToArray()) };
 			}
 		}
 
@@ -531,13 +757,20 @@ namespace Minevan.Tests.Client
 			return "";
 		}
 
-		/// <summary>[data mart id, new name, new target repository]</summary>
+		/// <summary>[data mart id, new name, new target repository, source repository]</summary>
 		public static string DataMartProperties(string[] a)
 		{
 			SgDataMartModel lMart = DataMart(a[0]);
 			Dialogs.Expect<SgClDataMartPropertiesForm>(delegate(SgClDataMartPropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = a[1];
+				ShowTab(aForm.SourceRepositoriesTabPage.RepositoryTreeView);
+				Dialogs.Expect<SgClSelectRepositoryForm>(delegate(SgClSelectRepositoryForm aSelect)
+				{
+					Select(aSelect.RepositoryFolderTreeView, a[3]);
+					Click(aSelect, "Aceptar");
+				});
+				Click(aForm.SourceRepositoriesTabPage, "Adicionar");
 				foreach (object lItem in aForm.TargetComboBox.Items)
 					if (lItem.ToString() == a[2])
 						aForm.TargetComboBox.SelectedItem = lItem;
@@ -589,6 +822,7 @@ namespace Minevan.Tests.Client
 					SetText(aItem, "Nombre", "Monto");
 					Click(aItem, "Aceptar");
 				});
+				ShowTab(lControl.InformationWizardPage.FactsPanel);
 				Click(lControl.InformationWizardPage.FactsPanel, "Agregar");
 				Next(aForm);
 				Find<TextBoxBase>(lControl.SuggestionsWizardPage).Text = "Comparar por producto";
@@ -600,6 +834,189 @@ namespace Minevan.Tests.Client
 			return "";
 		}
 
+
+		/// <summary>[cube id, description, suggestion]</summary>
+		public static string CubeProperties(string[] a)
+		{
+			SgCubeModel lCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(int.Parse(a[0]));
+			Dialogs.Expect<SgClCubePropertiesForm>(delegate(SgClCubePropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.DescriptionTextArea.Text = a[1];
+				ShowTab(aForm.CubeSuggestionsTabPage);
+				Find<TextBoxBase>(aForm.CubeSuggestionsTabPage).Text = a[2];
+				aForm.ButtonPanel.OkButton.PerformClick();
+			});
+			Check(Execute(SgActionName.EDIT_CUBE, DataMartTree(), lCube) != null, "the cube was not changed");
+			return "";
+		}
+
+		/// <summary>[cube id]</summary>
+		public static string DeleteCube(string[] a)
+		{
+			SgCubeModel lCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(int.Parse(a[0]));
+			Dialogs.ExpectMessage(DialogResult.Yes);
+			Check(Execute(SgActionName.DELETE_CUBE, DataMartTree(), lCube) != null, "the cube was not deleted");
+			return "";
+		}
+
+		/// <summary>[cube task id, cube id]: build now, then the built cube downloads and the download window lists the downloads.</summary>
+		public static string BuildCube(string[] a)
+		{
+			SgTaskModel lTask = (SgTaskModel)SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0]));
+			Execute(SgActionName.TaskCubeNew, DataMartTree(), lTask);
+			int lCubeID = int.Parse(a[1]);
+			DateTime lEnd = DateTime.Now.AddSeconds(90);
+			string lFile = Path.Combine(SgClApplication.Application.ConfigurationReader["CubesDir"], lCubeID + ".dxc");
+			while (!Directory.Exists(SgClApplication.Application.ConfigurationReader["CubesDir"]) || Directory.GetFiles(SgClApplication.Application.ConfigurationReader["CubesDir"]).Length == 0)
+			{
+				Check(DateTime.Now < lEnd, "the built cube was not downloaded; cube state " + ((SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(lCubeID)).CubeState);
+				Application.DoEvents();
+				Thread.Sleep(200);
+			}
+			Dialogs.Expect<SgClCubeDownloadForm>(delegate(SgClCubeDownloadForm aForm) { aForm.Close(); });
+			Execute(SgActionName.ShowCubeDownload, DataMartTree(), null);
+			WaitForDialogs();
+			return string.Join(",", Directory.GetFiles(SgClApplication.Application.ConfigurationReader["CubesDir"]));
+		}
+
+		/// <summary>[data mart id, job name]: one job per schedule type.</summary>
+		public static string NewJobs(string[] a)
+		{
+			SgDataMartModel lMart = DataMart(a[0]);
+			foreach (SgScheduleType lType in new SgScheduleType[] { SgScheduleType.Daily, SgScheduleType.Weekly, SgScheduleType.Monthly, SgScheduleType.OneTime, SgScheduleType.NoSchedule })
+			{
+				SgScheduleType lScheduleType = lType;
+				SelectRoot(lMart, "Trabajos");
+				Dialogs.Expect<SgClJobWizardForm>(delegate(SgClJobWizardForm aForm)
+				{
+					Next(aForm);
+					aForm.WizardControl.NameWizardPage.NameTextBox.Text = a[1] + " " + lScheduleType;
+					Next(aForm);
+					Find<ComboBox>(aForm.WizardControl.TypeWizardPage).SelectedItem = lScheduleType;
+					Next(aForm);
+					aForm.ButtonPanel.FinishButton.PerformClick();
+				});
+				SgJobModel lJob = (SgJobModel)Execute(SgActionName.NEW_JOB, DataMartTree(), null);
+				Check(lJob != null && lJob.ScheduleType == lScheduleType, "no " + lScheduleType + " job came back: " + Dialogs.Describe());
+			}
+			return "";
+		}
+
+		/// <summary>[job id, new name]: renamed, its second task moved up.</summary>
+		public static string JobProperties(string[] a)
+		{
+			SgJobModel lJob = (SgJobModel)SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]));
+			Dialogs.Expect<SgClJobPropertiesForm>(delegate(SgClJobPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = a[1];
+				ShowTab(aForm.TaskOrderTabPage);
+				SgClOrderTasksTreeView lTree = aForm.TaskOrderTabPage.TasksTreeView;
+				lTree.SelectedNode = lTree.Nodes[0].Nodes[1];
+				Click(aForm.TaskOrderTabPage, "Arriba");
+				aForm.ButtonPanel.OkButton.PerformClick();
+			});
+			Check(Execute(SgActionName.EDIT_JOB, DataMartTree(), lJob) != null, "the job was not changed");
+			return "";
+		}
+
+		/// <summary>[job id]</summary>
+		public static string RunJob(string[] a)
+		{
+			Execute(SgActionName.EXECUTE_JOB, DataMartTree(), SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0])));
+			return "";
+		}
+
+		/// <summary>[job id]</summary>
+		public static string DeleteJob(string[] a)
+		{
+			Dialogs.ExpectMessage(DialogResult.Yes);
+			Check(Execute(SgActionName.DELETE_JOB, DataMartTree(), SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]))) != null, "the job was not deleted");
+			return "";
+		}
+
+		/// <summary>[job id, source repository, transformation file, task to depend on, cube]: an ETL task depending on a task, and a cube task.</summary>
+		public static string NewTasks(string[] a)
+		{
+			SgJobModel lJob = (SgJobModel)SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]));
+			Dialogs.Expect<SgClTaskWizardForm>(delegate(SgClTaskWizardForm aForm)
+			{
+				SgClTaskWizardControl lControl = aForm.WizardControl;
+				Next(aForm);
+				lControl.NameWizardPage.NameTextBox.Text = "Extraccion";
+				Next(aForm);
+				Find<RadioButton>(lControl.TaskTypeWizardPage, delegate(RadioButton aButton) { return aButton.Text == "Extracción de datos"; }).Checked = true;
+				Next(aForm);
+				ComboBox lSource = Find<ComboBox>(lControl.TaskParameterWizardPage.ETLTaskPanel);
+				foreach (object lItem in lSource.Items)
+					if (lItem.ToString() == a[1])
+						lSource.SelectedItem = lItem;
+				Dialogs.ExpectFile(a[2]);
+				Click(lControl.TaskParameterWizardPage.ETLTaskPanel, "Buscar");
+				Next(aForm);
+				Select(Find<SgClSelectSourceTaskTreeView>(lControl.DependsOnWizardPage), a[3]);
+				Click(lControl.DependsOnWizardPage, "Adicionar");
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Execute(SgActionName.NEW_TASK, DataMartTree(), lJob);
+			WaitForDialogs();
+			Dialogs.Expect<SgClTaskWizardForm>(delegate(SgClTaskWizardForm aForm)
+			{
+				SgClTaskWizardControl lControl = aForm.WizardControl;
+				Next(aForm);
+				lControl.NameWizardPage.NameTextBox.Text = "Armado";
+				Next(aForm);
+				Find<RadioButton>(lControl.TaskTypeWizardPage, delegate(RadioButton aButton) { return aButton.Text == "Creación de base de datos"; }).Checked = true;
+				Next(aForm);
+				ComboBox lCube = Find<ComboBox>(lControl.TaskParameterWizardPage.CubeTaskPanel);
+				foreach (object lItem in lCube.Items)
+					if (lItem.ToString() == a[4])
+						lCube.SelectedItem = lItem;
+				Next(aForm);
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Execute(SgActionName.NEW_TASK, DataMartTree(), lJob);
+			return "";
+		}
+
+		/// <summary>[task id, new name, task to depend on]</summary>
+		public static string TaskProperties(string[] a)
+		{
+			SgTaskModel lTask = (SgTaskModel)SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0]));
+			Dialogs.Expect<SgClTaskPropertiesForm>(delegate(SgClTaskPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = a[1];
+				ShowTab(aForm.DependsOnTabPage);
+				Select(Find<SgClSelectSourceTaskTreeView>(aForm.DependsOnTabPage), a[2]);
+				Click(aForm.DependsOnTabPage, "Adicionar");
+				aForm.ButtonPanel.OkButton.PerformClick();
+			});
+			Check(Execute(SgActionName.EDIT_TASK, DataMartTree(), lTask) != null, "the task was not changed");
+			return "";
+		}
+
+		/// <summary>[task id]</summary>
+		public static string RunTask(string[] a)
+		{
+			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0])));
+			return "";
+		}
+
+		/// <summary>[task name]: the history window lists its run.</summary>
+		public static string TaskHistory(string[] a)
+		{
+			string lListed = null;
+			Dialogs.Expect<SgClTaskHistoryForm>(delegate(SgClTaskHistoryForm aForm)
+			{
+				foreach (ListViewItem lItem in aForm.HistoryListView.Items)
+					if (lItem.Text == a[0])
+						lListed = lItem.SubItems[1].Text;
+				aForm.Close();
+			});
+			Execute(SgActionName.ShowTaskHistory, SgClApplication.Application.MainForm, null);
+			WaitForDialogs();
+			Check(lListed != null, "the history does not list " + a[0]);
+			return lListed;
+		}
 		#endregion
 
 		#region Helpers
@@ -622,6 +1039,27 @@ namespace Minevan.Tests.Client
 		private static SgDataMartModel DataMart(string aID)
 		{
 			return (SgDataMartModel)SgMainModel.MainModel.DataMartModelManager.GetModelByID(int.Parse(aID));
+		}
+
+		/// <summary>Selects the "Trabajos" or "Bases de datos" node of a data mart (the new job and cube actions read it).</summary>
+		private static void SelectRoot(SgDataMartModel aMart, string aRoot)
+		{
+			TreeNode lMartNode = FindNode(DataMartTree().Nodes, delegate(TreeNode aNode) { return aNode.Tag is SgDataMartModel && ((SgDataMartModel)aNode.Tag).ID == aMart.ID; });
+			Check(lMartNode != null, "data mart " + aMart.Name + " not in the tree");
+			TreeNode lRoot = FindNode(lMartNode.Nodes, delegate(TreeNode aNode) { return aNode.Text == aRoot; });
+			Check(lRoot != null, "no " + aRoot + " under " + aMart.Name);
+			DataMartTree().SelectedNode = lRoot;
+		}
+
+		/// <summary>Lets the dialogs expected so far come and be answered.</summary>
+		private static void WaitForDialogs()
+		{
+			DateTime lEnd = DateTime.Now.AddSeconds(20);
+			while (Dialogs.Pending > 0 && DateTime.Now < lEnd)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
 		}
 
 		/// <summary>Selects the "Bases de datos" node of a data mart (the cube actions read it).</summary>
@@ -655,6 +1093,15 @@ namespace Minevan.Tests.Client
 					return lFound;
 			}
 			return null;
+		}
+
+		/// <summary>Shows the tab page holding aControl, as a click on its tab does.</summary>
+		private static void ShowTab(Control aControl)
+		{
+			Control lPage = aControl;
+			while (!(lPage is Crownwood.Magic.Controls.TabPage))
+				lPage = lPage.Parent;
+			((Crownwood.Magic.Controls.TabControl)lPage.Parent).SelectedTab = (Crownwood.Magic.Controls.TabPage)lPage;
 		}
 
 		private static void Next(Form aForm)

@@ -113,7 +113,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mInsertIntoLabel.Width = 100;
             this.mInsertIntoLabel.Height += 20;
             lPage.Controls.Add(this.mInsertIntoLabel);
-            this.mCubeCreationIDETabControl.TabPages.Add(lPage);
 
             this.mInsertIntoTextArea = new DxTextArea((DxForm)this.mContainerForm);
             this.mInsertIntoTextArea.MaxLength = int.MaxValue;
