@@ -72,6 +72,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			{
 				Minevan.Rentalin.Client.App.SgClApplication.Application.Log.Write(this, "The report " + mReportModel.Name + " could not be loaded into the chart\n" + e, DxLogLevel.Warning);
 			}
+			mPivotChart.Title = mReportModel.Name;
 			mPivotChart.ClickEventEnable(true);
 			mPivotChart.Click += new EventHandler(ProcessPivotChartClick);
 		}

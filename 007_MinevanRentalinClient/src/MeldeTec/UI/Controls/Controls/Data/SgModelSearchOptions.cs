@@ -8,16 +8,10 @@ using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Core.Data;
-using Minevan.Core.Tools;
 using Minevan.Rentalin.Client.Data;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.UI.Forms;
-using Minevan.Rentalin.Client.PL;
 using Minevan.Rentalin.Client.App;
-using Minevan.Rentalin.Client.PL.QueryManager;
-using Minevan.Rentalin.Client.Tools;
-using Minevan.Core.Security;
-using Minevan.Rentalin.Client.Security;
 
 namespace Minevan.Rentalin.Client.UI.Controls.Base.Search
 {

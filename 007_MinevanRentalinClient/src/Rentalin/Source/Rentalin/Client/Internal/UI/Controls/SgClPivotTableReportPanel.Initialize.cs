@@ -64,6 +64,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			{
 				SgClApplication.Application.Log.Write(this, "The report " + mReportModel.Name + " could not be loaded into the pivot table\n" + e, DxLogLevel.Warning);
 			}
+			mPivotTable.Title = mReportModel.Name;
 			mPivotTable.ClickEventEnable(true);
 			mPivotTable.Click += new EventHandler(ProcessPivotTableClick);
 		}
