@@ -453,7 +453,7 @@ namespace Minevan.Rentalin.Client.Actions
                     // Get the current report book's information
                     SgReportBookModel lReportBookModel = (SgReportBookModel) ((SgReportBookModel) SgMainModel.MainModel.ReportBookModelManager.GetModelByID( lReportModel.ReportBookID )).Clone();
                     // Get the current report book's page's information
-                    ArrayList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
+                    IList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
 
                     // Changed the name and folder for the new copy
                     DateTime lRightNow = DateTime.Now;
@@ -943,7 +943,7 @@ namespace Minevan.Rentalin.Client.Actions
                 // Get the current report book's information
                 SgReportBookModel lReportBookModel = (SgReportBookModel) ((SgReportBookModel) SgMainModel.MainModel.ReportBookModelManager.GetModelByID( lReport.ReportBookID )).Clone();
                 // Get the current report book's page's information
-                ArrayList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
+                IList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
 
                 // Changed the name and folder for the new copy
                 DateTime lRightNow = DateTime.Now;
@@ -1205,7 +1205,7 @@ namespace Minevan.Rentalin.Client.Actions
                 // Get the current report book's information
                 SgReportBookModel lReportBookModel = (SgReportBookModel) ((SgReportBookModel) SgMainModel.MainModel.ReportBookModelManager.GetModelByID( lReport.ReportBookID )).Clone();
                 // Get the current report book's page's information
-                ArrayList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
+                IList lReportModels = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID( lReportBookModel.ID );
 
                 // Changed the name and folder for the new copy
                 DateTime lRightNow = DateTime.Now;

@@ -53,7 +53,7 @@ namespace Minevan.Rentalin.Client.Actions {
            
        
             int lNewFolderCount = 0;
-            SgFolderModelManager lFolderManager = SgMainModel.MainModel.FolderModelManager;
+            ISgFolderModelManager lFolderManager = SgMainModel.MainModel.FolderModelManager;
             foreach(SgFolderModel lFolder in lFolderManager.GetModelsByParentFolderID(lNewFolderModel.ParentFolderID, lNewFolderModel.Type)){
                 if (lFolder.Name.StartsWith("[Nueva carpeta")){
                     lNewFolderCount++;

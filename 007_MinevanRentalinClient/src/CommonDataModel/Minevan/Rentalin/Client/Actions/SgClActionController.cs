@@ -70,35 +70,37 @@ namespace Minevan.Rentalin.Client.Actions
 			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModifyVisibility));
 
 			// Folder Actions
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderAdd));
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderDelete));
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderModify));
+			AddAction(new SgClFolderAction(SgActionName.FolderNew));
+			AddAction(new SgClFolderAction(SgActionName.FolderDelete));
+			AddAction(new SgClFolderAction(SgActionName.FolderProperties));
 
 			// ReportBook Actions
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookExport));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookImport));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookSchedule));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditBook));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditLink));
-            // AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditProcedure));
-            // AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditLoopProcedure));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookModify));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookModifySs));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookViewReports));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookDelete));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookNew));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookOpen));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookClose));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookDelete));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookPublish));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookPublishCopy));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookClone));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookProperties));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookUpdateReportStyle));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookExport));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookImport));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookOfflineImport));
 
-			// Report Action
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportRun));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModify));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewDesign));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModifySs));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportForceCubeReprocess));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportForceCubeExist));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportDelete));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModifyWarehouses));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewTuning));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewGraphics));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewHistory));
+			// Report Actions
+			AddAction(new SgClReportAction(SgActionName.ReportNew));
+			AddAction(new SgClReportAction(SgActionName.ReportNew2));
+			AddAction(new SgClReportAction(SgActionName.ReportUpdate));
+			AddAction(new SgClReportAction(SgActionName.ReportDelete));
+			AddAction(new SgClReportAction(SgActionName.ReportProperties));
+			AddAction(new SgClReportAction(SgActionName.ReportOpen));
+			AddAction(new SgClReportAction(SgActionName.ClientReportTabbed));
+			AddAction(new SgClReportAction(SgActionName.ClientReportCascade));
+			AddAction(new SgClReportAction(SgActionName.ClientReportTile));
+			AddAction(new SgClReportAction(SgActionName.ReportCreateChart));
+			AddAction(new SgClReportAction(SgActionName.ReportCreateIndependentChart));
+			AddAction(new SgClReportAction(SgActionName.ReportCubeInfo));
 
             //Jobs
             // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobLaunchNow));
