@@ -27,6 +27,7 @@ namespace Minevan.Tests.Client
 	public class ReportBookTests
 	{
 		private static ReportBookClient sClient;
+		private static ReportBookClient sProfessionalClient;
 		private readonly TestServer mServer;
 		private readonly SgSessionModel mSession;
 
@@ -34,17 +35,333 @@ namespace Minevan.Tests.Client
 		{
 			mServer = aServer;
 			mSession = aServer.Login();
-			if (sClient == null || sClient.Server != aServer)
+			if (sClient == null || sClient.Server != aServer || sClient.Broken)
 				sClient = new ReportBookClient(aServer);
 		}
+
+		#region Tests
 
 		[Fact]
 		public void CreateReportBookFromTheTree()
 		{
 			string lName = Unique("Libro");
 			Run("CreateReportBook", lName);
-			Assert.Equal(1, Count("SELECT id FROM reportbook WHERE name='" + lName + "' AND creationuserid=" + mSession.UserID));
+			Assert.Equal(1, Count("SELECT id FROM reportbook WHERE name='" + lName + "' AND accesslevel='" + SgAccessLevel.Private + "' AND creationuserid=" + mSession.UserID));
 		}
+
+		[Fact]
+		public void NewReportBookRefusesAnEmptyAndADuplicateName()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			string lMessages = Run("CreateReportBookTwice", lBook.ID.ToString(), lBook.Name);
+			Assert.Contains("Nombre es obligatorio", lMessages);
+			Assert.Contains("Ya existe un libro de reportes", lMessages);
+			Assert.Equal(1, Count("SELECT id FROM reportbook WHERE name='" + lBook.Name + "'"));
+		}
+
+		[Fact]
+		public void ReportBookOfAnotherUserIsNotOpened()
+		{
+			string lMessages = Run("OpenOthersPrivateBook", (mSession.UserID + 1000).ToString());
+			Assert.Contains("No tiene permisos necesarios para abrir este libro de reportes", lMessages);
+		}
+
+		[Fact]
+		public void ReportBookAndItsReportsOpenAndClose()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lShown = Run("OpenAndCloseBook", lBook.ID.ToString(), lReport.ID.ToString());
+			Assert.Equal("open:1 panel:SgClPivotTableReportPanel member:" + DataSource.CsDataMember + " closed", lShown);
+		}
+
+		[Fact]
+		public void ReportIsSavedFromItsToolbar()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Run("SaveReport", lBook.ID.ToString(), lReport.ID.ToString());
+			string lXml = (string)mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0];
+			Assert.Contains(DataSource.CsDataMember, lXml);
+		}
+
+		[Fact]
+		public void ReportIsSavedAsANewReportInANewBook()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Cubo, Cube.DataSourceID);
+			string lName = Unique("Copia");
+			Run("SaveReportAs", lBook.ID.ToString(), lReport.ID.ToString(), lName, Cube.ID.ToString());
+			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE r.name='" + lName + "' AND b.name='" + lName + "' AND r.datasourceid=" + Cube.DataSourceID));
+		}
+
+		[Fact]
+		public void ReportIsCreatedWithTheWizardOnACube()
+		{
+			string lName = Unique("Cubo");
+			Run("CreateReportOnCube", lName, Cube.ID.ToString());
+			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE r.name='" + lName + "' AND b.name='" + lName + "' AND r.datasourceid=" + Cube.DataSourceID));
+		}
+
+		[Fact]
+		public void ReportIsCreatedWithTheWizardOnADataSource()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			string lName = Unique("Fuente");
+			Run("CreateReportOnDataSource", lBook.ID.ToString(), lName, DataSource.Name);
+			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND name='" + lName + "' AND datasourceid=" + DataSource.ID));
+		}
+
+		[Fact]
+		public void ReportBookPropertiesAreChanged()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			string lName = Unique("Renombrado");
+			Run("ReportBookProperties", lBook.ID.ToString(), lName);
+			Assert.Equal(lName, mServer.Query("SELECT name FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]);
+		}
+
+		[Fact]
+		public void ReportPropertiesAreChanged()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lName = Unique("Renombrado");
+			Run("ReportProperties", lReport.ID.ToString(), lName);
+			Assert.Equal(lName, mServer.Query("SELECT name FROM report WHERE id=" + lReport.ID).Rows[0][0]);
+		}
+
+		[Fact]
+		public void ReportBookIsDeleted()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Run("DeleteReportBook", lBook.ID.ToString());
+			Assert.Equal(0, Count("SELECT id FROM reportbook WHERE id=" + lBook.ID));
+		}
+
+		[Fact]
+		public void ReportIsDeleted()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Run("DeleteReport", lReport.ID.ToString());
+			Assert.Equal(0, Count("SELECT id FROM report WHERE id=" + lReport.ID));
+		}
+
+		[Fact]
+		public void ReportBookIsPublishedWithoutCopy()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			RunAsProfessional("PublishReportBook", lBook.ID.ToString(), "false");
+			// a published book is protected (seen by all, changed by its owner)
+			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
+		}
+
+		[Fact]
+		public void ReportBookIsPublishedKeepingItsPrivateCopy()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			RunAsProfessional("PublishReportBook", lBook.ID.ToString(), "true");
+			Assert.Equal(SgAccessLevel.Private, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
+			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM reportbook WHERE name='" + lBook.Name + "' AND id<>" + lBook.ID));
+		}
+
+		[Fact]
+		public void ReportBookIsCopiedAsPrivate()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lName = Unique("Copia");
+			Run("CopyReportBookAsPrivate", lBook.ID.ToString(), lName);
+			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE b.name='" + lName + "' AND r.name='Ventas'"));
+		}
+
+		[Fact]
+		public void ReportBookIsExportedToAFileAndImportedBack()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Cubo, Cube.DataSourceID);
+			string lFile = Path.Combine(sClient.Folder, Unique("libro").Replace(" ", "") + ".xmlrep");
+			RunAsProfessional("ExportReportBook", lBook.ID.ToString(), lFile);
+			Assert.Contains("Ventas", File.ReadAllText(lFile));
+
+			lReport.OwcXmlData = "<cambiado/>";
+			mServer.Execute(mSession.ID, SgActionName.UPDATE_REPORT, lReport);
+			RunAsProfessional("ImportReportBook", lReport.ID.ToString(), lFile);
+			Assert.Equal("", Convert.ToString(mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0]));
+		}
+
+		[Fact]
+		public void ChartIsMadeFromATableReport()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lShown = Run("CreateChartFromTable", lBook.ID.ToString(), lReport.ID.ToString());
+			Assert.Equal("chart bound to the table", lShown);
+			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND datasourcereportid=" + lReport.ID + " AND name='Ventas gráfico'"));
+		}
+
+		[Fact]
+		public void CubeDescriptionIsShownFromTheReportWizard()
+		{
+			string lShown = Run("ShowCubeDescription", Cube.ID.ToString());
+			Assert.Equal("SgClCubeDescriptionForm " + Cube.Name, lShown);
+		}
+
+		[Fact]
+		public void FolderIsCreated()
+		{
+			string lName = Unique("Carpeta");
+			Run("CreateFolder", lName);
+			Assert.Equal(1, Count("SELECT id FROM folder WHERE name='" + lName + "' AND parentfolderid=0"));
+		}
+
+		[Fact]
+		public void FolderPropertiesAreChanged()
+		{
+			SgFolderModel lFolder = NewPrivateFolder(Unique("Carpeta"));
+			string lName = Unique("Renombrada");
+			Run("FolderProperties", lFolder.ID.ToString(), lName);
+			Assert.Equal(lName, mServer.Query("SELECT name FROM folder WHERE id=" + lFolder.ID).Rows[0][0]);
+		}
+
+		[Fact]
+		public void FolderIsDeletedWithItsContents()
+		{
+			SgFolderModel lFolder = NewPrivateFolder(Unique("Carpeta"));
+			SgReportBookModel lBook = NewBook(Unique("Libro"), lFolder.ID);
+			Run("DeleteFolder", lFolder.ID.ToString(), lBook.ID.ToString());
+			Assert.Equal(0, Count("SELECT id FROM folder WHERE id=" + lFolder.ID));
+			Assert.Equal(0, Count("SELECT id FROM reportbook WHERE id=" + lBook.ID));
+		}
+
+		[Fact]
+		public void ReportBookLayoutStylesSwitchAndTheStyleIsSaved()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			NewReport(lBook, "Compras", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lShown = Run("SwitchLayouts", lBook.ID.ToString());
+			Assert.Equal("SgClTileReportBookPanel:2 SgClTabbedReportBookPanel:2 SgClCascadeReportBookPanel:2", lShown);
+			Assert.Equal(SgReportStyle.Cascade, (SgReportStyle)Enum.Parse(typeof(SgReportStyle), (string)mServer.Query("SELECT reportstyle FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]));
+		}
+
+		#endregion
+
+		#region Server-side models
+
+		private static SgDataSourceModel sDataSource;
+		private static SgCubeModel sCube;
+
+		/// <summary>A relational data source on the server (made once).</summary>
+		private SgDataSourceModel DataSource
+		{
+			get
+			{
+				if (sDataSource == null || sClient.Server != mServer)
+				{
+					SgDataSourceModel lSource = new SgDataSourceModel(0);
+					lSource.DbType = SgDataSourceDbType.RDbms;
+					lSource.DbDbms = SgDataSourceDbDbms.PostgreSql;
+					lSource.Name = Unique("Ventas");
+					lSource.Description = "";
+					lSource.DbName = "ventas";
+					lSource.DbCatalog = "";
+					lSource.DbUserName = "minevan";
+					lSource.DbUserPassword = "minevan";
+					lSource.DbPassword = "minevan";
+					lSource.DbIPAddress = "127.0.0.1";
+					lSource.DbPort = 5432;
+					lSource.CsCommandText = "SELECT * FROM ventas";
+					lSource.CsDataMember = "ventas";
+					lSource.CsConnectionString = "Provider=MSDASQL;Driver={PostgreSQL};Server=127.0.0.1;Database=ventas";
+					lSource.CsProvider = "";
+					lSource.CsIsUseConnectionString = 0;
+					lSource.CsIsWinAuth = 0;
+					ClientModels.Stamp(lSource, mSession);
+					lSource.FolderID = 0;
+					sDataSource = new SgDataSourceModel(mServer.Execute(mSession.ID, SgActionName.RENTALIN_DATASOURCE_INSERT, lSource).DocumentElement, null);
+				}
+				return sDataSource;
+			}
+		}
+
+		/// <summary>A cube (logical: its data source, no built file) of a data mart on the server (made once).</summary>
+		private SgCubeModel Cube
+		{
+			get
+			{
+				if (sCube == null || sClient.Server != mServer)
+				{
+					SgRepositoryModel lRepository = new SgRepositoryModel(0);
+					ClientModels.Stamp(lRepository, mSession);
+					lRepository.Name = Unique("Almacen");
+					lRepository.Description = "";
+					lRepository.Type = SgDataSourceDbDbms.PostgreSql;
+					lRepository.Server = "127.0.0.1";
+					lRepository.Port = "5432";
+					lRepository.DbName = mServer.DatabaseName;
+					lRepository.UserName = "minevan";
+					lRepository.UserPassword = "minevan";
+					lRepository.Timeout = 30;
+					lRepository = new SgRepositoryModel(mServer.Execute(mSession.ID, SgActionName.RepositoryNew, lRepository).DocumentElement, null);
+					SgDataMartModel lMart = new SgDataMartModel(0);
+					ClientModels.Stamp(lMart, mSession);
+					lMart.Name = Unique("Modulo");
+					lMart.Description = "";
+					lMart.TargetRepositoryID = lRepository.ID;
+					lMart.LastDataMartUpdateDate = 20000101;
+					lMart = new SgDataMartModel(mServer.Execute(mSession.ID, SgActionName.DataMartNew, lMart).DocumentElement, null);
+					SgCubeModel lCube = new SgCubeModel(0);
+					ClientModels.Stamp(lCube, mSession);
+					lCube.Name = "Ventas";
+					lCube.Description = "Ventas por producto";
+					lCube.CubeName = "Ventas";
+					lCube.DataMartID = lMart.ID;
+					lCube.Code = "code";
+					lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
+					lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
+					lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
+					sCube = new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+				}
+				return sCube;
+			}
+		}
+
+		private SgReportBookModel NewBook(string aName, int aFolderID = 0)
+		{
+			return ClientModels.NewReportBook(mServer, mSession, aName, aFolderID);
+		}
+
+		private SgReportModel NewReport(SgReportBookModel aBook, string aName, SgReportType aType, SgReportDataSourceType aSourceType, int aSourceID)
+		{
+			SgReportModel lReport = ClientModels.Report(mSession, aName, aBook, aSourceType, aSourceID);
+			lReport.Type = aType;
+			return ClientModels.NewReport(mServer, mSession, lReport);
+		}
+
+		private SgFolderModel NewPrivateFolder(string aName)
+		{
+			SgFolderModel lFolder = new SgFolderModel(0);
+			lFolder.Type = SgFolderType.Report;
+			lFolder.ParentFolderID = 0;
+			ClientModels.Stamp(lFolder, mSession);
+			lFolder.Name = aName;
+			lFolder.Description = "";
+			lFolder.AccessLevel = SgAccessLevel.Private;
+			lFolder.Code = Minevan.Rentalin.Common.Tools.SgCryptographyTools.EncryptText("MINEVAN@0");
+			return new SgFolderModel(mServer.Execute(mSession.ID, SgActionName.NewFolder, lFolder).DocumentElement, null);
+		}
+
+		private SgAccessLevel Level(string aSql)
+		{
+			return (SgAccessLevel)Enum.Parse(typeof(SgAccessLevel), (string)mServer.Query(aSql).Rows[0][0]);
+		}
+
+		#endregion
 
 		private string Run(string aScenario, params string[] aArgs)
 		{
@@ -70,7 +387,8 @@ namespace Minevan.Tests.Client
 		private readonly AppDomain mDomain;
 		private readonly ReportBookRunner mRunner;
 
-		public ReportBookClient(TestServer aServer)
+		/// <summary>Starts a client; aEdition (the test's call) replaces the server's edition when given.</summary>
+		public ReportBookClient(TestServer aServer, SgEdition? aEdition)
 		{
 			Server = aServer;
 			Folder = Path.Combine(Path.GetTempPath(), "minevan-c2-" + DateTime.Now.Ticks);
@@ -79,7 +397,7 @@ namespace Minevan.Tests.Client
 			lSetup.ConfigurationFile = WriteConfig(aServer, Folder);
 			mDomain = AppDomain.CreateDomain("c2-client", null, lSetup);
 			mRunner = (ReportBookRunner)mDomain.CreateInstanceAndUnwrap(typeof(ReportBookRunner).Assembly.FullName, typeof(ReportBookRunner).FullName);
-			Thread lThread = new Thread(delegate() { mRunner.Start(); });
+			Thread lThread = new Thread(delegate() { mRunner.Start(aEdition); });
 			lThread.SetApartmentState(ApartmentState.STA);
 			lThread.IsBackground = true;
 			lThread.Start();
@@ -93,12 +411,24 @@ namespace Minevan.Tests.Client
 		/// <summary>Runs ReportBookScenarios.aScenario on the client's UI thread; its failure comes back as an exception.</summary>
 		public string Run(string aScenario, string[] aArgs)
 		{
-			string lError;
-			string lResult = mRunner.Run(aScenario, aArgs, out lError);
+			string lError = null;
+			string lResult = null;
+			Thread lThread = new Thread(delegate() { lResult = mRunner.Run(aScenario, aArgs, out lError); });
+			lThread.IsBackground = true;
+			lThread.Start();
+			if (!lThread.Join(TimeSpan.FromSeconds(120)))
+			{
+				// the client's UI thread is stuck: the next test gets a new client
+				Broken = true;
+				throw new Xunit.Sdk.XunitException(aScenario + ": no answer in 2 minutes; open forms: " + mRunner.OpenForms());
+			}
 			if (lError != null)
 				throw new Xunit.Sdk.XunitException(aScenario + ": " + lError);
 			return lResult;
 		}
+
+		/// <summary>Set when a scenario never finished.</summary>
+		public bool Broken { get; private set; }
 
 		private static string WriteConfig(TestServer aServer, string aFolder)
 		{
@@ -154,9 +484,27 @@ namespace Minevan.Tests.Client
 			return null;
 		}
 
-		public void Start()
+		/// <summary>Runs the client (until its main form closes) in the given edition.</summary>
+		public void Start(SgEdition? aEdition)
 		{
+			ReportBookClientApplication.TestEdition = aEdition;
 			new ReportBookClientApplication();
+		}
+
+		/// <summary>The forms open now (read from another thread, for a failure message).</summary>
+		public string OpenForms()
+		{
+			string lText = "";
+			try
+			{
+				foreach (Form lForm in System.Windows.Forms.Application.OpenForms)
+					lText += " [" + lForm.GetType().Name + " '" + lForm.Text + "']";
+			}
+			catch (Exception e)
+			{
+				lText += " " + e.Message;
+			}
+			return lText + " messages:" + string.Join(" | ", Dialogs.Messages.ToArray());
 		}
 
 		public bool WaitReady(int aMilliseconds)
@@ -199,11 +547,8 @@ namespace Minevan.Tests.Client
 			get { return "Minevan.Rentalin.Client.Tests"; }
 		}
 
-		/// <summary>The test's own edition call (the client has no other way to set it).</summary>
-		public static void SetEdition(SgEdition aEdition)
-		{
-			((ReportBookClientApplication)Application).mEdition = aEdition;
-		}
+		/// <summary>The edition the test sets (the client has no other way to set it); it then logs in as admin.</summary>
+		public static SgEdition? TestEdition;
 
 		public override SgClSplashForm GetSplashForm()
 		{
@@ -211,6 +556,31 @@ namespace Minevan.Tests.Client
 		}
 
 		protected override SgClMainForm GetMainForm()
+		{
+			if (TestEdition == null)
+				return NewMainForm();
+			// the full edition asks for the log-in: the admin's password is typed and accepted
+			mEdition = TestEdition.Value;
+			System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+			lTimer.Interval = 200;
+			lTimer.Tick += delegate(object aSender, EventArgs aEvent)
+			{
+				foreach (Form lOpen in System.Windows.Forms.Application.OpenForms)
+				{
+					SgClUserLoginForm lLogin = lOpen as SgClUserLoginForm;
+					if (lLogin == null || !lLogin.Visible)
+						continue;
+					lTimer.Stop();
+					lLogin.PasswordTextBox.Text = "admin";
+					((Button)lLogin.AcceptButton).PerformClick();
+					return;
+				}
+			};
+			lTimer.Start();
+			return NewMainForm();
+		}
+
+		private SgClMainForm NewMainForm()
 		{
 			SgClMainForm lForm = new SgClMainForm();
 			lForm.Shown += delegate(object aSender, EventArgs aEvent)
@@ -246,6 +616,9 @@ namespace Minevan.Tests.Client
 
 		public static int Pending { get { return mExpected.Count; } }
 
+		/// <summary>When set, message boxes nobody expects are answered OK (their texts are still kept).</summary>
+		public static bool AcceptMessages;
+
 		internal static void Install()
 		{
 			mTimer = new System.Windows.Forms.Timer();
@@ -260,6 +633,7 @@ namespace Minevan.Tests.Client
 			mHandled.Clear();
 			Messages.Clear();
 			Unexpected.Clear();
+			AcceptMessages = false;
 		}
 
 		/// <summary>Expects a form of type T; the handler fills it and presses its button.</summary>
@@ -327,7 +701,14 @@ namespace Minevan.Tests.Client
 					Messages.Add(MessageText(lForm));
 				if (mExpected.Count > 0 && mExpected.Peek().Match(lForm))
 				{
-					mExpected.Dequeue().Handle(lForm);
+					// posted, so that a dialog the handler brings up is answered by the next tick
+					Expected lExpected = mExpected.Dequeue();
+					Form lTarget = lForm;
+					lForm.BeginInvoke(new MethodInvoker(delegate() { lExpected.Handle(lTarget); }));
+				}
+				else if (AcceptMessages && IsMessageBox(lForm))
+				{
+					lForm.DialogResult = DialogResult.OK;
 				}
 				else
 				{
@@ -385,8 +766,6 @@ namespace Minevan.Tests.Client
 			aTree.Focus();
 			aTree.SelectedNode = lNode;
 			System.Windows.Forms.Application.DoEvents();
-			if (!aTree.Focused)
-				throw new InvalidOperationException("the tree did not take the focus");
 			MethodInfo lGet = typeof(DxTreeView).GetMethod("GetContextMenu", BindingFlags.NonPublic | BindingFlags.Instance);
 			object lMenu = lGet.Invoke(aTree, null);
 			if (lMenu == null)
@@ -395,13 +774,23 @@ namespace Minevan.Tests.Client
 			foreach (string lText in aPath)
 			{
 				object lFound = null;
+				string lTexts = "";
 				foreach (object lCommand in (IEnumerable)lItem.GetType().GetProperty("MenuCommands").GetValue(lItem, null))
-					if ((string)lCommand.GetType().GetProperty("Text").GetValue(lCommand, null) == lText)
+				{
+					string lCommandText = (string)lCommand.GetType().GetProperty("Text").GetValue(lCommand, null);
+					lTexts += " [" + lCommandText + "]";
+					if (lCommandText == lText)
 						lFound = lCommand;
+				}
 				if (lFound == null)
-					throw new InvalidOperationException("no menu item " + lText + " on " + lNode.Text);
+					throw new InvalidOperationException("no menu item " + lText + " on " + lNode.Text + ":" + lTexts);
+				if (!(bool)lFound.GetType().GetProperty("Enabled").GetValue(lFound, null))
+					throw new InvalidOperationException("menu item " + lText + " is disabled on " + lNode.Text);
 				lItem = lFound;
 			}
+			// the item acts on the selected node's model (what it takes from the focused tree)
+			if (!aTree.Focused)
+				lItem.GetType().GetProperty("Tag").SetValue(lItem, lNode.Tag, null);
 			lItem.GetType().GetMethod("OnClick", new Type[] { typeof(EventArgs) }).Invoke(lItem, new object[] { EventArgs.Empty });
 		}
 
@@ -427,10 +816,343 @@ namespace Minevan.Tests.Client
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = aArgs[0];
 				aForm.GeneralTabPage.DescriptionTextArea.Text = "Libro de prueba";
-				((Button)aForm.AcceptButton).PerformClick();
+				Accept(aForm);
 			});
 			ClickMenu(Tree, IsPrivateRoot, "Nuevo", "Libro de reportes");
 			return null;
+		}
+
+		/// <summary>The same with an empty name (refused by the form), then an existing one (refused by the action).</summary>
+		public static string CreateReportBookTwice(string[] aArgs)
+		{
+			WaitForBook(aArgs[0]);
+			Dialogs.Answer<SgClReportBookForm>(delegate(SgClReportBookForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = "";
+				Accept(aForm);
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				Accept(aForm);
+			});
+			Dialogs.AnswerMessage(DialogResult.OK);
+			Dialogs.AnswerMessage(DialogResult.OK);
+			ClickMenu(Tree, IsPrivateRoot, "Nuevo", "Libro de reportes");
+			return string.Join("\n", Dialogs.Messages.ToArray());
+		}
+
+		/// <summary>Opens (as the portal and search links do) a private book made by another user.</summary>
+		public static string OpenOthersPrivateBook(string[] aArgs)
+		{
+			SgReportBookModel lBook = new SgReportBookModel(0);
+			lBook.ID = 999999;
+			lBook.Name = "Ajeno";
+			lBook.AccessLevel = SgAccessLevel.Private;
+			lBook.CreationUserID = int.Parse(aArgs[0]);
+			Dialogs.AnswerMessage(DialogResult.OK);
+			SgClApplication.Application.ActionController.GetActionByName(SgActionName.ViewPublishedReommendedReportBook).Execute(Tree, lBook);
+			return string.Join("\n", Dialogs.Messages.ToArray()) + (BookPage(lBook.ID) == null ? "" : " OPENED");
+		}
+
+		/// <summary>Tree: book ▸ Abrir, then book ▸ Cerrar (not saving).</summary>
+		public static string OpenAndCloseBook(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			int lReportID = int.Parse(aArgs[1]);
+			WaitForReport(lReportID);
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Abrir");
+			SgClReportBookIDETabPage lPage = BookPage(lBookID);
+			string lShown = "open:" + (lPage == null ? 0 : lPage.ReportPanelHashtable.Count);
+			SgClPivotTableReportPanel lPanel = lPage.ReportPanelHashtable[lReportID] as SgClPivotTableReportPanel;
+			lShown += " panel:" + (lPanel == null ? "none" : lPanel.GetType().Name + " member:" + lPanel.PivotTable.DataMember);
+			Dialogs.AnswerMessage(DialogResult.No);
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Cerrar");
+			return lShown + (BookPage(lBookID) == null ? " closed" : " still open");
+		}
+
+		/// <summary>Opens the book and presses the report toolbar's save button.</summary>
+		public static string SaveReport(string[] aArgs)
+		{
+			SgClReportPanel lPanel = OpenReport(int.Parse(aArgs[0]), int.Parse(aArgs[1]));
+			ClickButton(lPanel.ToolBar, "mSaveReportButton");
+			CloseBook(int.Parse(aArgs[0]));
+			return null;
+		}
+
+		/// <summary>Report toolbar: save as, which runs the report wizard to put the report in a new book.</summary>
+		public static string SaveReportAs(string[] aArgs)
+		{
+			SgClReportPanel lPanel = OpenReport(int.Parse(aArgs[0]), int.Parse(aArgs[1]));
+			WaitForCube(int.Parse(aArgs[3]));
+			Dialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SgClReportWizardControl lWizard = aForm.WizardControl;
+				aForm.ButtonPanel.NextButton.PerformClick();
+				lWizard.NameWizardPage.NameTextBox.Text = aArgs[2];
+				aForm.ButtonPanel.NextButton.PerformClick();
+				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
+				lFolders.SelectedNode = Find(lFolders.Nodes, IsPrivateRoot);
+				SelectCube(lWizard, int.Parse(aArgs[3]));
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Dialogs.AcceptMessages = true;
+			ClickButton(lPanel.ToolBar, "mSaveAsReportButton");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>Tree: private root ▸ Nuevo ▸ Reporte; the wizard makes a table on the cube (in a new book).</summary>
+		public static string CreateReportOnCube(string[] aArgs)
+		{
+			WaitForCube(int.Parse(aArgs[1]));
+			Dialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				aForm.ButtonPanel.NextButton.PerformClick();
+				aForm.WizardControl.NameWizardPage.NameTextBox.Text = aArgs[0];
+				SelectCube(aForm.WizardControl, int.Parse(aArgs[1]));
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Dialogs.AcceptMessages = true;
+			ClickMenu(Tree, IsPrivateRoot, "Nuevo", "Reporte");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>Tree: book ▸ Añadir reporte al libro; the wizard makes a table on a data source.</summary>
+		public static string CreateReportOnDataSource(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitForBook(lBookID.ToString());
+			Dialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SgClReportWizardControl lWizard = aForm.WizardControl;
+				lWizard.NameWizardPage.NameTextBox.Text = aArgs[1];
+				RadioButton lDataSourceRadio = null;
+				foreach (Control lControl in Dialogs.All(lWizard.DataSourceTypeWizardPage))
+					if (lControl is RadioButton && lControl.Text.EndsWith("fuente de datos"))
+						lDataSourceRadio = (RadioButton)lControl;
+				lDataSourceRadio.Checked = true;
+				ComboBox lSources = null;
+				foreach (Control lControl in Dialogs.All(lWizard.DataSourceWizardPage))
+					if (lControl is ComboBox)
+						lSources = (ComboBox)lControl;
+				foreach (object lItem in lSources.Items)
+					if (lItem.ToString() == aArgs[2])
+						lSources.SelectedItem = lItem;
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Dialogs.AcceptMessages = true;
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Añadir reporte al libro");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>Tree: book ▸ Propiedades; the name is changed.</summary>
+		public static string ReportBookProperties(string[] aArgs)
+		{
+			WaitForBook(aArgs[0]);
+			Dialogs.Answer<SgClReportBookPropertiesForm>(delegate(SgClReportBookPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				Accept(aForm);
+			});
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[0])), "Propiedades");
+			return null;
+		}
+
+		/// <summary>Tree: report ▸ Propiedades; the name is changed.</summary>
+		public static string ReportProperties(string[] aArgs)
+		{
+			WaitForReport(int.Parse(aArgs[0]));
+			Dialogs.Answer<SgClReportPropertiesForm>(delegate(SgClReportPropertiesForm aForm)
+			{
+				aForm.ReportGeneralTabPage.NameTextBox.Text = aArgs[1];
+				Accept(aForm);
+			});
+			ClickMenu(Tree, IsModel(typeof(SgReportModel), int.Parse(aArgs[0])), "Propiedades");
+			return null;
+		}
+
+		/// <summary>Tree: book ▸ Eliminar, confirmed.</summary>
+		public static string DeleteReportBook(string[] aArgs)
+		{
+			WaitForBook(aArgs[0]);
+			Dialogs.AnswerMessage(DialogResult.Yes);
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[0])), "Eliminar");
+			return null;
+		}
+
+		/// <summary>Tree: report ▸ Eliminar, confirmed.</summary>
+		public static string DeleteReport(string[] aArgs)
+		{
+			WaitForReport(int.Parse(aArgs[0]));
+			Dialogs.AnswerMessage(DialogResult.Yes);
+			Dialogs.AcceptMessages = true;
+			ClickMenu(Tree, IsModel(typeof(SgReportModel), int.Parse(aArgs[0])), "Eliminar");
+			return null;
+		}
+
+		/// <summary>Tree: book ▸ Publicar into the public root, keeping the private copy or not.</summary>
+		public static string PublishReportBook(string[] aArgs)
+		{
+			WaitForBook(aArgs[0]);
+			Dialogs.Answer<SgClSelectPublicReportBookFolderForm>(delegate(SgClSelectPublicReportBookFolderForm aForm)
+			{
+				aForm.ConserveCopyCheckBox.Checked = aArgs[1] == "true";
+				Accept(aForm);
+			});
+			Dialogs.AcceptMessages = true;
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[0])), "Publicar");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>With the book open, Archivo ▸ Guardar como: a private copy in the private root under a new name.</summary>
+		public static string CopyReportBookAsPrivate(string[] aArgs)
+		{
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(int.Parse(aArgs[0])).Count > 0; }, "the report");
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[0])), "Abrir");
+			Dialogs.Answer<SgClSelectPrivateReportBookFolderForm>(delegate(SgClSelectPrivateReportBookFolderForm aForm)
+			{
+				aForm.ReportBookNameTextBox.Text = aArgs[1];
+				Accept(aForm);
+			});
+			Dialogs.AcceptMessages = true;
+			ClickMainMenu("mFileMenuItem", "mPrivateCopyMenuItem");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>The book's export (its tree item is disabled in every edition): to the file given.</summary>
+		public static string ExportReportBook(string[] aArgs)
+		{
+			WaitForBook(aArgs[0]);
+			SgReportBookModel lBook = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(int.Parse(aArgs[0]));
+			Dialogs.AnswerFile(aArgs[1]);
+			Dialogs.AnswerMessage(DialogResult.OK);
+			SgClApplication.Application.ActionController.GetActionByName(SgActionName.transferTask).Execute(Tree, lBook);
+			return null;
+		}
+
+		/// <summary>Main menu: Archivo ▸ Importar reportes, from the file given (after the report changed on the server).</summary>
+		public static string ImportReportBook(string[] aArgs)
+		{
+			int lReportID = int.Parse(aArgs[0]);
+			WaitFor(delegate() { SgReportModel lReport = (SgReportModel)SgMainModel.MainModel.ReportModelManager.GetModelByID(lReportID); return lReport != null && lReport.OwcXmlData == "<cambiado/>"; }, "the changed report");
+			Dialogs.AnswerFile(aArgs[1]);
+			Dialogs.AcceptMessages = true;
+			ClickMainMenu("mFileMenuItem", "mImportReportMenuItem");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>Opens the book and presses the table's "create chart" button.</summary>
+		public static string CreateChartFromTable(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			SgClPivotTableReportPanel lTable = (SgClPivotTableReportPanel)OpenReport(lBookID, int.Parse(aArgs[1]));
+			Dialogs.AnswerMessage(DialogResult.Yes);
+			Dialogs.AnswerMessage(DialogResult.Yes);
+			Dialogs.AcceptMessages = true;
+			ClickButton(lTable.ToolBar, "mCreateChartButton");
+			SgClPivotChartReportPanel lChart = null;
+			WaitFor(delegate()
+			{
+				foreach (object lPanel in BookPage(lBookID).ReportPanelHashtable.Values)
+					if (lPanel is SgClPivotChartReportPanel)
+						lChart = (SgClPivotChartReportPanel)lPanel;
+				return lChart != null;
+			}, "the chart panel");
+			string lShown = lChart.PivotChart.DataSource == lTable.PivotTable.GetOcx() ? "chart bound to the table" : "chart not bound";
+			CloseAllBooks();
+			return lShown;
+		}
+
+		/// <summary>Report wizard: the cube picked, its "Descripción de base de datos" button.</summary>
+		public static string ShowCubeDescription(string[] aArgs)
+		{
+			WaitForCube(int.Parse(aArgs[0]));
+			string lShown = null;
+			Dialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SelectCube(aForm.WizardControl, int.Parse(aArgs[0]));
+				foreach (Control lControl in Dialogs.All(aForm.WizardControl.DataSourceWizardPage))
+					if (lControl is DxButton && lControl.Text == "Descripción de base de datos")
+						((DxButton)lControl).PerformClick();
+				aForm.ButtonPanel.CancelButton.PerformClick();
+			});
+			Dialogs.Answer<SgClCubeDescriptionForm>(delegate(SgClCubeDescriptionForm aForm)
+			{
+				lShown = aForm.GetType().Name + " " + ((SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(int.Parse(aArgs[0]))).Name;
+				aForm.Close();
+			});
+			ClickMenu(Tree, IsPrivateRoot, "Nuevo", "Reporte");
+			return lShown;
+		}
+
+		/// <summary>Tree: private root ▸ Nuevo ▸ Carpeta.</summary>
+		public static string CreateFolder(string[] aArgs)
+		{
+			Dialogs.Answer<SgClFolderForm>(delegate(SgClFolderForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[0];
+				Accept(aForm);
+			});
+			ClickMenu(Tree, IsPrivateRoot, "Nuevo", "Carpeta");
+			return null;
+		}
+
+		/// <summary>Tree: folder ▸ Propiedades; the name is changed.</summary>
+		public static string FolderProperties(string[] aArgs)
+		{
+			int lFolderID = int.Parse(aArgs[0]);
+			WaitForNode(IsModel(typeof(SgFolderModel), lFolderID));
+			Dialogs.Answer<SgClFolderForm>(delegate(SgClFolderForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				Accept(aForm);
+			});
+			ClickMenu(Tree, IsModel(typeof(SgFolderModel), lFolderID), "Propiedades");
+			return null;
+		}
+
+		/// <summary>Tree: folder (holding a book) ▸ Eliminar; the branch shown is confirmed.</summary>
+		public static string DeleteFolder(string[] aArgs)
+		{
+			int lFolderID = int.Parse(aArgs[0]);
+			WaitForNode(IsModel(typeof(SgReportBookModel), int.Parse(aArgs[1])));
+			Dialogs.Answer<SgClDeleteTreeNodeConfirmationForm>(delegate(SgClDeleteTreeNodeConfirmationForm aForm)
+			{
+				aForm.ButtonPanel.YesButton.PerformClick();
+			});
+			ClickMenu(Tree, IsModel(typeof(SgFolderModel), lFolderID), "Eliminar");
+			return null;
+		}
+
+		/// <summary>Report-book toolbar: tile, tabbed, cascade; then "save positions".</summary>
+		public static string SwitchLayouts(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(lBookID).Count == 2; }, "the reports");
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Abrir");
+			SgClReportBookIDETabPage lPage = BookPage(lBookID);
+			string lShown = "";
+			foreach (string lButton in new string[] { "mTileHorizontallyButton", "mTabbedReportButton", "mTileReportButton" })
+			{
+				ClickButton(ToolBarOf(lPage.ReportBookPanel), lButton);
+				lPage = BookPage(lBookID);
+				int lReports = lPage.ReportBookPanel is SgClTabbedReportBookPanel ? lPage.ReportPanelHashtable.Count
+					: ((DxFormContainerPanel)lPage.ReportBookPanel.GetType().GetProperty("FormContainerPanel").GetValue(lPage.ReportBookPanel, null)).Forms.Count;
+				lShown += (lShown == "" ? "" : " ") + lPage.ReportBookPanel.GetType().Name + ":" + lReports;
+			}
+			ClickButton(ToolBarOf(lPage.ReportBookPanel), "mSaveButton");
+			CloseAllBooks();
+			return lShown;
+		}
+
+		#region Scenario helpers
+
+		private static void Accept(Form aForm)
+		{
+			((Button)aForm.AcceptButton).PerformClick();
 		}
 
 		private static bool IsPrivateRoot(object aTag)
@@ -438,5 +1160,115 @@ namespace Minevan.Tests.Client
 			SgFolderModel lFolder = aTag as SgFolderModel;
 			return lFolder != null && lFolder.ID == 0 && lFolder.AccessLevel == SgAccessLevel.Private;
 		}
+
+		private static Predicate<object> IsModel(Type aType, int aID)
+		{
+			return delegate(object aTag) { return aType.IsInstanceOfType(aTag) && ((Minevan.Core.Data.DxModel)aTag).ID == aID; };
+		}
+
+		private static void WaitForNode(Predicate<object> aTag)
+		{
+			WaitFor(delegate() { return Find(Tree.Nodes, aTag) != null; }, "a tree node");
+		}
+
+		private static void WaitForBook(string aID)
+		{
+			WaitForNode(IsModel(typeof(SgReportBookModel), int.Parse(aID)));
+		}
+
+		private static void WaitForReport(int aID)
+		{
+			WaitForNode(IsModel(typeof(SgReportModel), aID));
+		}
+
+		private static void WaitForCube(int aID)
+		{
+			WaitFor(delegate() { return SgMainModel.MainModel.CubeModelManager.GetModelByID(aID) != null; }, "the cube");
+		}
+
+		/// <summary>On the wizard's data-source page (cube panel) selects the cube's node.</summary>
+		private static void SelectCube(SgClReportWizardControl aWizard, int aCubeID)
+		{
+			DxTreeView lCubes = (DxTreeView)Find(aWizard.DataSourceWizardPage, typeof(SgClSelectDataMartCubeTreeView));
+			lCubes.SelectedNode = Find(lCubes.Nodes, IsModel(typeof(SgCubeModel), aCubeID));
+		}
+
+		private static Control Find(Control aParent, Type aType)
+		{
+			foreach (Control lControl in Dialogs.All(aParent))
+				if (aType.IsInstanceOfType(lControl))
+					return lControl;
+			throw new InvalidOperationException("no " + aType.Name + " in " + aParent.GetType().Name);
+		}
+
+		private static SgClReportBookIDETabPage BookPage(int aBookID)
+		{
+			foreach (object lPage in Main.MainIDETabControl.TabPages)
+				if (lPage is SgClReportBookIDETabPage && ((SgClReportBookIDETabPage)lPage).ReportBookModel.ID == aBookID)
+					return (SgClReportBookIDETabPage)lPage;
+			return null;
+		}
+
+		private static SgClReportPanel OpenReport(int aBookID, int aReportID)
+		{
+			WaitForReport(aReportID);
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), aBookID), "Abrir");
+			return (SgClReportPanel)BookPage(aBookID).ReportPanelHashtable[aReportID];
+		}
+
+		private static void CloseBook(int aBookID)
+		{
+			Dialogs.AcceptMessages = true;
+			SgClReportBookIDETabPage lPage = BookPage(aBookID);
+			foreach (SgClReportPanel lPanel in lPage.ReportPanelArrayList)
+				lPanel.NeedsConfirmationOnClose = false;
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), aBookID), "Cerrar");
+		}
+
+		private static void CloseAllBooks()
+		{
+			foreach (object lPage in new ArrayList(Main.MainIDETabControl.TabPages))
+				if (lPage is SgClReportBookIDETabPage)
+				{
+					foreach (SgClReportPanel lPanel in ((SgClReportBookIDETabPage)lPage).ReportPanelArrayList)
+						lPanel.NeedsConfirmationOnClose = false;
+					Dialogs.AcceptMessages = true;
+					SgClApplication.Application.ActionController.GetActionByName(SgActionName.ReportBookClose).Execute(Tree, ((SgClReportBookIDETabPage)lPage).ReportBookModel);
+				}
+		}
+
+		/// <summary>Opens a main-menu menu (its popup handler runs) and clicks one of its items (fields of SgClMainMenu).</summary>
+		private static void ClickMainMenu(string aMenuField, string aItemField)
+		{
+			object lMainMenu = null;
+			foreach (FieldInfo lField in typeof(SgClMainForm).GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public))
+				if (lField.FieldType == typeof(SgClMainMenu))
+					lMainMenu = lField.GetValue(Main);
+			if (lMainMenu == null)
+				lMainMenu = Main.Menu;
+			object lMenu = typeof(SgClMainMenu).GetField(aMenuField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lMainMenu);
+			lMenu.GetType().GetMethod("OnPopupStart").Invoke(lMenu, null);
+			object lItem = typeof(SgClMainMenu).GetField(aItemField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lMainMenu);
+			if (!(bool)lItem.GetType().GetProperty("Enabled").GetValue(lItem, null))
+				throw new InvalidOperationException("main menu item " + aItemField + " is disabled");
+			lItem.GetType().GetMethod("OnClick", new Type[] { typeof(EventArgs) }).Invoke(lItem, new object[] { EventArgs.Empty });
+		}
+
+		private static object ToolBarOf(Control aReportBookPanel)
+		{
+			foreach (Control lControl in Dialogs.All(aReportBookPanel))
+				if (lControl is SgClReportBookPanelToolBar)
+					return lControl;
+			throw new InvalidOperationException("no report-book toolbar");
+		}
+
+		/// <summary>Presses a toolbar button (a protected field of the toolbar) as a click does.</summary>
+		private static void ClickButton(object aToolBar, string aField)
+		{
+			Control lButton = (Control)aToolBar.GetType().GetField(aField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aToolBar);
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lButton, new object[] { EventArgs.Empty });
+		}
+
+		#endregion
 	}
 }

@@ -181,10 +181,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 lNode = lNodeList.Item(0);
                 // Replace cubesdir, because the developement environment path is different than the production
                 // Really ugly, because this change will be lost after saving the report without querying, but for the moment the best approach
-				tValue = aDataSource.CsConnectionString.Replace("[[CUBESDIR]]", mPath).Replace("Provider=MSOLAP;","Provider="+Minevan.Rentalin.Client.App.SgClApplication.OlapVersionString+";");
+				tValue = FixConnectionString(aDataSource);
 
-				if (aDataSource.DbIPAddress.StartsWith(@"\\"))
-					tValue = tValue.Replace(@"\\",@"\");
 
                 lCData = lXmlDocument.CreateTextNode(tValue);
                 lNode.RemoveAll();

@@ -77,7 +77,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mTileReportButton = new DxToolBarButton(mContainerForm);
       mTileReportButton.Image = lResourceManager.GetImage("TileView16");
       mTileReportButton.ToolTipText = "Reportes en cascada";
-      mTileReportButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.REPORT_BOOK_TILE_VIEW);
+      mTileReportButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.WindowsCascade);
       AddItem(mTileReportButton, DxToolBar.ControlPosition.Right);
 
       mTabbedReportButton = new DxToolBarButton(mContainerForm);
@@ -95,7 +95,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mCascadeButton = new DxToolBarButton(mContainerForm);
       mCascadeButton.Image = lResourceManager.GetImage("Cascade16");
       mCascadeButton.ToolTipText = "Cascada";
-      mCascadeButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.REPORT_BOOK_TILE_VIEW);
+      mCascadeButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.WindowsCascade);
 
       UpdateControls();
     }    

@@ -87,8 +87,21 @@ namespace Minevan.Rentalin.Client.UI.Controls
 		/// </summary>
 		private string FixConnectionString(SgDataSourceModel aDataSource)
 		{
-			string lConnection = ("" + aDataSource.CsConnectionString).Replace("[[CUBESDIR]]", mPath)
-				.Replace("Provider=MSOLAP;", "Provider=" + SgClApplication.OlapVersionString + ";");
+			string lConnection = ("" + aDataSource.CsConnectionString).Replace("[[CUBESDIR]]", mPath);
+			if (lConnection.IndexOf("Provider=MSOLAP;") >= 0)
+			{
+				string lProvider = "";
+				try
+				{
+					lProvider = SgClApplication.OlapVersionString;
+				}
+				catch (Exception)
+				{
+					// no Analysis Services installation to ask (not Windows): the provider stays as saved
+				}
+				if (lProvider.Length > 0)
+					lConnection = lConnection.Replace("Provider=MSOLAP;", "Provider=" + lProvider + ";");
+			}
 			if (("" + aDataSource.DbIPAddress).StartsWith(@"\\"))
 				lConnection = lConnection.Replace(@"\\", @"\");
 			return lConnection;

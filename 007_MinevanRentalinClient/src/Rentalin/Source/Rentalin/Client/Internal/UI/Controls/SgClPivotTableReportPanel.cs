@@ -202,11 +202,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			if(nodeList.Count > 0)
 			{
 				node = nodeList.Item(0);
-				connString = aDataSource.CsConnectionString.Replace("[[CUBESDIR]]",mPath).Replace("Provider=MSOLAP;","Provider=" + SgClApplication.OlapVersionString + ";"); 
-				if (aDataSource.DbIPAddress.StartsWith(@"\\"))
-				{
-					connString = connString.Replace(@"\\",@"\");
-				}
+				connString = FixConnectionString(aDataSource);
 				nodeText = xmlDocument.CreateTextNode(connString);
 				node.RemoveAll();
 				node.AppendChild(nodeText);
