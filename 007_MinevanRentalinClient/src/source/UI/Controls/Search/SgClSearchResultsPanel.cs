@@ -207,32 +207,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
 
         #endregion
-        #region "Constructors"
-
-        /// <summary>
-        /// Crea el panel: el editor HTML que muestra los resultados (sus clics ejecutan las acciones de los
-        /// enlaces) y la suscripción a los cambios de modelos (los resultados borrados o editados se atenúan).
-        /// </summary>
-        /// <param name="aContainerForm">Formulario que contiene el panel.</param>
-        public SgClSearchResultsPanel(DxForm aContainerForm)
-            : base(aContainerForm)
-        {
-            mResultsStringsArrayList = new ArrayList();
-            mResultsArrayList = new ArrayList();
-            mPageResults = -1;
-            mPagesStarEndPages = 2;
-            mPagesBeforeAfterPage = 4;
-
-            mHtmlEditor = new HtmlEditor();
-            mHtmlEditor.Dock = DockStyle.Fill;
-            AddControl(mHtmlEditor);
-            ((HTMLDocumentEvents2_Event)mHtmlEditor.Document).onclick += new HTMLDocumentEvents2_onclickEventHandler(ProcessHtmlClickEvent);
-            mHtmlEditor.LoadDocument(GetUnicodeString(FillEmptyHeader() + "\n" + FillEmptyFooter()));
-
-            LoadModelUpdateEvents();
-        }
-
-        #endregion
         #region "LoadModelUpdateEvents"
 
         protected void LoadModelUpdateEvents()
