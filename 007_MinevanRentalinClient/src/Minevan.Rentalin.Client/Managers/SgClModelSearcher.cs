@@ -164,7 +164,8 @@ namespace Minevan.Rentalin.Client.Managers
 			lock (mLockObject)
 			{
 				SetState(SgClSearcherState.Updating);
-				new FastZip().ExtractZip(aZipPath, IndexPath, null);
+				// the server's zip holds the folder itself (Busqueda/...)
+				new FastZip().ExtractZip(aZipPath, Path.GetDirectoryName(IndexPath), null);
 				SetState(SgClSearcherState.Inactive);
 			}
 			Activate();

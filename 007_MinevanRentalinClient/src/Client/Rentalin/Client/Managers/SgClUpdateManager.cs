@@ -71,7 +71,15 @@ namespace Minevan.Rentalin.Client.Managers
 				                                                                       SgClApplication.Application.Instantiator );
 				foreach( SgModelUpdate loUpdate in loUpdates )
 					{
-					mActionController.ExecuteUpdate( loUpdate );
+					// una actualizacion que falla no detiene las siguientes
+					try
+						{
+						mActionController.ExecuteUpdate( loUpdate );
+						}
+					catch( Exception e )
+						{
+						SgClApplication.Application.Log.Write( this, "Update " + loUpdate.ActionName + " failed: \n{0}", DxLogLevel.Error, e );
+						}
 					}
 
 				if( loUpdates.Count == 0 )
@@ -93,7 +101,17 @@ namespace Minevan.Rentalin.Client.Managers
 
 				while ( true )
 					{
-					this.LoadUpdates();
+					// un fallo al pedir las actualizaciones no detiene el hilo
+					try
+						{
+						this.LoadUpdates();
+						}
+					catch ( Exception e )
+						{
+						if ( e is ThreadAbortException || e is ThreadInterruptedException )
+							throw;
+						SgClApplication.Application.Log.Write( this, "Updates could not be loaded: \n{0}", DxLogLevel.Error, e );
+						}
 					Thread.Sleep( mUpdateInterval );
 					}
 				}

@@ -59,13 +59,18 @@ namespace Minevan.Rentalin.Client.UpdateActions
 
 			SgClApplication.Application.Log.Write(this, "Client got the UpdateActionGetIndexFile", DxLogLevel.Hig);
 			SgBlockInfoModel lSgBlockInfoModel = (SgBlockInfoModel)aData;
-			SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ApplicationGetUpdateFile, lSgBlockInfoModel, false);
+			SgClApplication.Application.BlockDownloadManager.StartDownload(lSgBlockInfoModel, new SgClBlockDownloadedHandler(ProcessIndexFileDownloaded));
 			return null;
 		}
 
+		/// <summary>
+		/// The server has a newer dimensions index: the local one is dropped and the server's is asked for
+		/// (it comes back as ApplicationGetIndexFile).
+		/// </summary>
 		public override object ExecuteDeleteIndexFile(object aSource, object aData)
 		{
 			SgClApplication.Application.CubeDimensionSearcher.DeleteIndex();
+			SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ApplicationGetIndexFile, null, false);
 			return null;
 		}
 
@@ -147,9 +152,14 @@ namespace Minevan.Rentalin.Client.UpdateActions
 			return null;
 		}
 
+		/// <summary>
+		/// The server has a models index: the local one is dropped and the server's is asked for (it comes back
+		/// as ApplicationGetModelsIndexFile).
+		/// </summary>
 		public override object ExecuteDeleteModelsIndexFile(object aSource, object aData)
 		{
 			SgClApplication.Application.ModelSearcher.DeleteIndex();
+			SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ApplicationGetModelsIndexFile, null, false);
 			return null;
 		}
 
@@ -157,7 +167,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
 		{
 			SgClApplication.Application.Log.Write(this, "Client got the UpdateActionGetModelsIndexFile", DxLogLevel.Hig);
 			SgBlockInfoModel lSgBlockInfoModel = (SgBlockInfoModel)aData;
-			SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.ApplicationGetUpdateFile, lSgBlockInfoModel, false);
+			SgClApplication.Application.BlockDownloadManager.StartDownload(lSgBlockInfoModel, new SgClBlockDownloadedHandler(ProcessModelsIndexFileDownloaded));
 			return null;
 		}
 

@@ -1,0 +1,355 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml;
+using Crownwood.Magic.Collections;
+using Crownwood.Magic.Menus;
+using Minevan.Core.UI;
+using Minevan.Rentalin.Client.App;
+using Minevan.Rentalin.Client.UI.Forms;
+using Minevan.Rentalin.Common.Actions;
+using Minevan.Rentalin.Common.Data;
+using Minevan.Rentalin.Common.Tools;
+using Minevan.Tests.Server;
+using Xunit;
+
+namespace Minevan.Tests.Client
+{
+	/// <summary>
+	/// [C6] search, help, licence upload, windows and panes, updates from the server: each test runs the client
+	/// in-process against the test server (its own AppDomain and exe.config, as ClientStartTests does) and, once
+	/// the main form is shown, plays a scenario on it from a second thread, through the client's menus, actions and
+	/// forms; the scenario reports "key|value" lines.
+	/// </summary>
+	[Collection(TestServer.Collection)]
+	public class SearchHelpUpdatesTests
+	{
+		private readonly TestServer mServer;
+
+		public SearchHelpUpdatesTests(TestServer aServer)
+		{
+			mServer = aServer;
+		}
+
+		#region Tests
+
+		/// <summary>A folder another session makes reaches the client's report tree through the update pull.</summary>
+		[Fact]
+		public void AChangeByAnotherSessionAppearsInTheTree()
+		{
+			List<string> lLines = RunClient("TreeUpdate", false);
+			Assert.Contains("before|no", lLines);
+			Assert.Contains("after|yes", lLines);
+		}
+
+		#endregion
+
+		#region Harness
+
+		/// <summary>Runs the client with a scenario; the lines it reported (an "error|…" line or a message box left open fails the test).</summary>
+		private List<string> RunClient(string aScenario, bool aProfessional)
+		{
+			string lFolder = Path.Combine(Path.GetTempPath(), "minevan-c6-" + DateTime.Now.Ticks);
+			string lConfig = WriteConfig(lFolder);
+			AppDomainSetup lSetup = new AppDomainSetup();
+			lSetup.ApplicationBase = Path.GetDirectoryName(new Uri(typeof(SearchHelpUpdatesTests).Assembly.CodeBase).LocalPath);
+			lSetup.ConfigurationFile = lConfig;
+			AppDomain lDomain = AppDomain.CreateDomain("client", null, lSetup);
+			try
+			{
+				ScenarioRunner lRunner = (ScenarioRunner)lDomain.CreateInstanceAndUnwrap(typeof(ScenarioRunner).Assembly.FullName, typeof(ScenarioRunner).FullName);
+				ServerSide lServer = new ServerSide(mServer);
+				string[] lLines = null;
+				Thread lThread = new Thread(delegate() { lLines = lRunner.Run(aScenario, aProfessional, lServer); });
+				lThread.SetApartmentState(ApartmentState.STA);
+				lThread.IsBackground = true;
+				lThread.Start();
+				Assert.True(lThread.Join(TimeSpan.FromMinutes(5)), "the client did not end:\n" + ReadLog(lFolder));
+				Assert.True(lLines != null, "the client stopped before its main form:\n" + ReadLog(lFolder));
+				List<string> lList = new List<string>(lLines);
+				string lError = lList.Find(delegate(string aLine) { return aLine.StartsWith("error|") || aLine.StartsWith("leftover|"); });
+				Assert.True(lError == null, lError + "\n" + string.Join("\n", lLines) + "\n" + ReadLog(lFolder));
+				return lList;
+			}
+			finally
+			{
+				AppDomain.Unload(lDomain);
+				Directory.Delete(lFolder, true);
+				// the client joins its file names with "\\": on Linux they land beside the folder
+				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
+					if (Path.GetFileName(lFile).StartsWith(Path.GetFileName(lFolder) + "\\"))
+						File.Delete(lFile);
+			}
+		}
+
+		/// <summary>The client's appSettings (as its App.config) with the server's port and folders under aFolder.</summary>
+		private string WriteConfig(string aFolder)
+		{
+			foreach (string lName in new string[] { "log", "cubes", "cubesdata", "index", "images" })
+				Directory.CreateDirectory(Path.Combine(aFolder, lName));
+			Dictionary<string, string> lSettings = new Dictionary<string, string>();
+			lSettings["LogPath"] = Path.Combine(aFolder, "log");
+			lSettings["LogLevel"] = "4";
+			lSettings["DataPath"] = aFolder;
+			lSettings["Protocol"] = "TCP";
+			lSettings["IPAddress"] = "127.0.0.1";
+			lSettings["Port"] = mServer.TcpPort.ToString();
+			lSettings["WorkingOffline"] = "False";
+			lSettings["UpdateInterval"] = "2";
+			lSettings["MaximumFileDownloads"] = "2";
+			lSettings["CubesDir"] = Path.Combine(aFolder, "cubes");
+			lSettings["CubesDataDir"] = Path.Combine(aFolder, "cubesdata");
+			lSettings["IndexDir"] = Path.Combine(aFolder, "index");
+			lSettings["ImagesPath"] = Path.Combine(aFolder, "images");
+			lSettings["Minevan"] = "false";
+			lSettings["FirstTimeExecuted"] = "false";
+			XmlDocument lDocument = new XmlDocument();
+			lDocument.LoadXml("<configuration><appSettings/></configuration>");
+			foreach (KeyValuePair<string, string> lPair in lSettings)
+			{
+				XmlElement lAdd = lDocument.CreateElement("add");
+				lAdd.SetAttribute("key", lPair.Key);
+				lAdd.SetAttribute("value", lPair.Value);
+				lDocument.DocumentElement.FirstChild.AppendChild(lAdd);
+			}
+			string lPath = Path.Combine(aFolder, "Minevan.Rentalin.Client.exe.config");
+			lDocument.Save(lPath);
+			return lPath;
+		}
+
+		private static string ReadLog(string aFolder)
+		{
+			string lText = "";
+			foreach (string lFile in Directory.GetFiles(aFolder, "*.log", SearchOption.AllDirectories))
+				lText += File.ReadAllText(lFile);
+			return lText;
+		}
+
+		#endregion
+	}
+
+	/// <summary>The test server as the client's domain sees it (calls come back to the test's domain).</summary>
+	public class ServerSide : MarshalByRefObject
+	{
+		private readonly TestServer mServer;
+
+		public ServerSide(TestServer aServer)
+		{
+			mServer = aServer;
+		}
+
+		public override object InitializeLifetimeService()
+		{
+			return null;
+		}
+
+		/// <summary>A private report folder of the administrator, made by another session of his; its id.</summary>
+		public int NewReportFolder(string aName)
+		{
+			SgSessionModel lSession = mServer.Login();
+			SgFolderModel lFolder = new SgFolderModel(0);
+			lFolder.Type = SgFolderType.Report;
+			ClientModels.Stamp(lFolder, lSession);
+			lFolder.Name = aName;
+			lFolder.Description = "";
+			lFolder.AccessLevel = SgAccessLevel.Private;
+			lFolder.Code = SgCryptographyTools.EncryptText("MINEVAN@0");
+			return new SgFolderModel(mServer.Execute(lSession.ID, SgActionName.NewFolder, lFolder).DocumentElement, null).ID;
+		}
+	}
+
+	/// <summary>Runs the client and a scenario in the AppDomain it is created in.</summary>
+	public class ScenarioRunner : MarshalByRefObject
+	{
+		public string[] Run(string aScenario, bool aProfessional, ServerSide aServer)
+		{
+			ScenarioClientApplication.Scenario = aScenario;
+			ScenarioClientApplication.Professional = aProfessional;
+			ScenarioClientApplication.Server = aServer;
+			new ScenarioClientApplication();
+			return ScenarioClientApplication.Lines == null ? null : ScenarioClientApplication.Lines.ToArray();
+		}
+	}
+
+	/// <summary>The client whose main form, once shown, plays the scenario and closes.</summary>
+	public class ScenarioClientApplication : SgClApplication
+	{
+		public static string Scenario;
+		public static bool Professional;
+		public static ServerSide Server;
+		public static List<string> Lines;
+
+		public override string Name
+		{
+			get { return "Minevan.Rentalin.Client.Tests"; }
+		}
+
+		public override SgClSplashForm GetSplashForm()
+		{
+			return new SgClSplashForm();
+		}
+
+		protected override SgClMainForm GetMainForm()
+		{
+			if (Professional)
+				mEdition = SgEdition.Professional;   // the test's edition: the panes' menu items are behind it
+			SgClMainForm lForm = new SgClMainForm();
+			lForm.Shown += delegate(object aSender, EventArgs aEvent)
+			{
+				Thread lThread = new Thread(delegate() { new ClientScenario(lForm, Server).Play(Scenario); });
+				lThread.IsBackground = true;
+				lThread.Start();
+			};
+			return lForm;
+		}
+	}
+
+	/// <summary>The scenarios, played from a thread of their own against the client's main form.</summary>
+	public class ClientScenario
+	{
+		private readonly SgClMainForm mForm;
+		private readonly ServerSide mServer;
+		private readonly List<string> mLines = new List<string>();
+
+		public ClientScenario(SgClMainForm aForm, ServerSide aServer)
+		{
+			mForm = aForm;
+			mServer = aServer;
+		}
+
+		/// <summary>Plays a scenario, hands its lines to the application and closes the main form.</summary>
+		public void Play(string aScenario)
+		{
+			try
+			{
+				GetType().GetMethod(aScenario, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(this, null);
+			}
+			catch (Exception lException)
+			{
+				mLines.Add("error|" + (lException is TargetInvocationException ? lException.InnerException : lException));
+			}
+			// message boxes left open (on any thread) would keep the client running
+			foreach (Form lForm in Ui(() => new List<Form>(System.Windows.Forms.Application.OpenForms.Cast<Form>())))
+				if (lForm.GetType().Name == "MessageBoxForm")
+				{
+					mLines.Add("leftover|" + lForm.Text + "|" + lForm.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lForm));
+					lForm.BeginInvoke(new MethodInvoker(lForm.Close));
+				}
+			ScenarioClientApplication.Lines = mLines;
+			mForm.BeginInvoke(new MethodInvoker(mForm.Close));
+		}
+
+		#region Scenarios
+
+		private void TreeUpdate()
+		{
+			string lName = "Carpeta remota " + DateTime.Now.Ticks;
+			mLines.Add("before|" + (Ui(() => TreeHas(((DxDockablePane)mForm.ReportDockablePane).Control, lName)) ? "yes" : "no"));
+			mServer.NewReportFolder(lName);
+			WaitUntil(() => TreeHas(((DxDockablePane)mForm.ReportDockablePane).Control, lName), 60, "the folder in the report tree");
+			mLines.Add("after|yes");
+		}
+
+		#endregion
+
+		#region Helpers
+
+		/// <summary>Runs aFunction on the UI thread.</summary>
+		private T Ui<T>(Func<T> aFunction)
+		{
+			return (T)mForm.Invoke(aFunction);
+		}
+
+		/// <summary>Runs aAction on the UI thread without waiting (for modal dialogs).</summary>
+		private void UiLater(MethodInvoker aAction)
+		{
+			mForm.BeginInvoke(aAction);
+		}
+
+		/// <summary>Waits (checking on the UI thread) until aCondition holds; fails after aSeconds.</summary>
+		private void WaitUntil(Func<bool> aCondition, int aSeconds, string aWhat)
+		{
+			DateTime lEnd = DateTime.Now.AddSeconds(aSeconds);
+			while (!Ui(aCondition))
+			{
+				if (DateTime.Now > lEnd)
+					throw new TimeoutException("waited " + aSeconds + " s for " + aWhat);
+				Thread.Sleep(200);
+			}
+		}
+
+		/// <summary>Waits for an open, visible form accepted by aFilter.</summary>
+		private Form WaitForForm(Func<Form, bool> aFilter, string aWhat)
+		{
+			Form lFound = null;
+			WaitUntil(delegate
+			{
+				foreach (Form lForm in System.Windows.Forms.Application.OpenForms)
+					if (lForm.Visible && aFilter(lForm))
+					{
+						lFound = lForm;
+						return true;
+					}
+				return false;
+			}, 30, aWhat);
+			return lFound;
+		}
+
+		/// <summary>Waits for a message box, closes it and returns "caption|text".</summary>
+		private string CloseMessageBox()
+		{
+			Form lBox = WaitForForm(delegate(Form aForm) { return aForm.GetType().Name == "MessageBoxForm"; }, "a message box");
+			return Ui(delegate
+			{
+				FieldInfo lText = lBox.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+				string lLine = lBox.Text + "|" + (lText == null ? "" : (string)lText.GetValue(lBox));
+				lBox.Close();
+				return lLine;
+			});
+		}
+
+		/// <summary>A menu item of the main menu by its path of texts (without the '&amp;').</summary>
+		private DxMenuItem MenuItem(params string[] aPath)
+		{
+			MenuCommandCollection lItems = mForm.Menu.MenuItems;
+			DxMenuItem lItem = null;
+			foreach (string lText in aPath)
+			{
+				lItem = null;
+				foreach (MenuCommand lCommand in lItems)
+					if (lCommand.Text != null && lCommand.Text.Replace("&", "").StartsWith(lText))
+						lItem = (DxMenuItem)lCommand;
+				if (lItem == null)
+					throw new InvalidOperationException("no menu item " + string.Join(" > ", aPath));
+				lItem.OnPopupStart();
+				lItems = lItem.MenuItems;
+			}
+			return lItem;
+		}
+
+		private static bool TreeHas(Control aControl, string aText)
+		{
+			TreeView lTree = aControl as TreeView;
+			if (lTree != null)
+				return NodesHave(lTree.Nodes, aText);
+			foreach (Control lChild in aControl.Controls)
+				if (TreeHas(lChild, aText))
+					return true;
+			return false;
+		}
+
+		private static bool NodesHave(TreeNodeCollection aNodes, string aText)
+		{
+			foreach (TreeNode lNode in aNodes)
+				if (lNode.Text == aText || NodesHave(lNode.Nodes, aText))
+					return true;
+			return false;
+		}
+
+		#endregion
+	}
+}
