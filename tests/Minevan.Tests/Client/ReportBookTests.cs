@@ -36,7 +36,15 @@ namespace Minevan.Tests.Client
 			mServer = aServer;
 			mSession = aServer.Login();
 			if (sClient == null || sClient.Server != aServer || sClient.Broken)
-				sClient = new ReportBookClient(aServer);
+				sClient = new ReportBookClient(aServer, null);
+		}
+
+		/// <summary>Runs a scenario behind the edition gate: in a client whose edition the test sets to the full one.</summary>
+		private string RunAsProfessional(string aScenario, params string[] aArgs)
+		{
+			if (sProfessionalClient == null || sProfessionalClient.Server != mServer || sProfessionalClient.Broken)
+				sProfessionalClient = new ReportBookClient(mServer, SgEdition.Professional);
+			return sProfessionalClient.Run(aScenario, aArgs);
 		}
 
 		#region Tests
@@ -764,8 +772,11 @@ namespace Minevan.Tests.Client
 			// as a right click does: the tree has the focus and the node is selected
 			Main.Activate();
 			aTree.Focus();
+			lNode.EnsureVisible();
 			aTree.SelectedNode = lNode;
 			System.Windows.Forms.Application.DoEvents();
+			if (aTree.SelectedNode != lNode)
+				throw new InvalidOperationException("could not select " + lNode.Text + " (selected: " + (aTree.SelectedNode == null ? "none" : aTree.SelectedNode.Text) + ")");
 			MethodInfo lGet = typeof(DxTreeView).GetMethod("GetContextMenu", BindingFlags.NonPublic | BindingFlags.Instance);
 			object lMenu = lGet.Invoke(aTree, null);
 			if (lMenu == null)
@@ -863,7 +874,7 @@ namespace Minevan.Tests.Client
 			string lShown = "open:" + (lPage == null ? 0 : lPage.ReportPanelHashtable.Count);
 			SgClPivotTableReportPanel lPanel = lPage.ReportPanelHashtable[lReportID] as SgClPivotTableReportPanel;
 			lShown += " panel:" + (lPanel == null ? "none" : lPanel.GetType().Name + " member:" + lPanel.PivotTable.DataMember);
-			Dialogs.AnswerMessage(DialogResult.No);
+			Dialogs.AcceptMessages = true;
 			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Cerrar");
 			return lShown + (BookPage(lBookID) == null ? " closed" : " still open");
 		}

@@ -71,6 +71,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportProperties
 				mDataSourceTypeComboBox.Items.Add(SgReportDataSourceType.Sql);
 			if(mReportModel.Type == SgReportType.Jasper)
 				mDataSourceTypeComboBox.Items.Add(SgReportDataSourceType.SQLRentalin);
+			// the report's own kind is offered even when the role would not offer it for a new report
+			if(!mDataSourceTypeComboBox.Items.Contains(mReportModel.DataSourceType))
+				mDataSourceTypeComboBox.Items.Add(mReportModel.DataSourceType);
 			mDataSourceTypeComboBox.SelectedItem=mReportModel.DataSourceType;
 			mDataSourceTypeComboBox.SelectedValueChanged += new EventHandler(ProcessDataSourceTypeValueChanged);
 			mContainerPanel.Controls.Add(mDataSourceTypeComboBox);
