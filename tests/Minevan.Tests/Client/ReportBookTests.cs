@@ -36,7 +36,15 @@ namespace Minevan.Tests.Client
 			mServer = aServer;
 			mSession = aServer.Login();
 			if (sClient == null || sClient.Server != aServer || sClient.Broken)
+			{
+				// the data source and the cube come with the client's model at its start (not as later updates)
+				if (sClient == null || sClient.Server != aServer)
+				{
+					sDataSource = NewDataSource();
+					sCube = NewCube();
+				}
 				sClient = new ReportBookClient(aServer, null);
+			}
 		}
 
 		/// <summary>Runs a scenario behind the edition gate: in a client whose edition the test sets to the full one.</summary>
@@ -267,9 +275,11 @@ namespace Minevan.Tests.Client
 		/// <summary>A relational data source on the server (made once).</summary>
 		private SgDataSourceModel DataSource
 		{
-			get
-			{
-				if (sDataSource == null || sClient.Server != mServer)
+			get { return sDataSource; }
+		}
+
+		private SgDataSourceModel NewDataSource()
+		{
 				{
 					SgDataSourceModel lSource = new SgDataSourceModel(0);
 					lSource.DbType = SgDataSourceDbType.RDbms;
@@ -291,18 +301,18 @@ namespace Minevan.Tests.Client
 					lSource.CsIsWinAuth = 0;
 					ClientModels.Stamp(lSource, mSession);
 					lSource.FolderID = 0;
-					sDataSource = new SgDataSourceModel(mServer.Execute(mSession.ID, SgActionName.RENTALIN_DATASOURCE_INSERT, lSource).DocumentElement, null);
+					return new SgDataSourceModel(mServer.Execute(mSession.ID, SgActionName.RENTALIN_DATASOURCE_INSERT, lSource).DocumentElement, null);
 				}
-				return sDataSource;
-			}
 		}
 
 		/// <summary>A cube (logical: its data source, no built file) of a data mart on the server (made once).</summary>
 		private SgCubeModel Cube
 		{
-			get
-			{
-				if (sCube == null || sClient.Server != mServer)
+			get { return sCube; }
+		}
+
+		private SgCubeModel NewCube()
+		{
 				{
 					SgRepositoryModel lRepository = new SgRepositoryModel(0);
 					ClientModels.Stamp(lRepository, mSession);
@@ -321,6 +331,8 @@ namespace Minevan.Tests.Client
 					lMart.Name = Unique("Modulo");
 					lMart.Description = "";
 					lMart.TargetRepositoryID = lRepository.ID;
+					// the wizard's cube tree shows the data marts kept in folders
+					lMart.FolderID = ClientModels.NewFolder(mServer, mSession, Unique("Modulos"), SgFolderType.DataMart).ID;
 					lMart.LastDataMartUpdateDate = 20000101;
 					lMart = new SgDataMartModel(mServer.Execute(mSession.ID, SgActionName.DataMartNew, lMart).DocumentElement, null);
 					SgCubeModel lCube = new SgCubeModel(0);
@@ -333,10 +345,8 @@ namespace Minevan.Tests.Client
 					lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
 					lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
 					lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
-					sCube = new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+					return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
 				}
-				return sCube;
-			}
 		}
 
 		private SgReportBookModel NewBook(string aName, int aFolderID = 0)
@@ -712,7 +722,24 @@ namespace Minevan.Tests.Client
 					// posted, so that a dialog the handler brings up is answered by the next tick
 					Expected lExpected = mExpected.Dequeue();
 					Form lTarget = lForm;
-					lForm.BeginInvoke(new MethodInvoker(delegate() { lExpected.Handle(lTarget); }));
+					lForm.BeginInvoke(new MethodInvoker(delegate()
+					{
+						try
+						{
+							lExpected.Handle(lTarget);
+							if (lTarget.Visible && !lTarget.IsDisposed && lExpected.Name.StartsWith("Sg"))
+							{
+								Unexpected.Add(lExpected.Name + " left open");
+								lTarget.DialogResult = DialogResult.Cancel;
+							}
+						}
+						catch (Exception e)
+						{
+							Unexpected.Add("answering " + lExpected.Name + ": " + e);
+							if (lTarget.Visible)
+								lTarget.DialogResult = DialogResult.Cancel;
+						}
+					}));
 				}
 				else if (AcceptMessages && IsMessageBox(lForm))
 				{
