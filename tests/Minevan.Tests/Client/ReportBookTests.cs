@@ -800,8 +800,8 @@ namespace Minevan.Tests.Client
 			Main.Activate();
 			aTree.Focus();
 			lNode.EnsureVisible();
-			aTree.SelectedNode = lNode;
 			System.Windows.Forms.Application.DoEvents();
+			aTree.SelectedNode = lNode;
 			if (aTree.SelectedNode != lNode)
 				throw new InvalidOperationException("could not select " + lNode.Text + " (selected: " + (aTree.SelectedNode == null ? "none" : aTree.SelectedNode.Text) + ")");
 			MethodInfo lGet = typeof(DxTreeView).GetMethod("GetContextMenu", BindingFlags.NonPublic | BindingFlags.Instance);
