@@ -79,7 +79,7 @@ namespace Minevan.Tests.Client
 			}
 			finally
 			{
-				AppDomain.Unload(lDomain);
+				// the client's domain is left as it is: unloading it under Mono aborts the test run
 				Directory.Delete(lFolder, true);
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))

@@ -49,15 +49,7 @@ namespace Minevan.Tests.Client
 			{
 				try { mRunner.Stop(); } catch (Exception) { }
 			}
-			if (mDomain != null)
-			{
-				// A client stuck in a dialog cannot always be unloaded: give up after a while.
-				AppDomain lDomain = mDomain;
-				Thread lUnload = new Thread(delegate() { try { AppDomain.Unload(lDomain); } catch (Exception) { } });
-				lUnload.IsBackground = true;
-				lUnload.Start();
-				lUnload.Join(30000);
-			}
+			// the client's domain is left as it is: unloading it under Mono aborts the test run
 			foreach (string lName in mWarehouses)
 				Warehouse.Drop(lName);
 		}
