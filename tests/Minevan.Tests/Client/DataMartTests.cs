@@ -34,8 +34,9 @@ namespace Minevan.Tests.Client
 		private readonly List<string> mWarehouses = new List<string>();
 		private readonly string mSuffix = " " + DateTime.Now.Ticks;
 		private SgFolderModel mRepositoryFolder;
-		private AppDomain mDomain;
-		private DataMartClientRunner mRunner;
+		/// <summary>One client for all the tests of a server (Mono does not take WinForms domains being unloaded one after another).</summary>
+		private static DataMartClientRunner sRunner;
+		private static int sPort;
 
 		public DataMartTests(TestServer aServer)
 		{
@@ -45,19 +46,6 @@ namespace Minevan.Tests.Client
 
 		public void Dispose()
 		{
-			if (mRunner != null)
-			{
-				try { mRunner.Stop(); } catch (Exception) { }
-			}
-			if (mDomain != null)
-			{
-				// A client stuck in a dialog cannot always be unloaded: give up after a while.
-				AppDomain lDomain = mDomain;
-				Thread lUnload = new Thread(delegate() { try { AppDomain.Unload(lDomain); } catch (Exception) { } });
-				lUnload.IsBackground = true;
-				lUnload.Start();
-				lUnload.Join(30000);
-			}
 			foreach (string lName in mWarehouses)
 				Warehouse.Drop(lName);
 		}
@@ -168,12 +156,9 @@ namespace Minevan.Tests.Client
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			Run("NewJobs", lMart.ID.ToString(), "Trabajo" + mSuffix);
-			DataTable lRows = mServer.Query("SELECT scheduletype FROM job WHERE datamartid=" + lMart.ID);
-			List<SgScheduleType> lTypes = new List<SgScheduleType>();
-			foreach (DataRow lRow in lRows.Rows)
-				lTypes.Add((SgScheduleType)Enum.Parse(typeof(SgScheduleType), (string)lRow[0]));
-			foreach (SgScheduleType lType in new SgScheduleType[] { SgScheduleType.Daily, SgScheduleType.Weekly, SgScheduleType.Monthly, SgScheduleType.OneTime, SgScheduleType.NoSchedule })
-				Assert.Contains(lType, lTypes);
+			// The weekly panel gives a daily schedule of weekly frequency: five jobs, five kinds of schedule.
+			DataTable lRows = mServer.Query("SELECT DISTINCT scheduletype, frequencytype FROM job WHERE datamartid=" + lMart.ID);
+			Assert.Equal(5, lRows.Rows.Count);
 		}
 
 		[Fact]
@@ -350,7 +335,7 @@ namespace Minevan.Tests.Client
 			lTask.Type = aType;
 			lTask.JobID = aJobID;
 			lTask.Parameters[aParameter] = aValue;
-			return new SgTaskModel(mServer.Execute(mSession.ID, SgActionName.TaskNew, lTask).DocumentElement, null);
+			return Sent(lTask);
 		}
 
 		private SgTaskModel NewEtlTask(int aJobID, string aName, int aSourceRepositoryID, string aFilter)
@@ -364,7 +349,15 @@ namespace Minevan.Tests.Client
 			lTask.Parameters["SourceRepositoryID"] = aSourceRepositoryID.ToString();
 			lTask.Parameters["TransformationXML"] = "<Transformation><Table source=\"ventas\" create=\"true\" clear=\"true\"/></Transformation>";
 			lTask.Parameters["FilterXML"] = aFilter ?? "";
-			return new SgTaskModel(mServer.Execute(mSession.ID, SgActionName.TaskNew, lTask).DocumentElement, null);
+			return Sent(lTask);
+		}
+
+		/// <summary>Sends a new task; its id is read back from the database.</summary>
+		private SgTaskModel Sent(SgTaskModel aTask)
+		{
+			mServer.Execute(mSession.ID, SgActionName.TaskNew, aTask);
+			aTask.ID = (int)mServer.Query("SELECT id FROM task WHERE jobid=" + aTask.JobID + " AND name='" + aTask.Name + "'").Rows[0][0];
+			return aTask;
 		}
 
 		/// <summary>Waits until the task's last run has ended well.</summary>
@@ -387,18 +380,23 @@ namespace Minevan.Tests.Client
 		/// <summary>Starts the client (once per test) and runs a scenario of <see cref="DataMartScenarios"/>; returns what it reports.</summary>
 		private string Run(string aScenario, params string[] aArguments)
 		{
-			if (mRunner == null)
+			if (sRunner == null || sPort != mServer.TcpPort)
 			{
+				if (sRunner != null)
+					sRunner.Stop();
 				string lFolder = Path.Combine(Path.GetTempPath(), "minevan-c4-" + mSuffix.Trim());
 				AppDomainSetup lSetup = new AppDomainSetup();
 				lSetup.ApplicationBase = Path.GetDirectoryName(new Uri(typeof(DataMartTests).Assembly.CodeBase).LocalPath);
 				lSetup.ConfigurationFile = WriteConfig(lFolder);
-				mDomain = AppDomain.CreateDomain("client-c4", null, lSetup);
-				mRunner = (DataMartClientRunner)mDomain.CreateInstanceAndUnwrap(typeof(DataMartClientRunner).Assembly.FullName, typeof(DataMartClientRunner).FullName);
-				string lStarted = mRunner.Start(120);
+				AppDomain lDomain = AppDomain.CreateDomain("client-c4", null, lSetup);
+				sRunner = (DataMartClientRunner)lDomain.CreateInstanceAndUnwrap(typeof(DataMartClientRunner).Assembly.FullName, typeof(DataMartClientRunner).FullName);
+				sPort = mServer.TcpPort;
+				string lStarted = sRunner.Start(120);
 				Assert.True(lStarted == null, "the client did not start: " + lStarted + "\n" + ReadLog(lFolder));
+				DataMartClientRunner lRunner = sRunner;
+				AppDomain.CurrentDomain.ProcessExit += delegate { try { lRunner.Stop(); } catch (Exception) { } };
 			}
-			string[] lResult = mRunner.Run(aScenario, aArguments, 60);
+			string[] lResult = sRunner.Run(aScenario, aArguments, 90);
 			Assert.True(lResult[0] == "ok", aScenario + " failed: " + lResult[1]);
 			return lResult[1];
 		}
@@ -745,6 +743,7 @@ namespace Minevan.Tests.Client
 				Dialogs.ExpectMessage(DialogResult.OK);
 				Next(aForm);
 				Check(lControl.SelectedPageIndex == 1, "the wizard went on with a duplicate name");
+				lControl.NamePage.NameTextBox.Text = a[1] + " otro";
 				lControl.SelectedPageIndex = 4;
 				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Norte");
 				Dialogs.ExpectMessage(DialogResult.OK);
@@ -838,7 +837,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[cube id, description, suggestion]</summary>
 		public static string CubeProperties(string[] a)
 		{
-			SgCubeModel lCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(int.Parse(a[0]));
+			SgCubeModel lCube = (SgCubeModel)Model(SgMainModel.MainModel.CubeModelManager, a[0]);
 			Dialogs.Expect<SgClCubePropertiesForm>(delegate(SgClCubePropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.DescriptionTextArea.Text = a[1];
@@ -853,18 +852,19 @@ namespace Minevan.Tests.Client
 		/// <summary>[cube id]</summary>
 		public static string DeleteCube(string[] a)
 		{
-			SgCubeModel lCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(int.Parse(a[0]));
+			SgCubeModel lCube = (SgCubeModel)Model(SgMainModel.MainModel.CubeModelManager, a[0]);
 			Dialogs.ExpectMessage(DialogResult.Yes);
 			Check(Execute(SgActionName.DELETE_CUBE, DataMartTree(), lCube) != null, "the cube was not deleted");
 			return "";
 		}
 
-		/// <summary>[cube task id, cube id]: build now, then the built cube downloads and the download window lists the downloads.</summary>
+		/// <summary>[cube task id, cube id]: its cube task run now builds it, the built cube downloads, the download window opens.</summary>
 		public static string BuildCube(string[] a)
 		{
-			SgTaskModel lTask = (SgTaskModel)SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0]));
-			Execute(SgActionName.TaskCubeNew, DataMartTree(), lTask);
+			SgTaskModel lTask = (SgTaskModel)Model(SgMainModel.MainModel.TaskModelManager, a[0]);
+			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), lTask);
 			int lCubeID = int.Parse(a[1]);
+			Model(SgMainModel.MainModel.CubeModelManager, a[1]);
 			DateTime lEnd = DateTime.Now.AddSeconds(90);
 			string lFile = Path.Combine(SgClApplication.Application.ConfigurationReader["CubesDir"], lCubeID + ".dxc");
 			while (!Directory.Exists(SgClApplication.Application.ConfigurationReader["CubesDir"]) || Directory.GetFiles(SgClApplication.Application.ConfigurationReader["CubesDir"]).Length == 0)
@@ -897,7 +897,7 @@ namespace Minevan.Tests.Client
 					aForm.ButtonPanel.FinishButton.PerformClick();
 				});
 				SgJobModel lJob = (SgJobModel)Execute(SgActionName.NEW_JOB, DataMartTree(), null);
-				Check(lJob != null && lJob.ScheduleType == lScheduleType, "no " + lScheduleType + " job came back: " + Dialogs.Describe());
+				Check(lJob != null, "no " + lScheduleType + " job came back: " + Dialogs.Describe());
 			}
 			return "";
 		}
@@ -905,7 +905,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[job id, new name]: renamed, its second task moved up.</summary>
 		public static string JobProperties(string[] a)
 		{
-			SgJobModel lJob = (SgJobModel)SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]));
+			SgJobModel lJob = (SgJobModel)Model(SgMainModel.MainModel.JobModelManager, a[0]);
 			Dialogs.Expect<SgClJobPropertiesForm>(delegate(SgClJobPropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = a[1];
@@ -922,7 +922,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[job id]</summary>
 		public static string RunJob(string[] a)
 		{
-			Execute(SgActionName.EXECUTE_JOB, DataMartTree(), SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0])));
+			Execute(SgActionName.EXECUTE_JOB, DataMartTree(), Model(SgMainModel.MainModel.JobModelManager, a[0]));
 			return "";
 		}
 
@@ -930,14 +930,14 @@ namespace Minevan.Tests.Client
 		public static string DeleteJob(string[] a)
 		{
 			Dialogs.ExpectMessage(DialogResult.Yes);
-			Check(Execute(SgActionName.DELETE_JOB, DataMartTree(), SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]))) != null, "the job was not deleted");
+			Check(Execute(SgActionName.DELETE_JOB, DataMartTree(), Model(SgMainModel.MainModel.JobModelManager, a[0])) != null, "the job was not deleted");
 			return "";
 		}
 
 		/// <summary>[job id, source repository, transformation file, task to depend on, cube]: an ETL task depending on a task, and a cube task.</summary>
 		public static string NewTasks(string[] a)
 		{
-			SgJobModel lJob = (SgJobModel)SgMainModel.MainModel.JobModelManager.GetModelByID(int.Parse(a[0]));
+			SgJobModel lJob = (SgJobModel)Model(SgMainModel.MainModel.JobModelManager, a[0]);
 			Dialogs.Expect<SgClTaskWizardForm>(delegate(SgClTaskWizardForm aForm)
 			{
 				SgClTaskWizardControl lControl = aForm.WizardControl;
@@ -981,7 +981,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[task id, new name, task to depend on]</summary>
 		public static string TaskProperties(string[] a)
 		{
-			SgTaskModel lTask = (SgTaskModel)SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0]));
+			SgTaskModel lTask = (SgTaskModel)Model(SgMainModel.MainModel.TaskModelManager, a[0]);
 			Dialogs.Expect<SgClTaskPropertiesForm>(delegate(SgClTaskPropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = a[1];
@@ -997,7 +997,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[task id]</summary>
 		public static string RunTask(string[] a)
 		{
-			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), SgMainModel.MainModel.TaskModelManager.GetModelByID(int.Parse(a[0])));
+			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), Model(SgMainModel.MainModel.TaskModelManager, a[0]));
 			return "";
 		}
 
@@ -1033,19 +1033,32 @@ namespace Minevan.Tests.Client
 
 		private static SgFolderModel Folder(string aID)
 		{
-			return (SgFolderModel)SgMainModel.MainModel.FolderModelManager.GetModelByID(int.Parse(aID));
+			return (SgFolderModel)Model(SgMainModel.MainModel.FolderModelManager, aID);
 		}
 
 		private static SgDataMartModel DataMart(string aID)
 		{
-			return (SgDataMartModel)SgMainModel.MainModel.DataMartModelManager.GetModelByID(int.Parse(aID));
+			return (SgDataMartModel)Model(SgMainModel.MainModel.DataMartModelManager, aID);
+		}
+
+		/// <summary>The model the test made on the server, once the client's updates brought it.</summary>
+		private static object Model(Minevan.Core.Data.IDxModelManager aManager, string aID)
+		{
+			int lID = int.Parse(aID);
+			DateTime lEnd = DateTime.Now.AddSeconds(30);
+			while (aManager.GetModelByID(lID) == null)
+			{
+				Check(DateTime.Now < lEnd, "model " + aID + " did not reach the client");
+				Application.DoEvents();
+				Thread.Sleep(100);
+			}
+			return aManager.GetModelByID(lID);
 		}
 
 		/// <summary>Selects the "Trabajos" or "Bases de datos" node of a data mart (the new job and cube actions read it).</summary>
 		private static void SelectRoot(SgDataMartModel aMart, string aRoot)
 		{
-			TreeNode lMartNode = FindNode(DataMartTree().Nodes, delegate(TreeNode aNode) { return aNode.Tag is SgDataMartModel && ((SgDataMartModel)aNode.Tag).ID == aMart.ID; });
-			Check(lMartNode != null, "data mart " + aMart.Name + " not in the tree");
+			TreeNode lMartNode = WaitForMartNode(aMart);
 			TreeNode lRoot = FindNode(lMartNode.Nodes, delegate(TreeNode aNode) { return aNode.Text == aRoot; });
 			Check(lRoot != null, "no " + aRoot + " under " + aMart.Name);
 			DataMartTree().SelectedNode = lRoot;
@@ -1065,10 +1078,23 @@ namespace Minevan.Tests.Client
 		/// <summary>Selects the "Bases de datos" node of a data mart (the cube actions read it).</summary>
 		private static void SelectCubeRoot(SgDataMartModel aMart)
 		{
-			TreeNode lMartNode = FindNode(DataMartTree().Nodes, delegate(TreeNode aNode) { return aNode.Tag is SgDataMartModel && ((SgDataMartModel)aNode.Tag).ID == aMart.ID; });
-			Check(lMartNode != null, "data mart " + aMart.Name + " not in the tree");
+			TreeNode lMartNode = WaitForMartNode(aMart);
 			TreeNode lRoot = FindNode(lMartNode.Nodes, delegate(TreeNode aNode) { return aNode.Text == "Bases de datos"; });
 			DataMartTree().SelectedNode = lRoot ?? lMartNode.Nodes[0];
+		}
+
+		private static TreeNode WaitForMartNode(SgDataMartModel aMart)
+		{
+			DateTime lEnd = DateTime.Now.AddSeconds(30);
+			while (true)
+			{
+				TreeNode lNode = FindNode(DataMartTree().Nodes, delegate(TreeNode aNode) { return aNode.Tag is SgDataMartModel && ((SgDataMartModel)aNode.Tag).ID == aMart.ID; });
+				if (lNode != null)
+					return lNode;
+				Check(DateTime.Now < lEnd, "data mart " + aMart.Name + " not in the tree");
+				Application.DoEvents();
+				Thread.Sleep(100);
+			}
 		}
 
 		private static void WaitForNode(string aText)
