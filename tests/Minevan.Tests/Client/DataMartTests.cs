@@ -72,7 +72,7 @@ namespace Minevan.Tests.Client
 			SgRepositoryModel lTarget = NewRepository("tgt", null);
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Modulos" + mSuffix, SgFolderType.DataMart);
 			SgDataMartModel lMart = NewDataMart(lFolder.ID, lTarget.ID, "Existente" + mSuffix);
-			string lShown = Run("DataMartChecks", lFolder.ID.ToString(), lMart.Name);
+			string lShown = Run("DataMartChecks", lFolder.ID.ToString(), lMart.Name, lMart.ID.ToString());
 			Assert.Contains("Ya existe un módulo de información con ese nombre", lShown);
 			Assert.Contains("Parámetro ya existente", lShown);
 			Assert.Single(mServer.Query("SELECT * FROM datamart WHERE name='" + lMart.Name + "'").Rows);
@@ -148,7 +148,9 @@ namespace Minevan.Tests.Client
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			SgTaskModel lTask = NewTask(lJob.ID, "Cubo" + mSuffix, SgTaskType.Cube, "CubeID", lCube.ID.ToString());
 			Run("BuildCube", lTask.ID.ToString(), lCube.ID.ToString());
+			WaitForHistory(lTask.ID);
 			Assert.Equal(SgCubeState.OK, (SgCubeState)Enum.Parse(typeof(SgCubeState), (string)mServer.Query("SELECT cubestate FROM cube WHERE id=" + lCube.ID).Rows[0][0]));
+			Run("CubeDownloaded", lCube.ID.ToString());
 		}
 
 		[Fact]
@@ -166,8 +168,8 @@ namespace Minevan.Tests.Client
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
-			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", "0");
-			SgTaskModel lSecond = NewTask(lJob.ID, "Segunda", SgTaskType.ETL, "SourceRepositoryID", "0");
+			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lMart.TargetRepositoryID, null);
+			SgTaskModel lSecond = NewEtlTask(lJob.ID, "Segunda", lMart.TargetRepositoryID, null);
 			Run("JobProperties", lJob.ID.ToString(), "Renombrado" + mSuffix);
 			Assert.Equal("Renombrado" + mSuffix, mServer.Query("SELECT name FROM job WHERE id=" + lJob.ID).Rows[0][0]);
 			int lFirstOrder = (int)mServer.Query("SELECT executionorder FROM task WHERE id=" + lFirst.ID).Rows[0][0];
@@ -192,7 +194,7 @@ namespace Minevan.Tests.Client
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
-			SgTaskModel lTask = NewTask(lJob.ID, "Tarea", SgTaskType.ETL, "SourceRepositoryID", "0");
+			SgTaskModel lTask = NewEtlTask(lJob.ID, "Tarea", lMart.TargetRepositoryID, null);
 			Run("DeleteJob", lJob.ID.ToString());
 			Assert.Empty(mServer.Query("SELECT * FROM job WHERE id=" + lJob.ID).Rows);
 			Assert.Empty(mServer.Query("SELECT * FROM task WHERE id=" + lTask.ID).Rows);
@@ -205,7 +207,7 @@ namespace Minevan.Tests.Client
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			SgCubeModel lCube = NewCube(lMart.ID, "Ventas" + mSuffix);
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
-			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", lSource.ID.ToString());
+			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lSource.ID, null);
 			string lTransformation = Path.Combine(Path.GetTempPath(), "c4-transformation" + mSuffix.Trim() + ".xml");
 			File.WriteAllText(lTransformation, "<Transformation><Table source=\"ventas\" create=\"true\"/></Transformation>");
 			Run("NewTasks", lJob.ID.ToString(), lSource.Name, lTransformation, lFirst.Name, lCube.Name);
@@ -224,8 +226,8 @@ namespace Minevan.Tests.Client
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
-			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.ETL, "SourceRepositoryID", "0");
-			SgTaskModel lSecond = NewTask(lJob.ID, "Segunda", SgTaskType.ETL, "SourceRepositoryID", "0");
+			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lMart.TargetRepositoryID, null);
+			SgTaskModel lSecond = NewEtlTask(lJob.ID, "Segunda", lMart.TargetRepositoryID, null);
 			Run("TaskProperties", lSecond.ID.ToString(), "Renombrada", lFirst.Name);
 			DataTable lRows = mServer.Query("SELECT * FROM task WHERE id=" + lSecond.ID);
 			Assert.Equal("Renombrada", lRows.Rows[0]["name"]);
@@ -735,6 +737,7 @@ namespace Minevan.Tests.Client
 		/// <summary>[folder id, name of an existing data mart]: a duplicate name sends the wizard back; a parameter twice is refused.</summary>
 		public static string DataMartChecks(string[] a)
 		{
+			DataMart(a[2]);
 			Dialogs.Expect<SgClDataMartWizardForm>(delegate(SgClDataMartWizardForm aForm)
 			{
 				SgClDataMartWizardControl lControl = aForm.DataMartWizardControl;
@@ -862,21 +865,26 @@ namespace Minevan.Tests.Client
 		public static string BuildCube(string[] a)
 		{
 			SgTaskModel lTask = (SgTaskModel)Model(SgMainModel.MainModel.TaskModelManager, a[0]);
-			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), lTask);
-			int lCubeID = int.Parse(a[1]);
 			Model(SgMainModel.MainModel.CubeModelManager, a[1]);
-			DateTime lEnd = DateTime.Now.AddSeconds(90);
-			string lFile = Path.Combine(SgClApplication.Application.ConfigurationReader["CubesDir"], lCubeID + ".dxc");
-			while (!Directory.Exists(SgClApplication.Application.ConfigurationReader["CubesDir"]) || Directory.GetFiles(SgClApplication.Application.ConfigurationReader["CubesDir"]).Length == 0)
-			{
-				Check(DateTime.Now < lEnd, "the built cube was not downloaded; cube state " + ((SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(lCubeID)).CubeState);
-				Application.DoEvents();
-				Thread.Sleep(200);
-			}
+			Execute(SgActionName.EXECUTE_TASK, DataMartTree(), lTask);
 			Dialogs.Expect<SgClCubeDownloadForm>(delegate(SgClCubeDownloadForm aForm) { aForm.Close(); });
 			Execute(SgActionName.ShowCubeDownload, DataMartTree(), null);
 			WaitForDialogs();
-			return string.Join(",", Directory.GetFiles(SgClApplication.Application.ConfigurationReader["CubesDir"]));
+			return "";
+		}
+
+		/// <summary>[cube id]: the built cube reaches the client's cubes folder.</summary>
+		public static string CubeDownloaded(string[] a)
+		{
+			string lFolder = SgClApplication.Application.ConfigurationReader["CubesDir"];
+			DateTime lEnd = DateTime.Now.AddSeconds(60);
+			while (!Directory.Exists(lFolder) || Directory.GetFiles(lFolder).Length == 0)
+			{
+				Check(DateTime.Now < lEnd, "the built cube was not downloaded; client cube state " + ((SgCubeModel)Model(SgMainModel.MainModel.CubeModelManager, a[0])).CubeState);
+				Application.DoEvents();
+				Thread.Sleep(200);
+			}
+			return string.Join(",", Directory.GetFiles(lFolder));
 		}
 
 		/// <summary>[data mart id, job name]: one job per schedule type.</summary>
