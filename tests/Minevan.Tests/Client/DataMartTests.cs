@@ -723,7 +723,7 @@ namespace Minevan.Tests.Client
 				Next(aForm);
 				Select(Find<DxTreeView>(lControl.DataMartTargetWizardPage), a[3]);
 				Next(aForm);
-				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Norte");
+				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Norte", false);
 				aForm.ButtonPanel.FinishButton.PerformClick();
 			});
 			SgDataMartModel lMart = (SgDataMartModel)Execute(SgActionName.NEW_DATAMART, DataMartTree(), Folder(a[0]));
@@ -748,9 +748,8 @@ namespace Minevan.Tests.Client
 				Check(lControl.SelectedPageIndex == 1, "the wizard went on with a duplicate name");
 				lControl.NamePage.NameTextBox.Text = a[1] + " otro";
 				lControl.SelectedPageIndex = 4;
-				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Norte");
-				Dialogs.ExpectMessage(DialogResult.OK);
-				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Sur");
+				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Norte", false);
+				AddParameter(lControl.DataMartParamsWizardPage, "Region", "Sur", true);
 				Check(lControl.DataMartParamsWizardPage.Parameters.Count == 1, "the parameter was added twice");
 				aForm.ButtonPanel.CancelButton.PerformClick();
 			});
@@ -1150,7 +1149,8 @@ namespace Minevan.Tests.Client
 			aTree.SelectedNode = lNode;
 		}
 
-		private static void AddParameter(Control aPage, string aName, string aValue)
+		/// <summary>"Agregar" on a parameters page; aRefused: a message box follows.</summary>
+		private static void AddParameter(Control aPage, string aName, string aValue, bool aRefused)
 		{
 			Dialogs.Expect<DxParameterForm>(delegate(DxParameterForm aForm)
 			{
@@ -1158,6 +1158,8 @@ namespace Minevan.Tests.Client
 				SetText(aForm, "Valor", aValue);
 				Click(aForm, "Aceptar");
 			});
+			if (aRefused)
+				Dialogs.ExpectMessage(DialogResult.OK);
 			Click(aPage, "Agregar");
 		}
 

@@ -145,8 +145,10 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			get
 			{
 				System.Collections.ArrayList aList=new System.Collections.ArrayList();
+				// The order shown is the execution order.
 				foreach (System.Windows.Forms.TreeNode aNode in mJobTreeNode.Nodes)
 				{
+					((SgTaskModel)aNode.Tag).ExecutionOrder = aList.Count + 1;
 					aList.Add(aNode.Tag);
 				}
 				return aList;

@@ -252,11 +252,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 
 		#endregion
 
+		/// <summary>The task's own XML, shown as "(actual)" in its file box; null when it has none.</summary>
+		private static XmlDocument LoadXml(string aXml, DxTextBox aFileTextBox)
+		{
+			if (aXml == null || aXml.Trim() == "")
+				return null;
+			XmlDocument lDocument = new XmlDocument();
+			lDocument.XmlResolver = null;
+			lDocument.LoadXml(aXml);
+			aFileTextBox.Text = "(actual)";
+			return lDocument;
+		}
+
 		public void LoadInfo(SgTaskModel aTaskModel)
 		{
 			if(aTaskModel is SgETLTaskModel)
 			{
 				this.mDBSourceComboBox.SelectedItem = ((SgMainModel)SgClApplication.Application.MainModel).RepositoryModelManager.GetModelByID(((SgETLTaskModel)aTaskModel).SourceRepositoryID);
+				// The task keeps its transformation and filter unless other files are chosen.
+				this.mTransformationXML = LoadXml(((SgETLTaskModel)aTaskModel).TransformationXML, this.mTransformationTextBox);
+				this.mFilterXML = LoadXml(((SgETLTaskModel)aTaskModel).FilterXML, this.mFilterTextBox);
 			}        
 		}
 
