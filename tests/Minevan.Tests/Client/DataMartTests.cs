@@ -170,7 +170,7 @@ namespace Minevan.Tests.Client
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lMart.TargetRepositoryID, null);
 			SgTaskModel lSecond = NewEtlTask(lJob.ID, "Segunda", lMart.TargetRepositoryID, null);
-			Run("JobProperties", lJob.ID.ToString(), "Renombrado" + mSuffix);
+			Run("JobProperties", lJob.ID.ToString(), "Renombrado" + mSuffix, lFirst.ID.ToString(), lSecond.ID.ToString());
 			Assert.Equal("Renombrado" + mSuffix, mServer.Query("SELECT name FROM job WHERE id=" + lJob.ID).Rows[0][0]);
 			int lFirstOrder = (int)mServer.Query("SELECT executionorder FROM task WHERE id=" + lFirst.ID).Rows[0][0];
 			int lSecondOrder = (int)mServer.Query("SELECT executionorder FROM task WHERE id=" + lSecond.ID).Rows[0][0];
@@ -210,7 +210,7 @@ namespace Minevan.Tests.Client
 			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lSource.ID, null);
 			string lTransformation = Path.Combine(Path.GetTempPath(), "c4-transformation" + mSuffix.Trim() + ".xml");
 			File.WriteAllText(lTransformation, "<Transformation><Table source=\"ventas\" create=\"true\"/></Transformation>");
-			Run("NewTasks", lJob.ID.ToString(), lSource.Name, lTransformation, lFirst.Name, lCube.Name);
+			Run("NewTasks", lJob.ID.ToString(), lSource.Name, lTransformation, lFirst.Name, lCube.Name, lSource.ID.ToString(), lFirst.ID.ToString(), lCube.ID.ToString());
 
 			DataTable lEtl = mServer.Query("SELECT * FROM task WHERE name='Extraccion' AND jobid=" + lJob.ID);
 			Assert.Single(lEtl.Rows);
@@ -228,7 +228,7 @@ namespace Minevan.Tests.Client
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lMart.TargetRepositoryID, null);
 			SgTaskModel lSecond = NewEtlTask(lJob.ID, "Segunda", lMart.TargetRepositoryID, null);
-			Run("TaskProperties", lSecond.ID.ToString(), "Renombrada", lFirst.Name);
+			Run("TaskProperties", lSecond.ID.ToString(), "Renombrada", lFirst.Name, lFirst.ID.ToString());
 			DataTable lRows = mServer.Query("SELECT * FROM task WHERE id=" + lSecond.ID);
 			Assert.Equal("Renombrada", lRows.Rows[0]["name"]);
 			Assert.Contains(lFirst.ID.ToString(), (string)lRows.Rows[0]["dependson"]);
@@ -576,8 +576,12 @@ namespace Minevan.Tests.Client
 				FieldInfo lOwner = null;
 				for (Type lType = aForm.GetType(); lOwner == null && lType != null; lType = lType.BaseType)
 					lOwner = lType.GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-				((FileDialog)lOwner.GetValue(aForm)).FileName = aPath;
-				aForm.DialogResult = DialogResult.OK;
+				// Typed in the dialog's file name box and confirmed with its open button, as a user does.
+				FileDialog lDialog = (FileDialog)lOwner.GetValue(aForm);
+				FieldInfo lNameBox = typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic);
+				FieldInfo lOpen = typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic);
+				((Control)lNameBox.GetValue(lDialog)).Text = aPath;
+				((Button)lOpen.GetValue(lDialog)).PerformClick();
 			});
 		}
 
@@ -913,6 +917,8 @@ namespace Minevan.Tests.Client
 		public static string JobProperties(string[] a)
 		{
 			SgJobModel lJob = (SgJobModel)Model(SgMainModel.MainModel.JobModelManager, a[0]);
+			Model(SgMainModel.MainModel.TaskModelManager, a[2]);
+			Model(SgMainModel.MainModel.TaskModelManager, a[3]);
 			Dialogs.Expect<SgClJobPropertiesForm>(delegate(SgClJobPropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = a[1];
@@ -945,6 +951,9 @@ namespace Minevan.Tests.Client
 		public static string NewTasks(string[] a)
 		{
 			SgJobModel lJob = (SgJobModel)Model(SgMainModel.MainModel.JobModelManager, a[0]);
+			Model(SgMainModel.MainModel.RepositoryModelManager, a[5]);
+			Model(SgMainModel.MainModel.TaskModelManager, a[6]);
+			Model(SgMainModel.MainModel.CubeModelManager, a[7]);
 			Dialogs.Expect<SgClTaskWizardForm>(delegate(SgClTaskWizardForm aForm)
 			{
 				SgClTaskWizardControl lControl = aForm.WizardControl;
@@ -989,6 +998,7 @@ namespace Minevan.Tests.Client
 		public static string TaskProperties(string[] a)
 		{
 			SgTaskModel lTask = (SgTaskModel)Model(SgMainModel.MainModel.TaskModelManager, a[0]);
+			Model(SgMainModel.MainModel.TaskModelManager, a[3]);
 			Dialogs.Expect<SgClTaskPropertiesForm>(delegate(SgClTaskPropertiesForm aForm)
 			{
 				aForm.GeneralTabPage.NameTextBox.Text = a[1];

@@ -21,7 +21,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 		protected DxButton mFilterButton;                                                                                                                         
 
 		protected XmlDocument mTransformationXML;                                                           
-		protected XmlDocument mFilterXML;    
+		protected XmlDocument mFilterXML;
+		/// <summary>The transformation and filter the task had when shown (properties).</summary>
+		protected string mLoadedTransformationXML = "";
+		protected string mLoadedFilterXML = "";    
 
 		private DxPanelType mPanelType = DxPanelType.NORMAL;
 		protected SgJobModel mJobModel;
@@ -216,7 +219,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 		{
 			get
 			{
-				return this.mTransformationXML.OuterXml;
+				return this.mTransformationXML != null ? this.mTransformationXML.OuterXml : this.mLoadedTransformationXML;
 			}
 		}
 
@@ -226,7 +229,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 			{
 				if(this.mFilterTextBox.Text != "")
 				{
-					return this.mFilterXML.OuterXml;
+					return this.mFilterXML != null ? this.mFilterXML.OuterXml : this.mLoadedFilterXML;
 				}
 				else
 				{
@@ -252,16 +255,13 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 
 		#endregion
 
-		/// <summary>The task's own XML, shown as "(actual)" in its file box; null when it has none.</summary>
-		private static XmlDocument LoadXml(string aXml, DxTextBox aFileTextBox)
+		/// <summary>The task's own XML, shown as "(actual)" in its file box.</summary>
+		private static string Loaded(string aXml, DxTextBox aFileTextBox)
 		{
 			if (aXml == null || aXml.Trim() == "")
-				return null;
-			XmlDocument lDocument = new XmlDocument();
-			lDocument.XmlResolver = null;
-			lDocument.LoadXml(aXml);
+				return "";
 			aFileTextBox.Text = "(actual)";
-			return lDocument;
+			return aXml;
 		}
 
 		public void LoadInfo(SgTaskModel aTaskModel)
@@ -270,8 +270,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 			{
 				this.mDBSourceComboBox.SelectedItem = ((SgMainModel)SgClApplication.Application.MainModel).RepositoryModelManager.GetModelByID(((SgETLTaskModel)aTaskModel).SourceRepositoryID);
 				// The task keeps its transformation and filter unless other files are chosen.
-				this.mTransformationXML = LoadXml(((SgETLTaskModel)aTaskModel).TransformationXML, this.mTransformationTextBox);
-				this.mFilterXML = LoadXml(((SgETLTaskModel)aTaskModel).FilterXML, this.mFilterTextBox);
+				this.mLoadedTransformationXML = Loaded(((SgETLTaskModel)aTaskModel).TransformationXML, this.mTransformationTextBox);
+				this.mLoadedFilterXML = Loaded(((SgETLTaskModel)aTaskModel).FilterXML, this.mFilterTextBox);
 			}        
 		}
 
