@@ -8,14 +8,22 @@ using System.Windows.Forms;
 using System.Xml;
 using Crownwood.Magic.Collections;
 using Crownwood.Magic.Menus;
+using ICSharpCode.SharpZipLib.Zip;
+using Lucene.Net.Analysis.Standard;
+using Lucene.Net.QueryParsers;
+using Lucene.Net.Search;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
+using Minevan.Rentalin.Client.UI.Controls;
+using Minevan.Rentalin.Client.UI.Controls.Search;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
 using Minevan.Tests.Server;
 using Xunit;
+using mshtml;
+using onlyconnect;
 
 namespace Minevan.Tests.Client
 {
@@ -25,12 +33,13 @@ namespace Minevan.Tests.Client
 	/// the main form is shown, plays a scenario on it from a second thread, through the client's menus, actions and
 	/// forms; the scenario reports "key|value" lines.
 	/// </summary>
-	[Collection(TestServer.Collection)]
+	[Collection(SearchServer.Collection)]
 	public class SearchHelpUpdatesTests
 	{
 		private readonly TestServer mServer;
+		private string mLog;
 
-		public SearchHelpUpdatesTests(TestServer aServer)
+		public SearchHelpUpdatesTests(SearchServer aServer)
 		{
 			mServer = aServer;
 		}
@@ -46,12 +55,75 @@ namespace Minevan.Tests.Client
 			Assert.Contains("after|yes", lLines);
 		}
 
+		/// <summary>
+		/// A report another session makes is found by the search tab, in the models index the client downloads
+		/// from the server, and its "Abrir" link opens its report book.
+		/// </summary>
+		[Fact]
+		public void SearchFindsAReportMadeOnTheServerAndItsLinkOpensIt()
+		{
+			string lWord = "Berenjena" + new string(Array.ConvertAll(Guid.NewGuid().ToString("N").Substring(0, 6).ToCharArray(), c => (char)('a' + c % 26)));
+			SgSessionModel lSession = mServer.Login();
+			SgReportBookModel lBook;
+			SgReportModel lReport;
+			try
+			{
+				SgFolderModel lFolder = ClientModels.NewFolder(mServer, lSession, "Buscados " + lWord, SgFolderType.Report);
+				lBook = ClientModels.NewReportBook(mServer, lSession, "Libro " + lWord, lFolder.ID);
+				lReport = ClientModels.NewReport(mServer, lSession, ClientModels.Report(lSession, lWord, lBook, SgReportDataSourceType.Fuente, 0));
+			}
+			finally
+			{
+				ServerSide.Logout(mServer, lSession);   // the server's indexer waits while an administrator is logged in
+			}
+			WaitForServerIndex(lWord);
+
+			List<string> lLines = RunClient("Search", false, lWord + "|" + lReport.ID + "|" + lBook.Name);
+			Assert.Contains("found|" + lReport.ID, lLines);
+			Assert.Contains("opened|" + lBook.Name, lLines);
+			Assert.Contains("Finishing the delegate launched after finishing the UpdateActionGetModelsIndexFile", mLog);
+		}
+
 		#endregion
 
 		#region Harness
 
+		/// <summary>Waits until the server's models index (the zip it hands to the clients) holds aWord.</summary>
+		private void WaitForServerIndex(string aWord)
+		{
+			string lZip = Path.Combine(mServer.DataFolder, "modelsindex", "ModelsIndex.zip");
+			DateTime lEnd = DateTime.Now.AddSeconds(120);
+			while (!(File.Exists(lZip) && IndexHolds(lZip, aWord)))
+			{
+				Assert.True(DateTime.Now < lEnd, "the server did not index " + aWord + ":\n" + mServer.Log);
+				Thread.Sleep(1000);
+			}
+		}
+
+		private static bool IndexHolds(string aZip, string aWord)
+		{
+			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-c6-index-" + Guid.NewGuid().ToString("N"));
+			try
+			{
+				new FastZip().ExtractZip(new MemoryStream(File.ReadAllBytes(aZip)), lDirectory, FastZip.Overwrite.Always, null, "", "", true, true);
+				IndexSearcher lSearcher = new IndexSearcher(Path.Combine(lDirectory, "Busqueda"));
+				int lHits = lSearcher.Search(new QueryParser("name", new StandardAnalyzer()).Parse(aWord)).Length();
+				lSearcher.Close();
+				return lHits > 0;
+			}
+			catch (IOException)
+			{
+				return false;   // the server is writing it
+			}
+			finally
+			{
+				if (Directory.Exists(lDirectory))
+					Directory.Delete(lDirectory, true);
+			}
+		}
+
 		/// <summary>Runs the client with a scenario; the lines it reported (an "error|…" line or a message box left open fails the test).</summary>
-		private List<string> RunClient(string aScenario, bool aProfessional)
+		private List<string> RunClient(string aScenario, bool aProfessional, string aArgument = null)
 		{
 			string lFolder = Path.Combine(Path.GetTempPath(), "minevan-c6-" + DateTime.Now.Ticks);
 			string lConfig = WriteConfig(lFolder);
@@ -64,15 +136,17 @@ namespace Minevan.Tests.Client
 				ScenarioRunner lRunner = (ScenarioRunner)lDomain.CreateInstanceAndUnwrap(typeof(ScenarioRunner).Assembly.FullName, typeof(ScenarioRunner).FullName);
 				ServerSide lServer = new ServerSide(mServer);
 				string[] lLines = null;
-				Thread lThread = new Thread(delegate() { lLines = lRunner.Run(aScenario, aProfessional, lServer); });
+				Thread lThread = new Thread(delegate() { lLines = lRunner.Run(aScenario, aArgument, aProfessional, lServer); });
 				lThread.SetApartmentState(ApartmentState.STA);
 				lThread.IsBackground = true;
 				lThread.Start();
-				Assert.True(lThread.Join(TimeSpan.FromMinutes(5)), "the client did not end:\n" + ReadLog(lFolder));
-				Assert.True(lLines != null, "the client stopped before its main form:\n" + ReadLog(lFolder));
+				bool lEnded = lThread.Join(TimeSpan.FromMinutes(5));
+				mLog = ReadLog(lFolder);
+				Assert.True(lEnded, "the client did not end:\n" + mLog);
+				Assert.True(lLines != null, "the client stopped before its main form:\n" + mLog);
 				List<string> lList = new List<string>(lLines);
 				string lError = lList.Find(delegate(string aLine) { return aLine.StartsWith("error|") || aLine.StartsWith("leftover|"); });
-				Assert.True(lError == null, lError + "\n" + string.Join("\n", lLines) + "\n" + ReadLog(lFolder));
+				Assert.True(lError == null, lError + "\n" + string.Join("\n", lLines) + "\n" + mLog);
 				return lList;
 			}
 			finally
@@ -132,6 +206,24 @@ namespace Minevan.Tests.Client
 		#endregion
 	}
 
+	/// <summary>
+	/// The server of these tests: its models indexer runs every second (it waits while an administrator is
+	/// logged in, so the other collection's lingering sessions would hold it).
+	/// </summary>
+	public class SearchServer : TestServer
+	{
+		public new const string Collection = "Client search server";
+
+		public SearchServer() : base(new Dictionary<string, string> { { "QueueProccessingSecondsInterval", "1" } })
+		{
+		}
+	}
+
+	[CollectionDefinition(SearchServer.Collection)]
+	public class SearchServerCollection : ICollectionFixture<SearchServer>
+	{
+	}
+
 	/// <summary>The test server as the client's domain sees it (calls come back to the test's domain).</summary>
 	public class ServerSide : MarshalByRefObject
 	{
@@ -158,16 +250,30 @@ namespace Minevan.Tests.Client
 			lFolder.Description = "";
 			lFolder.AccessLevel = SgAccessLevel.Private;
 			lFolder.Code = SgCryptographyTools.EncryptText("MINEVAN@0");
-			return new SgFolderModel(mServer.Execute(lSession.ID, SgActionName.NewFolder, lFolder).DocumentElement, null).ID;
+			try
+			{
+				return new SgFolderModel(mServer.Execute(lSession.ID, SgActionName.NewFolder, lFolder).DocumentElement, null).ID;
+			}
+			finally
+			{
+				Logout(mServer, lSession);
+			}
+		}
+
+		/// <summary>Ends a session as the client's exit does.</summary>
+		public static void Logout(TestServer aServer, SgSessionModel aSession)
+		{
+			aServer.Execute(aSession.ID, SgActionName.ApplicationExit, (string)null);
 		}
 	}
 
 	/// <summary>Runs the client and a scenario in the AppDomain it is created in.</summary>
 	public class ScenarioRunner : MarshalByRefObject
 	{
-		public string[] Run(string aScenario, bool aProfessional, ServerSide aServer)
+		public string[] Run(string aScenario, string aArgument, bool aProfessional, ServerSide aServer)
 		{
 			ScenarioClientApplication.Scenario = aScenario;
+			ScenarioClientApplication.Argument = aArgument;
 			ScenarioClientApplication.Professional = aProfessional;
 			ScenarioClientApplication.Server = aServer;
 			new ScenarioClientApplication();
@@ -179,6 +285,7 @@ namespace Minevan.Tests.Client
 	public class ScenarioClientApplication : SgClApplication
 	{
 		public static string Scenario;
+		public static string Argument;
 		public static bool Professional;
 		public static ServerSide Server;
 		public static List<string> Lines;
@@ -200,7 +307,7 @@ namespace Minevan.Tests.Client
 			SgClMainForm lForm = new SgClMainForm();
 			lForm.Shown += delegate(object aSender, EventArgs aEvent)
 			{
-				Thread lThread = new Thread(delegate() { new ClientScenario(lForm, Server).Play(Scenario); });
+				Thread lThread = new Thread(delegate() { new ClientScenario(lForm, Server, Argument).Play(Scenario); });
 				lThread.IsBackground = true;
 				lThread.Start();
 			};
@@ -213,12 +320,14 @@ namespace Minevan.Tests.Client
 	{
 		private readonly SgClMainForm mForm;
 		private readonly ServerSide mServer;
+		private readonly string[] mArguments;
 		private readonly List<string> mLines = new List<string>();
 
-		public ClientScenario(SgClMainForm aForm, ServerSide aServer)
+		public ClientScenario(SgClMainForm aForm, ServerSide aServer, string aArgument)
 		{
 			mForm = aForm;
 			mServer = aServer;
+			mArguments = aArgument == null ? new string[0] : aArgument.Split('|');
 		}
 
 		/// <summary>Plays a scenario, hands its lines to the application and closes the main form.</summary>
@@ -232,13 +341,22 @@ namespace Minevan.Tests.Client
 			{
 				mLines.Add("error|" + (lException is TargetInvocationException ? lException.InnerException : lException));
 			}
-			// message boxes left open (on any thread) would keep the client running
-			foreach (Form lForm in Ui(() => new List<Form>(System.Windows.Forms.Application.OpenForms.Cast<Form>())))
-				if (lForm.GetType().Name == "MessageBoxForm")
+			// dialogs left open (message boxes on any thread, modal forms) would keep the client running
+			for (int i = 0; i < 50; i++)
+			{
+				List<Form> lOpen = Ui(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != mForm && f.Visible).ToList());
+				if (lOpen.Count == 0)
+					break;
+				foreach (Form lForm in lOpen)
 				{
-					mLines.Add("leftover|" + lForm.Text + "|" + lForm.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(lForm));
+					FieldInfo lText = lForm.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
+					string lLine = "leftover|" + lForm.Text + "|" + (lText == null ? lForm.GetType().Name : lText.GetValue(lForm));
+					if (!mLines.Contains(lLine))
+						mLines.Add(lLine);
 					lForm.BeginInvoke(new MethodInvoker(lForm.Close));
 				}
+				Thread.Sleep(200);
+			}
 			ScenarioClientApplication.Lines = mLines;
 			mForm.BeginInvoke(new MethodInvoker(mForm.Close));
 		}
@@ -254,9 +372,80 @@ namespace Minevan.Tests.Client
 			mLines.Add("after|yes");
 		}
 
+		/// <summary>
+		/// Archivo > Buscar; the word in the query box, "Buscar" (again while the server's index is on its way);
+		/// the report's default link ("Abrir") clicked. Arguments: word|report id|book name.
+		/// </summary>
+		private void Search()
+		{
+			string lWord = mArguments[0];
+			string lReportID = mArguments[1];
+			Ui(() => { MenuItem("Archivo", "Buscar").OnClick(EventArgs.Empty); return true; });
+			SgClSearchIDETabPage lPage = Ui(() => (SgClSearchIDETabPage)mForm.MainIDETabControl.SelectedTab);
+			SgClSearchQueryPanel lQuery = Ui(() => (SgClSearchQueryPanel)Field(lPage, "mSearchPanel"));
+			HtmlEditor lResults = Ui(() => Find<HtmlEditor>((Control)Field(lPage, "mResultPanel")));
+			IHTMLElement lLink = null;
+			DateTime lEnd = DateTime.Now.AddSeconds(90);
+			while (lLink == null)
+			{
+				if (DateTime.Now > lEnd)
+					throw new TimeoutException("the search did not find " + lWord);
+				Ui(delegate
+				{
+					((TextBox)Field(lQuery, "mQueryTextBox")).Text = lWord;
+					((Button)Field(lQuery, "mQueryButton")).PerformClick();
+					return true;
+				});
+				Thread.Sleep(3000);
+				lLink = Ui(delegate
+				{
+					foreach (IHTMLElement lAnchor in ((HTMLDocumentClass)lResults.Document).getElementsByTagName("A"))
+						if (lReportID.Equals(lAnchor.getAttribute("searchitemid", 0)) && "Abrir".Equals(lAnchor.getAttribute("searchitemactionname", 0)))
+							return lAnchor;
+					return null;
+				});
+			}
+			mLines.Add("found|" + lReportID);
+
+			UiLater(lLink.click);
+			WaitUntil(delegate
+			{
+				foreach (object lTab in mForm.MainIDETabControl.TabPages)
+					if (lTab is SgClReportBookIDETabPage)
+						mLines.Add("opened|" + ((SgClReportBookIDETabPage)lTab).ReportBookModel.Name);
+				return mLines.Exists(delegate(string aLine) { return aLine.StartsWith("opened|"); });
+			}, 30, "the report book's tab");
+		}
+
 		#endregion
 
 		#region Helpers
+
+		/// <summary>A non-public field of aObject (or of its bases).</summary>
+		private static object Field(object aObject, string aName)
+		{
+			for (Type lType = aObject.GetType(); lType != null; lType = lType.BaseType)
+			{
+				FieldInfo lField = lType.GetField(aName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
+				if (lField != null)
+					return lField.GetValue(aObject);
+			}
+			throw new MissingFieldException(aObject.GetType().Name, aName);
+		}
+
+		/// <summary>The first control of type T in aControl's tree.</summary>
+		private static T Find<T>(Control aControl) where T : Control
+		{
+			if (aControl is T)
+				return (T)aControl;
+			foreach (Control lChild in aControl.Controls)
+			{
+				T lFound = Find<T>(lChild);
+				if (lFound != null)
+					return lFound;
+			}
+			return null;
+		}
 
 		/// <summary>Runs aFunction on the UI thread.</summary>
 		private T Ui<T>(Func<T> aFunction)

@@ -30,6 +30,11 @@ namespace Minevan.Rentalin.Client.UI
             mOrderedKeys = new ArrayList();
             mCompleteModelUIInfo = new Hashtable();
 			PopulateModelUIInfo();
+            // every model type is shown (search objects, default actions, menus) until it is made invisible
+            foreach (Type lType in mOrderedKeys)
+            {
+                MakeVisible(lType);
+            }
             
             mModelUITools = this;
 		}

@@ -80,10 +80,11 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             mResultPanel.Waiting = true;
             first = true;
 
-            mSearchControl.ProccessQuery(e.QueriesParameters, new SgStartQuery(mSearchControl.StartQuery), new SgSetResultsQuery(mSearchControl.SetResults2), new SgFinishQuery(mSearchControl.FinishQuery));
+            // subscribed before the query thread starts, so that none of its events is missed
             mSearchControl.QueryInit += new QueryInitEventHandler(ProcessQueryInit);
             mSearchControl.QueryProccessed += new QueryProcessedEventHandler(ProcessQueryProcessed);
             mSearchControl.QueryFinished += new QueryFinishedEventHandler(ProcessQueryFinished);
+            mSearchControl.ProccessQuery(e.QueriesParameters, new SgStartQuery(mSearchControl.StartQuery), new SgSetResultsQuery(mSearchControl.SetResults2), new SgFinishQuery(mSearchControl.FinishQuery));
         }
 
 
@@ -96,10 +97,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             mResultPanel.Waiting = true;
             first = true;
             SetParametersPage(queriesParametersCache, page);
-            mSearchControl.ProccessQuery(queriesParametersCache, new SgStartQuery(mSearchControl.StartQuery), new SgSetResultsQuery(mSearchControl.SetResults2), new SgFinishQuery(mSearchControl.FinishQuery));
             mSearchControl.QueryInit += new QueryInitEventHandler(ProcessQueryInit);
             mSearchControl.QueryProccessed += new QueryProcessedEventHandler(ProcessQueryProcessed);
             mSearchControl.QueryFinished += new QueryFinishedEventHandler(ProcessQueryFinished);
+            mSearchControl.ProccessQuery(queriesParametersCache, new SgStartQuery(mSearchControl.StartQuery), new SgSetResultsQuery(mSearchControl.SetResults2), new SgFinishQuery(mSearchControl.FinishQuery));
         }
 
         protected void SetParametersPage(ArrayList parametersCache,int page)
@@ -113,6 +114,12 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
         bool first = true;
         private void ProcessQueryProcessed(object sender, DxSearchResults2 aResults)
         {
+            // the results come on the query thread; the HTML is shown on the page's
+            if (this.InvokeRequired)
+            {
+                this.Invoke(new QueryProcessedEventHandler(ProcessQueryProcessed), sender, aResults);
+                return;
+            }
             if (first)
             {
                 mResultPanel.PopulateResults(aResults, true);

@@ -257,20 +257,31 @@ namespace Minevan.Rentalin.Client.Data
             if (aSearchParameters == null)
                 return null;
             SgSearchParameters sp = (SgSearchParameters)aSearchParameters;
+            // the reports whose name or description hold the words (models index sent by the server)
+            DxSearchResults2 sresult = base.SearchModels(aSearchParameters, aSearchResults);
+            ArrayList lFoundIDs = new ArrayList();
+            foreach (string lKey in sresult.GetModelTypeKeys())
+                foreach (DxSearchResult lFound in sresult.GetResultsListByModelKey(lKey))
+                    lFoundIDs.Add(lFound.ID);
+            // and the reports of the cubes whose data hold them (cubes index; none until it is downloaded)
             IList lRes = SgClApplication.Application.CubeSearcher.Search(sp.SearchWords, sp.SortField, sp.SortDesc, sp.ResultsPage);
+            if (lRes == null)
+                return sresult;
             Hashtable results = (Hashtable)lRes[0];
             IList ids = (IList)lRes[1];
             int count = (int)lRes[2];
             int milliseconds = (int)lRes[3];
-			DxSearchResults2 sresult = new DxSearchResults2();
-            sresult.Count = count;
-            sresult.Milliseconds = milliseconds;
+            sresult.Count += count;
+            sresult.Milliseconds += milliseconds;
 			string type =  typeof(SgReportModel).ToString();
 			DxSearchResult sr;
 			foreach(int id in ids)
 			{
 				sr = (DxSearchResult) results[id];
-                sresult.AddResult(type, sr);
+                if (lFoundIDs.Contains(id))
+                    sresult.Count--;
+                else
+                    sresult.AddResult(type, sr);
 			}
             return sresult;
         }	
