@@ -52,105 +52,107 @@ namespace Minevan.Rentalin.Client.Actions
 			AddAction(new SgClTreeReportDefaultAction());
 		
 			// Repository Actions
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNew));
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNewCopy));
-			// AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryModify));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryNew));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryDelete));
+			AddAction(new SgClRepositoryAction(Rentalin.Common.Actions.SgActionName.RepositoryProperties));
 
 			// Datasource Actions
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceModify));
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceToggleBlock));
-			// AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceNew));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceNew));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceDelete));
+			AddAction(new SgClDataSourceAction(Rentalin.Common.Actions.SgActionName.DataSourceProperties));
 
 
 			// Data Mart Actions
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNew));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNewCopy));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModify));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModifyValues));
-			// AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartModifyVisibility));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartNew));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartProperties));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartDelete));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartSaveData));
+			AddAction(new SgClDataMartAction(Rentalin.Common.Actions.SgActionName.DataMartCreateUpdateXML));
 
 			// Folder Actions
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderAdd));
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderDelete));
-			// AddAction(new SgClFolderAction(Rentalin.Common.Actions.SgActionName.FolderModify));
+			AddAction(new SgClFolderAction(SgActionName.FolderNew));
+			AddAction(new SgClFolderAction(SgActionName.FolderDelete));
+			AddAction(new SgClFolderAction(SgActionName.FolderProperties));
 
 			// ReportBook Actions
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookExport));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookImport));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookSchedule));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditBook));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditLink));
-            // AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditProcedure));
-            // AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookNewEditLoopProcedure));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookModify));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookModifySs));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookViewReports));
-			// AddAction(new SgClReportBookAction(Rentalin.Common.Actions.SgActionName.ReportBookDelete));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookNew));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookOpen));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookClose));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookDelete));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookPublish));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookPublishCopy));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookClone));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookProperties));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookUpdateReportStyle));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookExport));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookImport));
+			AddAction(new SgClReportBookAction(SgActionName.ReportBookOfflineImport));
 
-			// Report Action
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportRun));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModify));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewDesign));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModifySs));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportForceCubeReprocess));
-			// AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportForceCubeExist));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportDelete));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportModifyWarehouses));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewTuning));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewGraphics));
-            // AddAction(new SgClReportAction(Rentalin.Common.Actions.SgActionName.ReportViewHistory));
+			// Report Actions
+			AddAction(new SgClReportAction(SgActionName.ReportNew));
+			AddAction(new SgClReportAction(SgActionName.ReportNew2));
+			AddAction(new SgClReportAction(SgActionName.ReportUpdate));
+			AddAction(new SgClReportAction(SgActionName.ReportDelete));
+			AddAction(new SgClReportAction(SgActionName.ReportProperties));
+			AddAction(new SgClReportAction(SgActionName.ReportOpen));
+			AddAction(new SgClReportAction(SgActionName.ClientReportTabbed));
+			AddAction(new SgClReportAction(SgActionName.ClientReportCascade));
+			AddAction(new SgClReportAction(SgActionName.ClientReportTile));
+			AddAction(new SgClReportAction(SgActionName.ReportCreateChart));
+			AddAction(new SgClReportAction(SgActionName.ReportCreateIndependentChart));
+			AddAction(new SgClReportAction(SgActionName.ReportCubeInfo));
 
             //Jobs
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobLaunchNow));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobEnqueue));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobAbort));
-            // AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobGetStatus));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobNew));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobProperties));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobDelete));
+            AddAction(new SgClJobAction(Rentalin.Common.Actions.SgActionName.JobExecuteNow));
 			// Task (Actividades Administrativas) Actions
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskBackup));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskRestore));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskRestart));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskSchedule));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskStandAloneMode));
-			// AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskPauseActivities));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskNew));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskProperties));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskDelete));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskExecuteNow));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskCubeNew));
+			AddAction(new SgClTaskAction(Rentalin.Common.Actions.SgActionName.TaskGetHistory));
 
 			// User Actions
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserAdd));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserNew));
 			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserDelete));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserModify));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserAssignToRole));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserUnassignFromRole));
-			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserChangeACD));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserProperties));
+			AddAction(new SgClUserAction(Rentalin.Common.Actions.SgActionName.UserChangePassword));
 
 			// UserRole Actions
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleCreate));
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleDelete));
-			// AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleModify));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleNew));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleDelete));
+			AddAction(new SgClUserRoleAction(Rentalin.Common.Actions.SgActionName.UserRoleProperties));
 
 			// Tools
-			// AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectNew));
-			// AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectDelete));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectNew));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectDelete));
+			AddAction(new SgClToolProjectAction(Rentalin.Common.Actions.SgActionName.ToolProjectProperties));
 
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCreateFolder));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileRenameFolder));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileRenameFile));
-            // AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileDelete));
-			// AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileOpen));
-			// AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCreateEmptyFile));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileNew));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileDelete));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileOpen));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCheckout));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileCheckin));
+			AddAction(new SgClToolProjectFileAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileProperties));
 
-			// AddAction(new SgClToolProjectFileModificationAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileSave));
+			AddAction(new SgClToolProjectFileModificationAction(Rentalin.Common.Actions.SgActionName.ToolProjectFileModificationNew));
 
 			// Cubes
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeReprocess));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeReprocessNoBackup));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeRestoreFromBackup));
-			// AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeVersionViewCubeBrowser));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeNew));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeProperties));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeDelete));
+			AddAction(new SgClCubeAction(Rentalin.Common.Actions.SgActionName.CubeShowDownloadWindow));
 
 			// Key Actions
 			AddAction(new SgClLicenseAction(Rentalin.Common.Actions.SgActionName.LicenseAddKeys));
 
 			// Tool Actions
-            // AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolExecuteFile));
-			// AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolOpenDesignFile));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolNew));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolDelete));
+			AddAction(new SgClToolAction(Rentalin.Common.Actions.SgActionName.ToolProperties));
 
             // Search Actions
             AddAction(new SgClSearchAction(SgActionName.SearchAll));
