@@ -585,12 +585,15 @@ namespace Minevan.Tests.Client
 			});
 		}
 
-		/// <summary>Expectations not met yet.</summary>
-		public static int Pending { get { return mExpected.Count; } }
+		private static int mHandling;
+
+		/// <summary>Expectations not met yet, or met and not yet handled.</summary>
+		public static int Pending { get { return mExpected.Count + mHandling; } }
 
 		public static void Reset()
 		{
 			mExpected.Clear();
+			mHandling = 0;
 			mMessages.Clear();
 			mUnexpected.Clear();
 			if (mTimer == null)
@@ -651,6 +654,7 @@ namespace Minevan.Tests.Client
 				return;
 			}
 			mExpected.RemoveAt(0);
+			mHandling++;
 			// Handled after this tick returns, so that the dialogs the handler opens get ticks of their own.
 			lTop.BeginInvoke((MethodInvoker)delegate
 			{
@@ -663,6 +667,10 @@ namespace Minevan.Tests.Client
 					mUnexpected.Add("handling " + lName + ": " + lException);
 					if (lTop.Visible)
 						lTop.DialogResult = DialogResult.Cancel;
+				}
+				finally
+				{
+					mHandling--;
 				}
 			});
 		}
