@@ -1335,7 +1335,7 @@ namespace Minevan.Rentalin.Server.Managers
 				IList rolesList = SgSrvMainModel.MainModel.UserRoleModelManager.GetModels();
 				foreach (SgUserRoleModel rol in rolesList)
 				{
-					if (rol.Name.ToLower() == "administador")
+					if (rol.Name.ToLower() == "administrador")
 					{
 						administratorRoleID = rol.ID;
 						break;

@@ -1338,7 +1338,7 @@ namespace Minevan.Rentalin.Server.Managers
                 IList roles = SgSrvMainModel.MainModel.UserRoleModelManager.GetModels();
                 foreach (SgUserRoleModel role in roles)
                 {
-                    if (role.Name.ToLower() == "administador")
+                    if (role.Name.ToLower() == "administrador")
                     {
                         administratorID = role.ID;
                         break;
