@@ -1,6 +1,6 @@
 // Stand-in for the ADODB interop (ADO, COM; not served by any registry): the OLE DB providers behind a
 // relational connection are replaced by ADO.NET ones: PostgreSQL -> Npgsql, MySQL -> MySql.Data,
-// SQL Server (SQLOLEDB) -> System.Data.SqlClient.
+// SQL Server (SQLOLEDB) -> System.Data.SqlClient, Jet text files -> TextProvider.
 using System;
 using System.Data.Common;
 using System.Data.SqlClient;
@@ -21,6 +21,9 @@ namespace ADODB
 		public static DbConnection Open(ConnectionStringParts aParts, string aProvider, string aUserID, string aPassword, int aTimeout)
 		{
 			string lProvider = aParts.Get("Provider") ?? aProvider ?? "";
+			string lExtended = aParts.Get("Extended Properties") ?? "";
+			if (lProvider.StartsWith("Microsoft.Jet", StringComparison.OrdinalIgnoreCase) && lExtended.StartsWith("text", StringComparison.OrdinalIgnoreCase))
+				return TextProvider.Open(aParts.Get("Data Source"), lExtended.IndexOf("HDR=YES", StringComparison.OrdinalIgnoreCase) >= 0);
 			string lKind = ((aParts.Get("DRIVER") ?? "") + " " + lProvider).ToLowerInvariant();
 			string lServer = aParts.Get("SERVER", "HOST", "Data Source") ?? "localhost";
 			string lPort = aParts.Get("PORT");

@@ -83,6 +83,22 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void NewTextFileDataSource()
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Textos" + mSuffix, SgFolderType.DataSource);
+			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-texto" + mSuffix.Trim());
+			Directory.CreateDirectory(lDirectory);
+			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			// The file as the wizard holds it on Windows; its query preview reads the file (the wizard needs it to finish)
+			string[] lLog = RunJob("NewTextDataSource", lFolder.ID.ToString(), "Texto" + mSuffix, lDirectory.Replace('/', '\\') + "\\ventas.csv");
+
+			DataRow lRow = Row("datasource", "Texto" + mSuffix, lLog);
+			Assert.Equal(SgDataSourceDbDbms.Text, Parse<SgDataSourceDbDbms>(lRow["dbdbms"]));
+			Assert.Equal("SELECT id, monto FROM ventas.csv", lRow["cscommandtext"]);
+			Assert.Contains("text;HDR=YES", (string)lRow["csconnectionstring"]);
+		}
+
+		[Fact]
 		public void DataSourcePropertiesChangeTheConnectionToMariaDb()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Fuentes" + mSuffix, SgFolderType.DataSource);
@@ -604,6 +620,24 @@ namespace Minevan.Tests.Client
 				Next(aWizard);
 				Control lPage = aWizard.WizardControl.SelectedPage;
 				aWizard.WizardControl.DataSourceConsultWizardPage.QueryText.Text = "SELECT id, name FROM folder";
+				DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(lPage, "Conectarse"));
+				DataSourceRepositoryDialogs.Click(aWizard.ButtonPanel.FinishButton);
+			});
+			ClickTreeMenu(aMainForm.DataSourceDockablePane.DataSourceTreeView, Folder(aArgs[0]), "Nuevo", "Fuente de datos");
+		}
+
+		public static void NewTextDataSource(SgClMainForm aMainForm, string[] aArgs)
+		{
+			DataSourceRepositoryDialogs.Expect<SgClDataSourceWizardForm>(delegate(SgClDataSourceWizardForm aWizard)
+			{
+				StartDataSourceWizard(aWizard, aArgs[1], "Relacional", "Texto");
+				Control lPage = aWizard.WizardControl.SelectedPage;
+				DataSourceRepositoryDialogs.Type(lPage, "Archivo de texto:", aArgs[2]);
+				DataSourceRepositoryDialogs.Type(lPage, "Delimitador", ",");
+				DataSourceRepositoryDialogs.Check(lPage, "Tiene Cabecera");
+				Next(aWizard);
+				lPage = aWizard.WizardControl.SelectedPage;
+				aWizard.WizardControl.DataSourceConsultWizardPage.QueryText.Text = "SELECT id, monto FROM ventas.csv";
 				DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(lPage, "Conectarse"));
 				DataSourceRepositoryDialogs.Click(aWizard.ButtonPanel.FinishButton);
 			});
