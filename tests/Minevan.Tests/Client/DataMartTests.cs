@@ -200,11 +200,11 @@ namespace Minevan.Tests.Client
 			Assert.Empty(mServer.Query("SELECT * FROM task WHERE id=" + lTask.ID).Rows);
 		}
 
-		[Fact(Skip = "Fails in the merged suite: the client does not yet store this change (open work of [C4])")]
+		[Fact]
 		public void NewEtlAndCubeTasksTakeTheirParametersAndDependencies()
 		{
 			SgRepositoryModel lSource = NewRepository("src", null);
-			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null), lSource);
 			SgCubeModel lCube = NewCube(lMart.ID, "Ventas" + mSuffix);
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lSource.ID, null);
@@ -215,16 +215,20 @@ namespace Minevan.Tests.Client
 			DataTable lEtl = mServer.Query("SELECT * FROM task WHERE name='Extraccion' AND jobid=" + lJob.ID);
 			Assert.Single(lEtl.Rows);
 			Assert.Contains(lFirst.ID.ToString(), (string)lEtl.Rows[0]["dependson"]);
-			Assert.Contains("ventas", (string)lEtl.Rows[0]["parameters"]);
+			// The server keeps the transformation in a file of its own and the file's name in the task's parameters.
+			XmlDocument lParameters = new XmlDocument();
+			lParameters.LoadXml((string)lEtl.Rows[0]["parameters"]);
+			Assert.Contains("ventas", File.ReadAllText(((XmlElement)lParameters.SelectSingleNode("//Parameter[@name='TransformationXML']")).GetAttribute("value")));
 			DataTable lCubeTask = mServer.Query("SELECT * FROM task WHERE name='Armado' AND jobid=" + lJob.ID);
 			Assert.Single(lCubeTask.Rows);
 			Assert.Equal(SgTaskType.Cube, (SgTaskType)Enum.Parse(typeof(SgTaskType), (string)lCubeTask.Rows[0]["type"]));
 		}
 
-		[Fact(Skip = "Fails in the merged suite: the client does not yet store this change (open work of [C4])")]
+		[Fact]
 		public void TaskPropertiesRenameItAndAddADependency()
 		{
-			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgRepositoryModel lTarget = NewRepository("tgt", null);
+			SgDataMartModel lMart = NewMart(lTarget, lTarget);
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			SgTaskModel lFirst = NewEtlTask(lJob.ID, "Primera", lMart.TargetRepositoryID, null);
 			SgTaskModel lSecond = NewEtlTask(lJob.ID, "Segunda", lMart.TargetRepositoryID, null);
@@ -272,7 +276,7 @@ namespace Minevan.Tests.Client
 			return new SgRepositoryModel(mServer.Execute(mSession.ID, SgActionName.RepositoryNew, lRepository).DocumentElement, null);
 		}
 
-		private SgDataMartModel NewDataMart(int aFolderID, int aTargetRepositoryID, string aName)
+		private SgDataMartModel NewDataMart(int aFolderID, int aTargetRepositoryID, string aName, params int[] aSourceRepositoryIDs)
 		{
 			SgDataMartModel lMart = new SgDataMartModel(0);
 			ClientModels.Stamp(lMart, mSession);
@@ -282,17 +286,19 @@ namespace Minevan.Tests.Client
 			lMart.CanBeModified = true;
 			lMart.Type = SgDataMartType.Mixed;
 			lMart.TargetRepositoryID = aTargetRepositoryID;
+			foreach (int lSourceID in aSourceRepositoryIDs)
+				lMart.SourceRepositoryIDs.Add(lSourceID, lSourceID);
 			lMart.LastDataMartUpdateDate = 20000101;
 			lMart.Code = SgCryptographyTools.EncryptText("MINEVAN@" + aFolderID);
 			return new SgDataMartModel(mServer.Execute(mSession.ID, SgActionName.DataMartNew, lMart).DocumentElement, null);
 		}
 
 
-		/// <summary>A data mart (in a folder of its own) whose target is aTarget; its name is aTarget's database.</summary>
-		private SgDataMartModel NewMart(SgRepositoryModel aTarget)
+		/// <summary>A data mart (in a folder of its own) whose target is aTarget and whose sources (those its ETL tasks can read) are aSources; its name is aTarget's database.</summary>
+		private SgDataMartModel NewMart(SgRepositoryModel aTarget, params SgRepositoryModel[] aSources)
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Modulos" + mSuffix + " " + aTarget.ID, SgFolderType.DataMart);
-			return NewDataMart(lFolder.ID, aTarget.ID, aTarget.Name);
+			return NewDataMart(lFolder.ID, aTarget.ID, aTarget.Name, Array.ConvertAll(aSources, delegate(SgRepositoryModel aSource) { return aSource.ID; }));
 		}
 
 		private SgCubeModel NewCube(int aDataMartID, string aName)

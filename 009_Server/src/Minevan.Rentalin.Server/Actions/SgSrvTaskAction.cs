@@ -141,8 +141,9 @@ namespace Minevan.Rentalin.Server.Actions
 					
 					Model.SourceXML = xtralSourceTargetFileName;
 					
+					// A kept transformation or filter comes back as the task's own file name: its file is read again.
 					XmlDocument transformationDoc = new XmlDocument();
-					transformationDoc.LoadXml(xtralTransformation);
+					transformationDoc.LoadXml(xtralTransformation == xtralTransformationFileName ? File.ReadAllText(xtralTransformationFileName) : xtralTransformation);
 					if (File.Exists(xtralTransformationFileName))
 						File.Delete(xtralTransformationFileName);
 					transformationDoc.Save(xtralTransformationFileName);
@@ -153,7 +154,7 @@ namespace Minevan.Rentalin.Server.Actions
 					if (xtralFilter != "") 
 					{
 						XmlDocument filterDoc = new XmlDocument();
-						filterDoc.LoadXml(xtralFilter);
+						filterDoc.LoadXml(xtralFilter == xtralFilterFileName ? File.ReadAllText(xtralFilterFileName) : xtralFilter);
 						if (File.Exists(xtralFilterFileName))
 							File.Delete(xtralFilterFileName);
 						filterDoc.Save(xtralFilterFileName); 
