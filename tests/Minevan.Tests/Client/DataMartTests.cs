@@ -163,7 +163,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(5, lRows.Rows.Count);
 		}
 
-		[Fact(Skip = "Fails in the merged suite: the client does not yet store this change (open work of [C4])")]
+		[Fact]
 		public void JobPropertiesRenameItAndReorderItsTasks()
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));

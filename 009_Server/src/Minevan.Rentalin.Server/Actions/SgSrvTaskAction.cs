@@ -123,7 +123,7 @@ namespace Minevan.Rentalin.Server.Actions
 					// XTral uses only temporal files
 					string xtralSourceTarget = ((SgSrvRepositoryModelManager)SgSrvApplication.Application.SrvMainModel.RepositoryModelManager).GetXtralSourceTarget(Model.SourceRepositoryID, newModel.JobID);
 					string xtralTransformation = (string)newModel.Parameters["TransformationXML"];
-					string xtralFilter = (string)newModel.Parameters["FilterXML"];
+					string xtralFilter = (string)newModel.Parameters["FilterXML"] ?? ""; // a task saved without a filter has no FilterXML
 
 					// Let's create tasks with unique file names
 					DateTime currentDateTime = DateTime.Now;
