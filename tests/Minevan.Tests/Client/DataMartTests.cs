@@ -140,7 +140,7 @@ namespace Minevan.Tests.Client
 			Assert.Empty(mServer.Query("SELECT * FROM cube WHERE id=" + lCube.ID).Rows);
 		}
 
-		[Fact(Skip = "Fails in the merged suite: the client does not yet store this change (open work of [C4])")]
+		[Fact]
 		public void CubeBuildNowIsDownloadedAndListedInTheDownloadWindow()
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("cube", "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);"));
@@ -890,18 +890,18 @@ namespace Minevan.Tests.Client
 			return "";
 		}
 
-		/// <summary>[cube id]: the built cube reaches the client's cubes folder.</summary>
+		/// <summary>[cube id]: the built cube reaches the client's cubes folder (a folder of its own there, named by its id).</summary>
 		public static string CubeDownloaded(string[] a)
 		{
 			string lFolder = SgClApplication.Application.ConfigurationReader["CubesDir"];
 			DateTime lEnd = DateTime.Now.AddSeconds(60);
-			while (!Directory.Exists(lFolder) || Directory.GetFiles(lFolder).Length == 0)
+			while (!Directory.Exists(lFolder) || Directory.GetFiles(lFolder, "*", SearchOption.AllDirectories).Length == 0)
 			{
 				Check(DateTime.Now < lEnd, "the built cube was not downloaded; client cube state " + ((SgCubeModel)Model(SgMainModel.MainModel.CubeModelManager, a[0])).CubeState);
 				Application.DoEvents();
 				Thread.Sleep(200);
 			}
-			return string.Join(",", Directory.GetFiles(lFolder));
+			return string.Join(",", Directory.GetFiles(lFolder, "*", SearchOption.AllDirectories));
 		}
 
 		/// <summary>[data mart id, job name]: one job per schedule type.</summary>
