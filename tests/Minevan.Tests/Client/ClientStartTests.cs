@@ -79,8 +79,15 @@ namespace Minevan.Tests.Client
 			}
 			finally
 			{
-				// the client's domain is left as it is: unloading it under Mono aborts the test run
-				Directory.Delete(lFolder, true);
+				// the client's domain is left as it is: unloading it under Mono aborts the test run; its update thread
+				// may still be writing in the folder, which then stays
+				try
+				{
+					Directory.Delete(lFolder, true);
+				}
+				catch (IOException)
+				{
+				}
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
 					if (Path.GetFileName(lFile).StartsWith(Path.GetFileName(lFolder) + "\\"))
@@ -164,7 +171,7 @@ namespace Minevan.Tests.Client
 		{
 			if (Principal)
 			{
-				// the test's edition; the log-in form then comes up: type the password and press OK
+				// the test's edition; the log-in form then comes up: choose the admin, type the password and press OK
 				mEdition = SgEdition.Principal;
 				System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
 				lTimer.Interval = 300;
@@ -177,6 +184,10 @@ namespace Minevan.Tests.Client
 							continue;
 						lTimer.Stop();
 						mLoginShown = true;
+						// other tests add users: the admin is chosen in the list
+						foreach (SgUserModel lUser in lLogin.UserComboBox.Items)
+							if (lUser.ID == TestServer.AdminID)
+								lLogin.UserComboBox.SelectedItem = lUser;
 						lLogin.PasswordTextBox.Text = "admin";
 						((Button)lLogin.AcceptButton).PerformClick();
 						return;

@@ -589,6 +589,10 @@ namespace Minevan.Tests.Client
 					if (lLogin == null || !lLogin.Visible)
 						continue;
 					lTimer.Stop();
+					// other tests add users: the admin is chosen in the list
+					foreach (SgUserModel lUser in lLogin.UserComboBox.Items)
+						if (lUser.ID == TestServer.AdminID)
+							lLogin.UserComboBox.SelectedItem = lUser;
 					lLogin.PasswordTextBox.Text = "admin";
 					((Button)lLogin.AcceptButton).PerformClick();
 					return;
