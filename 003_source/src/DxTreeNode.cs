@@ -118,7 +118,7 @@ namespace Minevan.Core.UI {
 		public new void Expand() {
 			Control aParent = GetParentForm();
 			if (aParent != null) {
-				if (aParent.InvokeRequired) {
+				if (aParent.InvokeRequired && aParent.IsHandleCreated) {
 					aParent.Invoke(new MethodInvoker(Expand));
 					return;
 				}
@@ -128,7 +128,7 @@ namespace Minevan.Core.UI {
 		public new void ExpandAll() {
 			Control aParent = GetParentForm();
 			if (aParent != null) {
-				if (aParent.InvokeRequired) {
+				if (aParent.InvokeRequired && aParent.IsHandleCreated) {
 					aParent.Invoke(new MethodInvoker(ExpandAll));
 					return;
 				}
@@ -138,7 +138,7 @@ namespace Minevan.Core.UI {
 		public new void Collapse() {
 			Control aParent = GetParentForm();
 			if (aParent != null) {
-				if (aParent.InvokeRequired) {
+				if (aParent.InvokeRequired && aParent.IsHandleCreated) {
 					aParent.Invoke(new MethodInvoker(Collapse));
 					return;
 				}
@@ -160,7 +160,7 @@ namespace Minevan.Core.UI {
 		public void SetText(string text) {
 			Control aParent = GetParentForm();
 			if (aParent != null) {
-				if (aParent.InvokeRequired) {
+				if (aParent.InvokeRequired && aParent.IsHandleCreated) {
 					aParent.Invoke(new SetTextDelegate(SetText), new object[]{text});
 					return;
 				}

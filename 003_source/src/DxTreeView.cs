@@ -133,6 +133,17 @@ namespace Minevan.Core.UI {
 				base.OnMouseUp(aEvent);
 		}
 
+		/// <summary>
+		/// The selected node outlives the handle (a closed dialog's tree is read after ShowDialog): Mono keeps the
+		/// selection of a tree without handle apart, so it is handed over when the handle goes.
+		/// </summary>
+		protected override void WndProc(ref Message aMessage) {
+			TreeNode lSelectedNode = aMessage.Msg == 0x0002 ? SelectedNode : null;
+			base.WndProc(ref aMessage);
+			if (lSelectedNode != null && !IsHandleCreated)
+				SelectedNode = lSelectedNode;
+		}
+
 		protected virtual DxContextMenu GetContextMenu() {
 			return null;
 		}
@@ -155,7 +166,7 @@ namespace Minevan.Core.UI {
 		}
 		
 		public void SetSelectedNode(TreeNode node) {
-			if (InvokeRequired) {
+			if (InvokeRequired && IsHandleCreated) {
 				
 				object[] args = new object[1];
 				args[0] = node;
@@ -171,7 +182,7 @@ namespace Minevan.Core.UI {
 		/// <param name="aParentNode">Parent node where node is goign to be added</param>
 		/// <param name="aNode">New node</param>
 		public void AddTreeNode(TreeNode aParentNode, TreeNode aNode) {
-			if (this.InvokeRequired) {
+			if (this.InvokeRequired && this.IsHandleCreated) {
 				AddNodeInvoker invoker = new AddNodeInvoker(this.ProcessAddNode);
 				object[] param = new object[2];
 				param[0] = aParentNode;
@@ -191,7 +202,7 @@ namespace Minevan.Core.UI {
 		/// </summary>
 		/// <param name="aNode">Node to be removed</param>
 		public void RemoveTreeNode(TreeNode aNode) {
-			if (this.InvokeRequired) {
+			if (this.InvokeRequired && this.IsHandleCreated) {
 				RemoveNodeInvoker invoker = new RemoveNodeInvoker(this.ProcessRemoveNode);
 				object[] param = new object[1];
 				param[0] = aNode;
@@ -212,7 +223,7 @@ namespace Minevan.Core.UI {
 		/// <param name="aParentNode">Parent node for the new one</param>
 		/// <param name="aNode">New node</param>
 		protected void InsertTreeNode(int aIndex, TreeNode aParentNode, TreeNode aNode) {
-			if (this.InvokeRequired) {
+			if (this.InvokeRequired && this.IsHandleCreated) {
 				InsertNodeInvoker invoker = new InsertNodeInvoker(this.ProcessInsertNode);
 				object[] param = new object[3];
 				param[0] = aIndex;

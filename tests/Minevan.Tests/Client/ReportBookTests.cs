@@ -101,7 +101,7 @@ namespace Minevan.Tests.Client
 			Assert.Contains(DataSource.CsDataMember, lXml);
 		}
 
-		[Fact(Skip = "Not working yet: the wizard it runs needs a physically built cube")]
+		[Fact]
 		public void ReportIsSavedAsANewReportInANewBook()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -111,7 +111,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE r.name='" + lName + "' AND b.name='" + lName + "' AND r.datasourceid=" + Cube.DataSourceID));
 		}
 
-		[Fact(Skip = "Not working yet: the cube must be built physically first (its wizard page refuses a cube not yet created)")]
+		[Fact]
 		public void ReportIsCreatedWithTheWizardOnACube()
 		{
 			string lName = Unique("Cubo");
@@ -195,7 +195,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE b.name='" + lName + "' AND r.name='Ventas'"));
 		}
 
-		[Fact(Skip = "Not working yet: the client does not receive the report changed on the server in time")]
+		[Fact]
 		public void ReportBookIsExportedToAFileAndImportedBack()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -305,7 +305,7 @@ namespace Minevan.Tests.Client
 				}
 		}
 
-		/// <summary>A cube (logical: its data source, no built file) of a data mart on the server (made once).</summary>
+		/// <summary>A cube of a data mart on the server, built physically by the server (made once).</summary>
 		private SgCubeModel Cube
 		{
 			get { return sCube; }
@@ -321,7 +321,7 @@ namespace Minevan.Tests.Client
 					lRepository.Type = SgDataSourceDbDbms.PostgreSql;
 					lRepository.Server = "127.0.0.1";
 					lRepository.Port = "5432";
-					lRepository.DbName = mServer.DatabaseName;
+					lRepository.DbName = Warehouse.Create("c2cube", "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);");
 					lRepository.UserName = "minevan";
 					lRepository.UserPassword = "minevan";
 					lRepository.Timeout = 30;
@@ -345,7 +345,9 @@ namespace Minevan.Tests.Client
 					lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
 					lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
 					lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
-					return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+					lCube = new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+					// the user's cube is built (its cube task run): the report wizard offers only built cubes
+					return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeCreatePhysical, lCube).DocumentElement, null);
 				}
 		}
 
