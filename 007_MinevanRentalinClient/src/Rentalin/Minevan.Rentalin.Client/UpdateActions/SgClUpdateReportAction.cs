@@ -53,7 +53,8 @@ namespace Minevan.Rentalin.Client.UpdateActions
 
         protected override object ExecutePropertiesAction(object aSource, object aData)
         {
-            return null;
+            // the server sends a report changed on it (ReportUpdated) under this name
+            return ExecuteUpdateAction(aSource, aData);
         }
 
         protected override object ExecuteClientReportTabbedAction(object aSource, object aData)
