@@ -220,7 +220,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND datasourcereportid=" + lReport.ID + " AND name='Ventas gráfico'"));
 		}
 
-		[Fact(Skip = "Not working yet: the description button does not bring the form up yet")]
+		[Fact]
 		public void CubeDescriptionIsShownFromTheReportWizard()
 		{
 			string lShown = Run("ShowCubeDescription", Cube.ID.ToString());
@@ -1064,6 +1064,7 @@ namespace Minevan.Tests.Client
 		/// <summary>The book's export (its tree item is disabled in every edition): to the file given.</summary>
 		public static string ExportReportBook(string[] aArgs)
 		{
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(int.Parse(aArgs[0])).Count > 0; }, "the report");
 			WaitForBook(aArgs[0]);
 			SgReportBookModel lBook = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(int.Parse(aArgs[0]));
 			ReportBookDialogs.AnswerFile(aArgs[1]);
@@ -1113,11 +1114,15 @@ namespace Minevan.Tests.Client
 			string lShown = null;
 			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
 			{
+				// the button is on the data-source page: the user goes there with Next
+				while (!aForm.WizardControl.DataSourceWizardPage.Visible)
+					Press(aForm.ButtonPanel.NextButton);
 				SelectCube(aForm.WizardControl, int.Parse(aArgs[0]));
 				foreach (Control lControl in ReportBookDialogs.All(aForm.WizardControl.DataSourceWizardPage))
 					if (lControl is DxButton && lControl.Text == "Descripción de base de datos")
 						((DxButton)lControl).PerformClick();
-				Press(aForm.ButtonPanel.CancelButton);
+				// closed by its close box (a Cancel press closes it only when the dialog's loop runs again)
+				aForm.Close();
 			});
 			ReportBookDialogs.Answer<SgClCubeDescriptionForm>(delegate(SgClCubeDescriptionForm aForm)
 			{

@@ -79,7 +79,8 @@ namespace Minevan.Core.UI
 			if (mAction == null)
 				return;
 
-			Control xControl = Form.ActiveForm.ActiveControl;
+			// the form clicked in (Mono names no active form where no window manager runs)
+			Control xControl = (Form.ActiveForm != null ? Form.ActiveForm : FindForm()).ActiveControl;
 			object xObject = null; 
 			
 			if (xControl is DxTreeView)
