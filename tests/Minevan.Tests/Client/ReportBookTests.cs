@@ -91,7 +91,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal("open:1 panel:SgClPivotTableReportPanel member:" + DataSource.CsDataMember + " closed", lShown);
 		}
 
-		[Fact(Skip = "Not working yet: the saved definition does not carry the data source yet")]
+		[Fact(Skip = "Not working yet: the client sends the definition with its data member, but the server (SgSrvReportAction.FixOwcXmlData, as since the first commit) empties x:ConnectionString, x:DataMember and x:CommandText of every report it stores; the client puts them back from the data source when it loads the report")]
 		public void ReportIsSavedFromItsToolbar()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -210,7 +210,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal("", Convert.ToString(mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0]));
 		}
 
-		[Fact(Skip = "Not working yet: the create-chart button does not reach its action yet")]
+		[Fact(Skip = "Not working yet: the button reaches its action, the chart is stored and opens bound to the table, but the scenario waits for a second Yes/No question that the create-chart action never asks (it asks once, then CLIENT_CREATE_INDEPENDENT_CHART opens the new chart)")]
 		public void ChartIsMadeFromATableReport()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
