@@ -321,7 +321,8 @@ namespace Minevan.Tests.Client
 					lRepository.Type = SgDataSourceDbDbms.PostgreSql;
 					lRepository.Server = "127.0.0.1";
 					lRepository.Port = "5432";
-					lRepository.DbName = Warehouse.Create("c2cube", "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);");
+					lRepository.DbName = mServer.DatabaseName;
+					Warehouse.Run(mServer.DatabaseName, "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);");
 					lRepository.UserName = "minevan";
 					lRepository.UserPassword = "minevan";
 					lRepository.Timeout = 30;
