@@ -91,7 +91,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal("open:1 panel:SgClPivotTableReportPanel member:" + DataSource.CsDataMember + " closed", lShown);
 		}
 
-		[Fact(Skip = "Not working yet: the saved definition does not carry the data source yet")]
+		[Fact(Skip = "Not working yet: the client sends the definition with its data member, but the server (SgSrvReportAction.FixOwcXmlData, as since the first commit) empties x:ConnectionString, x:DataMember and x:CommandText of every report it stores; the client puts them back from the data source when it loads the report")]
 		public void ReportIsSavedFromItsToolbar()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -101,7 +101,7 @@ namespace Minevan.Tests.Client
 			Assert.Contains(DataSource.CsDataMember, lXml);
 		}
 
-		[Fact(Skip = "Not working yet: the wizard it runs needs a physically built cube")]
+		[Fact]
 		public void ReportIsSavedAsANewReportInANewBook()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -111,7 +111,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE r.name='" + lName + "' AND b.name='" + lName + "' AND r.datasourceid=" + Cube.DataSourceID));
 		}
 
-		[Fact(Skip = "Not working yet: the cube must be built physically first (its wizard page refuses a cube not yet created)")]
+		[Fact]
 		public void ReportIsCreatedWithTheWizardOnACube()
 		{
 			string lName = Unique("Cubo");
@@ -195,7 +195,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT r.id FROM report r JOIN reportbook b ON b.id=r.reportbookid WHERE b.name='" + lName + "' AND r.name='Ventas'"));
 		}
 
-		[Fact(Skip = "Not working yet: the client does not receive the report changed on the server in time")]
+		[Fact]
 		public void ReportBookIsExportedToAFileAndImportedBack()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -210,7 +210,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal("", Convert.ToString(mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0]));
 		}
 
-		[Fact(Skip = "Not working yet: the create-chart button does not reach its action yet")]
+		[Fact(Skip = "Not working yet: the button reaches its action, the chart is stored and opens bound to the table, but the scenario waits for a second Yes/No question that the create-chart action never asks (it asks once, then CLIENT_CREATE_INDEPENDENT_CHART opens the new chart)")]
 		public void ChartIsMadeFromATableReport()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -220,7 +220,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND datasourcereportid=" + lReport.ID + " AND name='Ventas gráfico'"));
 		}
 
-		[Fact(Skip = "Not working yet: the description button does not bring the form up yet")]
+		[Fact]
 		public void CubeDescriptionIsShownFromTheReportWizard()
 		{
 			string lShown = Run("ShowCubeDescription", Cube.ID.ToString());
@@ -305,7 +305,7 @@ namespace Minevan.Tests.Client
 				}
 		}
 
-		/// <summary>A cube (logical: its data source, no built file) of a data mart on the server (made once).</summary>
+		/// <summary>A cube of a data mart on the server, built physically by the server (made once).</summary>
 		private SgCubeModel Cube
 		{
 			get { return sCube; }
@@ -322,6 +322,7 @@ namespace Minevan.Tests.Client
 					lRepository.Server = "127.0.0.1";
 					lRepository.Port = "5432";
 					lRepository.DbName = mServer.DatabaseName;
+					Warehouse.Run(mServer.DatabaseName, "CREATE TABLE hechos (producto varchar(40), monto int); INSERT INTO hechos VALUES ('Pan', 10), ('Leche', 20);");
 					lRepository.UserName = "minevan";
 					lRepository.UserPassword = "minevan";
 					lRepository.Timeout = 30;
@@ -345,7 +346,9 @@ namespace Minevan.Tests.Client
 					lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
 					lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
 					lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
-					return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+					lCube = new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+					// the user's cube is built (its cube task run): the report wizard offers only built cubes
+					return new SgCubeModel(mServer.Execute(mSession.ID, SgActionName.CubeCreatePhysical, lCube).DocumentElement, null);
 				}
 		}
 
@@ -1066,6 +1069,7 @@ namespace Minevan.Tests.Client
 		/// <summary>The book's export (its tree item is disabled in every edition): to the file given.</summary>
 		public static string ExportReportBook(string[] aArgs)
 		{
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(int.Parse(aArgs[0])).Count > 0; }, "the report");
 			WaitForBook(aArgs[0]);
 			SgReportBookModel lBook = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(int.Parse(aArgs[0]));
 			ReportBookDialogs.AnswerFile(aArgs[1]);
@@ -1115,11 +1119,15 @@ namespace Minevan.Tests.Client
 			string lShown = null;
 			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
 			{
+				// the button is on the data-source page: the user goes there with Next
+				while (!aForm.WizardControl.DataSourceWizardPage.Visible)
+					Press(aForm.ButtonPanel.NextButton);
 				SelectCube(aForm.WizardControl, int.Parse(aArgs[0]));
 				foreach (Control lControl in ReportBookDialogs.All(aForm.WizardControl.DataSourceWizardPage))
 					if (lControl is DxButton && lControl.Text == "Descripción de base de datos")
 						((DxButton)lControl).PerformClick();
-				Press(aForm.ButtonPanel.CancelButton);
+				// closed by its close box (a Cancel press closes it only when the dialog's loop runs again)
+				aForm.Close();
 			});
 			ReportBookDialogs.Answer<SgClCubeDescriptionForm>(delegate(SgClCubeDescriptionForm aForm)
 			{
