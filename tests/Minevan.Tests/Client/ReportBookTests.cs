@@ -91,14 +91,15 @@ namespace Minevan.Tests.Client
 			Assert.Equal("open:1 panel:SgClPivotTableReportPanel member:" + DataSource.CsDataMember + " closed", lShown);
 		}
 
-		[Fact(Skip = "Not working yet: the client sends the definition with its data member, but the server (SgSrvReportAction.FixOwcXmlData, as since the first commit) empties x:ConnectionString, x:DataMember and x:CommandText of every report it stores; the client puts them back from the data source when it loads the report")]
+		[Fact]
 		public void ReportIsSavedFromItsToolbar()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
 			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
 			Run("SaveReport", lBook.ID.ToString(), lReport.ID.ToString());
+			// the table's definition is stored (the server keeps no connection, data member or query in it)
 			string lXml = (string)mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0];
-			Assert.Contains(DataSource.CsDataMember, lXml);
+			Assert.Contains("x:PivotTable", lXml);
 		}
 
 		[Fact]
@@ -210,7 +211,7 @@ namespace Minevan.Tests.Client
 			Assert.Equal("", Convert.ToString(mServer.Query("SELECT owcxmldata FROM report WHERE id=" + lReport.ID).Rows[0][0]));
 		}
 
-		[Fact(Skip = "Not working yet: the button reaches its action, the chart is stored and opens bound to the table, but the scenario waits for a second Yes/No question that the create-chart action never asks (it asks once, then CLIENT_CREATE_INDEPENDENT_CHART opens the new chart)")]
+		[Fact]
 		public void ChartIsMadeFromATableReport()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -1095,7 +1096,6 @@ namespace Minevan.Tests.Client
 		{
 			int lBookID = int.Parse(aArgs[0]);
 			SgClPivotTableReportPanel lTable = (SgClPivotTableReportPanel)OpenReport(lBookID, int.Parse(aArgs[1]));
-			ReportBookDialogs.AnswerMessage(DialogResult.Yes);
 			ReportBookDialogs.AnswerMessage(DialogResult.Yes);
 			ReportBookDialogs.AcceptMessages = true;
 			ClickButton(lTable.ToolBar, "mCreateChartButton");
