@@ -8,10 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Crownwood.Magic.Collections;
 using Crownwood.Magic.Menus;
-using ICSharpCode.SharpZipLib.Zip;
-using Lucene.Net.Analysis.Standard;
-using Lucene.Net.QueryParsers;
-using Lucene.Net.Search;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls;
@@ -63,6 +59,7 @@ namespace Minevan.Tests.Client
 		public void SearchFindsAReportMadeOnTheServerAndItsLinkOpensIt()
 		{
 			string lWord = "Berenjena" + new string(Array.ConvertAll(Guid.NewGuid().ToString("N").Substring(0, 6).ToCharArray(), c => (char)('a' + c % 26)));
+			DateTime lSince = DateTime.Now;
 			SgSessionModel lSession = mServer.Login();
 			SgReportBookModel lBook;
 			SgReportModel lReport;
@@ -76,7 +73,7 @@ namespace Minevan.Tests.Client
 			{
 				ServerSide.Logout(mServer, lSession);   // the server's indexer waits while an administrator is logged in
 			}
-			WaitForServerIndex(lWord);
+			WaitForServerIndex(lSince);
 
 			List<string> lLines = RunClient("Search", false, lWord + "|" + lReport.ID + "|" + lBook.Name);
 			Assert.Contains("found|" + lReport.ID, lLines);
@@ -88,38 +85,20 @@ namespace Minevan.Tests.Client
 
 		#region Harness
 
-		/// <summary>Waits until the server's models index (the zip it hands to the clients) holds aWord.</summary>
-		private void WaitForServerIndex(string aWord)
+		/// <summary>
+		/// Waits until the server has rewritten its models index (the zip it hands to the clients) after aSince.
+		/// (Lucene is not opened here: a second client AppDomain would then crash in Lucene's codec lookup.)
+		/// </summary>
+		private void WaitForServerIndex(DateTime aSince)
 		{
 			string lZip = Path.Combine(mServer.DataFolder, "modelsindex", "ModelsIndex.zip");
 			DateTime lEnd = DateTime.Now.AddSeconds(120);
-			while (!(File.Exists(lZip) && IndexHolds(lZip, aWord)))
+			while (!(File.Exists(lZip) && File.GetLastWriteTime(lZip) > aSince))
 			{
-				Assert.True(DateTime.Now < lEnd, "the server did not index " + aWord + ":\n" + mServer.Log);
+				Assert.True(DateTime.Now < lEnd, "the server did not rewrite its models index:\n" + mServer.Log);
 				Thread.Sleep(1000);
 			}
-		}
-
-		private static bool IndexHolds(string aZip, string aWord)
-		{
-			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-c6-index-" + Guid.NewGuid().ToString("N"));
-			try
-			{
-				new FastZip().ExtractZip(new MemoryStream(File.ReadAllBytes(aZip)), lDirectory, FastZip.Overwrite.Always, null, "", "", true, true);
-				IndexSearcher lSearcher = new IndexSearcher(Path.Combine(lDirectory, "Busqueda"));
-				int lHits = lSearcher.Search(new QueryParser("name", new StandardAnalyzer()).Parse(aWord)).Length();
-				lSearcher.Close();
-				return lHits > 0;
-			}
-			catch (IOException)
-			{
-				return false;   // the server is writing it
-			}
-			finally
-			{
-				if (Directory.Exists(lDirectory))
-					Directory.Delete(lDirectory, true);
-			}
+			Thread.Sleep(2000);   // the zip is written in one go; let it be closed
 		}
 
 		/// <summary>Runs the client with a scenario; the lines it reported (an "error|…" line or a message box left open fails the test).</summary>
@@ -151,7 +130,8 @@ namespace Minevan.Tests.Client
 			}
 			finally
 			{
-				AppDomain.Unload(lDomain);
+				// the client's AppDomain is left loaded: after unloading one whose client opened the server's models
+				// index, Mono crashes (SIGSEGV) in Lucene's codec lookup of the next client AppDomain
 				Directory.Delete(lFolder, true);
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
@@ -344,7 +324,7 @@ namespace Minevan.Tests.Client
 			// dialogs left open (message boxes on any thread, modal forms) would keep the client running
 			for (int i = 0; i < 50; i++)
 			{
-				List<Form> lOpen = Ui(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != mForm && f.Visible).ToList());
+				List<Form> lOpen = Ui(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != mForm && f.Visible && f.TopLevel && (f.Modal || f.GetType().Name == "MessageBoxForm")).ToList());
 				if (lOpen.Count == 0)
 					break;
 				foreach (Form lForm in lOpen)

@@ -1084,6 +1084,13 @@ namespace Minevan.Rentalin.Client.App
                 }
             }
             Params.Add("-pn", Application.Name);
+            String lUpdater = lCurrentPath + @"\Datax.Console.Updater.exe";
+            if (Updated && !File.Exists(lUpdater))
+            {
+                // without the updater (not shipped) the client goes on with its own files; the new ones stay downloaded
+                Log.Write(this, "Update files downloaded to " + lLog + " but there is no updater (" + lUpdater + ") to apply them", DxLogLevel.Warning);
+                Updated = false;
+            }
             if (Updated)
             {
                 string arguments = string.Empty;
@@ -1106,12 +1113,15 @@ namespace Minevan.Rentalin.Client.App
                     arguments = arguments + "-lf" + lcadena.Replace(" ", "<>") + "";
                 }
                 System.Diagnostics.Process ProccesToCall = new System.Diagnostics.Process();
-                ProccesToCall.StartInfo.FileName = lCurrentPath + @"\Datax.Console.Updater.exe";
+                ProccesToCall.StartInfo.FileName = lUpdater;
                 ProccesToCall.StartInfo.Arguments = arguments;
                 ProccesToCall.StartInfo.CreateNoWindow = true;
                 ProccesToCall.Start();
                 return true;
             }
+            // the session opened to list the update files ends here: the log-in opens the user's own
+            Application.CommunicationManager.ExecuteAction(SgActionName.Exit, null, false);
+            Application.SessionModel = new SgSessionModel(0);
             return false;
         }
         #region Abstract methods
