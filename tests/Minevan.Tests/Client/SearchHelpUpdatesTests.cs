@@ -81,6 +81,81 @@ namespace Minevan.Tests.Client
 			Assert.Contains("Finishing the delegate launched after finishing the UpdateActionGetModelsIndexFile", mLog);
 		}
 
+		/// <summary>Ayuda: "Acerca de" shows the splash image and the version and closes with Aceptar; the user manual is not shipped.</summary>
+		[Fact]
+		public void AboutShowsTheProductAndTheMissingManualIsReported()
+		{
+			List<string> lLines = RunClient("Help", false);
+			Assert.Contains("about|Acerca de Minevan.Rentalin.Client.Tests", lLines);
+			Assert.Contains("image|yes", lLines);
+			Assert.Contains(lLines, l => l.StartsWith("version|") && l.Contains("Versión: "));
+			Assert.Contains("about|closed", lLines);
+			Assert.Contains(lLines, l => l.StartsWith("help|Ayuda|No se encontró el archivo de ayuda:") && l.EndsWith("Manual_de_Usuario.chm"));
+		}
+
+		/// <summary>Ayuda > Cargar licencia with a file that does not decrypt: the server refuses it and keeps no licence file.</summary>
+		[Fact]
+		public void AnUndecryptableLicenceIsRefused()
+		{
+			string lFile = Path.Combine(Path.GetTempPath(), "minevan-c6-" + DateTime.Now.Ticks + ".lic");
+			File.WriteAllText(lFile, "esto no es una licencia", System.Text.Encoding.Unicode);
+			try
+			{
+				List<string> lLines = RunClient("Licence", false, lFile);
+				Assert.Contains("licence|Cargar licencia|El archivo no contiene una licencia válida.\nLa licencia no fue cargada.", lLines);
+				Assert.False(File.Exists(mServer.Settings["LicenseFile"]));
+			}
+			finally
+			{
+				File.Delete(lFile);
+			}
+		}
+
+		/// <summary>Ventana: the list of open pages selects one; "Cerrar todas las ventanas" closes them all.</summary>
+		[Fact]
+		public void WindowMenuSelectsAPageAndClosesAll()
+		{
+			List<string> lLines = RunClient("Windows", false);
+			Assert.Contains("pages|3", lLines);   // the portal and the two searches
+			Assert.Contains("selected|" + lLines.Find(l => l.StartsWith("first|")).Substring(6), lLines);
+			Assert.Contains("after close all|0", lLines);
+		}
+
+		/// <summary>Ver: in the full edition (set by the test) a pane's item hides it and shows it again.</summary>
+		[Fact]
+		public void ViewMenuHidesAndShowsAPane()
+		{
+			List<string> lLines = RunClient("Panes", true);
+			Assert.Contains("Fuentes de datos|False", lLines);
+			Assert.Contains("Fuentes de datos|True", lLines);
+		}
+
+		/// <summary>
+		/// A client update file the server offers is downloaded at the start; without the updater (not shipped) the
+		/// client goes on starting.
+		/// </summary>
+		[Fact]
+		public void AnUpdateFileIsDownloadedAndTheClientStarts()
+		{
+			string lFolder = Path.Combine(mServer.DataFolder, "updatefiles");
+			Directory.CreateDirectory(lFolder);
+			string lFile = Path.Combine(lFolder, "Ayuda.txt");
+			File.WriteAllText(lFile, "Actualización de prueba");
+			SgSessionModel lSession = mServer.Login();
+			try
+			{
+				mServer.Execute(lSession.ID, SgActionName.ApplicationReloadUpdateFiles, (string)null);
+				List<string> lLines = RunClient("UpdateFiles", false);
+				Assert.Contains("updatefile|Ayuda.txt|Actualización de prueba", lLines);
+			}
+			finally
+			{
+				File.Delete(lFile);
+				mServer.Execute(lSession.ID, SgActionName.ApplicationReloadUpdateFiles, (string)null);
+				ServerSide.Logout(mServer, lSession);
+			}
+		}
+
 		#endregion
 
 		#region Harness
@@ -283,7 +358,26 @@ namespace Minevan.Tests.Client
 		protected override SgClMainForm GetMainForm()
 		{
 			if (Professional)
-				mEdition = SgEdition.Professional;   // the test's edition: the panes' menu items are behind it
+			{
+				// the test's edition (the panes' menu items are behind it); its log-in form then comes up: "admin", OK
+				mEdition = SgEdition.Professional;
+				System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+				lTimer.Interval = 300;
+				lTimer.Tick += delegate
+				{
+					foreach (Form lOpen in System.Windows.Forms.Application.OpenForms)
+					{
+						SgClUserLoginForm lLogin = lOpen as SgClUserLoginForm;
+						if (lLogin == null || !lLogin.Visible)
+							continue;
+						lTimer.Stop();
+						lLogin.PasswordTextBox.Text = "admin";
+						((Button)lLogin.AcceptButton).PerformClick();
+						return;
+					}
+				};
+				lTimer.Start();
+			}
 			SgClMainForm lForm = new SgClMainForm();
 			lForm.Shown += delegate(object aSender, EventArgs aEvent)
 			{
@@ -397,6 +491,75 @@ namespace Minevan.Tests.Client
 			}, 30, "the report book's tab");
 		}
 
+		/// <summary>Ayuda > Acerca de…, Aceptar; Ayuda > Temas de ayuda de Usuario.</summary>
+		private void Help()
+		{
+			UiLater(() => MenuItem("Ayuda", "Acerca de").OnClick(EventArgs.Empty));
+			Form lAbout = WaitForForm(f => f is SgClAboutForm, "the about window");
+			mLines.Add(Ui(() => "about|" + lAbout.Text));
+			mLines.Add(Ui(() => "image|" + (((Label)Field(lAbout, "mLabel")).Image != null ? "yes" : "no")));
+			foreach (Label lLabel in Ui(() => Find<Label>(lAbout, l => l.Text.Contains("Versión"))))
+				mLines.Add("version|" + lLabel.Text);
+			Ui(() => { ((Button)Field(lAbout, "mOkButton")).PerformClick(); return true; });
+			WaitUntil(() => !lAbout.Visible, 10, "the about window to close");
+			mLines.Add("about|closed");
+
+			UiLater(() => MenuItem("Ayuda", "Temas de ayuda de Usuario").OnClick(EventArgs.Empty));
+			mLines.Add("help|" + CloseMessageBox());
+		}
+
+		/// <summary>Ayuda > Cargar licencia: the file (argument) typed in the file dialog, Abrir.</summary>
+		private void Licence()
+		{
+			UiLater(() => MenuItem("Ayuda", "Cargar licencia").OnClick(EventArgs.Empty));
+			Form lDialog = WaitForForm(f => f.GetType().Name == "DialogForm", "the file dialog");
+			Ui(delegate
+			{
+				object lFileDialog = Field(lDialog, "owner");
+				((ComboBox)Field(lFileDialog, "fileNameComboBox")).Text = mArguments[0];
+				((Button)Field(lFileDialog, "openSaveButton")).PerformClick();
+				return true;
+			});
+			mLines.Add("licence|" + CloseMessageBox());
+		}
+
+		/// <summary>Two searches open (Archivo > Buscar); Ventana > the first one; Ventana > Cerrar todas las ventanas.</summary>
+		private void Windows()
+		{
+			Ui(delegate
+			{
+				MenuItem("Archivo", "Buscar").OnClick(EventArgs.Empty);
+				MenuItem("Archivo", "Buscar").OnClick(EventArgs.Empty);
+				return true;
+			});
+			mLines.Add("pages|" + Ui(() => mForm.MainIDETabControl.TabPages.Count));
+			// the items read "&1 <title>", "&2 <title>"…: the last page is selected, then the first one
+			Ui(() => { MenuItem("Ventana", "3 ").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("first|" + Ui(() => MenuItem("Ventana", "1 ").Text.Replace("&", "").Substring(2)));
+			Ui(() => { MenuItem("Ventana", "1 ").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("selected|" + Ui(() => ((DxIDETabPage)mForm.MainIDETabControl.SelectedTab).Title));
+			Ui(() => { MenuItem("Ventana", "Cerrar todas").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("after close all|" + Ui(() => mForm.MainIDETabControl.TabPages.Count));
+		}
+
+		/// <summary>Ver > Fuentes de datos, twice.</summary>
+		private void Panes()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Ui(() => { MenuItem("Ver", "Fuentes de datos").OnClick(EventArgs.Empty); return true; });
+				mLines.Add(Ui(() => "Fuentes de datos|" + mForm.DataSourceDockablePane.Visible));
+			}
+		}
+
+		/// <summary>The update files the client downloaded at its start (LogPath\updatefiles).</summary>
+		private void UpdateFiles()
+		{
+			string lFolder = Path.Combine(SgClApplication.Application.ConfigurationReader["LogPath"], "updatefiles");
+			foreach (string lFile in Directory.GetFiles(lFolder))
+				mLines.Add("updatefile|" + Path.GetFileName(lFile) + "|" + File.ReadAllText(lFile));
+		}
+
 		#endregion
 
 		#region Helpers
@@ -411,6 +574,17 @@ namespace Minevan.Tests.Client
 					return lField.GetValue(aObject);
 			}
 			throw new MissingFieldException(aObject.GetType().Name, aName);
+		}
+
+		/// <summary>The controls of type T in aControl's tree accepted by aFilter.</summary>
+		private static List<T> Find<T>(Control aControl, Func<T, bool> aFilter) where T : Control
+		{
+			List<T> lFound = new List<T>();
+			if (aControl is T && aFilter((T)aControl))
+				lFound.Add((T)aControl);
+			foreach (Control lChild in aControl.Controls)
+				lFound.AddRange(Find<T>(lChild, aFilter));
+			return lFound;
 		}
 
 		/// <summary>The first control of type T in aControl's tree.</summary>

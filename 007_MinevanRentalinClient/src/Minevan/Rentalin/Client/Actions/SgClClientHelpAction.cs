@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.IO;
 
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
@@ -19,14 +20,29 @@ namespace Minevan.Rentalin.Client.Actions
 
 		override protected object ExecuteUserContents(object aSource, object aData)
 		{
-			Process.Start(Application.StartupPath + "\\Help\\Manual_de_Usuario.chm");
-
-			return null;
+			return OpenHelp("Manual_de_Usuario.chm");
 		}
 
 		override protected object ExecuteAdminContents(object aSource, object aData)
 		{
-			Process.Start(Application.StartupPath + "\\Help\\Manual_de_Administración.chm");
+			return OpenHelp("Manual_de_Administración.chm");
+		}
+
+		/// <summary>
+		/// Opens a help file of the Help folder beside the program; says so when it is not installed.
+		/// </summary>
+		private object OpenHelp(string aFileName)
+		{
+			string lPath = Path.Combine(Path.Combine(Application.StartupPath, "Help"), aFileName);
+
+			if (!File.Exists(lPath))
+			{
+				MessageBox.Show(SgClApplication.Application.MainForm, "No se encontró el archivo de ayuda:\n" + lPath,
+					"Ayuda", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				return null;
+			}
+
+			Process.Start(lPath);
 
 			return null;
 		}

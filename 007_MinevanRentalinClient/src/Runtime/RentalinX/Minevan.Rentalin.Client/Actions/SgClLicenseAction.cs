@@ -5,6 +5,7 @@ using Minevan.Rentalin.Common.Tools;
 using System.Windows.Forms;
 using System.IO;
 using System.Xml;
+using System.Security.Cryptography;
 using System.Text;
 using Minevan.Rentalin.Common.Data;
 
@@ -53,14 +54,26 @@ namespace Minevan.Rentalin.Client.Actions
 			lLicenseData.CheckSum = lReader.ReadToEnd();
 			lReader.Close();
 
-			XmlDocument result = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.LicenseUpload, lLicenseData, false);
-
-			if (result.DocumentElement.Name == "NULL")
+			// the server refuses a licence it cannot decrypt: it answers NULL (or its decryption error)
+			XmlDocument result = null;
+			try
 			{
+				result = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.LicenseUpload, lLicenseData, false);
+			}
+			catch (CryptographicException)
+			{
+			}
+
+			if (result == null || result.DocumentElement.Name == "NULL")
+			{
+				MessageBox.Show(SgClApplication.Application.MainForm, "El archivo no contiene una licencia válida.\nLa licencia no fue cargada.",
+					"Cargar licencia", MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return null;
 			}
 
-			return null;
+			MessageBox.Show(SgClApplication.Application.MainForm, "La licencia fue cargada.", "Cargar licencia",
+				MessageBoxButtons.OK, MessageBoxIcon.Information);
+			return result;
 		}
 
 		protected override object ExecuteUserSessionCheck(object aSource, object aData)
