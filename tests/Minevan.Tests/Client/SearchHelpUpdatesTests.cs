@@ -8,10 +8,6 @@ using System.Windows.Forms;
 using System.Xml;
 using Crownwood.Magic.Collections;
 using Crownwood.Magic.Menus;
-using ICSharpCode.SharpZipLib.Zip;
-using Lucene.Net.Analysis.Standard;
-using Lucene.Net.QueryParsers;
-using Lucene.Net.Search;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls;
@@ -59,10 +55,11 @@ namespace Minevan.Tests.Client
 		/// A report another session makes is found by the search tab, in the models index the client downloads
 		/// from the server, and its "Abrir" link opens its report book.
 		/// </summary>
-		[Fact(Skip = "Fails in the merged suite: the server's models index does not take the report in time (open work of [C6])")]
+		[Fact]
 		public void SearchFindsAReportMadeOnTheServerAndItsLinkOpensIt()
 		{
 			string lWord = "Berenjena" + new string(Array.ConvertAll(Guid.NewGuid().ToString("N").Substring(0, 6).ToCharArray(), c => (char)('a' + c % 26)));
+			DateTime lSince = DateTime.Now;
 			SgSessionModel lSession = mServer.Login();
 			SgReportBookModel lBook;
 			SgReportModel lReport;
@@ -76,7 +73,7 @@ namespace Minevan.Tests.Client
 			{
 				ServerSide.Logout(mServer, lSession);   // the server's indexer waits while an administrator is logged in
 			}
-			WaitForServerIndex(lWord);
+			WaitForServerIndex(lSince);
 
 			List<string> lLines = RunClient("Search", false, lWord + "|" + lReport.ID + "|" + lBook.Name);
 			Assert.Contains("found|" + lReport.ID, lLines);
@@ -84,42 +81,99 @@ namespace Minevan.Tests.Client
 			Assert.Contains("Finishing the delegate launched after finishing the UpdateActionGetModelsIndexFile", mLog);
 		}
 
+		/// <summary>Ayuda: "Acerca de" shows the splash image and the version and closes with Aceptar; the user manual is not shipped.</summary>
+		[Fact]
+		public void AboutShowsTheProductAndTheMissingManualIsReported()
+		{
+			List<string> lLines = RunClient("Help", false);
+			Assert.Contains("about|Acerca de Minevan.Rentalin.Client.Tests", lLines);
+			Assert.Contains("image|yes", lLines);
+			Assert.Contains(lLines, l => l.StartsWith("version|") && l.Contains("Versión: "));
+			Assert.Contains("about|closed", lLines);
+			Assert.Contains(lLines, l => l.StartsWith("help|Ayuda|No se encontró el archivo de ayuda:") && l.EndsWith("Manual_de_Usuario.chm"));
+		}
+
+		/// <summary>Ayuda > Cargar licencia with a file that does not decrypt: the server refuses it and keeps no licence file.</summary>
+		[Fact]
+		public void AnUndecryptableLicenceIsRefused()
+		{
+			string lFile = Path.Combine(Path.GetTempPath(), "minevan-c6-" + DateTime.Now.Ticks + ".lic");
+			File.WriteAllText(lFile, "esto no es una licencia", System.Text.Encoding.Unicode);
+			try
+			{
+				List<string> lLines = RunClient("Licence", false, lFile);
+				Assert.Contains("licence|Cargar licencia|El archivo no contiene una licencia válida.\nLa licencia no fue cargada.", lLines);
+				Assert.False(File.Exists(mServer.Settings["LicenseFile"]));
+			}
+			finally
+			{
+				File.Delete(lFile);
+			}
+		}
+
+		/// <summary>Ventana: the list of open pages selects one; "Cerrar todas las ventanas" closes them all.</summary>
+		[Fact]
+		public void WindowMenuSelectsAPageAndClosesAll()
+		{
+			List<string> lLines = RunClient("Windows", false);
+			Assert.Contains("pages|3", lLines);   // the portal and the two searches
+			Assert.Contains("selected|" + lLines.Find(l => l.StartsWith("first|")).Substring(6), lLines);
+			Assert.Contains("after close all|0", lLines);
+		}
+
+		/// <summary>Ver: in the full edition (set by the test) a pane's item hides it and shows it again.</summary>
+		[Fact]
+		public void ViewMenuHidesAndShowsAPane()
+		{
+			List<string> lLines = RunClient("Panes", true);
+			Assert.Contains("Fuentes de datos|False", lLines);
+			Assert.Contains("Fuentes de datos|True", lLines);
+		}
+
+		/// <summary>
+		/// A client update file the server offers is downloaded at the start; without the updater (not shipped) the
+		/// client goes on starting.
+		/// </summary>
+		[Fact]
+		public void AnUpdateFileIsDownloadedAndTheClientStarts()
+		{
+			string lFolder = Path.Combine(mServer.DataFolder, "updatefiles");
+			Directory.CreateDirectory(lFolder);
+			string lFile = Path.Combine(lFolder, "Ayuda.txt");
+			File.WriteAllText(lFile, "Actualización de prueba");
+			SgSessionModel lSession = mServer.Login();
+			try
+			{
+				mServer.Execute(lSession.ID, SgActionName.ApplicationReloadUpdateFiles, (string)null);
+				List<string> lLines = RunClient("UpdateFiles", false);
+				Assert.Contains("updatefile|Ayuda.txt|Actualización de prueba", lLines);
+			}
+			finally
+			{
+				File.Delete(lFile);
+				mServer.Execute(lSession.ID, SgActionName.ApplicationReloadUpdateFiles, (string)null);
+				ServerSide.Logout(mServer, lSession);
+			}
+		}
+
 		#endregion
 
 		#region Harness
 
-		/// <summary>Waits until the server's models index (the zip it hands to the clients) holds aWord.</summary>
-		private void WaitForServerIndex(string aWord)
+		/// <summary>
+		/// Waits until the server has rewritten its models index (the zip it hands to the clients) after aSince.
+		/// (Lucene is not opened here: a second client AppDomain would then crash in Lucene's codec lookup.)
+		/// </summary>
+		private void WaitForServerIndex(DateTime aSince)
 		{
 			string lZip = Path.Combine(mServer.DataFolder, "modelsindex", "ModelsIndex.zip");
 			DateTime lEnd = DateTime.Now.AddSeconds(120);
-			while (!(File.Exists(lZip) && IndexHolds(lZip, aWord)))
+			while (!(File.Exists(lZip) && File.GetLastWriteTime(lZip) > aSince))
 			{
-				Assert.True(DateTime.Now < lEnd, "the server did not index " + aWord + ":\n" + mServer.Log);
+				Assert.True(DateTime.Now < lEnd, "the server did not rewrite its models index:\n" + mServer.Log);
 				Thread.Sleep(1000);
 			}
-		}
-
-		private static bool IndexHolds(string aZip, string aWord)
-		{
-			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-c6-index-" + Guid.NewGuid().ToString("N"));
-			try
-			{
-				new FastZip().ExtractZip(new MemoryStream(File.ReadAllBytes(aZip)), lDirectory, FastZip.Overwrite.Always, null, "", "", true, true);
-				IndexSearcher lSearcher = new IndexSearcher(Path.Combine(lDirectory, "Busqueda"));
-				int lHits = lSearcher.Search(new QueryParser("name", new StandardAnalyzer()).Parse(aWord)).Length();
-				lSearcher.Close();
-				return lHits > 0;
-			}
-			catch (IOException)
-			{
-				return false;   // the server is writing it
-			}
-			finally
-			{
-				if (Directory.Exists(lDirectory))
-					Directory.Delete(lDirectory, true);
-			}
+			Thread.Sleep(2000);   // the zip is written in one go; let it be closed
 		}
 
 		/// <summary>Runs the client with a scenario; the lines it reported (an "error|…" line or a message box left open fails the test).</summary>
@@ -151,7 +205,8 @@ namespace Minevan.Tests.Client
 			}
 			finally
 			{
-				// the client's domain is left as it is: unloading it under Mono aborts the test run
+				// the client's AppDomain is left loaded: after unloading one whose client opened the server's models
+				// index, Mono crashes (SIGSEGV) in Lucene's codec lookup of the next client AppDomain
 				Directory.Delete(lFolder, true);
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
@@ -303,7 +358,26 @@ namespace Minevan.Tests.Client
 		protected override SgClMainForm GetMainForm()
 		{
 			if (Professional)
-				mEdition = SgEdition.Professional;   // the test's edition: the panes' menu items are behind it
+			{
+				// the test's edition (the panes' menu items are behind it); its log-in form then comes up: "admin", OK
+				mEdition = SgEdition.Professional;
+				System.Windows.Forms.Timer lTimer = new System.Windows.Forms.Timer();
+				lTimer.Interval = 300;
+				lTimer.Tick += delegate
+				{
+					foreach (Form lOpen in System.Windows.Forms.Application.OpenForms)
+					{
+						SgClUserLoginForm lLogin = lOpen as SgClUserLoginForm;
+						if (lLogin == null || !lLogin.Visible)
+							continue;
+						lTimer.Stop();
+						lLogin.PasswordTextBox.Text = "admin";
+						((Button)lLogin.AcceptButton).PerformClick();
+						return;
+					}
+				};
+				lTimer.Start();
+			}
 			SgClMainForm lForm = new SgClMainForm();
 			lForm.Shown += delegate(object aSender, EventArgs aEvent)
 			{
@@ -344,7 +418,7 @@ namespace Minevan.Tests.Client
 			// dialogs left open (message boxes on any thread, modal forms) would keep the client running
 			for (int i = 0; i < 50; i++)
 			{
-				List<Form> lOpen = Ui(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != mForm && f.Visible).ToList());
+				List<Form> lOpen = Ui(() => System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f != mForm && f.Visible && f.TopLevel && (f.Modal || f.GetType().Name == "MessageBoxForm")).ToList());
 				if (lOpen.Count == 0)
 					break;
 				foreach (Form lForm in lOpen)
@@ -417,6 +491,75 @@ namespace Minevan.Tests.Client
 			}, 30, "the report book's tab");
 		}
 
+		/// <summary>Ayuda > Acerca de…, Aceptar; Ayuda > Temas de ayuda de Usuario.</summary>
+		private void Help()
+		{
+			UiLater(() => MenuItem("Ayuda", "Acerca de").OnClick(EventArgs.Empty));
+			Form lAbout = WaitForForm(f => f is SgClAboutForm, "the about window");
+			mLines.Add(Ui(() => "about|" + lAbout.Text));
+			mLines.Add(Ui(() => "image|" + (((Label)Field(lAbout, "mLabel")).Image != null ? "yes" : "no")));
+			foreach (Label lLabel in Ui(() => Find<Label>(lAbout, l => l.Text.Contains("Versión"))))
+				mLines.Add("version|" + lLabel.Text);
+			Ui(() => { ((Button)Field(lAbout, "mOkButton")).PerformClick(); return true; });
+			WaitUntil(() => !lAbout.Visible, 10, "the about window to close");
+			mLines.Add("about|closed");
+
+			UiLater(() => MenuItem("Ayuda", "Temas de ayuda de Usuario").OnClick(EventArgs.Empty));
+			mLines.Add("help|" + CloseMessageBox());
+		}
+
+		/// <summary>Ayuda > Cargar licencia: the file (argument) typed in the file dialog, Abrir.</summary>
+		private void Licence()
+		{
+			UiLater(() => MenuItem("Ayuda", "Cargar licencia").OnClick(EventArgs.Empty));
+			Form lDialog = WaitForForm(f => f.GetType().Name == "DialogForm", "the file dialog");
+			Ui(delegate
+			{
+				object lFileDialog = Field(lDialog, "owner");
+				((ComboBox)Field(lFileDialog, "fileNameComboBox")).Text = mArguments[0];
+				((Button)Field(lFileDialog, "openSaveButton")).PerformClick();
+				return true;
+			});
+			mLines.Add("licence|" + CloseMessageBox());
+		}
+
+		/// <summary>Two searches open (Archivo > Buscar); Ventana > the first one; Ventana > Cerrar todas las ventanas.</summary>
+		private void Windows()
+		{
+			Ui(delegate
+			{
+				MenuItem("Archivo", "Buscar").OnClick(EventArgs.Empty);
+				MenuItem("Archivo", "Buscar").OnClick(EventArgs.Empty);
+				return true;
+			});
+			mLines.Add("pages|" + Ui(() => mForm.MainIDETabControl.TabPages.Count));
+			// the items read "&1 <title>", "&2 <title>"…: the last page is selected, then the first one
+			Ui(() => { MenuItem("Ventana", "3 ").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("first|" + Ui(() => MenuItem("Ventana", "1 ").Text.Replace("&", "").Substring(2)));
+			Ui(() => { MenuItem("Ventana", "1 ").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("selected|" + Ui(() => ((DxIDETabPage)mForm.MainIDETabControl.SelectedTab).Title));
+			Ui(() => { MenuItem("Ventana", "Cerrar todas").OnClick(EventArgs.Empty); return true; });
+			mLines.Add("after close all|" + Ui(() => mForm.MainIDETabControl.TabPages.Count));
+		}
+
+		/// <summary>Ver > Fuentes de datos, twice.</summary>
+		private void Panes()
+		{
+			for (int i = 0; i < 2; i++)
+			{
+				Ui(() => { MenuItem("Ver", "Fuentes de datos").OnClick(EventArgs.Empty); return true; });
+				mLines.Add(Ui(() => "Fuentes de datos|" + mForm.DataSourceDockablePane.Visible));
+			}
+		}
+
+		/// <summary>The update files the client downloaded at its start (LogPath\updatefiles).</summary>
+		private void UpdateFiles()
+		{
+			string lFolder = Path.Combine(SgClApplication.Application.ConfigurationReader["LogPath"], "updatefiles");
+			foreach (string lFile in Directory.GetFiles(lFolder))
+				mLines.Add("updatefile|" + Path.GetFileName(lFile) + "|" + File.ReadAllText(lFile));
+		}
+
 		#endregion
 
 		#region Helpers
@@ -431,6 +574,17 @@ namespace Minevan.Tests.Client
 					return lField.GetValue(aObject);
 			}
 			throw new MissingFieldException(aObject.GetType().Name, aName);
+		}
+
+		/// <summary>The controls of type T in aControl's tree accepted by aFilter.</summary>
+		private static List<T> Find<T>(Control aControl, Func<T, bool> aFilter) where T : Control
+		{
+			List<T> lFound = new List<T>();
+			if (aControl is T && aFilter((T)aControl))
+				lFound.Add((T)aControl);
+			foreach (Control lChild in aControl.Controls)
+				lFound.AddRange(Find<T>(lChild, aFilter));
+			return lFound;
 		}
 
 		/// <summary>The first control of type T in aControl's tree.</summary>
