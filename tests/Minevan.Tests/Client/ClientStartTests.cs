@@ -177,6 +177,9 @@ namespace Minevan.Tests.Client
 							continue;
 						lTimer.Stop();
 						mLoginShown = true;
+						foreach (SgUserModel lUser in lLogin.UserComboBox.Items)
+							if (lUser.ID == TestServer.AdminID)
+								lLogin.UserComboBox.SelectedItem = lUser;
 						lLogin.PasswordTextBox.Text = "admin";
 						((Button)lLogin.AcceptButton).PerformClick();
 						return;

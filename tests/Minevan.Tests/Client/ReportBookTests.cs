@@ -589,6 +589,10 @@ namespace Minevan.Tests.Client
 					if (lLogin == null || !lLogin.Visible)
 						continue;
 					lTimer.Stop();
+					// the admin is picked: the list holds the users other tests made too, in no fixed order
+					foreach (SgUserModel lUser in lLogin.UserComboBox.Items)
+						if (lUser.ID == TestServer.AdminID)
+							lLogin.UserComboBox.SelectedItem = lUser;
 					lLogin.PasswordTextBox.Text = "admin";
 					((Button)lLogin.AcceptButton).PerformClick();
 					return;
