@@ -80,7 +80,14 @@ namespace Minevan.Tests.Client
 			finally
 			{
 				// the client's domain is left as it is: unloading it under Mono aborts the test run
-				Directory.Delete(lFolder, true);
+				try
+				{
+					Directory.Delete(lFolder, true);
+				}
+				catch (IOException)
+				{
+					// the models index the client downloads after its log-in may still be written there: the folder stays
+				}
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
 					if (Path.GetFileName(lFile).StartsWith(Path.GetFileName(lFolder) + "\\"))

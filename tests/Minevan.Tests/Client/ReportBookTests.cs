@@ -1036,6 +1036,8 @@ namespace Minevan.Tests.Client
 		public static string PublishReportBook(string[] aArgs)
 		{
 			WaitForBook(aArgs[0]);
+			// a book whose report has not reached the client yet is refused ("no tiene reportes")
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(int.Parse(aArgs[0])).Count > 0; }, "the report");
 			ReportBookDialogs.Answer<SgClSelectPublicReportBookFolderForm>(delegate(SgClSelectPublicReportBookFolderForm aForm)
 			{
 				aForm.ConserveCopyCheckBox.Checked = aArgs[1] == "true";

@@ -207,7 +207,14 @@ namespace Minevan.Tests.Client
 			{
 				// the client's AppDomain is left loaded: after unloading one whose client opened the server's models
 				// index, Mono crashes (SIGSEGV) in Lucene's codec lookup of the next client AppDomain
-				Directory.Delete(lFolder, true);
+				try
+				{
+					Directory.Delete(lFolder, true);
+				}
+				catch (IOException)
+				{
+					// the models index the client downloads after its log-in may still be written there: the folder stays
+				}
 				// the client joins its file names with "\\": on Linux they land beside the folder
 				foreach (string lFile in Directory.GetFiles(Path.GetDirectoryName(lFolder)))
 					if (Path.GetFileName(lFile).StartsWith(Path.GetFileName(lFolder) + "\\"))
