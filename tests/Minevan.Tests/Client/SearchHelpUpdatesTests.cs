@@ -403,6 +403,7 @@ namespace Minevan.Tests.Client
 		private readonly ServerSide mServer;
 		private readonly string[] mArguments;
 		private readonly List<string> mLines = new List<string>();
+		private int mPending;
 
 		public ClientScenario(SgClMainForm aForm, ServerSide aServer, string aArgument)
 		{
@@ -439,6 +440,10 @@ namespace Minevan.Tests.Client
 				Thread.Sleep(200);
 			}
 			ScenarioClientApplication.Lines = mLines;
+			// the main form closes once the actions run later have returned: closed from inside a dialog's loop
+			// (a message box just closed), the client's message loop would never end
+			for (int i = 0; i < 50 && mPending > 0; i++)
+				Thread.Sleep(200);
 			mForm.BeginInvoke(new MethodInvoker(mForm.Close));
 		}
 
@@ -617,7 +622,18 @@ namespace Minevan.Tests.Client
 		/// <summary>Runs aAction on the UI thread without waiting (for modal dialogs).</summary>
 		private void UiLater(MethodInvoker aAction)
 		{
-			mForm.BeginInvoke(aAction);
+			Interlocked.Increment(ref mPending);
+			mForm.BeginInvoke(new MethodInvoker(delegate
+			{
+				try
+				{
+					aAction();
+				}
+				finally
+				{
+					Interlocked.Decrement(ref mPending);
+				}
+			}));
 		}
 
 		/// <summary>Waits (checking on the UI thread) until aCondition holds; fails after aSeconds.</summary>
