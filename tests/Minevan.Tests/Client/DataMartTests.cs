@@ -26,7 +26,7 @@ namespace Minevan.Tests.Client
 	/// the client's UI thread (the scenario fills the dialogs the action opens and confirms them) and checks what
 	/// the server then holds.
 	/// </summary>
-	[Collection(TestServer.Collection)]
+	[Collection(DataMartServer.Collection)]
 	public class DataMartTests : IDisposable
 	{
 		private readonly TestServer mServer;
@@ -38,7 +38,7 @@ namespace Minevan.Tests.Client
 		private static DataMartClientRunner sRunner;
 		private static int sPort;
 
-		public DataMartTests(TestServer aServer)
+		public DataMartTests(DataMartServer aServer)
 		{
 			mServer = aServer;
 			mSession = mServer.Login();
@@ -251,6 +251,23 @@ namespace Minevan.Tests.Client
 			Run("TaskHistory", lTask.Name);
 		}
 
+		[Fact]
+		public void DataMartUpdateXmlHoldsTheRowsOfItsTablesSinceItsLastUpdate()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			mServer.Query("INSERT INTO datamarttable (datamartid, datamarttablename) VALUES (" + lMart.ID + ", 'clientes')");
+			string lMartFile = Path.Combine(Path.GetTempPath(), "c4-datamart" + mSuffix.Trim() + ".xml");
+			string lUpdateFile = Path.Combine(Path.GetTempPath(), "c4-update" + mSuffix.Trim() + ".xml");
+			Run("DataMartUpdateXml", lMart.ID.ToString(), lMartFile, lUpdateFile);
+
+			// The file a remote task reads from its directory: the clients made since 2000-01-01 as INSERTs.
+			XmlDocument lUpdate = new XmlDocument();
+			lUpdate.Load(lUpdateFile);
+			Assert.Equal(lMart.ID.ToString(), lUpdate.DocumentElement.GetAttribute("dataMartID"));
+			Assert.Contains("'Ana'", lUpdate.OuterXml);
+			Assert.Contains("'Luis'", lUpdate.OuterXml);
+		}
+
 		#endregion
 
 		#region Server-side set-up
@@ -453,6 +470,48 @@ namespace Minevan.Tests.Client
 		}
 
 		#endregion
+	}
+
+	/// <summary>
+	/// The server of these tests: its remote-ETL source (RETLDB* keys, read by the data mart's update XML) is a
+	/// warehouse made here, holding table clientes with two rows made in 2010.
+	/// </summary>
+	public class DataMartServer : TestServer, IDisposable
+	{
+		public new const string Collection = "Client data mart server";
+
+		/// <summary>The remote-ETL source warehouse.</summary>
+		public static string RetlSource { get; private set; }
+
+		public DataMartServer() : base(RetlSettings())
+		{
+		}
+
+		private static Dictionary<string, string> RetlSettings()
+		{
+			RetlSource = Warehouse.Create("c4retl",
+				"CREATE TABLE clientes (id int PRIMARY KEY, nombre varchar(40) NOT NULL, fecha_creacion date NOT NULL, fecha_modificacion date NOT NULL);" +
+				"INSERT INTO clientes VALUES (1, 'Ana', '2010-01-01', '2010-01-01'), (2, 'Luis', '2010-02-01', '2010-02-01');");
+			Dictionary<string, string> lSettings = new Dictionary<string, string>();
+			lSettings["RETLDBVendor"] = "POSTGRESQL";
+			lSettings["RETLDBServerName"] = "127.0.0.1";
+			lSettings["RETLDBName"] = RetlSource;
+			lSettings["RETLDBUserName"] = "minevan";
+			lSettings["RETLDBPassword"] = SgCryptographyTools.EncryptText("minevan");
+			lSettings["RETLDBTimeOut"] = "30";
+			return lSettings;
+		}
+
+		public new void Dispose()
+		{
+			base.Dispose();
+			Warehouse.Drop(RetlSource);
+		}
+	}
+
+	[CollectionDefinition(DataMartServer.Collection)]
+	public class DataMartServerCollection : ICollectionFixture<DataMartServer>
+	{
 	}
 
 	/// <summary>Runs the client in the AppDomain it is created in and scenarios on its UI thread.</summary>
@@ -1048,6 +1107,22 @@ namespace Minevan.Tests.Client
 			Check(lListed != null, "the history does not list " + a[0]);
 			return lListed;
 		}
+
+		/// <summary>[data mart id, data mart file, update file]: the data mart saved ("Grabar") to a file, then the update XML made from that file.</summary>
+		public static string DataMartUpdateXml(string[] a)
+		{
+			Dialogs.ExpectFile(a[1]);
+			Execute(SgActionName.SAVE_DATAMART, DataMartTree(), DataMart(a[0]));
+			WaitForDialogs();
+			Check(File.Exists(a[1]), "the data mart was not saved");
+			Dialogs.ExpectFile(a[1]);
+			Dialogs.ExpectFile(a[2]);
+			Execute(SgActionName.GENERATE_EXT_SOURCE_UPDATE_XML, DataMartTree(), null);
+			WaitForDialogs();
+			Check(File.Exists(a[2]), "the update XML was not saved");
+			return "";
+		}
+
 		#endregion
 
 		#region Helpers

@@ -335,7 +335,7 @@ namespace Minevan.Rentalin.Client.Actions
 				string temp = SgClApplication.Application.CommunicationManager.GetNextBlock(vBlockInfoModel, true);
 				vBlockInfoModel.CurrentIndex += 1;
 
-				blockDataDatamartUpdate.Append(temp);
+				blockDataDatamartUpdate.Append(Encoding.UTF8.GetString(Convert.FromBase64String(temp)));
 				Thread.Sleep(5);
 			}
 			SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.SfBlockInfoDelete, vBlockInfoModel, true);

@@ -337,7 +337,7 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteCreateUpdateXML(object aSource, object aData)
 		{
-			return null;
+			return ExecuteRetrieveUpdates(aSource, aData);
 		}
 	}
 }
