@@ -268,6 +268,22 @@ namespace Minevan.Tests.Client
 			Assert.Contains("'Luis'", lUpdate.OuterXml);
 		}
 
+		[Fact]
+		public void NewRemoteTaskDependsOnAnotherTask()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			lMart.Type = SgDataMartType.Remote;
+			mServer.Execute(mSession.ID, SgActionName.DataMartProperties, lMart);
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			SgTaskModel lFirst = NewTask(lJob.ID, "Primera", SgTaskType.RETL, "Directory", "");
+			Run("NewRemoteTask", lJob.ID.ToString(), lFirst.Name, lFirst.ID.ToString());
+
+			DataTable lRows = mServer.Query("SELECT * FROM task WHERE name='Remota' AND jobid=" + lJob.ID);
+			Assert.Single(lRows.Rows);
+			Assert.Equal(SgTaskType.RETL, (SgTaskType)Enum.Parse(typeof(SgTaskType), (string)lRows.Rows[0]["type"]));
+			Assert.Contains(lFirst.ID.ToString(), (string)lRows.Rows[0]["dependson"]);
+		}
+
 		#endregion
 
 		#region Server-side set-up
@@ -1123,6 +1139,30 @@ namespace Minevan.Tests.Client
 			return "";
 		}
 
+		/// <summary>[job id of a remote data mart, task to depend on, its id]: a remote task, updated from the Minevan server, depending on it.</summary>
+		public static string NewRemoteTask(string[] a)
+		{
+			SgJobModel lJob = (SgJobModel)Model(SgMainModel.MainModel.JobModelManager, a[0]);
+			Model(SgMainModel.MainModel.TaskModelManager, a[2]);
+			Dialogs.Expect<SgClTaskWizardForm>(delegate(SgClTaskWizardForm aForm)
+			{
+				SgClTaskWizardControl lControl = aForm.WizardControl;
+				Next(aForm);
+				lControl.NameWizardPage.NameTextBox.Text = "Remota";
+				Next(aForm);
+				RadioButton lRemote = Find<RadioButton>(lControl.TaskTypeWizardPage, delegate(RadioButton aButton) { return aButton.Text == "Recuperación remota de datos"; });
+				Check(lRemote.Visible, "the remote task option is not shown");
+				lRemote.Checked = true;
+				Next(aForm);
+				Check(lControl.TaskParameterWizardPage.RemoteTaskParameterPanel.DataSourceMinevanRadioButton.Checked, "the remote task does not update from the Minevan server");
+				Next(aForm);
+				Select(Find<SgClSelectSourceTaskTreeView>(lControl.DependsOnWizardPage), a[1]);
+				Click(lControl.DependsOnWizardPage, "Adicionar");
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			Execute(SgActionName.NEW_TASK, DataMartTree(), lJob);
+			return "";
+		}
 		#endregion
 
 		#region Helpers
