@@ -141,7 +141,7 @@ namespace Minevan.Rentalin.Client.UI.Forms
 		/// </summary>
 		protected virtual void ProcessFinishButtonClick(object aSender, EventArgs aEventArgs)
 		{
-			foreach (DxWizardPage lPage in mHostedWizardControl.Pages)
+			foreach (DxWizardPage lPage in new ArrayList(mHostedWizardControl.Pages))
 			{
 				if (!ValidatePage(lPage))
 				{
