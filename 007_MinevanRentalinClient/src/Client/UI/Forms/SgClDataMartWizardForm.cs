@@ -55,34 +55,6 @@ namespace Minevan.Rentalin.Client.UI.Forms
 		public bool OkPressed { get { return mOkPressed; } }
 		#endregion
 
-		#region Methods
-		/// <summary>
-		/// Shows the wizard. Mono drops a closed dialog's handles and, with them, what its trees had selected
-		/// (target repository, folder): those selections are set again once the wizard closes.
-		/// </summary>
-		public new DialogResult ShowDialog()
-		{
-			Hashtable lSelections = new Hashtable();
-			FormClosedEventHandler lKeep = delegate { KeepTreeSelections(this, lSelections); };
-			FormClosed += lKeep;
-			DialogResult lResult = base.ShowDialog();
-			FormClosed -= lKeep;
-			foreach (DictionaryEntry lEntry in lSelections)
-				((TreeView)lEntry.Key).SelectedNode = (TreeNode)lEntry.Value;
-			return lResult;
-		}
-
-		private static void KeepTreeSelections(Control aControl, Hashtable aSelections)
-		{
-			foreach (Control lChild in aControl.Controls)
-			{
-				if (lChild is TreeView && ((TreeView)lChild).SelectedNode != null)
-					aSelections[lChild] = ((TreeView)lChild).SelectedNode;
-				KeepTreeSelections(lChild, aSelections);
-			}
-		}
-		#endregion
-
 		#region Events
 		private void ProcessSelectedPageChanged(object aSource, EventArgs aEvent)
 		{
