@@ -83,15 +83,12 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataMartProperties
 			}
 
 			SgClSelectRepositoryForm form = new SgClSelectRepositoryForm(excludeIds);
-			// Mono forgets a tree's selection when the closed dialog drops its handle: keep it as it is made.
-			TreeNode chosenNode = null;
-			form.RepositoryFolderTreeView.AfterSelect += delegate(object aTree, TreeViewEventArgs aEvent) { chosenNode = aEvent.Node; };
 			form.ShowDialog();
 
 			if (!form.OkPressed)
 				return;
 
-			SgRepositoryModel repository = (SgRepositoryModel)chosenNode.Tag;
+			SgRepositoryModel repository = (SgRepositoryModel)form.RepositoryFolderTreeView.SelectedNode.Tag;
 
 			// Add new selected repository to treeView
 			mRepositoryTreeView.AddModel(repository);

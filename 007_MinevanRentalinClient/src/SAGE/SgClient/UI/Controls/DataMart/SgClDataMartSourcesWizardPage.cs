@@ -135,13 +135,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataMartWizard
 			if(ReferencesTable.Count ==0) ReferencesTable = null;
 
 			SgClSelectRepositoryForm aForm = new SgClSelectRepositoryForm(ReferencesTable);
-			// Mono forgets a tree's selection when the closed dialog drops its handle: keep it as it is made.
-			TreeNode aChosenNode = null;
-			aForm.RepositoryFolderTreeView.AfterSelect += delegate(object aTree, TreeViewEventArgs aEvent) { aChosenNode = aEvent.Node; };
 			aForm.ShowDialog();
 			if(aForm.OkPressed)
 			{
-				SgRepositoryModel aRepositoryModel = (SgRepositoryModel)aChosenNode.Tag;
+				SgRepositoryModel aRepositoryModel = (SgRepositoryModel)aForm.RepositoryFolderTreeView.SelectedNode.Tag;
 				if(mSourcesTreeView.GetNodeByTag(aRepositoryModel) == null)
 				{
 					DxTreeNode aNode = new DxTreeNode(ContainerForm,aRepositoryModel.Name);
