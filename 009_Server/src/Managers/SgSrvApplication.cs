@@ -355,7 +355,7 @@ namespace Minevan.Rentalin.Server.App
                 return SgEdition.None;
             }
 
-            Assembly lAssembly = Assembly.LoadFile(edition);
+            Assembly lAssembly = Assembly.LoadFile(System.IO.Path.GetFullPath(edition));
             Type lType = lAssembly.GetType("Minevan.DxEdition");
             System.Activator.CreateInstance(lType);
             lEdition = (SgEdition)lType.InvokeMember("GetEdition", BindingFlags.InvokeMethod |

@@ -56,11 +56,19 @@ namespace Minevan.Tests.Client
 			Assert.Contains("Administración|" + TestServer.AdminName, lLines);
 		}
 
+		/// <summary>Protocol=HTTP (the server's HTTP channel): the client's parallel calls pass with its App.config.</summary>
+		[Fact]
+		public void StartOverHttpReachesTheMainForm()
+		{
+			List<string> lLines = RunClient(" " + DateTime.Now.Ticks, false, "HTTP");
+			Assert.Contains("Administración|" + TestServer.AdminName, lLines);
+		}
+
 		/// <summary>Runs the client until its main form is shown; the lines it reported.</summary>
-		private List<string> RunClient(string aSuffix, bool aPrincipal)
+		private List<string> RunClient(string aSuffix, bool aPrincipal, string aProtocol = "TCP")
 		{
 			string lFolder = Path.Combine(Path.GetTempPath(), "minevan-client-" + aSuffix.Trim());
-			string lConfig = WriteConfig(lFolder);
+			string lConfig = WriteConfig(lFolder, aProtocol);
 			AppDomainSetup lSetup = new AppDomainSetup();
 			lSetup.ApplicationBase = Path.GetDirectoryName(new Uri(typeof(ClientStartTests).Assembly.CodeBase).LocalPath);
 			lSetup.ConfigurationFile = lConfig;
@@ -95,8 +103,8 @@ namespace Minevan.Tests.Client
 			}
 		}
 
-		/// <summary>The client's appSettings (as its App.config) with the server's port and folders under aFolder.</summary>
-		private string WriteConfig(string aFolder)
+		/// <summary>The client's built App.config with the server's protocol, port and folders under aFolder.</summary>
+		private string WriteConfig(string aFolder, string aProtocol)
 		{
 			foreach (string lName in new string[] { "log", "cubes", "cubesdata", "index", "images" })
 				Directory.CreateDirectory(Path.Combine(aFolder, lName));
@@ -104,9 +112,9 @@ namespace Minevan.Tests.Client
 			lSettings["LogPath"] = Path.Combine(aFolder, "log");
 			lSettings["LogLevel"] = "4";
 			lSettings["DataPath"] = aFolder;
-			lSettings["Protocol"] = "TCP";
+			lSettings["Protocol"] = aProtocol;
 			lSettings["IPAddress"] = "127.0.0.1";
-			lSettings["Port"] = mServer.TcpPort.ToString();
+			lSettings["Port"] = (aProtocol == "HTTP" ? mServer.HttpPort : mServer.TcpPort).ToString();
 			lSettings["WorkingOffline"] = "False";
 			lSettings["UpdateInterval"] = "10";
 			lSettings["MaximumFileDownloads"] = "2";
@@ -117,14 +125,9 @@ namespace Minevan.Tests.Client
 			lSettings["Minevan"] = "false";
 			lSettings["FirstTimeExecuted"] = "false";
 			XmlDocument lDocument = new XmlDocument();
-			lDocument.LoadXml("<configuration><appSettings/></configuration>");
+			lDocument.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ClientStartTests).Assembly.CodeBase).LocalPath), "Minevan.Rentalin.Client.exe.config"));
 			foreach (KeyValuePair<string, string> lPair in lSettings)
-			{
-				XmlElement lAdd = lDocument.CreateElement("add");
-				lAdd.SetAttribute("key", lPair.Key);
-				lAdd.SetAttribute("value", lPair.Value);
-				lDocument.DocumentElement.FirstChild.AppendChild(lAdd);
-			}
+				((XmlElement)lDocument.SelectSingleNode("/configuration/appSettings/add[@key='" + lPair.Key + "']")).SetAttribute("value", lPair.Value);
 			string lPath = Path.Combine(aFolder, "Minevan.Rentalin.Client.exe.config");
 			lDocument.Save(lPath);
 			return lPath;

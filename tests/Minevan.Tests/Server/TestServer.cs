@@ -73,10 +73,11 @@ namespace Minevan.Tests.Server
 		}
 
 		/// <summary>
-		/// Starts a server; <paramref name="aSettings"/> overrides appSettings keys of the exe.config. For a fixture
-		/// with other settings, derive: <c>class MyServer : TestServer { public MyServer() : base(settings) {} }</c>.
+		/// Starts a server; <paramref name="aSettings"/> overrides appSettings keys of the exe.config and
+		/// <paramref name="aFiles"/> are put beside the exe. For a fixture with other settings, derive:
+		/// <c>class MyServer : TestServer { public MyServer() : base(settings) {} }</c>.
 		/// </summary>
-		protected TestServer(IDictionary<string, string> aSettings)
+		protected TestServer(IDictionary<string, string> aSettings, params string[] aFiles)
 		{
 			string lBuilt = BuildFolder;
 			XmlDocument lConfig = new XmlDocument();
@@ -135,6 +136,8 @@ namespace Minevan.Tests.Server
 				if (lExtension == ".dll" || lExtension == ".exe" || lExtension == ".pdb")
 					File.Copy(lFile, Path.Combine(BinFolder, Path.GetFileName(lFile)));
 			}
+			foreach (string lFile in aFiles)
+				File.Copy(lFile, Path.Combine(BinFolder, Path.GetFileName(lFile)));
 			lConfig.Save(Path.Combine(BinFolder, "Minevan.Analyze.Service.exe.config"));
 
 			Start();
