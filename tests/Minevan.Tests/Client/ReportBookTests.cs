@@ -266,6 +266,16 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgReportStyle.Cascade, (SgReportStyle)Enum.Parse(typeof(SgReportStyle), (string)mServer.Query("SELECT reportstyle FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]));
 		}
 
+		[Fact]
+		public void ReportBookLayoutShownIsSavedAndTheBookReopensInIt()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			NewReport(lBook, "Compras", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Assert.Equal("SgClTabbedReportBookPanel", Run("SaveLayoutAndReopen", lBook.ID.ToString(), "mTabbedReportButton"));
+			Assert.Equal(SgReportStyle.Tabbed, (SgReportStyle)Enum.Parse(typeof(SgReportStyle), (string)mServer.Query("SELECT reportstyle FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]));
+		}
+
 		#endregion
 
 		#region Server-side models
@@ -1196,6 +1206,21 @@ namespace Minevan.Tests.Client
 				lShown += (lShown == "" ? "" : " ") + lPage.ReportBookPanel.GetType().Name + ":" + lReports;
 			}
 			ClickButton(ToolBarOf(lPage.ReportBookPanel), "mSaveButton");
+			CloseAllBooks();
+			return lShown;
+		}
+
+		/// <summary>Report-book toolbar: the layout button given, "save positions"; the book closed and opened again.</summary>
+		public static string SaveLayoutAndReopen(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(lBookID).Count == 2; }, "the reports");
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Abrir");
+			ClickButton(ToolBarOf(BookPage(lBookID).ReportBookPanel), aArgs[1]);
+			ClickButton(ToolBarOf(BookPage(lBookID).ReportBookPanel), "mSaveButton");
+			CloseAllBooks();
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Abrir");
+			string lShown = BookPage(lBookID).ReportBookPanel.GetType().Name;
 			CloseAllBooks();
 			return lShown;
 		}

@@ -497,27 +497,18 @@ namespace Minevan.Rentalin.Client.Actions
 				{
 					if(vReportBookIDETabPage.ReportBookPanel is SgClTabbedReportBookPanel)
 					{
-						if(vReportBookModel.ReportStyle != SgReportStyle.Tabbed)
-						{
-							vReportBookModel.ReportStyle = SgReportStyle.Tabbed;
-							SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
-						}
+						vReportBookModel.ReportStyle = SgReportStyle.Tabbed;
+						SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
 					}
 					else if(vReportBookIDETabPage.ReportBookPanel is SgClCascadeReportBookPanel)
 					{
-						if(vReportBookModel.ReportStyle != SgReportStyle.Cascade)
-						{
-							vReportBookModel.ReportStyle = SgReportStyle.Cascade;
-							SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
-						}
+						vReportBookModel.ReportStyle = SgReportStyle.Cascade;
+						SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
 					}
 					else if(vReportBookIDETabPage.ReportBookPanel is SgClTileReportBookPanel)
 					{
-						if(vReportBookModel.ReportStyle != SgReportStyle.Tile)
-						{
-							vReportBookModel.ReportStyle = SgReportStyle.Tile;
-							SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
-						}
+						vReportBookModel.ReportStyle = SgReportStyle.Tile;
+						SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateReportStyle, vReportBookModel, true); 
 					}
 				}
 			}
