@@ -99,6 +99,21 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void NewTextFileDataSourceChosenWithBuscar()
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Textos" + mSuffix, SgFolderType.DataSource);
+			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-buscar" + mSuffix.Trim());
+			Directory.CreateDirectory(lDirectory);
+			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			// the file dialog of this system answers the path with '/'
+			string[] lLog = RunJob("NewTextDataSource", lFolder.ID.ToString(), "Buscado" + mSuffix, Path.Combine(lDirectory, "ventas.csv"), "Buscar");
+
+			DataRow lRow = Row("datasource", "Buscado" + mSuffix, lLog);
+			Assert.Equal(lDirectory + "/", lRow["dbname"]);
+			Assert.Equal("ventas.csv", lRow["dbcatalog"]);
+		}
+
+		[Fact]
 		public void DataSourcePropertiesChangeTheConnectionToMariaDb()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Fuentes" + mSuffix, SgFolderType.DataSource);
@@ -632,7 +647,13 @@ namespace Minevan.Tests.Client
 			{
 				StartDataSourceWizard(aWizard, aArgs[1], "Relacional", "Texto");
 				Control lPage = aWizard.WizardControl.SelectedPage;
-				DataSourceRepositoryDialogs.Type(lPage, "Archivo de texto:", aArgs[2]);
+				if (aArgs.Length > 3)
+				{
+					DataSourceRepositoryDialogs.Expect<Form>(delegate(Form aDialog) { ChooseFile(aDialog, aArgs[2]); });
+					DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(lPage, "Buscar"));
+				}
+				else
+					DataSourceRepositoryDialogs.Type(lPage, "Archivo de texto:", aArgs[2]);
 				DataSourceRepositoryDialogs.Type(lPage, "Delimitador", ",");
 				DataSourceRepositoryDialogs.Check(lPage, "Tiene Cabecera");
 				Next(aWizard);
@@ -879,6 +900,17 @@ namespace Minevan.Tests.Client
 		private static T Field<T>(Control aRoot, string aLabel) where T : Control
 		{
 			return DataSourceRepositoryDialogs.Field<T>(aRoot, aLabel);
+		}
+
+		/// <summary>Mono's file dialog: the file's path typed in its name box and Abrir pressed.</summary>
+		private static void ChooseFile(Form aDialog, string aFile)
+		{
+			object lFileDialog = aDialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aDialog);
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lFileDialog)).Text = aFile;
+			((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lFileDialog)).PerformClick();
+			// Abrir only sets the result; the modal loop ends the dialog later
+			Assert.Equal(DialogResult.OK, aDialog.DialogResult);
+			aDialog.Close();
 		}
 
 		/// <summary>"Siguiente &gt;", which must move to the next page.</summary>

@@ -102,7 +102,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 
 		public bool ExtraCheckSqlQuery(string aQuery, ref string aMessage)
 		{
-			int iIndex = mFileTextBox.Text.LastIndexOf('\\');
+			int iIndex = mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 			string sArchivo = mFileTextBox.Text.Substring(iIndex + 1, mFileTextBox.Text.Length - (iIndex + 1));
 			sArchivo = sArchivo.Trim().ToLower();
 			aQuery = aQuery.ToLower();
@@ -119,7 +119,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		{
 			get 
 			{
-				int iLastIndex = mFileTextBox.Text.LastIndexOf('\\');
+				int iLastIndex = mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 				string sBBDD = mFileTextBox.Text.Substring(0, iLastIndex + 1);
 				return sBBDD;
 			}
@@ -129,7 +129,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		{
 			get 
 			{
-				int iLastIndex = mFileTextBox.Text.LastIndexOf('\\');
+				int iLastIndex = mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 				string sDbCatalog = mFileTextBox.Text.Substring(iLastIndex + 1);
 				return sDbCatalog;
 			}

@@ -158,7 +158,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		/// </summary>
 		public bool ExtraCheckSqlQuery(string aQuery, ref string aMessage) 
 		{
-			int index = this.mFileTextBox.Text.LastIndexOf('\\');
+			int index = this.mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 			string file = this.mFileTextBox.Text.Substring(index + 1, this.mFileTextBox.Text.Length - (index + 1));
 
 			file = file.Trim().ToLower();
@@ -177,7 +177,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		public string DbName
 		{
 			get {
-				int index = this.mFileTextBox.Text.LastIndexOf('\\');
+				int index = this.mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 				return this.mFileTextBox.Text.Substring(0, index + 1);
 			}
 		}
@@ -186,7 +186,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		{
 			get
 			{
-				int index = this.mFileTextBox.Text.LastIndexOf('\\');
+				int index = this.mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
 				return this.mFileTextBox.Text.Substring(index + 1);
 			}
 		}
