@@ -221,6 +221,17 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void MySqlRepositoryPropertiesKeepTheStoredDatabase()
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Repositorios" + mSuffix, SgFolderType.Repository);
+			SgRepositoryModel lRepository = StoredMySqlRepository(lFolder.ID, "Mysql" + mSuffix, "mysql");
+			string[] lLog = RunJob("MySqlRepositoryProperties", lRepository.ID.ToString(), "Renombrado" + mSuffix);
+
+			DataRow lRow = Row("repository", "Renombrado" + mSuffix, lLog);
+			Assert.Equal("mysql", lRow["dbname"]);
+		}
+
+		[Fact]
 		public void DeleteRepository()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Repositorios" + mSuffix, SgFolderType.Repository);
@@ -310,6 +321,24 @@ namespace Minevan.Tests.Client
 			lRepository.Server = "127.0.0.1";
 			lRepository.Port = "5432";
 			lRepository.DbName = mServer.DatabaseName;
+			lRepository.UserName = "minevan";
+			lRepository.UserPassword = "minevan";
+			lRepository.Timeout = 30;
+			return new SgRepositoryModel(mServer.Execute(mSession.ID, SgActionName.REPOSITORY_NEW, lRepository).DocumentElement, null);
+		}
+
+		/// <summary>A MySQL repository on the MariaDB of setup.sh, stored as the wizard stores one.</summary>
+		private SgRepositoryModel StoredMySqlRepository(int aFolderID, string aName, string aDbName)
+		{
+			SgRepositoryModel lRepository = new SgRepositoryModel(0);
+			ClientModels.Stamp(lRepository, mSession);
+			lRepository.FolderID = aFolderID;
+			lRepository.Name = aName;
+			lRepository.Description = "";
+			lRepository.Type = SgDataSourceDbDbms.MySql;
+			lRepository.Server = "127.0.0.1";
+			lRepository.Port = "3306";
+			lRepository.DbName = aDbName;
 			lRepository.UserName = "minevan";
 			lRepository.UserPassword = "minevan";
 			lRepository.Timeout = 30;
@@ -840,6 +869,25 @@ namespace Minevan.Tests.Client
 				aForm.GeneralTabPage.DescriptionTextArea.Text = "Descripción nueva";
 				aForm.TabControl.SelectedTab = aForm.PropertiesTabPage;
 				DataSourceRepositoryDialogs.Type(aForm.PropertiesTabPage, "Servidor:", "localhost");
+				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
+			});
+			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");
+		}
+
+		/// <summary>Propiedades with the connection unchanged: renamed and accepted; again with Conectarse.</summary>
+		public static void MySqlRepositoryProperties(SgClMainForm aMainForm, string[] aArgs)
+		{
+			DataSourceRepositoryDialogs.Expect<SgClRepositoryPropertiesForm>(delegate(SgClRepositoryPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
+			});
+			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");
+			DataSourceRepositoryDialogs.Expect<SgClRepositoryPropertiesForm>(delegate(SgClRepositoryPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				aForm.TabControl.SelectedTab = aForm.PropertiesTabPage;
+				DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(aForm.PropertiesTabPage, "Conectarse"));
 				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
 			});
 			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");

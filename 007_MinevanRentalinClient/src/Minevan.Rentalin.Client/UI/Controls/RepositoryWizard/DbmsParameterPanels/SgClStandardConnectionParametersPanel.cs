@@ -605,6 +605,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
 		private void LoadRelationalDatabaseList(ADODB.Connection objConnection)
 		{
 			ADODB.Recordset objRs = objConnection.OpenSchema(ADODB.SchemaEnum.adSchemaCatalogs, null, Missing.Value);
+			string lSelectedCatalog = mDataBaseComboBox.Text;
 			mDataBaseComboBox.Items.Clear();
 			this.mDataBaseComboBox.Enabled = true;
 
@@ -615,8 +616,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
 				objRs.MoveNext();
 			}
 
+			// the database chosen before (or stored) stays chosen
 			if (mDataBaseComboBox.Items.Count > 0)
-				mDataBaseComboBox.SelectedIndex = 0;
+				mDataBaseComboBox.SelectedIndex = Math.Max(0, mDataBaseComboBox.Items.IndexOf(lSelectedCatalog));
 			else
 				this.mDataBaseComboBox.Enabled = false;
 
@@ -636,7 +638,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
 			mUserTextBox.Text = aModel.UserName;
 			mUserPasswordTextBox.Text = aModel.UserPassword;
 
-			this.mDataBaseComboBox.Items.Add(aModel.DbName);
+			this.mDataBaseComboBox.SelectedIndex = this.mDataBaseComboBox.Items.Add(aModel.DbName);
+			this.mDataBaseComboBox.Enabled = true;
 			mTimeoutNumericUpDown.Value = aModel.Timeout;
 		}// end of LoadInfo
 
