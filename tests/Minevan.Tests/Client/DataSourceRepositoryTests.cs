@@ -99,6 +99,21 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void NewTextFileDataSourceChosenWithBuscar()
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Textos" + mSuffix, SgFolderType.DataSource);
+			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-buscar" + mSuffix.Trim());
+			Directory.CreateDirectory(lDirectory);
+			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			// the file dialog of this system answers the path with '/'
+			string[] lLog = RunJob("NewTextDataSource", lFolder.ID.ToString(), "Buscado" + mSuffix, Path.Combine(lDirectory, "ventas.csv"), "Buscar");
+
+			DataRow lRow = Row("datasource", "Buscado" + mSuffix, lLog);
+			Assert.Equal(lDirectory + "/", lRow["dbname"]);
+			Assert.Equal("ventas.csv", lRow["dbcatalog"]);
+		}
+
+		[Fact]
 		public void DataSourcePropertiesChangeTheConnectionToMariaDb()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Fuentes" + mSuffix, SgFolderType.DataSource);
@@ -206,6 +221,17 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void MySqlRepositoryPropertiesKeepTheStoredDatabase()
+		{
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Repositorios" + mSuffix, SgFolderType.Repository);
+			SgRepositoryModel lRepository = StoredMySqlRepository(lFolder.ID, "Mysql" + mSuffix, "mysql");
+			string[] lLog = RunJob("MySqlRepositoryProperties", lRepository.ID.ToString(), "Renombrado" + mSuffix);
+
+			DataRow lRow = Row("repository", "Renombrado" + mSuffix, lLog);
+			Assert.Equal("mysql", lRow["dbname"]);
+		}
+
+		[Fact]
 		public void DeleteRepository()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Repositorios" + mSuffix, SgFolderType.Repository);
@@ -295,6 +321,24 @@ namespace Minevan.Tests.Client
 			lRepository.Server = "127.0.0.1";
 			lRepository.Port = "5432";
 			lRepository.DbName = mServer.DatabaseName;
+			lRepository.UserName = "minevan";
+			lRepository.UserPassword = "minevan";
+			lRepository.Timeout = 30;
+			return new SgRepositoryModel(mServer.Execute(mSession.ID, SgActionName.REPOSITORY_NEW, lRepository).DocumentElement, null);
+		}
+
+		/// <summary>A MySQL repository on the MariaDB of setup.sh, stored as the wizard stores one.</summary>
+		private SgRepositoryModel StoredMySqlRepository(int aFolderID, string aName, string aDbName)
+		{
+			SgRepositoryModel lRepository = new SgRepositoryModel(0);
+			ClientModels.Stamp(lRepository, mSession);
+			lRepository.FolderID = aFolderID;
+			lRepository.Name = aName;
+			lRepository.Description = "";
+			lRepository.Type = SgDataSourceDbDbms.MySql;
+			lRepository.Server = "127.0.0.1";
+			lRepository.Port = "3306";
+			lRepository.DbName = aDbName;
 			lRepository.UserName = "minevan";
 			lRepository.UserPassword = "minevan";
 			lRepository.Timeout = 30;
@@ -632,7 +676,13 @@ namespace Minevan.Tests.Client
 			{
 				StartDataSourceWizard(aWizard, aArgs[1], "Relacional", "Texto");
 				Control lPage = aWizard.WizardControl.SelectedPage;
-				DataSourceRepositoryDialogs.Type(lPage, "Archivo de texto:", aArgs[2]);
+				if (aArgs.Length > 3)
+				{
+					DataSourceRepositoryDialogs.Expect<Form>(delegate(Form aDialog) { ChooseFile(aDialog, aArgs[2]); });
+					DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(lPage, "Buscar"));
+				}
+				else
+					DataSourceRepositoryDialogs.Type(lPage, "Archivo de texto:", aArgs[2]);
 				DataSourceRepositoryDialogs.Type(lPage, "Delimitador", ",");
 				DataSourceRepositoryDialogs.Check(lPage, "Tiene Cabecera");
 				Next(aWizard);
@@ -824,6 +874,25 @@ namespace Minevan.Tests.Client
 			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");
 		}
 
+		/// <summary>Propiedades with the connection unchanged: renamed and accepted; again with Conectarse.</summary>
+		public static void MySqlRepositoryProperties(SgClMainForm aMainForm, string[] aArgs)
+		{
+			DataSourceRepositoryDialogs.Expect<SgClRepositoryPropertiesForm>(delegate(SgClRepositoryPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
+			});
+			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");
+			DataSourceRepositoryDialogs.Expect<SgClRepositoryPropertiesForm>(delegate(SgClRepositoryPropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				aForm.TabControl.SelectedTab = aForm.PropertiesTabPage;
+				DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(aForm.PropertiesTabPage, "Conectarse"));
+				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
+			});
+			ClickTreeMenu(aMainForm.RepositoryDockablePane.RepositoryTreeView, Repository(aArgs[0]), "Propiedades");
+		}
+
 		public static void DeleteRepository(SgClMainForm aMainForm, string[] aArgs)
 		{
 			DataSourceRepositoryDialogs.Answer(DialogResult.Yes);
@@ -879,6 +948,17 @@ namespace Minevan.Tests.Client
 		private static T Field<T>(Control aRoot, string aLabel) where T : Control
 		{
 			return DataSourceRepositoryDialogs.Field<T>(aRoot, aLabel);
+		}
+
+		/// <summary>Mono's file dialog: the file's path typed in its name box and Abrir pressed.</summary>
+		private static void ChooseFile(Form aDialog, string aFile)
+		{
+			object lFileDialog = aDialog.GetType().GetField("owner", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(aDialog);
+			((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lFileDialog)).Text = aFile;
+			((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lFileDialog)).PerformClick();
+			// Abrir only sets the result; the modal loop ends the dialog later
+			Assert.Equal(DialogResult.OK, aDialog.DialogResult);
+			aDialog.Close();
 		}
 
 		/// <summary>"Siguiente &gt;", which must move to the next page.</summary>
