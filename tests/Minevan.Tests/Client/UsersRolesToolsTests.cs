@@ -109,6 +109,18 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgMD5Encrypter.Encode("clave1"), Row("\"user\"", "id=" + lUser.ID, lLog)["password"]);
 		}
 
+		/// <summary>The Parámetros tab shows its whole page: Correo, Estado, Rol and Cambiar contraseña lie within it.</summary>
+		[Fact]
+		public void UserPropertiesShowTheWholeParametersPage()
+		{
+			SgUserModel lUser = StoredInactiveUser("Gema" + mSuffix, "clave1");
+			string[] lLog = RunJob("UserParametersShown", lUser.ID.ToString());
+
+			Assert.Contains("page fills the tab|True", lLog);
+			foreach (string lField in new string[] { "Correo", "Estado", "Rol", "Cambiar contraseña" })
+				Assert.Contains("shown|" + lField + "|True", lLog);
+		}
+
 		#endregion
 
 		#region Roles and permissions
@@ -551,6 +563,25 @@ namespace Minevan.Tests.Client
 					}
 				});
 				UsersRolesToolsDialogs.Click(UsersRolesToolsDialogs.Button(aProperties, "Cambiar contraseña"));
+				aProperties.Close();
+			});
+			ClickUser(aForm, int.Parse(aArgs[0]), "Propiedades");
+		}
+
+		/// <summary>A user's Propiedades: whether the Parámetros page fills its tab and shows each field within it.</summary>
+		public static void UserParametersShown(SgClMainForm aForm, string[] aArgs, List<string> aLog)
+		{
+			UsersRolesToolsDialogs.Expect<SgClUserPropertiesForm>(delegate(SgClUserPropertiesForm aProperties)
+			{
+				Minevan.Rentalin.Client.UI.Controls.UserProperties.SgClUserParametersTabPage lTab = aProperties.UserParametersTabPage;
+				Minevan.Rentalin.Client.UI.Controls.UserProperties.SgClUserParametersPage lPage = lTab.ParametersPage;
+				aLog.Add("page fills the tab|" + (lTab.Width > 0 && lPage.Bounds == lTab.ClientRectangle));
+				string[] lNames = { "Correo", "Estado", "Rol", "Cambiar contraseña" };
+				Control[] lFields = { lPage.EmailTextBox, lPage.UserStateComboBox, lPage.RoleComboBox,
+					UsersRolesToolsDialogs.Button(lPage, "Cambiar contraseña") };
+				for (int i = 0; i < lFields.Length; i++)
+					aLog.Add("shown|" + lNames[i] + "|" + (lPage.ClientRectangle.Contains(lFields[i].Bounds)
+						&& lTab.ClientRectangle.Contains(lTab.RectangleToClient(lPage.RectangleToScreen(lFields[i].Bounds)))));
 				aProperties.Close();
 			});
 			ClickUser(aForm, int.Parse(aArgs[0]), "Propiedades");

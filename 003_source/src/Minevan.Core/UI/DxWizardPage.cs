@@ -21,6 +21,8 @@ namespace Minevan.Core.UI
 		public DxWizardPage(DxWizardControl aWizardControl) : base(aWizardControl.ContainerForm)
 		{
 			mWizardControl = aWizardControl;
+			// fills its wizard, or the properties tab page it is added to
+			Dock = DockStyle.Fill;
 		}
 
 		#region Properties
