@@ -124,13 +124,14 @@ namespace Minevan.Core.UI {
 		}
 
 		protected override void OnMouseUp(MouseEventArgs aEvent) {
+			// Mono's tree ends the press it began, right button too (left pending, a move after a removal read a null node)
+			base.OnMouseUp(aEvent);
 			if (aEvent.Button == MouseButtons.Right) { 
 				SelectedNode = GetNodeAt(aEvent.X, aEvent.Y);
 				DxContextMenu aContextMenu = GetContextMenu();
 				if (aContextMenu != null) 
 					aContextMenu.Show(this, new Point(aEvent.X, aEvent.Y));
-			} else
-				base.OnMouseUp(aEvent);
+			}
 		}
 
 		/// <summary>

@@ -156,6 +156,19 @@ namespace Minevan.Tests.Client
 		}
 
 		/// <summary>
+		/// The tree's last role (a new one), right-clicked and deleted: the tree still takes the mouse moving over it
+		/// (Mono's tree kept the right button's press, then read the highlighted node the removal had emptied).
+		/// </summary>
+		[Fact]
+		public void TreeTakesTheMouseAfterItsLastRoleIsDeleted()
+		{
+			string[] lLog = RunJob("DeleteLastRole", "Ultimo" + mSuffix);
+
+			Assert.Contains("removed|True", lLog);
+			Assert.Equal(0, mServer.Query("SELECT id FROM userrole WHERE name='Ultimo" + mSuffix + "'").Rows.Count);
+		}
+
+		/// <summary>
 		/// The admin's role changed (through the user's properties) to one that may only open tool files: the
 		/// menus and the tool tree take away what the role lacks (ApplyUserRoleRights).
 		/// </summary>
@@ -633,6 +646,34 @@ namespace Minevan.Tests.Client
 		}
 
 		/// <summary>
+		/// In the Administración pane, a new role (Nuevo: the tree's last node) right-clicked as the user does and its
+		/// Eliminar confirmed; once its node is gone, the mouse moves over the tree.
+		/// </summary>
+		public static void DeleteLastRole(SgClMainForm aForm, string[] aArgs, List<string> aLog)
+		{
+			SgClAdministrationTreeView lTree = aForm.AdministrationDockablePane.AdministrationTreeView;
+			aForm.AdministrationDockablePane.BringToFront();
+			NewRole(aForm, new string[] { aArgs[0], "", "Abrir archivo" }, aLog);
+			TreeNode lRoles = UsersRolesToolsDialogs.Node(lTree, delegate(object aTag) { return aTag is ISgUserRoleModelManager; });
+			for (DateTime lUntil = DateTime.Now.AddSeconds(30); lRoles.LastNode.Text != aArgs[0] && DateTime.Now < lUntil; Thread.Sleep(50))
+				Application.DoEvents();
+			TreeNode lNode = lRoles.LastNode;
+			Assert.True(lNode.Text == aArgs[0] && lNode.NextVisibleNode == null, "the new role is not the tree's last node");
+			lNode.EnsureVisible();
+			System.Drawing.Rectangle lBounds = lNode.Bounds;
+			System.Drawing.Point lAt = new System.Drawing.Point(lBounds.Left + lBounds.Width / 2, lBounds.Top + lBounds.Height / 2);
+			System.Drawing.Point lAbove = new System.Drawing.Point(lAt.X, lAt.Y - 2 * lBounds.Height);
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_RBUTTONDOWN, lAt);
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_RBUTTONUP, lAt);
+			UsersRolesToolsDialogs.Answer(DialogResult.Yes);
+			UsersRolesToolsDialogs.ClickMenu(lTree, lNode, "Eliminar");
+			for (DateTime lUntil = DateTime.Now.AddSeconds(30); lNode.TreeView != null && DateTime.Now < lUntil; Thread.Sleep(50))
+				Application.DoEvents();
+			aLog.Add("removed|" + (lNode.TreeView == null));
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_MOUSEMOVE, lAbove);
+		}
+
+		/// <summary>
 		/// The state of "Archivo ▸ Nuevo ▸ Usuario" and of a tool file's menu before and after the admin's role
 		/// becomes the role of the args (through the admin's Propiedades).
 		/// </summary>
@@ -866,6 +907,17 @@ namespace Minevan.Tests.Client
 		}
 
 		#region Form helpers
+
+		public const int WM_MOUSEMOVE = 0x0200;
+		public const int WM_RBUTTONDOWN = 0x0204;
+		public const int WM_RBUTTONUP = 0x0205;
+
+		/// <summary>Hands a mouse message at aAt to aControl's own message processing (its WndProc), as the system does.</summary>
+		public static void Mouse(Control aControl, int aMessage, System.Drawing.Point aAt)
+		{
+			object[] lArgs = { Message.Create(aControl.Handle, aMessage, IntPtr.Zero, (IntPtr)((aAt.Y << 16) | (aAt.X & 0xFFFF))) };
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aControl, lArgs);
+		}
 
 		/// <summary>Clicks an enabled button as the user does.</summary>
 		public static void Click(Button aButton)
