@@ -109,6 +109,18 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgMD5Encrypter.Encode("clave1"), Row("\"user\"", "id=" + lUser.ID, lLog)["password"]);
 		}
 
+		/// <summary>The Parámetros tab shows its whole page: Correo, Estado, Rol and Cambiar contraseña lie within it.</summary>
+		[Fact]
+		public void UserPropertiesShowTheWholeParametersPage()
+		{
+			SgUserModel lUser = StoredInactiveUser("Gema" + mSuffix, "clave1");
+			string[] lLog = RunJob("UserParametersShown", lUser.ID.ToString());
+
+			Assert.Contains("page fills the tab|True", lLog);
+			foreach (string lField in new string[] { "Correo", "Estado", "Rol", "Cambiar contraseña" })
+				Assert.Contains("shown|" + lField + "|True", lLog);
+		}
+
 		#endregion
 
 		#region Roles and permissions
@@ -141,6 +153,19 @@ namespace Minevan.Tests.Client
 
 			Assert.Contains("msg|¿Está seguro de que desea eliminar el rol seleccionado?", lLog);
 			Assert.Equal(0, mServer.Query("SELECT id FROM userrole WHERE id=" + lRole.ID).Rows.Count);
+		}
+
+		/// <summary>
+		/// The tree's last role (a new one), right-clicked and deleted: the tree still takes the mouse moving over it
+		/// (Mono's tree kept the right button's press, then read the highlighted node the removal had emptied).
+		/// </summary>
+		[Fact]
+		public void TreeTakesTheMouseAfterItsLastRoleIsDeleted()
+		{
+			string[] lLog = RunJob("DeleteLastRole", "Ultimo" + mSuffix);
+
+			Assert.Contains("removed|True", lLog);
+			Assert.Equal(0, mServer.Query("SELECT id FROM userrole WHERE name='Ultimo" + mSuffix + "'").Rows.Count);
 		}
 
 		/// <summary>
@@ -556,6 +581,25 @@ namespace Minevan.Tests.Client
 			ClickUser(aForm, int.Parse(aArgs[0]), "Propiedades");
 		}
 
+		/// <summary>A user's Propiedades: whether the Parámetros page fills its tab and shows each field within it.</summary>
+		public static void UserParametersShown(SgClMainForm aForm, string[] aArgs, List<string> aLog)
+		{
+			UsersRolesToolsDialogs.Expect<SgClUserPropertiesForm>(delegate(SgClUserPropertiesForm aProperties)
+			{
+				Minevan.Rentalin.Client.UI.Controls.UserProperties.SgClUserParametersTabPage lTab = aProperties.UserParametersTabPage;
+				Minevan.Rentalin.Client.UI.Controls.UserProperties.SgClUserParametersPage lPage = lTab.ParametersPage;
+				aLog.Add("page fills the tab|" + (lTab.Width > 0 && lPage.Bounds == lTab.ClientRectangle));
+				string[] lNames = { "Correo", "Estado", "Rol", "Cambiar contraseña" };
+				Control[] lFields = { lPage.EmailTextBox, lPage.UserStateComboBox, lPage.RoleComboBox,
+					UsersRolesToolsDialogs.Button(lPage, "Cambiar contraseña") };
+				for (int i = 0; i < lFields.Length; i++)
+					aLog.Add("shown|" + lNames[i] + "|" + (lPage.ClientRectangle.Contains(lFields[i].Bounds)
+						&& lTab.ClientRectangle.Contains(lTab.RectangleToClient(lPage.RectangleToScreen(lFields[i].Bounds)))));
+				aProperties.Close();
+			});
+			ClickUser(aForm, int.Parse(aArgs[0]), "Propiedades");
+		}
+
 		private static void ClickUser(SgClMainForm aForm, int aUserID, string aItem)
 		{
 			SgClAdministrationTreeView lTree = aForm.AdministrationDockablePane.AdministrationTreeView;
@@ -599,6 +643,34 @@ namespace Minevan.Tests.Client
 		{
 			UsersRolesToolsDialogs.Answer(DialogResult.Yes);
 			ClickRole(aForm, int.Parse(aArgs[0]), "Eliminar");
+		}
+
+		/// <summary>
+		/// In the Administración pane, a new role (Nuevo: the tree's last node) right-clicked as the user does and its
+		/// Eliminar confirmed; once its node is gone, the mouse moves over the tree.
+		/// </summary>
+		public static void DeleteLastRole(SgClMainForm aForm, string[] aArgs, List<string> aLog)
+		{
+			SgClAdministrationTreeView lTree = aForm.AdministrationDockablePane.AdministrationTreeView;
+			aForm.AdministrationDockablePane.BringToFront();
+			NewRole(aForm, new string[] { aArgs[0], "", "Abrir archivo" }, aLog);
+			TreeNode lRoles = UsersRolesToolsDialogs.Node(lTree, delegate(object aTag) { return aTag is ISgUserRoleModelManager; });
+			for (DateTime lUntil = DateTime.Now.AddSeconds(30); lRoles.LastNode.Text != aArgs[0] && DateTime.Now < lUntil; Thread.Sleep(50))
+				Application.DoEvents();
+			TreeNode lNode = lRoles.LastNode;
+			Assert.True(lNode.Text == aArgs[0] && lNode.NextVisibleNode == null, "the new role is not the tree's last node");
+			lNode.EnsureVisible();
+			System.Drawing.Rectangle lBounds = lNode.Bounds;
+			System.Drawing.Point lAt = new System.Drawing.Point(lBounds.Left + lBounds.Width / 2, lBounds.Top + lBounds.Height / 2);
+			System.Drawing.Point lAbove = new System.Drawing.Point(lAt.X, lAt.Y - 2 * lBounds.Height);
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_RBUTTONDOWN, lAt);
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_RBUTTONUP, lAt);
+			UsersRolesToolsDialogs.Answer(DialogResult.Yes);
+			UsersRolesToolsDialogs.ClickMenu(lTree, lNode, "Eliminar");
+			for (DateTime lUntil = DateTime.Now.AddSeconds(30); lNode.TreeView != null && DateTime.Now < lUntil; Thread.Sleep(50))
+				Application.DoEvents();
+			aLog.Add("removed|" + (lNode.TreeView == null));
+			UsersRolesToolsDialogs.Mouse(lTree, UsersRolesToolsDialogs.WM_MOUSEMOVE, lAbove);
 		}
 
 		/// <summary>
@@ -835,6 +907,17 @@ namespace Minevan.Tests.Client
 		}
 
 		#region Form helpers
+
+		public const int WM_MOUSEMOVE = 0x0200;
+		public const int WM_RBUTTONDOWN = 0x0204;
+		public const int WM_RBUTTONUP = 0x0205;
+
+		/// <summary>Hands a mouse message at aAt to aControl's own message processing (its WndProc), as the system does.</summary>
+		public static void Mouse(Control aControl, int aMessage, System.Drawing.Point aAt)
+		{
+			object[] lArgs = { Message.Create(aControl.Handle, aMessage, IntPtr.Zero, (IntPtr)((aAt.Y << 16) | (aAt.X & 0xFFFF))) };
+			typeof(Control).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(aControl, lArgs);
+		}
 
 		/// <summary>Clicks an enabled button as the user does.</summary>
 		public static void Click(Button aButton)
