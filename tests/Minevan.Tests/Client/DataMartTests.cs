@@ -190,6 +190,14 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void JobThatRanKeepsItsMenuEnabled()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
+			Run("JobMenuAfterRun", lJob.ID.ToString());
+		}
+
+		[Fact]
 		public void JobDeleteRemovesItAndItsTasks()
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
@@ -1025,6 +1033,26 @@ namespace Minevan.Tests.Client
 		public static string RunJob(string[] a)
 		{
 			Execute(SgActionName.EXECUTE_JOB, DataMartTree(), Model(SgMainModel.MainModel.JobModelManager, a[0]));
+			return "";
+		}
+
+		/// <summary>[job id]: run now; once the job has finished, every item of its menu is enabled.</summary>
+		public static string JobMenuAfterRun(string[] a)
+		{
+			int lID = int.Parse(a[0]);
+			Execute(SgActionName.EXECUTE_JOB, DataMartTree(), Model(SgMainModel.MainModel.JobModelManager, a[0]));
+			TreeNode lNode;
+			DateTime lEnd = DateTime.Now.AddSeconds(30);
+			while ((lNode = FindNode(DataMartTree().Nodes, delegate(TreeNode aNode) { return aNode.Tag is SgJobModel && ((SgJobModel)aNode.Tag).ID == lID && ((SgJobModel)aNode.Tag).State == SgJobState.FINISHED; })) == null)
+			{
+				Check(DateTime.Now < lEnd, "the job did not finish");
+				Application.DoEvents();
+				Thread.Sleep(100);
+			}
+			DataMartTree().SelectedNode = lNode;
+			DxContextMenu lMenu = (DxContextMenu)typeof(SgClDataMartTreeView).GetMethod("GetContextMenu", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(DataMartTree(), null);
+			foreach (Crownwood.Magic.Menus.MenuCommand lItem in lMenu.MenuItems)
+				Check(!(lItem is Minevan.Rentalin.Client.UI.Controls.Permissions.SgClPMenuItem) || lItem.Enabled, "'" + lItem.Text + "' is disabled on a job that ran");
 			return "";
 		}
 

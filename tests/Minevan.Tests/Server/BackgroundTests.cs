@@ -147,7 +147,7 @@ namespace Minevan.Tests.Server
 				Assert.True((int)lRun["creationdate"] * 1000000L + (int)lRun["creationtime"] >= lJob.StartDate * 1000000L + lJob.StartTime);
 				Assert.Equal(2, Warehouse.Query(lTarget, "SELECT * FROM productos").Rows.Count);
 				DataTable lJobRow = WaitFor(() => mServer.Query("SELECT state FROM job WHERE id=" + lJob.ID), 30,
-					t => (SgJobState)Enum.Parse(typeof(SgJobState), (string)t.Rows[0][0]) == SgJobState.Stopped);
+					t => (SgJobState)Enum.Parse(typeof(SgJobState), (string)t.Rows[0][0]) == SgJobState.FINISHED);
 				Assert.Single(lJobRow.Rows);
 			}
 			finally

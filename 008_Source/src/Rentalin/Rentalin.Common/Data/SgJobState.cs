@@ -5,14 +5,16 @@ namespace Minevan.Rentalin.Common.Data
 		Running,
 		Queued,
 		Stopped,
+		Finished,
+		Inactive,
 
 		// Other spellings used by the callers
 		RUNNING = Running,
 		EXECUTED = Running,
 		QUEUED = Queued,
 		Pending = Queued,
-		FINISHED = Stopped,
+		FINISHED = Finished,
 		Stoped = Stopped,
-		INACTIVE = Stopped
+		INACTIVE = Inactive
 	}
 }
