@@ -158,7 +158,7 @@ namespace Minevan.Tests.Client
 		{
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			Run("NewJobs", lMart.ID.ToString(), "Trabajo" + mSuffix);
-			// The weekly panel gives a daily schedule of weekly frequency: five jobs, five kinds of schedule.
+			// Five jobs, five kinds of schedule.
 			DataTable lRows = mServer.Query("SELECT DISTINCT scheduletype, frequencytype FROM job WHERE datamartid=" + lMart.ID);
 			Assert.Equal(5, lRows.Rows.Count);
 		}
@@ -195,6 +195,27 @@ namespace Minevan.Tests.Client
 			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
 			SgJobModel lJob = NewJob(lMart.ID, "Trabajo" + mSuffix);
 			Run("JobMenuAfterRun", lJob.ID.ToString());
+		}
+
+		[Fact]
+		public void WeeklyJobRunsOnItsChosenDays()
+		{
+			SgDataMartModel lMart = NewMart(NewRepository("tgt", null));
+			string lID = Run("NewWeeklyJob", lMart.ID.ToString(), "Semanal" + mSuffix).Split('\n')[0];
+			DataRow lRow = mServer.Query("SELECT scheduletype, days FROM job WHERE id=" + lID).Rows[0];
+			Assert.Equal(SgScheduleType.Weekly, (SgScheduleType)Enum.Parse(typeof(SgScheduleType), (string)lRow[0]));
+			Assert.Equal("Domingo,Lunes,Jueves,Sábado", lRow[1]);
+			// The server's next run, as its schedule manager logs it once the properties were saved.
+			string lNext = null;
+			bool lJob = false;
+			foreach (string lLine in mServer.Log.Split('\n'))
+			{
+				if (lLine.Contains("Starting Job: "))
+					lJob = lLine.TrimEnd().EndsWith("Starting Job: " + lID);
+				else if (lJob && lLine.Contains("Scheduled Time: "))
+					lNext = lLine.Substring(lLine.IndexOf("Scheduled Time: ") + 16).Trim();
+			}
+			Assert.Contains(DateTime.Parse(lNext).DayOfWeek, new DayOfWeek[] { DayOfWeek.Sunday, DayOfWeek.Monday, DayOfWeek.Thursday, DayOfWeek.Saturday });
 		}
 
 		[Fact]
@@ -1054,6 +1075,38 @@ namespace Minevan.Tests.Client
 			foreach (Crownwood.Magic.Menus.MenuCommand lItem in lMenu.MenuItems)
 				Check(!(lItem is Minevan.Rentalin.Client.UI.Controls.Permissions.SgClPMenuItem) || lItem.Enabled, "'" + lItem.Text + "' is disabled on a job that ran");
 			return "";
+		}
+
+		/// <summary>[data mart id, job name]: a weekly job of Sunday, Monday and Thursday; its properties then add Saturday. Answers its id.</summary>
+		public static string NewWeeklyJob(string[] a)
+		{
+			SelectRoot(DataMart(a[0]), "Trabajos");
+			Dialogs.Expect<SgClJobWizardForm>(delegate(SgClJobWizardForm aForm)
+			{
+				Next(aForm);
+				aForm.WizardControl.NameWizardPage.NameTextBox.Text = a[1];
+				Next(aForm);
+				Find<ComboBox>(aForm.WizardControl.TypeWizardPage).SelectedItem = SgScheduleType.Weekly;
+				Next(aForm);
+				Find<CheckBox>(aForm.WizardControl.ParametersWizardPage, delegate(CheckBox aBox) { return aBox.Text == "Lunes"; }).Checked = true;
+				Find<CheckBox>(aForm.WizardControl.ParametersWizardPage, delegate(CheckBox aBox) { return aBox.Text == "Jueves"; }).Checked = true;
+				aForm.ButtonPanel.FinishButton.PerformClick();
+			});
+			SgJobModel lJob = (SgJobModel)Execute(SgActionName.NEW_JOB, DataMartTree(), null);
+			Check(lJob != null, "no weekly job came back");
+			Dialogs.Expect<SgClJobPropertiesForm>(delegate(SgClJobPropertiesForm aForm)
+			{
+				ShowTab(aForm.ScheduleTabPage);
+				foreach (string lDay in new string[] { "Domingo", "Lunes", "Jueves" })
+				{
+					CheckBox lBox = Find<CheckBox>(aForm.ScheduleTabPage, delegate(CheckBox aBox) { return aBox.Text == lDay; });
+					Check(lBox != null && lBox.Checked, lDay + " is not shown ticked");
+				}
+				Find<CheckBox>(aForm.ScheduleTabPage, delegate(CheckBox aBox) { return aBox.Text == "Sábado"; }).Checked = true;
+				aForm.ButtonPanel.OkButton.PerformClick();
+			});
+			Check(Execute(SgActionName.EDIT_JOB, DataMartTree(), Model(SgMainModel.MainModel.JobModelManager, lJob.ID.ToString())) != null, "the job was not changed");
+			return lJob.ID.ToString();
 		}
 
 		/// <summary>[job id]</summary>

@@ -196,7 +196,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.JobWizard.JobWizardPanels
         /// </summary>
         public SgScheduleType ScheduleType
         {
-            get { return SgScheduleType.Daily; }
+            get { return SgScheduleType.Weekly; }
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.JobWizard.JobWizardPanels
         /// <param name="aJobModel">El modelo que se carga.</param>
         public void LoadInfo(SgJobModel aJobModel)
         {
-            if (aJobModel.ScheduleType != SgScheduleType.Daily)
+            if (aJobModel.ScheduleType != SgScheduleType.Weekly)
                 return;
 
             // Cargar parámetros.
