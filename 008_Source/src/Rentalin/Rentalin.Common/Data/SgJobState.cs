@@ -5,6 +5,8 @@ namespace Minevan.Rentalin.Common.Data
 		Running,
 		Queued,
 		Stopped,
+
+		// Meanings the callers use that had no member
 		Finished,
 		Inactive,
 
