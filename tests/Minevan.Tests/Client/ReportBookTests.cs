@@ -55,6 +55,15 @@ namespace Minevan.Tests.Client
 			return sProfessionalClient.Run(aScenario, aArgs);
 		}
 
+		/// <summary>
+		/// Before a publication: the edition is the server's, so no client of the standard edition (whose tree has no
+		/// public root) ever takes one in; the next test starts a new one, which loads the books as they then are.
+		/// </summary>
+		private void RetireStandardClient()
+		{
+			sClient.Retire();
+		}
+
 		#region Tests
 
 		[Fact]
@@ -171,9 +180,10 @@ namespace Minevan.Tests.Client
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
 			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			RetireStandardClient();
 			RunAsProfessional("PublishReportBook", lBook.ID.ToString(), "false");
-			// a published book is protected (seen by all, changed by its owner)
-			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
+			// a published book is public
+			Assert.Equal(SgAccessLevel.Public, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
 		}
 
 		[Fact]
@@ -181,9 +191,24 @@ namespace Minevan.Tests.Client
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
 			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			RetireStandardClient();
 			RunAsProfessional("PublishReportBook", lBook.ID.ToString(), "true");
 			Assert.Equal(SgAccessLevel.Private, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
-			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM reportbook WHERE name='" + lBook.Name + "' AND id<>" + lBook.ID));
+			Assert.Equal(SgAccessLevel.Public, Level("SELECT accesslevel FROM reportbook WHERE name='" + lBook.Name + "' AND id<>" + lBook.ID));
+		}
+
+		[Fact]
+		public void ReportBookIsPublishedIntoThePublicFolderChosenAndItsNameOnlyOnce()
+		{
+			RetireStandardClient();
+			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, Unique("Publicos"), SgFolderType.Report);
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			SgReportBookModel lTwin = NewBook(Unique("Otro"));
+			NewReport(lTwin, "Compras", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			string lShown = RunAsProfessional("PublishReportBookIntoFolderTwice", lBook.ID.ToString(), lFolder.ID.ToString(), lTwin.ID.ToString(), lBook.Name);
+			Assert.Equal("Reportes públicos>" + lFolder.Name + " reloaded:1 refused", lShown);
+			Assert.Equal(1, Count("SELECT id FROM reportbook WHERE name='" + lBook.Name + "' AND folderid=" + lFolder.ID));
 		}
 
 		[Fact]
@@ -449,8 +474,14 @@ namespace Minevan.Tests.Client
 			return lResult;
 		}
 
-		/// <summary>Set when a scenario never finished.</summary>
+		/// <summary>Set when a scenario never finished, or the client is retired.</summary>
 		public bool Broken { get; private set; }
+
+		/// <summary>The next test gets a new client.</summary>
+		public void Retire()
+		{
+			Broken = true;
+		}
 
 		private static string WriteConfig(TestServer aServer, string aFolder)
 		{
@@ -1051,6 +1082,52 @@ namespace Minevan.Tests.Client
 			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[0])), "Publicar");
 			CloseAllBooks();
 			return null;
+		}
+
+		/// <summary>
+		/// Tree: book ▸ Publicar into the public folder given; where the tree shows it, whether the folder's books
+		/// (as the tree loads them at its start) hold it; then a second book published there under the same name.
+		/// </summary>
+		public static string PublishReportBookIntoFolderTwice(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			int lFolderID = int.Parse(aArgs[1]);
+			WaitForNode(IsModel(typeof(SgFolderModel), lFolderID));
+			foreach (string lID in new string[] { aArgs[0], aArgs[2] })
+			{
+				WaitForBook(lID);
+				WaitFor(delegate() { return SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(int.Parse(lID)).Count > 0; }, "the report");
+			}
+			ReportBookDialogs.Answer<SgClSelectPublicReportBookFolderForm>(delegate(SgClSelectPublicReportBookFolderForm aForm)
+			{
+				aForm.ReportFolderTreeView.SelectedNode = Find(aForm.ReportFolderTreeView.Nodes, IsModel(typeof(SgFolderModel), lFolderID));
+				Accept(aForm);
+			});
+			ReportBookDialogs.AcceptMessages = true;
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), lBookID), "Publicar");
+			TreeNode lNode = null;
+			WaitFor(delegate()
+			{
+				lNode = Find(Tree.Nodes, IsModel(typeof(SgReportBookModel), lBookID));
+				return lNode != null && ((SgReportBookModel)lNode.Tag).AccessLevel != SgAccessLevel.Private;
+			}, "the published book");
+			string lShown = lNode.Parent.Parent.Text + ">" + lNode.Parent.Text;
+			SgFolderModel lFolder = (SgFolderModel)SgMainModel.MainModel.FolderModelManager.GetModelByID(lFolderID);
+			int lReloaded = 0;
+			foreach (SgReportBookModel lBook in SgMainModel.MainModel.ReportBookModelManager.GetReportBooksByFolderID(lFolderID, lFolder.AccessLevel))
+				if (lBook.ID == lBookID)
+					lReloaded++;
+			lShown += " reloaded:" + lReloaded;
+
+			ReportBookDialogs.Answer<SgClSelectPublicReportBookFolderForm>(delegate(SgClSelectPublicReportBookFolderForm aForm)
+			{
+				aForm.ReportFolderTreeView.SelectedNode = Find(aForm.ReportFolderTreeView.Nodes, IsModel(typeof(SgFolderModel), lFolderID));
+				aForm.ReportBookNameTextBox.Text = aArgs[3];
+				Accept(aForm);
+			});
+			ClickMenu(Tree, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[2])), "Publicar");
+			CloseAllBooks();
+			return lShown + (string.Join("\n", ReportBookDialogs.Messages.ToArray()).Contains("Ya existe un libro de reportes") ? " refused" : " published");
 		}
 
 		/// <summary>With the book open, Archivo ▸ Guardar como: a private copy in the private root under a new name.</summary>

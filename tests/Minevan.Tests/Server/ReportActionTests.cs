@@ -85,7 +85,7 @@ namespace Minevan.Tests.Server
 			lList.Add(lSubReport);
 			lCopy = new SgReportBookModel(mServer.Execute(lSession.ID, SgActionName.PublishReportBookConsserveCopyWithReports, lList).DocumentElement, null);
 			Assert.NotEqual(lBook.ID, lCopy.ID);
-			AssertCopied(lCopy.ID, SgAccessLevel.Protected);
+			AssertCopied(lCopy.ID, SgAccessLevel.Public);
 
 			// Clone into a private book (CloneReportBook: the client sends the new book under the old id).
 			SgReportBookModel lClone = new SgReportBookModel(0);
@@ -100,11 +100,11 @@ namespace Minevan.Tests.Server
 			Assert.NotEqual(lBook.ID, lClone.ID);
 			AssertCopied(lClone.ID, SgAccessLevel.Public);
 
-			// Publish without a copy: the book itself and its reports become protected.
+			// Publish without a copy: the book itself and its reports become public.
 			lBook.PublicationDate = DateTime.Now;
 			mServer.Execute(lSession.ID, SgActionName.PublicReportBookNotConsserveCopy, lBook);
-			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
-			Assert.Equal(SgAccessLevel.Protected, Level("SELECT accesslevel FROM report WHERE id=" + lReport.ID));
+			Assert.Equal(SgAccessLevel.Public, Level("SELECT accesslevel FROM reportbook WHERE id=" + lBook.ID));
+			Assert.Equal(SgAccessLevel.Public, Level("SELECT accesslevel FROM report WHERE id=" + lReport.ID));
 		}
 
 		/// <summary>The book holds copies of "Ventas" and its sub-report "Detalle", which points at the copy.</summary>

@@ -16,8 +16,6 @@ namespace Minevan.Rentalin.Common.Data
 		ForAdministrator = Private,
 		Hidden = Private,
 		Administrator = Private,
-		PROTECTED = Protected,
-		PrivateToGroup = Protected,
 		SuperUser = Protected,
 		PUBLIC = Public,
 		Publico = Public,
@@ -32,6 +30,9 @@ namespace Minevan.Rentalin.Common.Data
 		MINEVAN = Sistema,
 		Minevan = Sistema,
 		ReadOnly = Sistema,
-		Administration = Sistema
+		Administration = Sistema,
+		// publishing: a published book is public (last, so that Mono writes the levels as Public and Sistema)
+		PROTECTED = Public,
+		PrivateToGroup = Public
 	}
 }
