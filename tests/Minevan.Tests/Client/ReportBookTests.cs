@@ -237,6 +237,20 @@ namespace Minevan.Tests.Client
 		}
 
 		[Fact]
+		public void ReportBookNotOnThisServerIsImportedIntoTheBookChosen()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Cubo, Cube.DataSourceID);
+			SgReportBookModel lTarget = NewBook(Unique("Destino"));
+			string lFile = Path.Combine(sClient.Folder, Unique("ajeno").Replace(" ", "") + ".xmlrep");
+			RunAsProfessional("ExportReportBook", lBook.ID.ToString(), lFile);
+			// the file's book is not on this server (as one exported from another)
+			mServer.Execute(mSession.ID, SgActionName.DeleteReportBook, lBook);
+			RunAsProfessional("ImportReportBookIntoBook", lBook.ID.ToString(), lFile, lTarget.ID.ToString());
+			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lTarget.ID + " AND name='Ventas'"));
+		}
+
+		[Fact]
 		public void ChartIsMadeFromATableReport()
 		{
 			SgReportBookModel lBook = NewBook(Unique("Libro"));
@@ -1164,6 +1178,23 @@ namespace Minevan.Tests.Client
 			int lReportID = int.Parse(aArgs[0]);
 			WaitFor(delegate() { SgReportModel lReport = (SgReportModel)SgMainModel.MainModel.ReportModelManager.GetModelByID(lReportID); return lReport != null && lReport.OwcXmlData == "<cambiado/>"; }, "the changed report");
 			ReportBookDialogs.AnswerFile(aArgs[1]);
+			ReportBookDialogs.AcceptMessages = true;
+			ClickMainMenu("mFileMenuItem", "mImportReportMenuItem");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>Archivo ▸ Importar reportes from a file whose book the client no longer has: the book given receives them.</summary>
+		public static string ImportReportBookIntoBook(string[] aArgs)
+		{
+			WaitFor(delegate() { return SgMainModel.MainModel.ReportBookModelManager.GetModelByID(int.Parse(aArgs[0])) == null; }, "the book's removal");
+			WaitForBook(aArgs[2]);
+			ReportBookDialogs.AnswerFile(aArgs[1]);
+			ReportBookDialogs.Answer<SgClSelectReportBookFolderForm>(delegate(SgClSelectReportBookFolderForm aForm)
+			{
+				aForm.ReportBookFolderTreeView.SelectedNode = Find(aForm.ReportBookFolderTreeView.Nodes, IsModel(typeof(SgReportBookModel), int.Parse(aArgs[2])));
+				Press(aForm.ButtonPanel.OkButton);
+			});
 			ReportBookDialogs.AcceptMessages = true;
 			ClickMainMenu("mFileMenuItem", "mImportReportMenuItem");
 			CloseAllBooks();

@@ -971,7 +971,7 @@ namespace Minevan.Rentalin.Client.Actions
 			foreach(SgReportBookModel vRbm in vMm.ReportBookModelManager.GetModels())
 			{
 				SgReportBookModel vRbmLocal = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(vRbm.ID);
-				if(vRbmLocal.Equals(vRbm))
+				if(vRbmLocal != null && vRbmLocal.Equals(vRbm))
 				{
 					IList vAL = vMm.ReportModelManager.GetReportsByReportBookID(vRbm.ID);
 					int vCount = vAL == null? 0 : vAL.Count;
@@ -998,6 +998,7 @@ namespace Minevan.Rentalin.Client.Actions
 						return null;
 					}	
 					SgReportBookModel vReportBookModelSelected = ((SgReportBookModel)pSelectReportBookFolderForm.ReportBookFolderTreeView.SelectedNode.Tag);
+					vRbmLocal = vReportBookModelSelected;
 					IList vAL = vMm.ReportModelManager.GetReportsByReportBookID(vRbm.ID);
 					int vCount = vAL == null? 0 : vAL.Count;
 					if(vCount > 0)
