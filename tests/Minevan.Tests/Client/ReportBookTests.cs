@@ -266,6 +266,15 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgReportStyle.Cascade, (SgReportStyle)Enum.Parse(typeof(SgReportStyle), (string)mServer.Query("SELECT reportstyle FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]));
 		}
 
+		[Fact]
+		public void NewReportToolbarButtonStoresTheReportInTheBookChosenInTheWizard()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			string lName = Unique("Barra");
+			Run("NewReportFromTheToolbar", lBook.ID.ToString(), lName, Cube.ID.ToString());
+			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND name='" + lName + "' AND datasourceid=" + Cube.DataSourceID));
+		}
+
 		#endregion
 
 		#region Server-side models
@@ -1198,6 +1207,29 @@ namespace Minevan.Tests.Client
 			ClickButton(ToolBarOf(lPage.ReportBookPanel), "mSaveButton");
 			CloseAllBooks();
 			return lShown;
+		}
+
+		/// <summary>Main toolbar: Nuevo Reporte; the wizard makes a table on the cube in the book chosen on its directory page.</summary>
+		public static string NewReportFromTheToolbar(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitForBook(aArgs[0]);
+			WaitForCube(int.Parse(aArgs[2]));
+			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SgClReportWizardControl lWizard = aForm.WizardControl;
+				Press(aForm.ButtonPanel.NextButton);
+				lWizard.NameWizardPage.NameTextBox.Text = aArgs[1];
+				Press(aForm.ButtonPanel.NextButton);
+				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
+				lFolders.SelectedNode = Find(lFolders.Nodes, IsModel(typeof(SgReportBookModel), lBookID));
+				SelectCube(lWizard, int.Parse(aArgs[2]));
+				Press(aForm.ButtonPanel.FinishButton);
+			});
+			ReportBookDialogs.AcceptMessages = true;
+			ClickButton(Main.ToolBar, "mNewReportButton");
+			CloseAllBooks();
+			return null;
 		}
 
 		#region Scenario helpers
