@@ -275,6 +275,14 @@ namespace Minevan.Tests.Client
 			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND name='" + lName + "' AND datasourceid=" + Cube.DataSourceID));
 		}
 
+		[Fact]
+		public void TabCloseButtonClosesTheSelectedReportBookAndThePortal()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Assert.Equal("book closed, portal closed", Run("CloseTabsWithTheCloseButton", lBook.ID.ToString(), lReport.ID.ToString()));
+		}
+
 		#endregion
 
 		#region Server-side models
@@ -1232,6 +1240,22 @@ namespace Minevan.Tests.Client
 			return null;
 		}
 
+		/// <summary>The tab bar's close button, pressed with the open book selected (not saving), then with the portal.</summary>
+		public static string CloseTabsWithTheCloseButton(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			OpenReport(lBookID, int.Parse(aArgs[1]));
+			ReportBookDialogs.AnswerMessage(DialogResult.No);
+			PressTabClose();
+			string lShown = "book " + (BookPage(lBookID) == null ? "closed" : "still open");
+			Main.MainIDETabControl.SelectedTab = Main.PortalTabPage;
+			PressTabClose();
+			lShown += ", portal " + (Main.MainIDETabControl.TabPages.Contains(Main.PortalTabPage) ? "still open" : "closed");
+			// the toolbar's portal button opens it again
+			ClickButton(Main.ToolBar, "mPortalButton");
+			return lShown;
+		}
+
 		#region Scenario helpers
 
 		/// <summary>Presses a button as a click does (also when the button is not the focused one).</summary>
@@ -1352,6 +1376,15 @@ namespace Minevan.Tests.Client
 				if (lControl is SgClReportBookPanelToolBar)
 					return lControl;
 			throw new InvalidOperationException("no report-book toolbar");
+		}
+
+		/// <summary>Presses the tab bar's close button as a mouse does (at its place in the header strip).</summary>
+		private static void PressTabClose()
+		{
+			Control lTabs = Main.MainIDETabControl;
+			System.Drawing.Rectangle lClose = (System.Drawing.Rectangle)typeof(DxIDETabControl).BaseType.GetField("mCloseRect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lTabs);
+			MouseEventArgs lEvent = new MouseEventArgs(MouseButtons.Left, 1, lClose.X + lClose.Width / 2, lClose.Y + lClose.Height / 2, 0);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lTabs, new object[] { lEvent });
 		}
 
 		/// <summary>Presses a toolbar button (a protected field of the toolbar) as a click does.</summary>
