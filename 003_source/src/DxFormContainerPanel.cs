@@ -110,8 +110,8 @@ namespace Minevan.Core.UI
 			Control tControl = (Control)aSource;
 
 			if (tControl is IDxControl) {
+				// its ContainerForm is the form that made it (the main form for a report), no contained form: nothing to select
 				((Control)((IDxControl)tControl).ContainerForm).BringToFront();
-				SelectForm(((IDxControl)tControl).ContainerForm);
 			} else {
 				tControl.BringToFront();
 				if (tControl is DxForm)

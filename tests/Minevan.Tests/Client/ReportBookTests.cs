@@ -283,6 +283,17 @@ namespace Minevan.Tests.Client
 			Assert.Equal("book closed, portal closed", Run("CloseTabsWithTheCloseButton", lBook.ID.ToString(), lReport.ID.ToString()));
 		}
 
+		[Fact]
+		public void ReportSaveAsIsPressedInTheTileLayout()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			// the book was left in the tile layout
+			lBook.ReportStyle = SgReportStyle.Tile;
+			mServer.Execute(mSession.ID, SgActionName.UpdateReportStyle, lBook);
+			Assert.Equal("SgClTileReportBookPanel selected:" + lReport.ID, Run("PressSaveAsInTheTileLayout", lBook.ID.ToString(), lReport.ID.ToString()));
+		}
+
 		#endregion
 
 		#region Server-side models
@@ -1253,6 +1264,22 @@ namespace Minevan.Tests.Client
 			lShown += ", portal " + (Main.MainIDETabControl.TabPages.Contains(Main.PortalTabPage) ? "still open" : "closed");
 			// the toolbar's portal button opens it again
 			ClickButton(Main.ToolBar, "mPortalButton");
+			return lShown;
+		}
+
+		/// <summary>A book opened in the tile layout: its report's "Guardar como" pressed as a mouse does (the wizard closed).</summary>
+		public static string PressSaveAsInTheTileLayout(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitFor(delegate() { SgReportBookModel lBook = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(lBookID); return lBook != null && lBook.ReportStyle == SgReportStyle.Tile; }, "the tile layout");
+			SgClReportPanel lPanel = OpenReport(lBookID, int.Parse(aArgs[1]));
+			SgClReportBookPanel lBookPanel = BookPage(lBookID).ReportBookPanel;
+			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm) { aForm.Close(); });
+			Control lButton = (Control)typeof(SgClReportToolBar).GetField("mSaveAsReportButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lPanel.ToolBar);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lButton, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+			ClickButton(lPanel.ToolBar, "mSaveAsReportButton");
+			string lShown = lBookPanel.GetType().Name + " selected:" + (lBookPanel.SelectedReportPanel == null ? "none" : lBookPanel.SelectedReportPanel.ReportModel.ID.ToString());
+			CloseAllBooks();
 			return lShown;
 		}
 
