@@ -315,6 +315,34 @@ namespace Minevan.Tests.Client
 			Assert.Equal(SgReportStyle.Tabbed, (SgReportStyle)Enum.Parse(typeof(SgReportStyle), (string)mServer.Query("SELECT reportstyle FROM reportbook WHERE id=" + lBook.ID).Rows[0][0]));
 		}
 
+		[Fact]
+		public void NewReportToolbarButtonStoresTheReportInTheBookChosenInTheWizard()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			string lName = Unique("Barra");
+			Run("NewReportFromTheToolbar", lBook.ID.ToString(), lName, Cube.ID.ToString());
+			Assert.Equal(1, Count("SELECT id FROM report WHERE reportbookid=" + lBook.ID + " AND name='" + lName + "' AND datasourceid=" + Cube.DataSourceID));
+		}
+
+		[Fact]
+		public void TabCloseButtonClosesTheSelectedReportBookAndThePortal()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			Assert.Equal("book closed, portal closed", Run("CloseTabsWithTheCloseButton", lBook.ID.ToString(), lReport.ID.ToString()));
+		}
+
+		[Fact]
+		public void ReportSaveAsIsPressedInTheTileLayout()
+		{
+			SgReportBookModel lBook = NewBook(Unique("Libro"));
+			SgReportModel lReport = NewReport(lBook, "Ventas", SgReportType.PivotTable, SgReportDataSourceType.Fuente, DataSource.ID);
+			// the book was left in the tile layout
+			lBook.ReportStyle = SgReportStyle.Tile;
+			mServer.Execute(mSession.ID, SgActionName.UpdateReportStyle, lBook);
+			Assert.Equal("SgClTileReportBookPanel selected:" + lReport.ID, Run("PressSaveAsInTheTileLayout", lBook.ID.ToString(), lReport.ID.ToString()));
+		}
+
 		#endregion
 
 		#region Server-side models
@@ -1333,6 +1361,61 @@ namespace Minevan.Tests.Client
 			return lShown;
 		}
 
+		/// <summary>Main toolbar: Nuevo Reporte; the wizard makes a table on the cube in the book chosen on its directory page.</summary>
+		public static string NewReportFromTheToolbar(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitForBook(aArgs[0]);
+			WaitForCube(int.Parse(aArgs[2]));
+			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SgClReportWizardControl lWizard = aForm.WizardControl;
+				Press(aForm.ButtonPanel.NextButton);
+				lWizard.NameWizardPage.NameTextBox.Text = aArgs[1];
+				Press(aForm.ButtonPanel.NextButton);
+				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
+				lFolders.SelectedNode = Find(lFolders.Nodes, IsModel(typeof(SgReportBookModel), lBookID));
+				SelectCube(lWizard, int.Parse(aArgs[2]));
+				Press(aForm.ButtonPanel.FinishButton);
+			});
+			ReportBookDialogs.AcceptMessages = true;
+			ClickButton(Main.ToolBar, "mNewReportButton");
+			CloseAllBooks();
+			return null;
+		}
+
+		/// <summary>The tab bar's close button, pressed with the open book selected (not saving), then with the portal.</summary>
+		public static string CloseTabsWithTheCloseButton(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			OpenReport(lBookID, int.Parse(aArgs[1]));
+			ReportBookDialogs.AnswerMessage(DialogResult.No);
+			PressTabClose();
+			string lShown = "book " + (BookPage(lBookID) == null ? "closed" : "still open");
+			Main.MainIDETabControl.SelectedTab = Main.PortalTabPage;
+			PressTabClose();
+			lShown += ", portal " + (Main.MainIDETabControl.TabPages.Contains(Main.PortalTabPage) ? "still open" : "closed");
+			// the toolbar's portal button opens it again
+			ClickButton(Main.ToolBar, "mPortalButton");
+			return lShown;
+		}
+
+		/// <summary>A book opened in the tile layout: its report's "Guardar como" pressed as a mouse does (the wizard closed).</summary>
+		public static string PressSaveAsInTheTileLayout(string[] aArgs)
+		{
+			int lBookID = int.Parse(aArgs[0]);
+			WaitFor(delegate() { SgReportBookModel lBook = (SgReportBookModel)SgMainModel.MainModel.ReportBookModelManager.GetModelByID(lBookID); return lBook != null && lBook.ReportStyle == SgReportStyle.Tile; }, "the tile layout");
+			SgClReportPanel lPanel = OpenReport(lBookID, int.Parse(aArgs[1]));
+			SgClReportBookPanel lBookPanel = BookPage(lBookID).ReportBookPanel;
+			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm) { aForm.Close(); });
+			Control lButton = (Control)typeof(SgClReportToolBar).GetField("mSaveAsReportButton", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lPanel.ToolBar);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lButton, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+			ClickButton(lPanel.ToolBar, "mSaveAsReportButton");
+			string lShown = lBookPanel.GetType().Name + " selected:" + (lBookPanel.SelectedReportPanel == null ? "none" : lBookPanel.SelectedReportPanel.ReportModel.ID.ToString());
+			CloseAllBooks();
+			return lShown;
+		}
+
 		#region Scenario helpers
 
 		/// <summary>Presses a button as a click does (also when the button is not the focused one).</summary>
@@ -1453,6 +1536,15 @@ namespace Minevan.Tests.Client
 				if (lControl is SgClReportBookPanelToolBar)
 					return lControl;
 			throw new InvalidOperationException("no report-book toolbar");
+		}
+
+		/// <summary>Presses the tab bar's close button as a mouse does (at its place in the header strip).</summary>
+		private static void PressTabClose()
+		{
+			Control lTabs = Main.MainIDETabControl;
+			System.Drawing.Rectangle lClose = (System.Drawing.Rectangle)typeof(DxIDETabControl).BaseType.GetField("mCloseRect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lTabs);
+			MouseEventArgs lEvent = new MouseEventArgs(MouseButtons.Left, 1, lClose.X + lClose.Width / 2, lClose.Y + lClose.Height / 2, 0);
+			typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(lTabs, new object[] { lEvent });
 		}
 
 		/// <summary>Presses a toolbar button (a protected field of the toolbar) as a click does.</summary>
