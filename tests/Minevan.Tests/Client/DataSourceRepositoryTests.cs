@@ -224,7 +224,7 @@ namespace Minevan.Tests.Client
 		public void MySqlRepositoryPropertiesKeepTheStoredDatabase()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Repositorios" + mSuffix, SgFolderType.Repository);
-			SgRepositoryModel lRepository = StoredMySqlRepository(lFolder.ID, "Mysql" + mSuffix, "mysql");
+			SgRepositoryModel lRepository = StoredRepository(lFolder.ID, "Mysql" + mSuffix, SgDataSourceDbDbms.MySql, "3306", "mysql");
 			string[] lLog = RunJob("MySqlRepositoryProperties", lRepository.ID.ToString(), "Renombrado" + mSuffix);
 
 			DataRow lRow = Row("repository", "Renombrado" + mSuffix, lLog);
@@ -309,35 +309,23 @@ namespace Minevan.Tests.Client
 			return new SgDataSourceModel(mServer.Execute(mSession.ID, SgActionName.InsertDataSource, lSource).DocumentElement, null);
 		}
 
-		/// <summary>A PostgreSQL repository, stored as the wizard stores one.</summary>
+		/// <summary>A PostgreSQL repository on the test server's database, stored as the wizard stores one.</summary>
 		private SgRepositoryModel StoredPostgreSqlRepository(int aFolderID, string aName)
 		{
-			SgRepositoryModel lRepository = new SgRepositoryModel(0);
-			ClientModels.Stamp(lRepository, mSession);
-			lRepository.FolderID = aFolderID;
-			lRepository.Name = aName;
-			lRepository.Description = "";
-			lRepository.Type = SgDataSourceDbDbms.PostgreSql;
-			lRepository.Server = "127.0.0.1";
-			lRepository.Port = "5432";
-			lRepository.DbName = mServer.DatabaseName;
-			lRepository.UserName = "minevan";
-			lRepository.UserPassword = "minevan";
-			lRepository.Timeout = 30;
-			return new SgRepositoryModel(mServer.Execute(mSession.ID, SgActionName.REPOSITORY_NEW, lRepository).DocumentElement, null);
+			return StoredRepository(aFolderID, aName, SgDataSourceDbDbms.PostgreSql, "5432", mServer.DatabaseName);
 		}
 
-		/// <summary>A MySQL repository on the MariaDB of setup.sh, stored as the wizard stores one.</summary>
-		private SgRepositoryModel StoredMySqlRepository(int aFolderID, string aName, string aDbName)
+		/// <summary>A repository (MySQL: on the MariaDB of setup.sh), stored as the wizard stores one.</summary>
+		private SgRepositoryModel StoredRepository(int aFolderID, string aName, SgDataSourceDbDbms aType, string aPort, string aDbName)
 		{
 			SgRepositoryModel lRepository = new SgRepositoryModel(0);
 			ClientModels.Stamp(lRepository, mSession);
 			lRepository.FolderID = aFolderID;
 			lRepository.Name = aName;
 			lRepository.Description = "";
-			lRepository.Type = SgDataSourceDbDbms.MySql;
+			lRepository.Type = aType;
 			lRepository.Server = "127.0.0.1";
-			lRepository.Port = "3306";
+			lRepository.Port = aPort;
 			lRepository.DbName = aDbName;
 			lRepository.UserName = "minevan";
 			lRepository.UserPassword = "minevan";

@@ -1011,17 +1011,7 @@ namespace Minevan.Tests.Client
 		{
 			SgClReportPanel lPanel = OpenReport(int.Parse(aArgs[0]), int.Parse(aArgs[1]));
 			WaitForCube(int.Parse(aArgs[3]));
-			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
-			{
-				SgClReportWizardControl lWizard = aForm.WizardControl;
-				Press(aForm.ButtonPanel.NextButton);
-				lWizard.NameWizardPage.NameTextBox.Text = aArgs[2];
-				Press(aForm.ButtonPanel.NextButton);
-				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
-				lFolders.SelectedNode = Find(lFolders.Nodes, IsPrivateRoot);
-				SelectCube(lWizard, int.Parse(aArgs[3]));
-				Press(aForm.ButtonPanel.FinishButton);
-			});
+			AnswerCubeReportWizard(aArgs[2], IsPrivateRoot, int.Parse(aArgs[3]));
 			ReportBookDialogs.AcceptMessages = true;
 			ClickButton(lPanel.ToolBar, "mSaveAsReportButton");
 			CloseAllBooks();
@@ -1367,17 +1357,7 @@ namespace Minevan.Tests.Client
 			int lBookID = int.Parse(aArgs[0]);
 			WaitForBook(aArgs[0]);
 			WaitForCube(int.Parse(aArgs[2]));
-			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
-			{
-				SgClReportWizardControl lWizard = aForm.WizardControl;
-				Press(aForm.ButtonPanel.NextButton);
-				lWizard.NameWizardPage.NameTextBox.Text = aArgs[1];
-				Press(aForm.ButtonPanel.NextButton);
-				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
-				lFolders.SelectedNode = Find(lFolders.Nodes, IsModel(typeof(SgReportBookModel), lBookID));
-				SelectCube(lWizard, int.Parse(aArgs[2]));
-				Press(aForm.ButtonPanel.FinishButton);
-			});
+			AnswerCubeReportWizard(aArgs[1], IsModel(typeof(SgReportBookModel), lBookID), int.Parse(aArgs[2]));
 			ReportBookDialogs.AcceptMessages = true;
 			ClickButton(Main.ToolBar, "mNewReportButton");
 			CloseAllBooks();
@@ -1460,6 +1440,22 @@ namespace Minevan.Tests.Client
 		private static void WaitForCube(int aID)
 		{
 			WaitFor(delegate() { return SgMainModel.MainModel.CubeModelManager.GetModelByID(aID) != null; }, "the cube");
+		}
+
+		/// <summary>Expects the report wizard: a table named aName on the cube, in the directory node aDirectory.</summary>
+		private static void AnswerCubeReportWizard(string aName, Predicate<object> aDirectory, int aCubeID)
+		{
+			ReportBookDialogs.Answer<SgClReportWizardForm>(delegate(SgClReportWizardForm aForm)
+			{
+				SgClReportWizardControl lWizard = aForm.WizardControl;
+				Press(aForm.ButtonPanel.NextButton);
+				lWizard.NameWizardPage.NameTextBox.Text = aName;
+				Press(aForm.ButtonPanel.NextButton);
+				DxTreeView lFolders = (DxTreeView)Find(lWizard.DirectoryWizardPage, typeof(SgClReportDirectoryTreeView));
+				lFolders.SelectedNode = Find(lFolders.Nodes, aDirectory);
+				SelectCube(lWizard, aCubeID);
+				Press(aForm.ButtonPanel.FinishButton);
+			});
 		}
 
 		/// <summary>On the wizard's data-source page (cube panel) selects the cube's node.</summary>
