@@ -86,9 +86,7 @@ namespace Minevan.Tests.Client
 		public void NewTextFileDataSource()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Textos" + mSuffix, SgFolderType.DataSource);
-			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-texto" + mSuffix.Trim());
-			Directory.CreateDirectory(lDirectory);
-			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			string lDirectory = SalesTextFolder("minevan-texto");
 			// The file as the wizard holds it on Windows; its query preview reads the file (the wizard needs it to finish)
 			string[] lLog = RunJob("NewTextDataSource", lFolder.ID.ToString(), "Texto" + mSuffix, lDirectory.Replace('/', '\\') + "\\ventas.csv");
 
@@ -102,9 +100,7 @@ namespace Minevan.Tests.Client
 		public void NewTextFileDataSourceChosenWithBuscar()
 		{
 			SgFolderModel lFolder = ClientModels.NewFolder(mServer, mSession, "Textos" + mSuffix, SgFolderType.DataSource);
-			string lDirectory = Path.Combine(Path.GetTempPath(), "minevan-buscar" + mSuffix.Trim());
-			Directory.CreateDirectory(lDirectory);
-			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			string lDirectory = SalesTextFolder("minevan-buscar");
 			// the file dialog of this system answers the path with '/'
 			string[] lLog = RunJob("NewTextDataSource", lFolder.ID.ToString(), "Buscado" + mSuffix, Path.Combine(lDirectory, "ventas.csv"), "Buscar");
 
@@ -307,6 +303,15 @@ namespace Minevan.Tests.Client
 			lSource.CsConnectionString = "DRIVER={PostgreSQL};SERVER=127.0.0.1;PORT=5432;DATABASE=" + mServer.DatabaseName + ";UID=minevan;PWD=minevan";
 			lSource.CsProvider = "PostgreSQL";
 			return new SgDataSourceModel(mServer.Execute(mSession.ID, SgActionName.InsertDataSource, lSource).DocumentElement, null);
+		}
+
+		/// <summary>A new folder under the temp path holding ventas.csv (id, monto: two rows), for the Jet text driver.</summary>
+		private string SalesTextFolder(string aName)
+		{
+			string lDirectory = Path.Combine(Path.GetTempPath(), aName + mSuffix.Trim());
+			Directory.CreateDirectory(lDirectory);
+			File.WriteAllText(Path.Combine(lDirectory, "ventas.csv"), "id,monto\n1,10\n2,20\n");
+			return lDirectory;
 		}
 
 		/// <summary>A PostgreSQL repository on the test server's database, stored as the wizard stores one.</summary>
