@@ -7,6 +7,7 @@ using System.Xml;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
+using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Tests.Server;
 using Xunit;
@@ -56,12 +57,16 @@ namespace Minevan.Tests.Client
 			Assert.Contains("Administración|" + TestServer.AdminName, lLines);
 		}
 
-		/// <summary>Protocol=HTTP (the server's HTTP channel): the client's parallel calls pass with its App.config.</summary>
+		/// <summary>
+		/// Protocol=HTTP (the server's HTTP channel) with a connection limit of 2: the start and five more calls through
+		/// the client's SgClCommunicationManager each return, every call giving its connection back.
+		/// </summary>
 		[Fact]
-		public void StartOverHttpReachesTheMainForm()
+		public void StartOverHttpMakesMoreCallsThanItsConnectionLimit()
 		{
 			List<string> lLines = RunClient(" " + DateTime.Now.Ticks, false, "HTTP");
 			Assert.Contains("Administración|" + TestServer.AdminName, lLines);
+			Assert.Equal(5, lLines.FindAll(delegate(string aLine) { return aLine.StartsWith("call|"); }).Count);
 		}
 
 		/// <summary>Runs the client until its main form is shown; the lines it reported.</summary>
@@ -128,6 +133,7 @@ namespace Minevan.Tests.Client
 			lDocument.Load(Path.Combine(Path.GetDirectoryName(new Uri(typeof(ClientStartTests).Assembly.CodeBase).LocalPath), "Minevan.Rentalin.Client.exe.config"));
 			foreach (KeyValuePair<string, string> lPair in lSettings)
 				((XmlElement)lDocument.SelectSingleNode("/configuration/appSettings/add[@key='" + lPair.Key + "']")).SetAttribute("value", lPair.Value);
+			((XmlElement)lDocument.SelectSingleNode("/configuration/system.net/connectionManagement/add")).SetAttribute("maxconnection", "2");
 			string lPath = Path.Combine(aFolder, "Minevan.Rentalin.Client.exe.config");
 			lDocument.Save(lPath);
 			return lPath;
@@ -211,6 +217,9 @@ namespace Minevan.Tests.Client
 					foreach (TreeView lTree in Trees(lPane.Control))
 						AddNodes(lLines, lPane.Title, lTree.Nodes);
 				}
+				if (ConfigurationReader["Protocol"] == "HTTP")
+					for (int lCall = 0; lCall < 5; lCall++)
+						lLines.Add("call|" + CommunicationManager.ExecuteAction(SgActionName.ApplicationGetEdition, null, false).DocumentElement.Name);
 				Shown = lLines.ToArray();
 				lForm.Close();
 			};

@@ -34,7 +34,9 @@ namespace Minevan.Rentalin.Client.Managers
 				ListDictionary properties = new ListDictionary();
 				properties.Add("port", 0);
 
-				HttpChannel channel = new HttpChannel(properties, new BinaryClientFormatterSinkProvider(), new BinaryServerFormatterSinkProvider());
+				BinaryClientFormatterSinkProvider lClientProvider = new BinaryClientFormatterSinkProvider();
+				lClientProvider.Next = new SgClHttpResponseSinkProvider();
+				HttpChannel channel = new HttpChannel(properties, lClientProvider, new BinaryServerFormatterSinkProvider());
 				ChannelServices.RegisterChannel(channel);
                 mRemoteConnector = (SgRemoteConnector)Activator.GetObject(typeof(SgRemoteConnector), "http://" + lConfigReader["IPAddress"] + ":" + lConfigReader["Port"] + "/" + DxRemoteConnectorType.HTTP.ToString());
 			}
