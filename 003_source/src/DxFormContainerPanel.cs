@@ -113,6 +113,8 @@ namespace Minevan.Core.UI
 				// its ContainerForm is the form that made it (the main form for a report), no contained form: nothing to select
 				((Control)((IDxControl)tControl).ContainerForm).BringToFront();
 			} else {
+				while (!mForms.Contains(tControl) && tControl.Parent != null && tControl.Parent != this)
+					tControl = tControl.Parent;
 				tControl.BringToFront();
 				if (tControl is DxForm)
 					SelectForm((DxForm)tControl);
