@@ -501,7 +501,6 @@ namespace Minevan.Core.UI
 								break;
 							}
 						}
-						break;
 					}
 				}
 			}
