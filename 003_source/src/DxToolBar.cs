@@ -100,7 +100,8 @@ namespace Minevan.Core.UI {
 			switch(aPosition) {
 				case ControlPosition.Left:
 					foreach (Control aOthersCtrl in mLeftControls) {  
-						aOthersCtrl.Left-=aCtrl.Width;; 
+						if (aOthersCtrl.Left>aCtrl.Left)
+							aOthersCtrl.Left-=aCtrl.Width;; 
 					}
 					
 					break;
@@ -183,10 +184,14 @@ namespace Minevan.Core.UI {
 				int aDeltaX = mFirstRightXPosition - this.Width;
 
 				mFirstRightXPosition=this.Width;
+				mLastRightXPosition-=aDeltaX;
 			    
 				foreach (Control aCtrl in mRightControls) {  
 					aCtrl.Left-=aDeltaX; 
 				}
+			} else {
+				mFirstRightXPosition=this.Width;
+				mLastRightXPosition=this.Width;
 			}
 		}
 	}
