@@ -99,7 +99,8 @@ namespace Minevan.Core.UI {
 			if (mAction == null) return;
 
 			// Get data from the current selected node
-			Control aForm = Form.ActiveForm.ActiveControl;
+			// the form clicked in (Mono names no active form where no window manager runs)
+			Control aForm = (Form.ActiveForm != null ? Form.ActiveForm : FindForm()).ActiveControl;
 			
 			object aNodeTag = null;
 			TreeNode aSelectedNode = null;
