@@ -87,7 +87,7 @@ namespace Minevan.Core.UI {
 		}
 		protected Control GetParentForm() {
 			if (mContainerForm != null) return mContainerForm;
-			if (Parent == null) return null;
+			if (Parent == null) return TreeView;
 			// The container can be Treeview or a DxTreeNode
 			if (Parent is DxTreeNode) {
 				DxTreeNode aNode = (DxTreeNode) Parent;
@@ -109,8 +109,8 @@ namespace Minevan.Core.UI {
 				return aNode.GetParentForm();
 			}
 			// The container can be Treeview or a DxTreeNode
-			// When it is a Treeview then the find is cancelled
-			if (node.Parent == null) return null;
+			// When it is a Treeview then the Treeview is returned
+			if (node.Parent == null) return node.TreeView;
 			return GetParentForm(node.Parent);
 			
 		}
