@@ -149,15 +149,16 @@ namespace Minevan.Core.UI
 			}
 
 			//if we're still there than this means this panel has more than one control
-			//get the last control of this panel, which is now excluding the one we're gettting the position
+			//get the control preceding the one we're gettting the position (none if it's the first one)
 			//then get its top value, its height and compute its available next slot
 			//of course this is provided that the programmer always uses the same font and form setting as the user's computer
 			//which is the case most of time.
 
-			Control xPreviousControl = this.Controls[this.Controls.Count - 2];
+			int xControlIndex = this.Controls.IndexOf(aControl);
+			Control xPreviousControl = xControlIndex > 0 ? this.Controls[xControlIndex - 1] : null;
 
-			int xTop = xPreviousControl.Top;
-			int xHeight = xPreviousControl.Height;
+			int xTop = xPreviousControl == null ? 0 : xPreviousControl.Top;
+			int xHeight = xPreviousControl == null ? 0 : xPreviousControl.Height;
 
 			//position it
 			aControl.Top = xTop + xHeight + this.mPadding;
