@@ -81,6 +81,11 @@ namespace Minevan.Tests.Core
 			lConnector.ExecuteNonQuery("CREATE TABLE item (id integer, name varchar(20))");
 			Assert.Equal(1, lConnector.ExecuteNonQuery("INSERT INTO item VALUES (1, 'uno')"));
 			Assert.Equal("uno", lConnector.ExecuteQuery("SELECT name FROM item").Tables[0].Rows[0]["name"]);
+			// an ordinary SQL error keeps the connection
+			Assert.ThrowsAny<Exception>(() => lConnector.ExecuteNonQuery("INSERT INTO nothing VALUES (1)"));
+			Assert.ThrowsAny<Exception>(() => lConnector.ExecuteQuery("SELECT nothing FROM item"));
+			Assert.Equal(DxDbConnectorState.Connected, lConnector.State);
+			Assert.Equal(1, lConnector.ExecuteNonQuery("INSERT INTO item VALUES (2, 'dos')"));
 			lConnector.Close();
 			Assert.True(File.Exists(lFile));
 		}

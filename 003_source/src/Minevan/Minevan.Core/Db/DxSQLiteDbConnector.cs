@@ -124,13 +124,8 @@ namespace Minevan.Core.Db
 				}
 				catch(Finisar.SQLite.SQLiteException exp)
 				{
-					DxApplication.Application.Log.Write(this, "DxSQLiteDbConnector::ExecuteQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
-					DxApplication.Application.Log.Write(this, "DxSQLiteDbConnector::ExecuteQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
-					mConnectorState = DxDbConnectorState.Lost;
-					OnStateChange(mConnectorState);
-					OnConnectionLost();
-					mReConnectTimer = new Timer(this.Reconnect, null, 30000, 0);
-					throw exp;
+					DxApplication.Application.Log.Write(this, "DxSQLiteDbConnector::ExecuteQuery() An exception has ocurred:\n" + exp, DxLogLevel.ERRORS);
+					throw;
 				}
 				catch(System.IO.IOException exp)
 				{			
@@ -169,6 +164,11 @@ namespace Minevan.Core.Db
 				{
 					mRecordsAffected = mCommand.ExecuteNonQuery();
 				} 
+				catch(Finisar.SQLite.SQLiteException exp)
+				{
+					DxApplication.Application.Log.Write(this, "DxSQLiteDbConnector::ExecuteNonQuery() An exception has ocurred:\n" + exp, DxLogLevel.ERRORS);
+					throw;
+				}
 				catch(Exception exp)
 				{					
 					DxApplication.Application.Log.Write(this, "DxSQLiteDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
