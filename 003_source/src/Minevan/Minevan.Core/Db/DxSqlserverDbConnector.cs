@@ -19,6 +19,7 @@ namespace Minevan.Core.Db
 		/// Sql Server Connection object
 		/// </summary>
 		protected SqlConnection mConnection;
+		string mConnectionString;
 		DxDbConnectorState mConnectorState = DxDbConnectorState.Closed;
 		Timer mReConnectTimer;
 		
@@ -160,6 +161,7 @@ namespace Minevan.Core.Db
 		/// </example>
 		public DxSqlserverDbConnector(string aConnectionString)
 		{
+			mConnectionString = aConnectionString;
 			mConnection = new SqlConnection(aConnectionString);
 			mConnection.Open();
 			mConnectorState = DxDbConnectorState.Connected;
@@ -189,6 +191,18 @@ namespace Minevan.Core.Db
 				try
 				{
 				mDataAdapter.Fill(mDataSet);	
+				}
+				catch(SqlException exp)
+				{
+					if(mConnection.State == ConnectionState.Open)
+						throw;
+					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
+					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
+					mConnectorState = DxDbConnectorState.Lost;
+					OnStateChange(mConnectorState);
+					OnConnectionLost();
+					mReConnectTimer = new Timer(this.Reconnect, null, 30000, 0);
+					throw exp;
 				}
 				catch(System.Net.Sockets.SocketException exp)
 				{
@@ -238,7 +252,7 @@ namespace Minevan.Core.Db
 				{
 					mRecordsAffected = mCommand.ExecuteNonQuery();
 				} 
-				catch(System.Net.Sockets.SocketException exp)
+				catch(Exception exp) when (exp is System.Net.Sockets.SocketException || (exp is SqlException && mConnection.State != ConnectionState.Open))
 				{					
 					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
 					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -279,7 +293,7 @@ namespace Minevan.Core.Db
 				{
 					mRecordsAffected = mCommand.ExecuteNonQuery();
 				} 
-				catch(System.Net.Sockets.SocketException exp)
+				catch(Exception exp) when (exp is System.Net.Sockets.SocketException || (exp is SqlException && mConnection.State != ConnectionState.Open))
 				{					
 					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
 					DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -414,7 +428,6 @@ namespace Minevan.Core.Db
 			try
 			{
 				DxApplication.Application.Log.Write(this, "DxSqlserverDbConnector::Reconnect() Reconnecting", DxLogLevel.ERRORS);
-				string mConnectionString = mConnection.ConnectionString;
 				mConnection = new SqlConnection(mConnectionString);
 				mConnection.Open();
 				mConnectorState = DxDbConnectorState.Connected;
