@@ -105,7 +105,8 @@ namespace Minevan.Core.UI
             base.OnClick(e);
             try
             {
-                if (mAction != null)
+                System.Drawing.Point lPos = this.PointToClient(System.Windows.Forms.Control.MousePosition);
+                if (mAction != null && this.PointInLink(lPos.X, lPos.Y) == null)
                 {
                     System.Windows.Forms.Control FocusedControl = this.ContainerForm.FocusedControl;
                     object lObj = this.Tag;
