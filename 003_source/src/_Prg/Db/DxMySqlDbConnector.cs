@@ -49,7 +49,7 @@ namespace Minevan.Core.Db
                 {
                     Adapter.Fill (NewDataSet);
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is MySqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -84,7 +84,7 @@ namespace Minevan.Core.Db
                 {
                     NewID = Command.ExecuteNonQuery ();
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is MySqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -116,7 +116,7 @@ namespace Minevan.Core.Db
                 {
                     NewID = Command.ExecuteNonQuery ();
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is MySqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
