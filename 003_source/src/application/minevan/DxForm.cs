@@ -113,12 +113,33 @@ namespace Minevan.Core.UI
 					if(dxControl.AllowControlValidation)
 						dxControl.ValidateControl(errorControls);
 				}
+				else
+				{
+					ValidateNestedControls(control, errorControls);
+				}
 			}
 			
 			if(aShowValidationErrorMessageBox)
 				ShowValidationErrorMessageBox(errorControls);
 			
 			return (errorControls.Count == 0);
+		}
+		
+		private void ValidateNestedControls(	System.Windows.Forms.Control aControl, ArrayList aErrorControls)
+		{
+			foreach(System.Windows.Forms.Control control in aControl.Controls)
+			{
+				if(control is IDxControl)
+				{
+					IDxControl dxControl = (IDxControl)control;
+					if(dxControl.AllowControlValidation)
+						dxControl.ValidateControl(aErrorControls);
+				}
+				else
+				{
+					ValidateNestedControls(control, aErrorControls);
+				}
+			}
 		}
 		 
 		public virtual bool ShowValidationErrorMessageBox(				 ArrayList aErrorControls)
