@@ -136,6 +136,7 @@ namespace Minevan.Core.Data {
 		{
 			ArrayList mIds = new ArrayList();
 			DxParameterList mParameters = (DxParameterList)mResults[aModelTypeKey];
+			if ( mParameters == null ) return mIds;
 			foreach (DxParameter mParameter in mParameters)
 			{
 				mIds.Add(mParameter.Value);

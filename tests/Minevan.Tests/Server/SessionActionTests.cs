@@ -44,6 +44,11 @@ namespace Minevan.Tests.Server
 			Assert.Equal(1, lResults.TotalResultsCount);
 			ArrayList lIDs = lResults.GetModelIdsByModelKey((string)lResults.GetModelTypeKeys()[0]);
 			Assert.Equal(lBook.ID.ToString(), lIDs[0].ToString());
+
+			// a cube search that finds none, with its reports asked for (SgClCubeModelSearchTabPage)
+			lParameters.SearchItemType = SgSearchItemType.Cube;
+			lParameters.Add("mGetReports", true);
+			Assert.Equal(0, new SgSearchResults(mServer.Execute(lSession.ID, SgActionName.SEARCH_PERFORM, lParameters).DocumentElement).TotalResultsCount);
 		}
 
 		[Fact]
