@@ -238,8 +238,8 @@ namespace Minevan.Core.ReportComponents.OWCv11
             this.Dock = DockStyle.None;
             if (percentage == actual_percentage)
                 return;
-            int tHeight = this.Height;
-            int tWidth = this.Width;
+            int tHeight = this.mPivotChart.Height;
+            int tWidth = this.mPivotChart.Width;
 
             double dAuxiliarDelPorcentajeAplicado = ((double)percentage) / ((double)actual_percentage);
             actual_percentage = percentage;
@@ -350,6 +350,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                                     MessageBoxButtons.OK,
                                     MessageBoxIcon.Error);
                     System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+                    excel.Quit();
                     return;
                 }
 
