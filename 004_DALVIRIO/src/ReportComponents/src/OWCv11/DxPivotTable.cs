@@ -44,6 +44,7 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 		/// </summary>
 		public DxPivotTable(AxPivotTable pTable){
 			mPivotTable = pTable;
+			mPercentage = 100;
 			base.Controls.Add(mPivotTable);
 
 		}
@@ -371,7 +372,7 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 			actual_percentage = percentage;
 
 			//get the new right value for the zoom
-			int new_size = (int)(acutal_size*gap);
+			int new_size = (int)Math.Round(acutal_size*gap);
 
 			//Apply the zoom to the different components of the asked component
 			mPivotTable.ActiveView.FieldLabelFont.Size = new_size;
