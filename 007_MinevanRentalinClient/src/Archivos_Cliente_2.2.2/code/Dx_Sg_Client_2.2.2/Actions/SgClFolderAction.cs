@@ -143,6 +143,7 @@ namespace Minevan.Rentalin.Client.Actions {
                     default:
                         return null;
                 }
+                if (lSelectedTreeView == null) return null;
                 lTreeView.ImageList = lSelectedTreeView.ImageList;
                 DxTreeNode lSelectedNode = (DxTreeNode)lSelectedTreeView.GetNodeByTag(lFolderModelToDelete);
                 DxTreeNode lTreeNodeToDelete = (DxTreeNode) lSelectedNode.Clone();
