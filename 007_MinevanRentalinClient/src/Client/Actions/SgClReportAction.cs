@@ -539,7 +539,7 @@ namespace Minevan.Rentalin.Client.Actions
                     SgClModelManager lClModelManager = (SgClModelManager) SgMainModel.MainModel.ReportBookModelManager;
                     SgClReportModelManager lClReportModelManager = (SgClReportModelManager) SgMainModel.MainModel.ReportModelManager;
 
-                    while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < 2 ) 
+                    while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < lReportModelArray.Count ) 
                     {
                         Thread.Sleep( 1000 );
                     }
@@ -794,7 +794,7 @@ namespace Minevan.Rentalin.Client.Actions
                 return null;
             }
             
-            if( lReportModel.CreationUserID != SgClApplication.Application.SessionModel.UserID && ( lReportModel.AccessLevel == SgAccessLevel.PRIVATE ) ) 
+            if( lReportModel.CreationUserID != SgClApplication.Application.SessionModel.UserID && ( lReportModel.AccessLevel == SgAccessLevel.PRIVATE || ((SgReportModel) aData).AccessLevel == SgAccessLevel.PRIVATE ) ) 
             {
                 MessageBox.Show(	SgClApplication.Application.MainForm , 
                     "Las modificaciones no se realizarán sobre el reporte\nPorque es de otro usuario" , 
@@ -1029,7 +1029,7 @@ namespace Minevan.Rentalin.Client.Actions
                 SgClModelManager lClModelManager = (SgClModelManager) SgMainModel.MainModel.ReportBookModelManager;
                 SgClReportModelManager lClReportModelManager = (SgClReportModelManager) SgMainModel.MainModel.ReportModelManager;
 
-                while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < 2 ) 
+                while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < lReportModelArray.Count ) 
                 {
                     Thread.Sleep( 1000 );
                 }
@@ -1292,7 +1292,7 @@ namespace Minevan.Rentalin.Client.Actions
                 SgClModelManager lClModelManager = (SgClModelManager) SgMainModel.MainModel.ReportBookModelManager;
                 SgClReportModelManager lClReportModelManager = (SgClReportModelManager) SgMainModel.MainModel.ReportModelManager;
 
-                while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < 2 ) 
+                while( lClReportModelManager.GetReportsByReportBookID( lNewReportBookModel.ID ).Count < lReportModelArray.Count ) 
                 {
                     Thread.Sleep( 1000 );
                 }
