@@ -360,7 +360,7 @@ namespace Minevan.Rentalin.Client.Data
 		public override DxSearchResults2 SearchModels(SgSearchParameters aSearchParameters, DxSearchResults2 aSearchResults)
 		{
 			XmlDocument doc = aSearchParameters==null ?  null : aSearchParameters.Serialize(); 
-			SgSearchParameters p = new SgSearchParameters(doc.DocumentElement);
+			SgSearchParameters p = doc == null ? null : new SgSearchParameters(doc.DocumentElement);
 			DxSearchResults2 results = new DxSearchResults2();
 			return results;
 		}
