@@ -369,6 +369,8 @@ public class SgClUserConfigurationManager
 		foreach( int loReportBookTempID in loReportHistoryBook.Keys )
 			{
 			loLastAccessDate = ( DateTime )loReportHistoryBook[ loReportBookTempID ];
+			while( loReportHistory.ContainsKey( loLastAccessDate ) )
+				loLastAccessDate = loLastAccessDate.AddTicks( 1 );
 			loReportHistory.Add( loLastAccessDate, loReportBookTempID );
 			}
 		return loReportHistory;
