@@ -38,6 +38,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mReportPanel = SgClReportPanel.CreateReportPanel(lTabPage, mReportModel);
       Title = mReportModel.Name;  
       mReportPanel.Dock = DockStyle.Fill;
+      Controls.Add(mReportPanel);
     } //end method
 
 
