@@ -154,6 +154,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard
 						{
 							cTask = this.mSelectTargetTaskTreeView.RemoveTaskNode( dependency );
 							this.mSelectSourceTaskTreeView.AddRemovedTaskNode( cTask );
+							this.mIDTaskDependent.Remove( cTask.ID );
 						}
 					}
 				}
@@ -185,7 +186,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard
 				this.mSelectSourceTaskTreeView.CompleteTreeLoading = true;
 				foreach( object data in this.mIDTaskDependent )
 				{
-					int Id = Int16.Parse( data.ToString() );
+					int Id = Int32.Parse( data.ToString() );
 					this.mSelectSourceTaskTreeView.RemoveTaskModel( Id );
 				}
 			}
@@ -194,7 +195,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard
 				this.mSelectSourceTaskTreeView.CompleteTreeLoading = false;
 				foreach( object data in this.mIDTaskDependent )
 				{
-					int Id = Int16.Parse( data.ToString() );
+					int Id = Int32.Parse( data.ToString() );
 					this.mSelectSourceTaskTreeView.RemoveTaskModel( Id );
 				}
 			}
