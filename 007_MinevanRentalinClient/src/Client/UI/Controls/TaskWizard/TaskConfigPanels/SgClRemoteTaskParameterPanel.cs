@@ -209,7 +209,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskWizard.TaskConfigPanels
 				}
 				else
 				{
-					this.mDataSourceMinevanRadioButton.Checked = false;
+					this.mDataSourceDirRadioButton.Checked = true;
 				}
 			}
 		}
