@@ -239,6 +239,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeProperties
 			// Cambiar los datos del hecho seleccionado
 
 			selectedFactModel.Name = newFactModel.Name;
+			selectedItem.Text = newFactModel.Name;
 			selectedFactModel.Description = newFactModel.Description;
 			selectedFactModel.Type = newFactModel.Type;
 			selectedFactModel.AggregationType = newFactModel.AggregationType;
