@@ -824,7 +824,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 						if ( aux.StartsWith( " OR" ) == true )
 							aux = aux.Remove( 0, 3 );
 
-						SearchWords += "+(" + aux + ")";
+						SearchWords += " +(" + aux + ")";
 					}
 
 					if ( mWithoutQueryTextBox.Text.Trim() != "" )
@@ -929,6 +929,14 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 											{
 												auxString += " " + aAddedString + word;
 											}
+
+											if ( word.Length > 1 && word.EndsWith( "\"" ) == true && word[ word.Length - 2 ] != '\\' )
+											{
+												// La frase termina en la misma palabra
+												modifiedQuery += auxString;
+												readingPhrase = false;
+												auxString = "";
+											}
 										}
 										else
 										{
@@ -946,6 +954,14 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 												{
 													auxString += " " + aAddedString + word;
 												}
+
+												if ( word.Length > 1 && word.EndsWith( ")" ) == true )
+												{
+													// El paréntesis termina en la misma palabra
+													modifiedQuery += auxString;
+													readingParenthesis = false;
+													auxString = "";
+												}
 											}
 										}
 									}
@@ -962,7 +978,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 						else if ( readingPhrase == true )
 						{
 							// Está en ciclo de lectura de una frase
-							if ( word[ word.Length - 1 ] == '"' )
+							if ( word.Length > 0 && word[ word.Length - 1 ] == '"' )
 							{
 								// Estoy leyendo una palabra que finaliza una frase
 								if ( word.Length == 1 )
@@ -999,7 +1015,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 						{
 							// Está en ciclo de lectura de un paréntesis
 
-							if ( word[ word.Length - 1 ] == ')' )
+							if ( word.Length > 0 && word[ word.Length - 1 ] == ')' )
 							{
 								// Estoy leyendo una palabra que finaliza un paréntesis
 								auxString += " " + word;
