@@ -75,8 +75,10 @@ namespace Minevan.Rentalin.Client.Actions
 			SgBlockInfoModel lBlockInfo = new SgBlockInfoModel(lResponse.DocumentElement);
 
 			string lPath = GetLocalFilePath(lModel);
+			bool lKeepLocal = lModel.CurrentUserID == SgClApplication.Application.SessionModel.UserID && File.Exists(lPath)
+				&& File.GetLastWriteTime(lPath) >= SgDateTimeTools.ToDateTime(lModel.LastChangeDate, lModel.LastChangeTime);
 			Directory.CreateDirectory(Path.GetDirectoryName(lPath));
-			using (FileStream lStream = File.Create(lPath))
+			if (!lKeepLocal) using (FileStream lStream = File.Create(lPath))
 			{
 				for (int i = 0; i < lBlockInfo.BlockCount; i++)
 				{
