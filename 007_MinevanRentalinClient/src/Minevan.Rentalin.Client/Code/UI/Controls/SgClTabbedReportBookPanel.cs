@@ -125,7 +125,9 @@ namespace Minevan.Rentalin.Client.UI.Controls
 							case SgReportType.PivotChart: newReportPanel = new SgClPivotChartReportPanel(mReportBookTabPage, aReportModel);
 								break;
 						}
+						newReportPanel.Dock = DockStyle.Fill;
 						tabPage.Controls.Add(newReportPanel);
+						tabPage.Tag = newReportPanel;
 						mReportBookTabPage.ReportPanelHashtable.Remove(aReportModel.ID);
 						mReportBookTabPage.ReportPanelHashtable.Add(aReportModel.ID, newReportPanel);
 						break;
@@ -137,9 +139,17 @@ namespace Minevan.Rentalin.Client.UI.Controls
 		/// <since>2.0</since>
 		public override SgClReportPanel GetReportPanelForReportModel(SgReportModel aReportModel)
 		{
-			DxIDETabPage tabPage = mReportBookReportTabControl.GetTabPageByTag(aReportModel);
+			DxIDETabPage tabPage = null;
+			foreach(DxIDETabPage page in mReportBookReportTabControl.TabPages)
+			{
+				if (page.Tag is SgClReportPanel && ((SgClReportPanel)page.Tag).ReportModel.ID == aReportModel.ID)
+				{
+					tabPage = page;
+					break;
+				}
+			}
 			if (tabPage != null)
-				return (SgClReportPanel)tabPage.Control;
+				return (SgClReportPanel)tabPage.Tag;
 			return null;
 		}
 
