@@ -46,10 +46,10 @@ namespace Minevan.Rentalin.Client.UI.Controls
 		/// <since>2.0</since>
 		public override SgClReportPanel GetReportPanelForReportModel(SgReportModel aReportModel)
 		{
-			for (int i = 0, length = Controls.Count; i < length; i++)
+			foreach(DxForm form in mFormContainerPanel.Forms)
 			{
-				if (Controls[i] is SgClReportPanel)
-					return (SgClReportPanel)Controls[i];
+				if (((SgClReportPanel)form.Tag).ReportModel.ID == aReportModel.ID)
+					return (SgClReportPanel)form.Tag;
 			}
 			return null;
 		}
@@ -119,7 +119,9 @@ namespace Minevan.Rentalin.Client.UI.Controls
 					
 					form.Controls.Remove(reportPanel);
 					newReportPanel = SgClReportPanel.CreateReportPanel(mReportBookTabPage, aReportModel);
+					newReportPanel.Dock = DockStyle.Fill;
 					form.Controls.Add(newReportPanel);
+					form.Tag = newReportPanel;
 					mReportBookTabPage.ReportPanelHashtable.Remove(aReportModel.ID);
 					mReportBookTabPage.ReportPanelHashtable.Add(aReportModel.ID, newReportPanel);
 					break;
