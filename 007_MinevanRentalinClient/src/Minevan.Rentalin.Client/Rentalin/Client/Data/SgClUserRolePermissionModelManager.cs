@@ -85,7 +85,7 @@ namespace Minevan.Rentalin.Client.Data
             foreach (object obj in mModelHashTable.Keys)
             {
                 valor = mModelHashTable[obj];
-                mBackUpList.Add(obj, valor);
+                mBackUpList[obj] = valor;
             }
             RemoveAllPermissions(true);
         }
