@@ -61,6 +61,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 					if (mShowLevels) 
 					{
 						RemoveRelationsForChildTableName(""+SgClCubeModelSearchTabPage.MoreInfo.Niveles);
+						mShowLevels = false;
 					}
 				}
 				else
@@ -87,6 +88,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 					if (mShowDimensions) 
 					{
 						RemoveRelationsForChildTableName(""+SgClCubeModelSearchTabPage.MoreInfo.Dimensiones);
+						mShowDimensions = false;
 					}
 				}
 				else
