@@ -278,7 +278,6 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
                 return;
             }
             mConsultTabPage.ChanceDataSourceModel();
-            MessageBox.Show(mConsultTabPage.Title);
 		}
 		#endregion
 		#region Implementacion de la interface ISgClDataSourceParameters
