@@ -117,7 +117,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard.DataSourceConfigPanel
 			get
 			{
 				int aReportID = 0;
-				if(mReportComboBox.Items.Count > 0)
+				if(mReportComboBox.Items.Count > 0 && mReportComboBox.SelectedItem != null)
 				{
 					aReportID = ((SgReportModel) mReportComboBox.SelectedItem).ID;
 				}
