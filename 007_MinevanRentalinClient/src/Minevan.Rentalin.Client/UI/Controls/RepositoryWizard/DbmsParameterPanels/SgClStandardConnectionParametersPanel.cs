@@ -515,7 +515,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
                 return null;
 
             string lConnString = "Provider=" + provider + ";Extended Properties=\"";
-            string lDriver = "DRIVER={IBM INFORMIX 3.82 32 BIT}}";
+            string lDriver = "DRIVER={IBM INFORMIX 3.82 32 BIT}";
             lDriver += (database.Trim().Equals("")) ? null : (";DB=" + database);
             lDriver += (";HOST=" + server);
             lDriver += (";SRVR=IDS");
