@@ -319,6 +319,7 @@ namespace Minevan.Rentalin.Client.UI
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
             lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookOpen);
             lMenuItem.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen) as SgPermissionModel;
+            lMenuItem.VerifyPermission();
             lMenuItem.Text = "Abrir";
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -326,6 +327,7 @@ namespace Minevan.Rentalin.Client.UI
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookDelete);
             lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDelete) as SgPermissionModel;
+            lMenuItem.VerifyPermission();
             lMenuItem.Text = "Eliminar";
             lContextMenu.MenuItems.Add(lMenuItem);
 
@@ -333,6 +335,7 @@ namespace Minevan.Rentalin.Client.UI
 			lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
 			lMenuItem.Action = this.Application.ActionController.GetActionByName(SgActionName.hReportBookProperties);
             lMenuItem.Permission = this.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookProperties) as SgPermissionModel;
+            lMenuItem.VerifyPermission();
             lMenuItem.Text = "Propiedades";
             lContextMenu.MenuItems.Add(lMenuItem);
 
