@@ -34,10 +34,16 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard
 
         protected override void InitControl()
         {
+            SgMainModel.MainModel.ReportBookModelManager.ModelAdded -=
+                new DxModelUpdateEventHandler(ProcessReportBookModelAdded);
             SgMainModel.MainModel.ReportBookModelManager.ModelAdded +=
                 new DxModelUpdateEventHandler(ProcessReportBookModelAdded);
+            SgMainModel.MainModel.ReportBookModelManager.ModelRemoved -=
+                new DxModelUpdateEventHandler(ProcessReportBookModelRemoved);
             SgMainModel.MainModel.ReportBookModelManager.ModelRemoved +=
                 new DxModelUpdateEventHandler(ProcessReportBookModelRemoved);
+            SgMainModel.MainModel.ReportBookModelManager.ModelEdited -=
+                new DxModelUpdateEventHandler(ProcessReportBookModelEdited);
             SgMainModel.MainModel.ReportBookModelManager.ModelEdited +=
                 new DxModelUpdateEventHandler(ProcessReportBookModelEdited);
 
@@ -241,7 +247,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard
         protected void ProcessReportBookModelAdded(object aSource, DxModelUpdatedEventArgs aEvent)
         {
             SgReportBookModel aModel = (SgReportBookModel)aEvent.Model;
-            if (!aModel.AccessLevel.Equals(SgAccessLevel.Private))
+            if (!aModel.AccessLevel.Equals(SgAccessLevel.Private) ||
+                aModel.CreationUserID != SgClApplication.Application.SessionModel.UserID)
             {
                 return;
             }
@@ -310,8 +317,26 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard
             }
             DxModel oldModel = SgMainModel.MainModel.ReportBookModelManager.GetModelByID(aModel.ID);
             DxTreeNode aTreeNode = (DxTreeNode)mDirectoryTreeView.GetNodeByTag(oldModel);
+            if (aTreeNode == null)
+            {
+                return;
+            }
             aTreeNode.Text = aModel.Name;
             aTreeNode.Tag = aModel;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                SgMainModel.MainModel.ReportBookModelManager.ModelAdded -=
+                    new DxModelUpdateEventHandler(ProcessReportBookModelAdded);
+                SgMainModel.MainModel.ReportBookModelManager.ModelRemoved -=
+                    new DxModelUpdateEventHandler(ProcessReportBookModelRemoved);
+                SgMainModel.MainModel.ReportBookModelManager.ModelEdited -=
+                    new DxModelUpdateEventHandler(ProcessReportBookModelEdited);
+            }
+            base.Dispose(disposing);
         }
 
         #endregion
