@@ -744,6 +744,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 SgClPMenuItem lAddReportMenuItem0 = (SgClPMenuItem)lAddMenuItem0.MenuItems["Reporte"];
                 SgClPMenuItem lDeleteMenuItem0 = (SgClPMenuItem)this.mFolderModelContextMenu.MenuItems["Eliminar"];
                 SgClPMenuItem lEditMenuItem0 = (SgClPMenuItem)this.mFolderModelContextMenu.MenuItems["Propiedades"];
+                lAddMenuItem0.Tag = lFolderModel;
+                lEditMenuItem0.Tag = lFolderModel;
 
                 switch (lFolderModel.AccessLevel)
                 {
@@ -1075,16 +1077,24 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     Object lModel = SelectedNode.Tag;
                     if (SelectedNode.Tag is SgReportBookModel)
                     {
-                        IDxAction lOpenSelectedReportBookAction =
-                            SgClApplication.Application.ActionController
-                            .GetActionByName(SgActionName.OpenSelectedReportBook);
-                        lOpenSelectedReportBookAction.Execute(this, lModel);
+                        if (SgClUserRolePermissionManager.UserHasPermission(
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(4)))
+                        {
+                            IDxAction lOpenSelectedReportBookAction =
+                                SgClApplication.Application.ActionController
+                                .GetActionByName(SgActionName.OpenSelectedReportBook);
+                            lOpenSelectedReportBookAction.Execute(this, lModel);
+                        }
                     }
                     else
                     {
-                        IDxAction lOpenAction =
-                            SgClApplication.Application.ActionController.GetActionByName(SgActionName.OpenReport);
-                        lOpenAction.Execute(this, lModel);
+                        if (SgClUserRolePermissionManager.UserHasPermission(
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(14)))
+                        {
+                            IDxAction lOpenAction =
+                                SgClApplication.Application.ActionController.GetActionByName(SgActionName.OpenReport);
+                            lOpenAction.Execute(this, lModel);
+                        }
                     }
                 }
             }
