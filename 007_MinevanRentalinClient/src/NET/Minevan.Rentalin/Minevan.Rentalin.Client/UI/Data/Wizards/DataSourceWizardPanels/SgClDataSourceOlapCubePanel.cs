@@ -267,6 +267,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 			}
 			catch (System.Exception)
 			{
+				mCatalogComboBox.Items.Clear();
+				mCatalogComboBox.Enabled = false;
+				MessageBox.Show(mContainerForm, "No se pudieron obtener los cubos de la base de datos", "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
 			}
 		}
 
