@@ -361,6 +361,12 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			SgCubeModel lCubeModel = (SgCubeModel)aEvent.Model;
 			TreeNode lDataMartNode = this.GetNodeByTag(SgMainModel.MainModel.DataMartModelManager.GetModelByID(lCubeModel.DataMartID));
 
+			if (SgClApplication.Application.Edition != SgEdition.SGEN_AEX)
+			{
+				AddTreeNode(lDataMartNode, CreateCubeTreeNode(lCubeModel));
+				return;
+			}
+
 			foreach (TreeNode lNode in lDataMartNode.Nodes)
 			{
 				if (lNode.Tag is ISgCubeModelManager)
@@ -1030,6 +1036,11 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lMenu.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SAVE_DATAMART);
                     lMenu.Text = "Grabar";
                     this.mDataMartModelContextMenuGrabar.MenuItems.Add(lMenu);
+                }
+
+                foreach (DxMenuItem lMenuItem in this.mDataMartModelContextMenuGrabar.MenuItems)
+                {
+                    lMenuItem.Tag = this.SelectedNode.Tag;
                 }
 
                 return this.mDataMartModelContextMenuGrabar;
