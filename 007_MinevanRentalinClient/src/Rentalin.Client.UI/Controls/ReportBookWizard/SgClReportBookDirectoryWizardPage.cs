@@ -87,7 +87,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportBookWizard
                 lNode.ImageIndex = 0;
                 lNode.SelectedImageIndex = 1;
                 lNode.Tag = lFolder;
-                PopulateFolders(lNode, lFolder, aMainModel);
+                PopulateFolders(lNode, lFolder, aMainModel, aIsPublic);
                 mDirectoryTreeView.AddTreeNode(aNode, lNode);
             }
         }
