@@ -3,6 +3,7 @@ using System.Collections;
 using System.Windows.Forms;
 using System.Xml;
 using System.IO;
+using System.Text.RegularExpressions;
 
 using Minevan.Core.UI;
 using Minevan.Core.Data;
@@ -390,7 +391,8 @@ namespace Minevan.Rentalin.Client.Actions
 						}
 						else
 						{
-							System.Threading.Thread.Sleep(3000);
+							vReportBookModel2 = vReportBookModel;
+							vContinue = true;
 						}
 					}
 					ExecuteOpen(aSource, vReportBookModel2);
@@ -684,7 +686,7 @@ namespace Minevan.Rentalin.Client.Actions
 				}
 				else
 				{
-					System.Threading.Thread.Sleep(3000);
+					vContinue2 = true;
 				}
 			}
 			ExecuteOpen(aSource, vReportBookModel);
@@ -836,7 +838,7 @@ namespace Minevan.Rentalin.Client.Actions
 					vXmlTextWriter.Close();
 					ICSharpCode.SharpZipLib.Zip.FastZip vFastZip =new ICSharpCode.SharpZipLib.Zip.FastZip();
 					ICSharpCode.SharpZipLib.Zip.ZipStrings.CodePage = 850;
-					vFastZip.CreateZip(vFileDialog.FileName,vPath,true,vFileName + ".xmlrep");
+					vFastZip.CreateZip(vFileDialog.FileName,vPath,false,@"[\\/]" + Regex.Escape(vFileName + ".xmlrep") + "$");
 					File.Delete(vPath + @"\" + vFileName + ".xmlrep");
 					break;
 			}
