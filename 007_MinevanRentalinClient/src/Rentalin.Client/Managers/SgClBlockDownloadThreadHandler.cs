@@ -279,6 +279,7 @@ namespace Minevan.Rentalin.Client.Managers
                     }
                     catch
                     {
+                        throw;
                     }
                 }
 
