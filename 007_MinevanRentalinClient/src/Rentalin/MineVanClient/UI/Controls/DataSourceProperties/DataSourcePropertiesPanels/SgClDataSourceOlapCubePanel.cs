@@ -73,7 +73,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
             mDataBaseComboBox.Top = mDataBaseLabel.Top;
             mDataBaseComboBox.Left = 128;
             mDataBaseComboBox.Width = 250;
-            mDataBaseComboBox.Items.Add(mDataSourceModel.CsDataMember);
+            mDataBaseComboBox.Items.Add(mDataSourceModel.DbName);
             mDataBaseComboBox.SelectedIndex = 0;
 			mDataBaseComboBox.Name = mDataBaseLabel.Text.Remove(mDataBaseLabel.Text.Length -1 , 1);
             mDataBaseComboBox.Mandatory = true;
@@ -292,6 +292,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
             }
             catch(Exception e)
             {
+                mCatalogComboBox.Items.Clear();
+                mCatalogComboBox.Enabled = false;
+                MessageBox.Show(this.ContainerForm, "Base de datos incorrecta", "Error", 
+                                MessageBoxButtons.OK, MessageBoxIcon.Stop);
             }
         }
 
