@@ -124,7 +124,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
                 try
                 {
                     System.IO.File.Delete(lCubePath2);
-                    ExtractZipCubeFile(lData.LocalFilePath, lDescarga, lFileName, lPassword);
+                    ExtractZipCubeFile(lData.LocalFilePath, lCubeModel.ID.ToString(), lFileName, lPassword);
                 }
                 catch (Exception)
                 {
@@ -185,12 +185,13 @@ namespace Minevan.Rentalin.Client.UpdateActions
         {            
             String zipFileName = aZipFilePath;
             ZipStrings.CodePage = 850;
-            ZipInputStream s = new ZipInputStream(File.OpenRead(zipFileName));
+            using (ZipInputStream s = new ZipInputStream(File.OpenRead(zipFileName)))
+            {
             s.Password = aPassword;
             ZipEntry theEntry;
             while ((theEntry = s.GetNextEntry()) != null)
             {
-                string directoryName = mPath + "//" + aDirectory + "//" + theEntry.Name;
+                string directoryName = Path.Combine(mPath, aDirectory, theEntry.Name);
                 
                 // create file
                 FileStream streamWriter;
@@ -201,10 +202,12 @@ namespace Minevan.Rentalin.Client.UpdateActions
                 else
                 {
                     Directory.CreateDirectory(mPath);
-                    Directory.CreateDirectory(mPath + "//" + aDirectory);
+                    Directory.CreateDirectory(Path.Combine(mPath, aDirectory));
                     streamWriter = File.Create(directoryName);
                 }
 
+                using (streamWriter)
+                {
                 byte[] data = new byte[2048];
                 while (true)
                 {
@@ -220,8 +223,10 @@ namespace Minevan.Rentalin.Client.UpdateActions
                 }
 
                 streamWriter.Close();
+                }
             }
             s.Close();
+            }
         }
 
         protected override object ExecuteGetPhysicalInformation(object aSource,object aData)
