@@ -112,7 +112,7 @@ namespace Minevan.Rentalin.Client.UpdateActions
             SgClReportBookModelManager lManager = (SgClReportBookModelManager)SgMainModel.MainModel.ReportBookModelManager;
             SgReportBookModel lNewReportBook = (SgReportBookModel)aData;
             SgReportBookModel lReportBook = (SgReportBookModel)lManager.GetModelByID(lNewReportBook.ID);
-            if (lReportBook.ReportStyle != lNewReportBook.ReportStyle)
+            if (lReportBook != null && lReportBook.ReportStyle != lNewReportBook.ReportStyle)
             {
                 lReportBook.ReportStyle = lNewReportBook.ReportStyle; ;                
             }            
