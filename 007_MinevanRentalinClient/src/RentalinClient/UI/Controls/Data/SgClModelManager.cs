@@ -158,7 +158,7 @@ namespace Minevan.Rentalin.Client.Data
                     switch(xSearchAttribute)
                     {
                         case "name":
-                            if(xModel.Name.ToLower().IndexOf(aSearchParameters.SearchWords) < 0)
+                            if(xModel.Name.ToLower().IndexOf(aSearchParameters.SearchWords.ToLower()) < 0)
                                 continue;
                             else {
                                 xMatch=true;
@@ -167,7 +167,7 @@ namespace Minevan.Rentalin.Client.Data
                             break;
 
                         case "description":
-                            if(xModel.Description.ToLower().IndexOf(aSearchParameters.SearchWords) >= 0) {
+                            if(xModel.Description.ToLower().IndexOf(aSearchParameters.SearchWords.ToLower()) >= 0) {
                                 xMatch=true;
                                 xModelId=xModel.ID;
                             }
@@ -436,7 +436,7 @@ namespace Minevan.Rentalin.Client.Data
                 xDateAndSortString+="-&nbsp;"+xDate.Substring(6,2)+"/"+xDate.Substring(4,2)+"/"+xDate.Substring(0,4);
             }
             if(xSort!=null) {
-                if(xSort.StartsWith("19") || xSort.StartsWith("20")) {
+                if((xSort.StartsWith("19") || xSort.StartsWith("20")) && xSort.Length>=8) {
                     xDateAndSortString+="-&nbsp;"+xSort.Substring(6,2)+"/"+xSort.Substring(4,2)+"/"+xSort.Substring(0,4);
                     } else {
                     xDateAndSortString+="-&nbsp;"+xSort;
