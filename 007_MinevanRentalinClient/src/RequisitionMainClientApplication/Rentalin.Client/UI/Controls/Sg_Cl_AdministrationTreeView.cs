@@ -248,7 +248,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     SgClPMenuItem lItem = new SgClPMenuItem(this.mContainerForm);
                     lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SHOW_USER_ROLE_NEW_DIALOG);
                     lItem.Text = "Nuevo";
-                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(53);
+                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(51);
                     lItem.VerifyPermission();
                     this.mUserRoleModelManagerContextMenu.MenuItems.Add(lItem);
                 }
