@@ -40,11 +40,12 @@ namespace Minevan.Rentalin.Client.UI.Controls
         public override SgClReportPanel GetReportPanelForReportModel(SgReportModel aReportModel)
         {
 
-            for (int i = this.Controls.Count, j = 0 ; j < i ; j++)
+            foreach (DxForm lContainedForm in this.mFormContainerPanel.Forms)
             {
-                if (this.Controls[j] is SgClReportPanel)
+                SgClReportPanel lReportPanel = (SgClReportPanel)lContainedForm.Tag;
+                if (lReportPanel.ReportModel.ID == aReportModel.ID)
                 {
-                    return (SgClReportPanel)this.Controls[j];
+                    return lReportPanel;
                 }
             }
             return null;
@@ -107,7 +108,9 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     }
                     lContainedForm.Controls.Remove(lReportPanel);
                     SgClReportPanel lNewReportPanel = SgClReportPanel.CreateReportPanel(this.mReportBookTabPage, aReportModel);
+                    lNewReportPanel.Dock = DockStyle.Fill;
                     lContainedForm.Controls.Add(lNewReportPanel);
+                    lContainedForm.Tag = lNewReportPanel;
 
                     this.mReportBookTabPage.ReportPanelHashtable.Remove(aReportModel.ID);
                     this.mReportBookTabPage.ReportPanelHashtable.Add(aReportModel.ID, lNewReportPanel);
