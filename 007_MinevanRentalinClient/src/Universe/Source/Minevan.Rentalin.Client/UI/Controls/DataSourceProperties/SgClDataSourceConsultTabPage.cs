@@ -132,6 +132,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties
 				mSqlTextArea.Mandatory = false;
 				mSqlTextArea.Enabled = false;
 				mSqlTextArea.Text = "";
+				mSqlQueryOK.Text = "OK";
 				mSqlButton.Enabled = false;
 				mSqlPreviewListView.Enabled = false;
 
