@@ -1049,6 +1049,11 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
         /// <param name="aEventArgs"></param>
         private void ProcessModelChanged(object aSource, DxModelUpdatedEventArgs aEventArgs)
         {
+            if (InvokeRequired)
+            {
+                Invoke(new DxModelUpdateEventHandler(ProcessModelChanged), new object[] { aSource, aEventArgs });
+                return;
+            }
             lock (mUILock)
             {
                 SgClModelManager sender = (SgClModelManager)aSource;
@@ -1187,7 +1192,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                         continue;
                 }
 
-                if (i > ((int)startingTokensLocation[startingTokensLocation.Count - 1]))
+                if (i == ((int)startingTokensLocation[startingTokensLocation.Count - 1]) + 1)
                 {
                     if ((i + 2) >= aResultString.Length)
                     {
