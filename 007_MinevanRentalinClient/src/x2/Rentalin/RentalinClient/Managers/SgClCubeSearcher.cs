@@ -189,6 +189,7 @@ namespace Minevan.Rentalin.Client.Managers
                 catch (Exception e)
                 {
                     SgClApplication.Application.Log.Write(this, "Ex\n" + e, DxLogLevel.TYPE_ERROR);
+                    return;
                 }
                 this.mActivated = true;
             }
@@ -433,6 +434,7 @@ namespace Minevan.Rentalin.Client.Managers
                                 {
                                     Queue ids = (Queue)resourcesQueue.Dequeue();
                                     Queue reportsResults = (Queue)resourcesQueue.Dequeue();
+                                    reportsCount = reportsCount + (this.GetReportResultsCount(cubeID) - ids.Count);
                                     for (int j = ids.Count; j > 0; j--)
                                     {
                                         DxSearchResult reportResult = (DxSearchResult)reportsResults.Dequeue();
