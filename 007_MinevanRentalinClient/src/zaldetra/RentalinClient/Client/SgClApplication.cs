@@ -510,9 +510,16 @@ namespace Minevan.Rentalin.Client.App
                         {
                             path = line.Trim();
                         }
-                        if (File.Exists(path))
+                        try
                         {
-                            File.Delete(path);
+                            if (File.Exists(path))
+                            {
+                                File.Delete(path);
+                            }
+                        }
+                        catch (Exception exc)
+                        {
+                            this.Log.Write(this, "Cube file couldn't be deleted: " + path + "\nError: " + exc, DxLogLevel.Warning);
                         }
                     }
                 }
