@@ -273,6 +273,7 @@ namespace Minevan.Rentalin.Common.Data
             b.mBlockLengthConsumed = this.BlockLengthConsumed;
             b.mLocalFilePath = this.LocalFilePath;
             b.mDownloadModelType = this.DownloadModelType;
+            b.mModelID = this.ModelID;
             return b;
         }
     }
