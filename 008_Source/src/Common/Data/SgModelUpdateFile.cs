@@ -33,6 +33,8 @@ namespace Minevan.Rentalin.Common.Data
 
 		public SgModelUpdateFile(DataRow aRow) : base(aRow)
 		{
+			mPathFile = aRow["pathFile"] as string;
+			mVersion = aRow["version"] as string;
 		}
 		#endregion
 
