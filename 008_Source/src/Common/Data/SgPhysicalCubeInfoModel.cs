@@ -34,7 +34,7 @@ namespace Minevan.Rentalin.Common.Data
 		#region Métodos
 		private void Initialize()
 		{
-			DateTime vLastDateTime = System.IO.File.GetLastAccessTime(mPath);
+			DateTime vLastDateTime = System.IO.File.GetLastWriteTime(mPath);
 			LastChangeDate = SgDateTimeTools.ToIntDate(vLastDateTime);
 			LastChangeTime = SgDateTimeTools.ToIntTime(vLastDateTime);
 			System.IO.FileStream vStream = System.IO.File.OpenRead(mPath);
