@@ -40,6 +40,16 @@ namespace Minevan.Rentalin.Common.Tools
                     {
                         continue;
                     }
+                    if (theEntry.IsDirectory)
+                    {
+                        CreateFolder(fileName);
+                        continue;
+                    }
+                    string entryFolder = Path.GetDirectoryName(fileName);
+                    if (!string.IsNullOrEmpty(entryFolder))
+                    {
+                        CreateFolder(entryFolder);
+                    }
                     DeleteFile(fileName);
                     using (FileStream streamWriter = File.Create(fileName))
                     {
