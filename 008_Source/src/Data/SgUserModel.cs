@@ -222,7 +222,7 @@ namespace Minevan.Rentalin.Common.Data {
 		/// </summary>
 		public override string Name {
 			get { 
-				if (!this.mLastName.Equals("")) {
+				if (this.mLastName != null && !this.mLastName.Equals("")) {
 					return this.mLastName + ", " + this.mFirstName;
 				}					
 				return this.mFirstName;
