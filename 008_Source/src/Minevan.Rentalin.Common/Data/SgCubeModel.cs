@@ -228,6 +228,9 @@ namespace Minevan.Rentalin.Common.Data
             //Checking Parameters
             Hashtable lHt = this.mParameters;
 
+            if (lHt.Count != (aModel.Parameters == null ? 0 : aModel.Parameters.Count))
+                return false;
+
             foreach (String lKey in lHt.Keys)
             {
 
