@@ -265,7 +265,7 @@ namespace Minevan.Rentalin.Common.Data
 					{
 						foreach(string driverName in aListOfDrivers)
 						{
-							if(driverName.ToLower().IndexOf("postgresql")>=0)
+							if(CsProvider != null && CsProvider.Length > 0 && driverName.ToLower().IndexOf("postgresql")>=0)
 							{
 								aCsConnectionString = aCsConnectionString.Replace(CsProvider,driverName);
 								break;
