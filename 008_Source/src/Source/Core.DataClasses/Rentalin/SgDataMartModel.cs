@@ -141,6 +141,9 @@ namespace Minevan.Rentalin.Common.Data
 			if ( !CompareSourceRepositoryIDs( this.mSourceRepositoryIDs, aModel.mSourceRepositoryIDs ) ) {
 				return false;
 			}
+			if ( this.mParameters.Count != aModel.mParameters.Count ) {
+				return false;
+			}
 			foreach ( string lKey in this.mParameters.Keys ) {
 				if ( !aModel.Parameters.ContainsKey( lKey ) ) {
 					return false;
