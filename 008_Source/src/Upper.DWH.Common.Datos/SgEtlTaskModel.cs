@@ -117,7 +117,7 @@ namespace Minevan.Rentalin.Common.Data
 			{
 				theFileString = (string)mParameters["TransformationXML"];
 				theDoc.Load(theFileString);
-				mTransformationXML = theDoc.FirstChild.OuterXml;
+				mTransformationXML = theDoc.DocumentElement.OuterXml;
 			}
 			else
 			{
@@ -128,7 +128,7 @@ namespace Minevan.Rentalin.Common.Data
 			{
 				theFileString = (string)mParameters["FilterXML"];
 				theDoc.Load(theFileString);
-				mFilterXML = theDoc.FirstChild.OuterXml;
+				mFilterXML = theDoc.DocumentElement.OuterXml;
 			}
 
 			if(mParameters.ContainsKey("SourceXML"))
@@ -137,7 +137,7 @@ namespace Minevan.Rentalin.Common.Data
                 if (theFileString != "")
                 {
                     theDoc.Load(theFileString);
-                    mSourceXML = theDoc.FirstChild.OuterXml;
+                    mSourceXML = theDoc.DocumentElement.OuterXml;
                 }
 			}
 
