@@ -58,6 +58,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		#region ISgSessionModelManager Members
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void AddModel(DxModel aModel)
 		{
 			if(mSessionHashTable.ContainsKey(aModel.ID))
@@ -72,6 +73,7 @@ namespace Minevan.Rentalin.Server.Data
 		{
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public DxModel GetModelByID(int aID)
 		{
 			if(mSessionHashTable.ContainsKey(aID))
@@ -81,6 +83,7 @@ namespace Minevan.Rentalin.Server.Data
 			return null;
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public IList GetModels()
 		{
 			ArrayList mList = new ArrayList();
@@ -172,6 +175,7 @@ namespace Minevan.Rentalin.Server.Data
 			}
 		}
 
+		[MethodImpl(MethodImplOptions.Synchronized)]
 		public void RemoveModel(int aID)
 		{
 			DxModel mModel = GetModelByID(aID);
@@ -273,6 +277,7 @@ namespace Minevan.Rentalin.Server.Data
 
         #region Timeout check
 
+        [MethodImpl(MethodImplOptions.Synchronized)]
         protected void ProcessTimerCallBack(object aData)
         {
             DxApplication.Application.Log.Write(this, "Searching for expired sessions", DxLogLevel.DebugLevel3);
