@@ -377,6 +377,8 @@ namespace Minevan.Rentalin.Server.Data
           aIndexSearcher = SgSrvApplication.Application.ModelsIndexBuilder.mIndexSearcher;
           aIndexReader = SgSrvApplication.Application.ModelsIndexBuilder.mIndexReader;
           SgSrvApplication.Application.Log.Write(this, "Opened indexsearcher and indexreader", DxLogLevel.eError);
+          retryCount += 1;
+          if (retryCount >= 3) remove = false;
           System.Threading.Thread.Sleep(10000);
         }
       }
