@@ -460,11 +460,14 @@ namespace Minevan.Rentalin.Server.Managers
 
 				int numbTries = 0;
 				int maxTries = 3;
+				while (true)
+				{
 				try
 				{
 					fast.ExtractZip(this.CubesIndexZipPath,
 						tempPath, "");
 					Directory.Delete(tempPath, true);
+					break;
 				}
 				catch (Exception e)
 				{
@@ -473,6 +476,7 @@ namespace Minevan.Rentalin.Server.Managers
 					if (numbTries == maxTries)
 						throw e;
 					Thread.Sleep(500);//MS seconds
+				}
 				}
 			}
 			catch (Exception e)
@@ -628,6 +632,7 @@ namespace Minevan.Rentalin.Server.Managers
 
 		protected void ProcessRebuildIndex()
 		{
+			lock (this.mUpdatingIndexLock)
 			try
 			{
 				if (this.mRebuildingIndex)
@@ -665,7 +670,8 @@ namespace Minevan.Rentalin.Server.Managers
 			}
 			catch (Exception e)
 			{
-				DxApplication.Application.Log.Write(this, "Error rebuilding\n" + e, DxLogLevel.Debug);
+				this.mRebuildingIndex = false;
+				DxApplication.Application.Log.Write(this, "Error rebuilding\n" + e, DxLogLevel.Error);
 			}
 		}
 
@@ -817,6 +823,8 @@ namespace Minevan.Rentalin.Server.Managers
 			}
 			this.mIndexReader.Close();
 			this.mIndexReader = IndexReader.Open(this.CubesIndexDirPath);
+			this.mIndexSearcher.Close();
+			this.mIndexSearcher = new IndexSearcher(this.CubesIndexDirPath);
 		SgSrvApplication.Application.Log.Write(this, "ProcessModelOperation:OUT", DxLogLevel.Debug);
 		}
 
@@ -886,25 +894,34 @@ namespace Minevan.Rentalin.Server.Managers
 							indexEdited = true;
 
 							SgSrvIndexQueueCubeModel item = null;
-							item = this.mCubesOperationsList.GetNextToProcess();
-							this.ProcessModelOperation(item);
-							item.Processed = true;
-							SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager.ChangeNotProcessedToProcessed(item.ID);
+							lock (this.mUpdatingIndexLock)
+							{
+								if (!this.mCubesOperationsList.MoreToProcess)
+									break;
+								item = this.mCubesOperationsList.GetNextToProcess();
+								this.ProcessModelOperation(item);
+								item.Processed = true;
+								SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager.ChangeNotProcessedToProcessed(item.ID);
+							}
 						}
 
 						if (indexEdited)
 						{
-							this.OptimizeIndex();
-							this.mPreviousUpdate = DxModelUpdateType.None;
-							this.ProcessCompressIndex();
-							SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager.DeleteExecutedItems();
-							this.ProcessSendIndexToClients();
+							lock (this.mUpdatingIndexLock)
+							{
+								this.OptimizeIndex();
+								this.mPreviousUpdate = DxModelUpdateType.None;
+								this.ProcessCompressIndex();
+								SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager.DeleteExecutedItems();
+								this.ProcessSendIndexToClients();
+							}
 						}
 					}
 					catch (Exception e)
 					{
 						SgSrvApplication.Application.Log.Write(this, "Exception:\n" + e, DxLogLevel.Error);
-						throw e;
+						if (e is ThreadAbortException)
+							throw e;
 					}
 					Thread.Sleep(this.mQueueProccessingSecondsInterval * 1000);
 				}
@@ -1028,10 +1045,14 @@ namespace Minevan.Rentalin.Server.Managers
 						DxLogLevel.Error);
 					SgSrvApplication.Application.Log.Write(this, "Closing indexsearcher and indexreader", DxLogLevel.Error);
 					mIndexSearcher.Close();
+					mIndexReader.Close();
 					SgSrvApplication.Application.Log.Write(this, "Opening indexsearcher and indexreader", DxLogLevel.Error);
 					mIndexSearcher = new IndexSearcher(this.CubesIndexDirPath);
 					mIndexReader = IndexReader.Open(this.CubesIndexDirPath);
 					SgSrvApplication.Application.Log.Write(this, "Opened indexsearcher and indexreader", DxLogLevel.Error);
+					counter++;
+					if (counter >= 3)
+						throw e;
 					Thread.Sleep(10000);
 				}
 			}
