@@ -467,7 +467,7 @@ namespace Minevan.Rentalin.Server.Actions
 			// XTral uses only temporal files
 			string xtralSourceTarget = ((SgSrvRepositoryModelManager)SgSrvApplication.Application.SrvMainModel.RepositoryModelManager).GetXtralSourceTarget(aETLTaskModel.SourceRepositoryID, aTaskModel.JobID);
 			string xtralTransformation = (string)aTaskModel.Parameters["TransformationXML"];
-			string xtralFilter = (string)aTaskModel.Parameters["FilterXML"];
+			string xtralFilter = (string)aTaskModel.Parameters["FilterXML"] ?? "";
 
 			// Let's create tasks with unique file names
 			DateTime currentDateTime = DateTime.Now;
@@ -618,10 +618,10 @@ namespace Minevan.Rentalin.Server.Actions
 				// Execute the ETL process in the background
 				AsyncCallback callback = new AsyncCallback(FinishBackgroundTask);
 				BackgroundTaskExecute bTE = new BackgroundTaskExecute(ExecuteTask);
-				AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
 				// Now the task is added to the hashtable of executing tasks
 				lock(mSyncExecutingTaskList) 
 				{
+					AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
 					mExecutingTaskList.Add(result);
 					mExecutingTaskIDList.Add(auxTask.ID);
 					SgSrvApplication.Application.Log.Write(this, "New Task AsyncResult added to the list of executing tasks", DxLogLevel.Debug);
@@ -677,6 +677,8 @@ namespace Minevan.Rentalin.Server.Actions
 					lock (mSyncExecutingTaskList) 
 					{
 						int key = (int)DateTime.Now.Ticks;
+						while (mTaskSourceTable.ContainsKey(key))
+							key++;
 						mTaskExecutionQueue.Enqueue(key);
 						mTaskSourceTable.Add(key, aSource);
 						mTaskDataTable.Add(key, aData);
@@ -873,10 +875,10 @@ namespace Minevan.Rentalin.Server.Actions
 						// Execute the ETL process in the background
 						AsyncCallback callback = new AsyncCallback(FinishBackgroundTask);
 						BackgroundTaskExecute bTE = new BackgroundTaskExecute(ExecuteTask);
-						AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
 						// Now the task is added to the hashtable of executing tasks
 						lock(mSyncExecutingTaskList) 
 						{
+							AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
 							mExecutingTaskList.Add(result);
 							mExecutingTaskIDList.Add(taskID);
 							SgSrvApplication.Application.Log.Write(this, "New Task AsyncResult added to the list of executing tasks", DxLogLevel.Debug);
