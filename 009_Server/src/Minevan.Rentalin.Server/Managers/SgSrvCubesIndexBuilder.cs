@@ -694,7 +694,8 @@ namespace Minevan.Rentalin.Server.Managers
             }
             catch (Exception ex)
             {
-                DxApplication.Application.Log.Write(this, "Error rebuilding\n" + ex, DxLogLevel.DebugMessage);
+                mRebuildingIndex = false;
+                DxApplication.Application.Log.Write(this, "Error rebuilding\n" + ex, DxLogLevel.Error);
             }
 
         }
@@ -832,6 +833,8 @@ namespace Minevan.Rentalin.Server.Managers
                         {
                             this.mIndexReader.Close();
                             this.mIndexReader = Lucene.Net.Index.IndexReader.Open(mCubesIndexBaseDirPath + @"\Busqueda");
+                            this.mIndexSearcher.Close();
+                            this.mIndexSearcher = new IndexSearcher(mCubesIndexBaseDirPath + @"\Busqueda");
                         }
                         DeleteFromIndex(aItem.ModelID);
                         this.mIndexReader.Close();
@@ -941,7 +944,6 @@ namespace Minevan.Rentalin.Server.Managers
                     catch (System.Exception ex)
                     {
                         SgSrvApplication.Application.Log.Write(this, "Exception:\n" + ex, DxLogLevel.Error);
-                        throw ex;
                     }
                     Thread.Sleep(this.mQueueProccessingSecondsInterval * 1000);
                 }
@@ -1094,6 +1096,7 @@ namespace Minevan.Rentalin.Server.Managers
                     SgSrvApplication.Application.Log.Write(this, "Error deleting \n" + ee, DxLogLevel.Error);
                     SgSrvApplication.Application.Log.Write(this, "Closing indexsearcher and indexreader", DxLogLevel.Error);
                     this.mIndexSearcher.Close();
+                    this.mIndexReader.Close();
 
                     SgSrvApplication.Application.Log.Write(this, "Opening indexsearcher and indexreader", DxLogLevel.Error);
                     mIndexSearcher = new IndexSearcher(mCubesIndexBaseDirPath + @"\Busqueda");
