@@ -22,6 +22,7 @@ namespace Minevan.Rentalin.Server.Actions
 			SgReportModel reportModel = new SgReportModel(srvNodeModel.DocumentElement, null);
 			int id = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("report");
 			reportModel.ID = id;
+			reportModel.OwcXmlData = FixOwcXmlData(reportModel.OwcXmlData);
 			SgSrvApplication.Application.SrvMainModel.ReportModelManager.AddModel(reportModel);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.ADD_REPORT, reportModel);
 			return reportModel;
@@ -128,11 +129,14 @@ namespace Minevan.Rentalin.Server.Actions
 		private string RemoveAllBetweenStrings(string aStringParameter, string aLeftValue, string aRightValue)
 		{
 			int lLeftValueIndex = aStringParameter.IndexOf(aLeftValue);
-			int lRightValueIndex = aStringParameter.IndexOf(aRightValue);
+			int lRightValueIndex = lLeftValueIndex >= 0 ? aStringParameter.IndexOf(aRightValue, lLeftValueIndex) : -1;
 
-			if(lLeftValueIndex >= 0 && lRightValueIndex >= 0)
+			while(lLeftValueIndex >= 0 && lRightValueIndex >= 0)
 			{
 				aStringParameter = aStringParameter.Remove(lLeftValueIndex + aLeftValue.Length, lRightValueIndex - (lLeftValueIndex + aLeftValue.Length));
+				int lNextIndex = lLeftValueIndex + aLeftValue.Length + aRightValue.Length;
+				lLeftValueIndex = aStringParameter.IndexOf(aLeftValue, lNextIndex);
+				lRightValueIndex = lLeftValueIndex >= 0 ? aStringParameter.IndexOf(aRightValue, lLeftValueIndex) : -1;
 			}
 			return aStringParameter;
 		}
