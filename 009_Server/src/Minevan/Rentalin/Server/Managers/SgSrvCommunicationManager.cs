@@ -60,7 +60,7 @@ namespace Minevan.Rentalin.Server.Managers
             IDictionary dic = new ListDictionary();
             dic.Add("port", httpPort);
             BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
-            serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+            serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
             //Add our IP injector on a chain behind the default providers
             DxClientIPInjectorSinkProvider ipinjector = new DxClientIPInjectorSinkProvider();
             serverProvider.Next = ipinjector;
@@ -84,7 +84,7 @@ namespace Minevan.Rentalin.Server.Managers
             IDictionary dic = new ListDictionary();
             dic.Add("port", tcpPort);
             BinaryServerFormatterSinkProvider serverProvider = new BinaryServerFormatterSinkProvider();
-            serverProvider.TypeFilterLevel = TypeFilterLevel.Full;
+            serverProvider.TypeFilterLevel = TypeFilterLevel.Low;
             //Add our IP injector on a chain behind the default providers
             DxClientIPInjectorSinkProvider ipinjector = new DxClientIPInjectorSinkProvider();
             serverProvider.Next = ipinjector;
