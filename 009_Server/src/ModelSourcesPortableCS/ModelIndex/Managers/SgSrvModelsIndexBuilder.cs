@@ -755,6 +755,8 @@ namespace Minevan.Rentalin.Server.Managers
 
             mRebuildingIndex = true;
 
+            try
+            {
             if(!System.IO.File.Exists(AppDomain.CurrentDomain.BaseDirectory + @"\rebuildingmodelsindex.notification"))
             {
                 File.AppendText(AppDomain.CurrentDomain.BaseDirectory + @"\rebuildingmodelsindex.notification").Close();
@@ -780,8 +782,11 @@ namespace Minevan.Rentalin.Server.Managers
             {
                 File.Delete(AppDomain.CurrentDomain.BaseDirectory + @"\rebuildingmodelsindex.notification");
             }
-
-            mRebuildingIndex = false;
+            }
+            finally
+            {
+                mRebuildingIndex = false;
+            }
 
             DxApplication.Application.Log.Write(this, "Finishing the rebuild of the models index", DxLogLevel.DEBUG);
         }
@@ -989,6 +994,8 @@ namespace Minevan.Rentalin.Server.Managers
 					catch (Exception exception)
 					{
 						SgSrvApplication.Application.Log.Write(this, "exception en processModelOper DELETE\n" + exception, DxLogLevel.INFORMATIVE);
+                        mIndexReader.Close();
+                        mIndexWriter = new IndexWriter(ModelsIndexDirPath, mIndexAnalyzer, false);
 					}
 					break;
 			}
