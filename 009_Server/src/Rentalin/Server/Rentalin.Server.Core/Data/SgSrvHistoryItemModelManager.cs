@@ -492,7 +492,7 @@ namespace Minevan.Rentalin.Server.Data
 					{
 						if(zLine.IndexOf(";false;") > 0)
 						{
-							zModels.Add(new SgSrvIndexQueueCubeModel(zLine));
+							zModels.Add(new SgSrvIndexQueueItemModel(zLine));
 						}
 					}				
 					zReader.Close();				
@@ -521,7 +521,7 @@ namespace Minevan.Rentalin.Server.Data
 					{
 						if(zLine.IndexOf(";true;") > 0)
 						{
-							zModels.Add(new SgSrvIndexQueueCubeModel(zLine));
+							zModels.Add(new SgSrvIndexQueueItemModel(zLine));
 						}
 					}				
 					zReader.Close();				
