@@ -160,6 +160,7 @@ namespace Minevan.Rentalin.Server.Actions
 				lToolFileModel.Description = lToolModel.Description;
 				lToolFileModel.CreationDate = lOldToolFileModel.CreationDate;
 				lToolFileModel.CreationTime = lOldToolFileModel.CreationTime;
+				lToolFileModel.CreationUserID = lOldToolFileModel.CreationUserID;
 				lToolFileModel.LastChangeDate = lToolModel.LastChangeDate;
 				lToolFileModel.LastChangeTime = lToolModel.LastChangeTime;
 				lToolFileModel.ToolID = lOldToolFileModel.ToolID;
