@@ -68,6 +68,10 @@ namespace Minevan.Rentalin.Server.Actions
 			//Make the path of model working directory
 			String lMethsWorkingDir = SgSrvApplication.Application.ConfigurationReader["ToolsWorkingDir"];
 
+			String lBaseDir = Path.GetFullPath((lMethsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\").Replace('\\', Path.DirectorySeparatorChar));
+			if(!Path.GetFullPath((lBaseDir + lToolProjectFileModel.FilePath).Replace('\\', Path.DirectorySeparatorChar)).StartsWith(lBaseDir, StringComparison.OrdinalIgnoreCase))
+				return null;
+
 			SgBlockInfoModel lBlockInfoModel = SgBlockInfoModel.CreateInstance(lMethsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\" + lToolProjectFileModel.FilePath, "\\"+lToolProjectFileModel.ID+"\\"+lToolProjectFileModel.FilePath, lToolProjectFileModel.FilePath, lToolProjectFileModel);
 
 			lBlockInfoModel.Description = lToolProjectFileModel.ID.ToString();
@@ -136,7 +140,11 @@ namespace Minevan.Rentalin.Server.Actions
 			}
 			//We save ToolFileContent file into the disk.
 			Console.WriteLine("This is the FilePath:"+ aToolProjectFileModel.FilePath);
-			FileStream lFileStream = File.Create(lToolProjectDir+"\\" + aToolProjectFileModel.FilePath);
+			String lBaseDir = Path.GetFullPath((lToolProjectDir + "\\").Replace('\\', Path.DirectorySeparatorChar));
+			String lFilePath = Path.GetFullPath((lToolProjectDir+"\\" + aToolProjectFileModel.FilePath).Replace('\\', Path.DirectorySeparatorChar));
+			if(!lFilePath.StartsWith(lBaseDir, StringComparison.OrdinalIgnoreCase))
+				return;
+			FileStream lFileStream = File.Create(lFilePath);
 			BinaryWriter lBinaryWriter = new BinaryWriter(lFileStream);
 			lBinaryWriter.Write(aFileContent.FileContent,0,aFileContent.FileContent.Length);
 			lBinaryWriter.Flush();
