@@ -183,7 +183,7 @@ namespace Minevan.Rentalin.Server.Actions
 					}
 					else
 					{
-						if (aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType == typeof(System.DateTime))
+						if (aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType == typeof(System.DateTime) && dataMartResultValues.Rows[j][i] != DBNull.Value)
 						{							
 							DateTime aValue = (DateTime)dataMartResultValues.Rows[j][i];
 							anUpdateStatement.AddColumn(aColumn, aValue.ToString("yyyy-MM-dd"));
@@ -237,7 +237,7 @@ namespace Minevan.Rentalin.Server.Actions
 					aColumn = aColumnBuilder.CreateColumn(dataMartResultValues.Columns[i].ColumnName, aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType);
 					XTColumnMetaData columnMetaData = aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName);
 					
-					if (aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType == typeof(System.DateTime))
+					if (aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType == typeof(System.DateTime) && dataMartResultValues.Rows[j][i] != DBNull.Value)
 					{							
 						DateTime aValue = (DateTime)dataMartResultValues.Rows[j][i];
 						anInsertStatement.AddColumn(aColumn, aValue.ToString("yyyy-MM-dd"));
