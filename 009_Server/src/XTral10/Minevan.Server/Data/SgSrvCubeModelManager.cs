@@ -363,7 +363,8 @@ namespace Minevan.Rentalin.Server.Data
         {
             string lZipPath = aZipPath;
             ZipStrings.CodePage = 850;
-            var z = new ZipInputStream(File.OpenRead(lZipPath));
+            using (var z = new ZipInputStream(File.OpenRead(lZipPath)))
+            {
             z.Password = aPassword;
             ZipEntry zipEntry;
 
@@ -379,6 +380,7 @@ namespace Minevan.Rentalin.Server.Data
             }
             z.Close();
             return null;
+            }
         }
 
 		#endregion
