@@ -59,7 +59,7 @@ namespace Minevan.Core.Db
                 {
                     Adapter.Fill (NewDataSet);
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is NpgsqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -108,7 +108,7 @@ namespace Minevan.Core.Db
                 {
                     NewID = Command.ExecuteNonQuery ();
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is NpgsqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
@@ -148,7 +148,7 @@ namespace Minevan.Core.Db
                 {
                     NewID = Command.ExecuteNonQuery ();
                 }
-                catch (System.Net.Sockets.SocketException aException)
+                catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is NpgsqlException && mConnection.State != ConnectionState.Open))
                 {
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteNonQuery() An exception has ocurred, connection has lost", DxLogLevel.ERRORS);
                     DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteNonQuery() Connection retry in 30 seconds", DxLogLevel.ERRORS);
