@@ -163,6 +163,8 @@ namespace Minevan.Rentalin.Common.Data
                 return false;
             if (mUseInternalFormat != aModel.UseInternalFormat)
                 return false;
+			if (mParameters.Count != aModel.Parameters.Count)
+				return false;
 			foreach (string lKey in mParameters.Keys)
 			{
 				if (!aModel.Parameters.ContainsKey(lKey))
