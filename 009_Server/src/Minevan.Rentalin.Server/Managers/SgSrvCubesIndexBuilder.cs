@@ -1102,6 +1102,8 @@ namespace Minevan.Rentalin.Server.Managers
                     mIndexSearcher = new IndexSearcher(mCubesIndexBaseDirPath + @"\Busqueda");
                     mIndexReader = Lucene.Net.Index.IndexReader.Open(mCubesIndexBaseDirPath + @"\Busqueda");
                     SgSrvApplication.Application.Log.Write(this, "Opened indexsearcher and indexreader", DxLogLevel.Error);
+                    ganza++;
+                    if (ganza >= 3) ignoreDeletion = false;
                     System.Threading.Thread.Sleep(10000);
                 }
             }

@@ -371,6 +371,7 @@ namespace Minevan.Rentalin.Server.Data
           SgSrvApplication.Application.Log.Write(this, "Error deleting \n" + blaNullPointExc, DxLogLevel.eError);
           SgSrvApplication.Application.Log.Write(this, "Closing indexsearcher and indexreader", DxLogLevel.eError);
           aIndexSearcher.Close();
+          aIndexReader.Close();
           SgSrvApplication.Application.Log.Write(this, "Opening indexsearcher and indexreader", DxLogLevel.eError);
           SgSrvApplication.Application.ModelsIndexBuilder.mIndexSearcher = new IndexSearcher(SgSrvApplication.Application.ModelsIndexBuilder.ModelsIndexDirPath);
           SgSrvApplication.Application.ModelsIndexBuilder.mIndexReader = IndexReader.Open(SgSrvApplication.Application.ModelsIndexBuilder.ModelsIndexDirPath);
