@@ -188,6 +188,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.TaskProperties {
 						if (this.mSelectTargetTaskTreeView.TaskDependsList.ContainsValue(lValue)) {
 							SgTaskModel lTarea = this.mSelectTargetTaskTreeView.RemoveTaskNode(lValue);
 							this.mSelectSourceTaskTreeView.AddRemovedTaskNode(lTarea);
+							this.mIDTaskDependency.Remove(lTarea.ID);
 						}
 					}
 				}
