@@ -412,7 +412,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
             string connectionString = "Provider=" + provider + ";Extended Properties=\"";
 
 			string prov = "";
-            prov = "DRIVER={IBM INFORMIX 3.82 32 BIT}}";
+            prov = "DRIVER={IBM INFORMIX 3.82 32 BIT}";
             prov += database.Trim().Equals("") ? (string)null : ";DB=" + database;
 			prov += ";HOST=" + server;
             prov += ";SRVR=IDS";
