@@ -71,6 +71,7 @@ namespace Minevan.Rentalin.Client.Managers
 				catch (Exception lException) 
 				{
 					DxApplication.Application.Log.Write(this,"Ex\n"+lException,DxLogLevel.DEBUG);
+					return;
 				}
 				mActivated = true;
 			}
