@@ -1024,7 +1024,8 @@ namespace Minevan.Rentalin.Server.Actions
 
             ZipStrings.CodePage = 850;
 
-            ZipInputStream lZipStream = new ZipInputStream(File.OpenRead(lArchivoZip));
+            using (ZipInputStream lZipStream = new ZipInputStream(File.OpenRead(lArchivoZip)))
+            {
 
             SgSrvApplication.Application.Log.Write(this, "filename_ " + lArchivoZip + " ZipInputStream s " + lZipStream.CanRead, DxLogLevel.INFO);
 
@@ -1046,6 +1047,7 @@ namespace Minevan.Rentalin.Server.Actions
             lZipStream.Close();
 
             return null;
+            }
         }
 
         protected override object ExecuteCubePropertiesNoRecreate(object aSource, object aData)
