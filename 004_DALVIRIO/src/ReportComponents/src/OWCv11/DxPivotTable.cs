@@ -358,7 +358,7 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 
 			//Check the maquetation of the component
 			int stepAsked = percentage/10;
-			int stepActual=actual_percentage/10;
+			int stepActual=mCurrentPercentage/10;
 			if(stepAsked == stepActual)return;
 
 			//Change the percentage to a source step. Ex. from 115% to 110%
@@ -367,9 +367,9 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 
 			int acutal_size=mPivotTable.ActiveView.FieldLabelFont.Size;
 			//Increment / decrement percentage
-			double gap=(double)(((double)percentage)/(double)actual_percentage);
+			double gap=(double)(((double)percentage)/(double)mCurrentPercentage);
 			//set actual percentage
-			actual_percentage = percentage;
+			mCurrentPercentage = percentage;
 
 			//get the new right value for the zoom
 			int new_size = (int)Math.Round(acutal_size*gap);

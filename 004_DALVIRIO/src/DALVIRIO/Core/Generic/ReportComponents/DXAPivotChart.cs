@@ -53,7 +53,7 @@ namespace Minevan.Core.ReportComponents
         public abstract bool UseInternalFormatting { get; set; }
 
         protected bool loaded = false;
-        protected int actual_percentage = 100;
+        protected int mCurrentPercentage = 100;
 
         protected Hashtable factsFormats = new Hashtable();
         protected bool factsFormatLoaded = false;
@@ -118,12 +118,12 @@ namespace Minevan.Core.ReportComponents
             }
         }
 
-        public static DxAPivotChart GetPivotChart(int OWCVersion)
+        public static DxAPivotChart GetPivotChart(int aVersion)
         {
             DxAPivotChart pChart;
 
 
-            switch (OWCVersion)
+            switch (aVersion)
             {
                 case 11:
                     try
@@ -145,7 +145,7 @@ namespace Minevan.Core.ReportComponents
                     break;
 
                 default:
-                    throw new Exception("OWC version " + OWCVersion + " not supported");
+                    throw new Exception("OWC version " + aVersion + " not supported");
             }
             return pChart;
         }

@@ -236,13 +236,13 @@ namespace Minevan.Core.ReportComponents.OWCv11
         public override void Zoom(int percentage)
         {
             this.Dock = DockStyle.None;
-            if (percentage == actual_percentage)
+            if (percentage == mCurrentPercentage)
                 return;
             int tHeight = this.mPivotChart.Height;
             int tWidth = this.mPivotChart.Width;
 
-            double dAuxiliarDelPorcentajeAplicado = ((double)percentage) / ((double)actual_percentage);
-            actual_percentage = percentage;
+            double dAuxiliarDelPorcentajeAplicado = ((double)percentage) / ((double)mCurrentPercentage);
+            mCurrentPercentage = percentage;
 
             double dnHeight = (double)tHeight * dAuxiliarDelPorcentajeAplicado;
             double dnWidth = (double)tWidth * dAuxiliarDelPorcentajeAplicado;
