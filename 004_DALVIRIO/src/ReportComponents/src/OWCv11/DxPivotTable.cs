@@ -295,9 +295,9 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 		/// </summary>
 		public override void CloseConnection(){
 			if (this.InvokeRequired) {
-				AddCloseConnectionInvoker gohu = new AddCloseConnectionInvoker(ProcessCloseConnection);
+				AddCloseConnectionInvoker lInvoker = new AddCloseConnectionInvoker(ProcessCloseConnection);
 				Object[] args = new object[] {};
-				this.Invoke(gohu,args);
+				this.Invoke(lInvoker,args);
 			}
 			else {
 				ProcessCloseConnection();
@@ -358,21 +358,21 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 
 			//Check the maquetation of the component
 			int stepAsked = percentage/10;
-			int stepActual=mCurrentPercentage/10;
-			if(stepAsked == stepActual)return;
+			int lCurrentStep=mCurrentPercentage/10;
+			if(stepAsked == lCurrentStep)return;
 
 			//Change the percentage to a source step. Ex. from 115% to 110%
 			percentage = stepAsked*10;
 			
 
-			int acutal_size=mPivotTable.ActiveView.FieldLabelFont.Size;
+			int lCurrentSize=mPivotTable.ActiveView.FieldLabelFont.Size;
 			//Increment / decrement percentage
-			double gap=(double)(((double)percentage)/(double)mCurrentPercentage);
+			double lScale=(double)(((double)percentage)/(double)mCurrentPercentage);
 			//set actual percentage
 			mCurrentPercentage = percentage;
 
 			//get the new right value for the zoom
-			int new_size = (int)Math.Round(acutal_size*gap);
+			int new_size = (int)Math.Round(lCurrentSize*lScale);
 
 			//Apply the zoom to the different components of the asked component
 			mPivotTable.ActiveView.FieldLabelFont.Size = new_size;
@@ -386,16 +386,16 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 			tempPivotFieldSet = mPivotTable.ActiveView.FieldSets;
 			if(tempPivotFieldSet.Count > 0)
 			{
-				for(int ty=0; ty < tempPivotFieldSet.Count; ty++)
+				for(int lSetIndex=0; lSetIndex < tempPivotFieldSet.Count; lSetIndex++)
 				{
-					PivotFieldSet ti = tempPivotFieldSet[ty];
-					for(int qt=0; qt < ti.Fields.Count ;qt++)
+					PivotFieldSet lFieldSet = tempPivotFieldSet[lSetIndex];
+					for(int lFieldIndex=0; lFieldIndex < lFieldSet.Fields.Count ;lFieldIndex++)
 					{
-						PivotField tq = ti.Fields[qt];
-						tq.DetailFont.Size = new_size;
-						tq.SubtotalFont.Size = new_size;
-						tq.SubtotalLabelFont.Size = new_size;
-						tq.GroupedFont.Size = new_size;
+						PivotField lField = lFieldSet.Fields[lFieldIndex];
+						lField.DetailFont.Size = new_size;
+						lField.SubtotalFont.Size = new_size;
+						lField.SubtotalLabelFont.Size = new_size;
+						lField.GroupedFont.Size = new_size;
 					}
 				}
 			}
