@@ -223,7 +223,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
         {
             try
             {
-                ADODB.Connection aTest = this.Connection;
+                ADODB.Connection lConnection = this.Connection;
                 this.loaded = true;
             }
             catch (Exception error)
@@ -272,7 +272,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
             Excel.Application excel = new Excel.ApplicationClass();
             Excel.PageSetup pageSetup;
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -295,13 +295,13 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 this.mPivotChart.ChartSpaceLegend.Position = ChartLegendPositionEnum.chLegendPositionBottom;
                 this.mPivotChart.ChartLayout = ChartChartLayoutEnum.chChartLayoutVertical;
 
-                deNumberOfGraph = this.mPivotChart.Charts.Count;
-                this.mPivotChart.ChartWrapCount = deNumberOfGraph;
+                lChartCount = this.mPivotChart.Charts.Count;
+                this.mPivotChart.ChartWrapCount = lChartCount;
 
-                if (deNumberOfGraph > 4)
+                if (lChartCount > 4)
                 {
-                    deNumberOfGraph = 4;
-                    this.mPivotChart.ChartWrapCount = deNumberOfGraph;
+                    lChartCount = 4;
+                    this.mPivotChart.ChartWrapCount = lChartCount;
                 }
             }
 
@@ -315,11 +315,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 System.Drawing.Image aImagenCopia;
 
                 string ChartTitle = "";
-                bool ExistTiteChart = false;
+                bool lHasTitle = false;
                 try
                 {
                     ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                    ExistTiteChart = true;
+                    lHasTitle = true;
                 }
                 catch (Exception)
                 {
@@ -332,11 +332,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                     this.mPivotChart.HasChartSpaceTitle = false;//Change VisualProperties
                     this.mPivotChart.Border.Color = ChartColorIndexEnum.chColorNone;//Change VisualProperties
 
-                    System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, deNumberOfGraph * 620)));
+                    System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, lChartCount * 620)));
                     aImagenCopia = Image.FromStream(aImagenCopiaMemoria);
 
                     this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                    if (ExistTiteChart == true)//Change VisualProperties
+                    if (lHasTitle == true)//Change VisualProperties
                     {
                         this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                         this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
@@ -360,7 +360,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 //Change display properties
                 if (this.mPivotChart.HasMultipleCharts == true)
                 {
-                    deNumberOfGraph = 1;
+                    lChartCount = 1;
                     this.mPivotChart.DisplayFieldButtons = bAuxFieldButtons;
 
                     try
@@ -471,7 +471,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 return;
             }
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -487,11 +487,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
 
             //Perform Capture
             string ChartTitle = "Desconocido";
-            bool ExistTiteChart = false;
+            bool lHasTitle = false;
             try
             {
                 ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                ExistTiteChart = true;
+                lHasTitle = true;
             }
             catch (Exception)
             {
@@ -505,11 +505,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
 
 
                 //Exportar el png
-                mPivotChart.ExportPicture(aDirectorySave + aNameReport + ".png", "png", 792, deNumberOfGraph * 620);
+                mPivotChart.ExportPicture(aDirectorySave + aNameReport + ".png", "png", 792, lChartCount * 620);
                 //Fin exportar png
 
                 this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                if (ExistTiteChart == true)//Change VisualProperties
+                if (lHasTitle == true)//Change VisualProperties
                 {
                     this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                     this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
@@ -541,7 +541,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 return;
             }
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -559,11 +559,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
             System.Drawing.Image aImagenCopia;
 
             string ChartTitle = "Desconocido";
-            bool ExistTiteChart = false;
+            bool lHasTitle = false;
             try
             {
                 ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                ExistTiteChart = true;
+                lHasTitle = true;
             }
             catch (Exception)
             {
@@ -575,11 +575,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 this.mPivotChart.HasChartSpaceTitle = false;//Change VisualProperties
                 this.mPivotChart.Border.Color = ChartColorIndexEnum.chColorNone;//Change VisualProperties
 
-                System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, deNumberOfGraph * 620)));
+                System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, lChartCount * 620)));
                 aImagenCopia = Image.FromStream(aImagenCopiaMemoria);
 
                 this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                if (ExistTiteChart == true)//Change VisualProperties
+                if (lHasTitle == true)//Change VisualProperties
                 {
                     this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                     this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
