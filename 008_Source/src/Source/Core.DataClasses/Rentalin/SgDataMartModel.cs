@@ -161,11 +161,11 @@ namespace Minevan.Rentalin.Common.Data
 				return false;
 			}
 			ArrayList lSource1Ids = new ArrayList( aSource1.Keys );
-			ArrayList lSoruce21Ids = new ArrayList( aSource2.Keys );
+			ArrayList lSource2Ids = new ArrayList( aSource2.Keys );
 			lSource1Ids.Sort();
-			lSoruce21Ids.Sort();
+			lSource2Ids.Sort();
 			for ( int lPos = 0; ( lPos < lSource1Ids.Count ); lPos = ( lPos + 1 ) ) {
-				if ( ( ( int )( lSource1Ids[ lPos ] ) != ( int )( lSoruce21Ids[ lPos ] ) ) ) {
+				if ( ( ( int )( lSource1Ids[ lPos ] ) != ( int )( lSource2Ids[ lPos ] ) ) ) {
 					return false;
 				}
 			}
