@@ -366,8 +366,8 @@ namespace Minevan.Rentalin.Common.Data
 				}
 			}
 			XmlDocument aDoc = new XmlDocument();
-			XmlElement lSchoolElement = aDoc.CreateElement("Dimensions");
-			LoadDimensions(lSchoolElement);
+			XmlElement lEmptyElement = aDoc.CreateElement("Dimensions");
+			LoadDimensions(lEmptyElement);
 		}
 
 		/// <summary>
@@ -465,8 +465,8 @@ namespace Minevan.Rentalin.Common.Data
 				}
 			}
 			XmlDocument aDoc = new XmlDocument();
-			XmlElement lSchoolElement = aDoc.CreateElement("Facts");
-			LoadDimensions(lSchoolElement);
+			XmlElement lEmptyElement = aDoc.CreateElement("Facts");
+			LoadDimensions(lEmptyElement);
 		}
 
 		protected void LoadFacts(XmlElement aElement)
@@ -560,8 +560,8 @@ namespace Minevan.Rentalin.Common.Data
 				}
 			}
 			XmlDocument aDoc = new XmlDocument();
-			XmlElement lSchoolElement = aDoc.CreateElement("SourceReports");
-			LoadSourceReports(lSchoolElement);
+			XmlElement lEmptyElement = aDoc.CreateElement("SourceReports");
+			LoadSourceReports(lEmptyElement);
 		}
 
 		protected void LoadSourceReports(XmlElement aElement)
