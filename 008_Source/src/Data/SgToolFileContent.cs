@@ -38,8 +38,8 @@ namespace Minevan.Rentalin.Common.Data {
 
 			FileStream lUploadStream = File.Open(aFilePath, FileMode.Open);
 			BinaryReader lBinaryReader = new BinaryReader(lUploadStream);
-			Byte[] lFilePath = lBinaryReader.ReadBytes((int) lUploadStream.Length);
-			this.fileContent = lFilePath;
+			Byte[] lContent = lBinaryReader.ReadBytes((int) lUploadStream.Length);
+			this.fileContent = lContent;
 			lUploadStream.Close();
 			this.filePath = aFilePath;
 		}
