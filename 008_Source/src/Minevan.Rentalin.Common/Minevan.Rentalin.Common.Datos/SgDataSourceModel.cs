@@ -139,8 +139,8 @@ namespace Minevan.Rentalin.Common.Data
 		public override object Clone()
 		{
 			System.Xml.XmlDocument aXmlDocument = this.Serialize();
-			SgDataSourceModel aFolderModel = new SgDataSourceModel(aXmlDocument.DocumentElement, null);
-			return aFolderModel;
+			SgDataSourceModel lModel = new SgDataSourceModel(aXmlDocument.DocumentElement, null);
+			return lModel;
 		}
 
 		public int FolderID
