@@ -63,8 +63,8 @@ namespace Minevan.Rentalin.Common.Data
 				{
 					XmlElement anXmlElement = (XmlElement) anXmlNode;
 					if(anXmlElement.Name != "SQL")continue;
-					string theSatement = anXmlElement.GetAttribute("statement");
-					mStatements.Add(theSatement);
+					string theStatement = anXmlElement.GetAttribute("statement");
+					mStatements.Add(theStatement);
 				}
 			}
 
@@ -82,11 +82,11 @@ namespace Minevan.Rentalin.Common.Data
 			return anXmlElement;
 		}
 		
-		protected void LoadCreateStatements(string aSourceRepositoryIDs)
+		protected void LoadCreateStatements(string aCreateStatements)
 		{
 			XmlDocument aXmlDocument = new XmlDocument();
 			aXmlDocument.XmlResolver = null;
-			aXmlDocument.LoadXml(aSourceRepositoryIDs);
+			aXmlDocument.LoadXml(aCreateStatements);
 			this.LoadCreateStatements(aXmlDocument.DocumentElement);
 		}
 
@@ -102,8 +102,8 @@ namespace Minevan.Rentalin.Common.Data
 					XmlElement anXmlElement = (XmlElement) anXmlNode;
 					if(anXmlElement.Name != "SQL")continue;
 					string theTable = anXmlElement.GetAttribute("table");
-					string theSatement = anXmlElement.GetAttribute("SQLCreate");
-					mCreateTableStatements.Add(theTable, theSatement);
+					string theStatement = anXmlElement.GetAttribute("SQLCreate");
+					mCreateTableStatements.Add(theTable, theStatement);
 				}
 			}
 
