@@ -84,7 +84,7 @@ namespace Minevan.Rentalin.Common.Tools
 			if(!File.Exists(aPathAssemblyOld)){
 				return true;
 			}
-			FileVersionInfo aFiVe_OLD =  FileVersionInfo.GetVersionInfo(aPathAssemblyOld);
+			FileVersionInfo lOldVersion =  FileVersionInfo.GetVersionInfo(aPathAssemblyOld);
 			if(aVersionNew.IndexOf(".")<0 && aVersionNew.Length==8){
 				String crcOld = SgCRCReader.GetCRC(aPathAssemblyOld);
 				String crcNew = aVersionNew;
@@ -92,14 +92,14 @@ namespace Minevan.Rentalin.Common.Tools
 					return true;
 				}
 			}else if(aVersionNew.IndexOf(".")>=0){//the next part is expected new version with the format x.x.x.x in anothers cases return true
-				FileVersionInfoClone aFiVe_NEW =  new FileVersionInfoClone(aVersionNew);
-				if(aFiVe_OLD.FileMajorPart < aFiVe_NEW.FileMajorPart){
+				FileVersionInfoClone lNewVersion =  new FileVersionInfoClone(aVersionNew);
+				if(lOldVersion.FileMajorPart < lNewVersion.FileMajorPart){
 					return true;
-				}else if(aFiVe_OLD.FileMinorPart < aFiVe_NEW.FileMinorPart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart){
+				}else if(lOldVersion.FileMinorPart < lNewVersion.FileMinorPart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart){
 					return true;
-				}else if(aFiVe_OLD.FileBuildPart < aFiVe_NEW.FileBuildPart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart && aFiVe_OLD.FileMinorPart == aFiVe_NEW.FileMinorPart){
+				}else if(lOldVersion.FileBuildPart < lNewVersion.FileBuildPart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart && lOldVersion.FileMinorPart == lNewVersion.FileMinorPart){
 					return true;
-				}else if(aFiVe_OLD.FilePrivatePart < aFiVe_NEW.FilePrivatePart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart && aFiVe_OLD.FileMinorPart == aFiVe_NEW.FileMinorPart && aFiVe_OLD.FileBuildPart == aFiVe_NEW.FileBuildPart ){
+				}else if(lOldVersion.FilePrivatePart < lNewVersion.FilePrivatePart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart && lOldVersion.FileMinorPart == lNewVersion.FileMinorPart && lOldVersion.FileBuildPart == lNewVersion.FileBuildPart ){
 					return true;
 				}
 			}else{//The crc (aVersionNew) is incorrect
@@ -120,22 +120,22 @@ namespace Minevan.Rentalin.Common.Tools
 			if(!File.Exists(aPathAssemblyNew)){
 				return false;
 			}
-			FileVersionInfo aFiVe_OLD =  FileVersionInfo.GetVersionInfo(aPathAssemblyOld);
-			FileVersionInfo aFiVe_NEW =  FileVersionInfo.GetVersionInfo(aPathAssemblyNew);
-			if(aFiVe_OLD.FileMajorPart == 0 && aFiVe_OLD.FileMinorPart == 0 && aFiVe_OLD.FileBuildPart == 0 && aFiVe_OLD.FilePrivatePart == 0){
+			FileVersionInfo lOldVersion =  FileVersionInfo.GetVersionInfo(aPathAssemblyOld);
+			FileVersionInfo lNewVersion =  FileVersionInfo.GetVersionInfo(aPathAssemblyNew);
+			if(lOldVersion.FileMajorPart == 0 && lOldVersion.FileMinorPart == 0 && lOldVersion.FileBuildPart == 0 && lOldVersion.FilePrivatePart == 0){
 				String crcOld = SgCRCReader.GetCRC(aPathAssemblyOld);
 				String crcNew = SgCRCReader.GetCRC(aPathAssemblyNew);
 				if(crcOld != crcNew){
 					return true;
 				}
 			}else{
-				if(aFiVe_OLD.FileMajorPart < aFiVe_NEW.FileMajorPart){
+				if(lOldVersion.FileMajorPart < lNewVersion.FileMajorPart){
 					return true;
-				}else if(aFiVe_OLD.FileMinorPart < aFiVe_NEW.FileMinorPart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart){
+				}else if(lOldVersion.FileMinorPart < lNewVersion.FileMinorPart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart){
 					return true;
-				}else if(aFiVe_OLD.FileBuildPart < aFiVe_NEW.FileBuildPart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart && aFiVe_OLD.FileMinorPart == aFiVe_NEW.FileMinorPart){
+				}else if(lOldVersion.FileBuildPart < lNewVersion.FileBuildPart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart && lOldVersion.FileMinorPart == lNewVersion.FileMinorPart){
 					return true;
-				}else if(aFiVe_OLD.FilePrivatePart < aFiVe_NEW.FilePrivatePart && aFiVe_OLD.FileMajorPart == aFiVe_NEW.FileMajorPart && aFiVe_OLD.FileMinorPart == aFiVe_NEW.FileMinorPart && aFiVe_OLD.FileBuildPart == aFiVe_NEW.FileBuildPart ){
+				}else if(lOldVersion.FilePrivatePart < lNewVersion.FilePrivatePart && lOldVersion.FileMajorPart == lNewVersion.FileMajorPart && lOldVersion.FileMinorPart == lNewVersion.FileMinorPart && lOldVersion.FileBuildPart == lNewVersion.FileBuildPart ){
 					return true;
 				}
 			}
