@@ -226,7 +226,7 @@ namespace Minevan.Rentalin.Common.Data
             if( mBlockInfoModelAdd )
             {
                 SgBlockInfoModel blockInfo = ( SgBlockInfoModel )aBlockInfoModel.Clone();
-                int count = 0;
+                int lRetries = 0;
                 while( true )
                 {
                     try
@@ -237,13 +237,13 @@ namespace Minevan.Rentalin.Common.Data
                     }
                     catch( Exception ex )
                     {
-                        if( count >= 10 )
+                        if( lRetries >= 10 )
                         {
                             break;
                         }
-                        count++;
+                        lRetries++;
                         DxApplication.Application.Log.Write( this, GetSessionInformation(), DxLogLevel.DEBUG );
-                        SgBlockInfoModel blockInfo2 = ( SgBlockInfoModel )mBlockInfoModels[ blockInfo.ID ];
+                        SgBlockInfoModel lExistingBlockInfo = ( SgBlockInfoModel )mBlockInfoModels[ blockInfo.ID ];
 
                         DxApplication.Application.Log.Write( this, blockInfo.ID.ToString(), DxLogLevel.DEBUG );
                         DxApplication.Application.Log.Write( this, blockInfo.LocalFilePath, DxLogLevel.DEBUG );
@@ -251,11 +251,11 @@ namespace Minevan.Rentalin.Common.Data
                         DxApplication.Application.Log.Write( this, blockInfo.ModelID.ToString(), DxLogLevel.DEBUG );
                         DxApplication.Application.Log.Write( this, blockInfo.Name, DxLogLevel.DEBUG );
 
-                        DxApplication.Application.Log.Write( this, blockInfo2.ID.ToString(), DxLogLevel.DEBUG );
-                        DxApplication.Application.Log.Write( this, blockInfo2.LocalFilePath, DxLogLevel.DEBUG );
-                        DxApplication.Application.Log.Write( this, blockInfo2.Location, DxLogLevel.DEBUG );
-                        DxApplication.Application.Log.Write( this, blockInfo2.ModelID.ToString(), DxLogLevel.DEBUG );
-                        DxApplication.Application.Log.Write( this, blockInfo2.Name, DxLogLevel.DEBUG );
+                        DxApplication.Application.Log.Write( this, lExistingBlockInfo.ID.ToString(), DxLogLevel.DEBUG );
+                        DxApplication.Application.Log.Write( this, lExistingBlockInfo.LocalFilePath, DxLogLevel.DEBUG );
+                        DxApplication.Application.Log.Write( this, lExistingBlockInfo.Location, DxLogLevel.DEBUG );
+                        DxApplication.Application.Log.Write( this, lExistingBlockInfo.ModelID.ToString(), DxLogLevel.DEBUG );
+                        DxApplication.Application.Log.Write( this, lExistingBlockInfo.Name, DxLogLevel.DEBUG );
                         
                         DxApplication.Application.Log.Write( this, "" + ex, DxLogLevel.DEBUG );
                         DxApplication.Application.Log.Write( this, "waiting 30 seconds", DxLogLevel.DEBUG );
