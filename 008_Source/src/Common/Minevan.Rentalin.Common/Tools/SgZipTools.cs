@@ -19,11 +19,11 @@ namespace Minevan.Rentalin.Common.Tools
 
 			ZipStrings.CodePage = 850;
 			CreateFolder(target);
-            using (ZipInputStream s = new ZipInputStream(File.OpenRead(source)))
+            using (ZipInputStream lZipStream = new ZipInputStream(File.OpenRead(source)))
             {
                 if (password != null && password.Length > 0)
                 {
-                    s.Password = password;
+                    lZipStream.Password = password;
                 }
 
                 ZipEntry theEntry;
@@ -33,7 +33,7 @@ namespace Minevan.Rentalin.Common.Tools
                 {
                     targetRoot += Path.DirectorySeparatorChar;
                 }
-                while ((theEntry = s.GetNextEntry()) != null)
+                while ((theEntry = lZipStream.GetNextEntry()) != null)
                 {
                     string fileName = Path.Combine(target, theEntry.Name);
                     if (!Path.GetFullPath(fileName).StartsWith(targetRoot, StringComparison.OrdinalIgnoreCase))
@@ -51,12 +51,12 @@ namespace Minevan.Rentalin.Common.Tools
                         CreateFolder(entryFolder);
                     }
                     DeleteFile(fileName);
-                    using (FileStream streamWriter = File.Create(fileName))
+                    using (FileStream lFileStream = File.Create(fileName))
                     {
-                        int size2;
-                        while ((size2 = s.Read(data, 0, data.Length)) > 0)
+                        int lRead;
+                        while ((lRead = lZipStream.Read(data, 0, data.Length)) > 0)
                         {
-                            streamWriter.Write(data, 0, size2);
+                            lFileStream.Write(data, 0, lRead);
                         }
                     }
                 } 
