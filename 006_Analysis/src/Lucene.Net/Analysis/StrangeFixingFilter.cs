@@ -28,7 +28,7 @@ namespace Lucene.Net.Analysis
         private static readonly char[] ALPHACHARACTER = new char[]{'a', 'b', 'c', 'd', 'e', 'f', 'g', 'h', 'i', 'j', 'k', 'l', 'm', 'n', 'ñ', 'o', 'p', 'q', 'r', 's', 't', 'u', 'v', 'w', 'x', 'y', 'z'};
         private System.Collections.Queue termQueue = new System.Collections.Queue();
 
-        public StrangeFixingFilter(TokenStream in_Renamed):base(in_Renamed)
+        public StrangeFixingFilter(TokenStream aInput):base(aInput)
         {
 
         }
