@@ -4,7 +4,7 @@ using StandardTokenizerConstants = Lucene.Net.Analysis.Standard.StandardTokenize
 namespace Lucene.Net.Analysis
 {
     /// <summary>
-    /// <p>Applied after NTokenizer </p>
+    /// <p>Applied after StandardTokenizer </p>
     /// This filter tries to fix the problem of text as:
     /// <ul>
     /// <li>Text:  "MineVan, collects, analyzes,and reports "</li>
