@@ -537,7 +537,7 @@ namespace Lucene.Common.Tools
         }
 
         /// <summary>
-        /// Split Cube Schema String By Semillas Limit Value
+        /// Split Cube Schema String by the terms limit (TermsLimit)
         /// </summary>
         /// <returns>Filter line previosly to be addded</returns>
         private static ArrayList GetStringArrayListSplited(StringBuilder builder, TokenStream stream)
