@@ -103,9 +103,9 @@ namespace Minevan.Core.UI {
         public virtual void ValidateControl(ArrayList aErrorControls) {
             foreach (Control ctrl in Controls) {
                 if (ctrl is IDxControl) {
-                    IDxControl ctrl2 = (IDxControl)ctrl;
-                    if (ctrl2.AllowControlValidation) {
-                        ctrl2.ValidateControl(aErrorControls);
+                    IDxControl lControl = (IDxControl)ctrl;
+                    if (lControl.AllowControlValidation) {
+                        lControl.ValidateControl(aErrorControls);
                     }
                 }
             }
@@ -161,12 +161,12 @@ namespace Minevan.Core.UI {
             }
 
             this.mShowedTextLabel.Text = "";
-            foreach (ListViewItem item2 in this.mItemsListView.CheckedItems) {
-                if (!this.mAllSelectionEnabled || (item2.Index != 0)) {
+            foreach (ListViewItem lCheckedItem in this.mItemsListView.CheckedItems) {
+                if (!this.mAllSelectionEnabled || (lCheckedItem.Index != 0)) {
                     if (isChecked)
-                        this.mShowedTextLabel.Text = this.mShowedTextLabel.Text + item2.Text + ", ";
-                    else if (this.mItemsListView.Items.IndexOf(item2) != e.Index)
-                        this.mShowedTextLabel.Text = this.mShowedTextLabel.Text + item2.Text + ", ";
+                        this.mShowedTextLabel.Text = this.mShowedTextLabel.Text + lCheckedItem.Text + ", ";
+                    else if (this.mItemsListView.Items.IndexOf(lCheckedItem) != e.Index)
+                        this.mShowedTextLabel.Text = this.mShowedTextLabel.Text + lCheckedItem.Text + ", ";
                 }
             }
             if (isChecked)
