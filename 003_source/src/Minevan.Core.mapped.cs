@@ -259,7 +259,7 @@ namespace Minevan.Core.UI {
         protected override void WndProc(ref Message m) {
             base.DefWndProc(ref m);
             switch (m.Msg) {
-                case 134:
+                case NativeMethods.WM_NCACTIVATE:
                     ActivateChild(Convert.ToBoolean(m.WParam.ToInt32()));
                     return;
             }
@@ -268,7 +268,7 @@ namespace Minevan.Core.UI {
 
         internal void ActivateChild(bool aActive) {
             if (!this.mChild.IsDisposed) {
-                NativeMethods.SendMessage(this.mChild.Handle, Convert.ToUInt32(134), new IntPtr(Convert.ToInt32(aActive)), IntPtr.Zero);
+                NativeMethods.SendMessage(this.mChild.Handle, Convert.ToUInt32(NativeMethods.WM_NCACTIVATE), new IntPtr(Convert.ToInt32(aActive)), IntPtr.Zero);
             }
         }
     }
