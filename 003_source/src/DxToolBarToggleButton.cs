@@ -100,13 +100,13 @@ namespace Minevan.Core.UI {
 
 			// Get data from the current selected node
 			// the form clicked in (Mono names no active form where no window manager runs)
-			Control aForm = (Form.ActiveForm != null ? Form.ActiveForm : FindForm()).ActiveControl;
+			Control lActiveControl = (Form.ActiveForm != null ? Form.ActiveForm : FindForm()).ActiveControl;
 			
 			object aNodeTag = null;
 			TreeNode aSelectedNode = null;
 			
-			if (aForm is DxTreeView) {
-				aSelectedNode = ((DxTreeView)aForm).SelectedNode;
+			if (lActiveControl is DxTreeView) {
+				aSelectedNode = ((DxTreeView)lActiveControl).SelectedNode;
 				aNodeTag = (aSelectedNode == null) ? null : aSelectedNode.Tag;
 			}
 			
