@@ -33,8 +33,8 @@ namespace Minevan.Core.Data {
             int max = this.Count;
             for (int i = 0; i < max; i++) 
 				if ( this[i] is IDxXmlSerializable ) {
-					IDxXmlSerializable mSearchResult = (IDxXmlSerializable) this[i];
-					mSearchResult.Serialize(mNode);
+					IDxXmlSerializable lItem = (IDxXmlSerializable) this[i];
+					lItem.Serialize(mNode);
 				}
 
             return mNode;
