@@ -78,11 +78,11 @@ namespace Minevan.Core.Db
                 DxApplication.Application.Log.Write (this, "DxMySqlDbConnector::ExecuteNonQuery() Query: " + aQuery, DxLogLevel.INFORMATIONS);
 
                 MySqlCommand Command = new MySqlCommand (aQuery, mConnection);
-                int       NewID = 0;
+                int       lRecordsAffected = 0;
 
                 try
                 {
-                    NewID = Command.ExecuteNonQuery ();
+                    lRecordsAffected = Command.ExecuteNonQuery ();
                 }
                 catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is MySqlException && mConnection.State != ConnectionState.Open))
                 {
@@ -96,7 +96,7 @@ namespace Minevan.Core.Db
                     throw (aException);
                 }
 
-                return (NewID);
+                return (lRecordsAffected);
             }
         }
 
@@ -110,11 +110,11 @@ namespace Minevan.Core.Db
                 }
 
                 MySqlCommand Command = new MySqlCommand (aQuery, mConnection);
-                int       NewID = 0;
+                int       lRecordsAffected = 0;
 
                 try
                 {
-                    NewID = Command.ExecuteNonQuery ();
+                    lRecordsAffected = Command.ExecuteNonQuery ();
                 }
                 catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is MySqlException && mConnection.State != ConnectionState.Open))
                 {
@@ -128,7 +128,7 @@ namespace Minevan.Core.Db
                     throw (aException);
                 }
 
-                return (NewID);
+                return (lRecordsAffected);
             }
         }
 

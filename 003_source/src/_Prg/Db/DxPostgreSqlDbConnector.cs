@@ -102,11 +102,11 @@ namespace Minevan.Core.Db
                 }
 
                 NpgsqlCommand Command = new NpgsqlCommand (aQuery, mConnection);
-                int           NewID = 0;
+                int           lRecordsAffected = 0;
 
                 try
                 {
-                    NewID = Command.ExecuteNonQuery ();
+                    lRecordsAffected = Command.ExecuteNonQuery ();
                 }
                 catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is NpgsqlException && mConnection.State != ConnectionState.Open))
                 {
@@ -131,7 +131,7 @@ namespace Minevan.Core.Db
                     throw (aException);
                 }
 
-                return (NewID);
+                return (lRecordsAffected);
             }
         }
 
@@ -142,11 +142,11 @@ namespace Minevan.Core.Db
                 DxApplication.Application.Log.Write (this, "DxPostgreSqlDbConnector::ExecuteNonQuery() Query: " + aQuery, DxLogLevel.INFORMATIONS);
 
                 NpgsqlCommand Command = new NpgsqlCommand (aQuery, mConnection);
-                int           NewID = 0;
+                int           lRecordsAffected = 0;
 
                 try
                 {
-                    NewID = Command.ExecuteNonQuery ();
+                    lRecordsAffected = Command.ExecuteNonQuery ();
                 }
                 catch (Exception aException) when (aException is System.Net.Sockets.SocketException || (aException is NpgsqlException && mConnection.State != ConnectionState.Open))
                 {
@@ -171,7 +171,7 @@ namespace Minevan.Core.Db
                     throw (aException);
                 }
 
-                return (NewID);
+                return (lRecordsAffected);
             }
         }
 
