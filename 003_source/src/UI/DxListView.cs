@@ -129,8 +129,8 @@ namespace Minevan.Core.UI
         {
             if (this.InvokeRequired)
             {
-                ProcessItemInvoker PII = new ProcessItemInvoker(this.ProcessAddItem);
-                this.Invoke(PII, new object[] { aItem });
+                ProcessItemInvoker lInvoker = new ProcessItemInvoker(this.ProcessAddItem);
+                this.Invoke(lInvoker, new object[] { aItem });
             }
             else
             {
@@ -142,8 +142,8 @@ namespace Minevan.Core.UI
         {
             if (this.InvokeRequired)
             {
-                ProcessItemInvoker PII = new ProcessItemInvoker(this.ProcessRemoveItem);
-                this.Invoke(PII, new object[] { aItem });
+                ProcessItemInvoker lInvoker = new ProcessItemInvoker(this.ProcessRemoveItem);
+                this.Invoke(lInvoker, new object[] { aItem });
             }
             else
             {
