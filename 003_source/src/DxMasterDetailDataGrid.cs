@@ -145,9 +145,9 @@ namespace Minevan.Core.UI
 
 		protected void InitMasterDetailGridForChildren()
 		{
-			foreach (DataGridTableStyle tAdded in mChildDataGridTableStyles) {
-				tAdded.ColumnHeadersVisible = true;
-				tAdded.RowHeadersVisible = true;
+			foreach (DataGridTableStyle tStyle in mChildDataGridTableStyles) {
+				tStyle.ColumnHeadersVisible = true;
+				tStyle.RowHeadersVisible = true;
 			}
 		}
 
@@ -155,8 +155,8 @@ namespace Minevan.Core.UI
 		{
 			CaptionVisible = true;
 			TableStyles.Add(mDataGridTableStyle);
-			foreach (DataGridTableStyle tAdded in mChildDataGridTableStyles) {
-				TableStyles.Add(tAdded);
+			foreach (DataGridTableStyle tStyle in mChildDataGridTableStyles) {
+				TableStyles.Add(tStyle);
 			}
 			SetDataBinding(mDataSet, "mDataTable");
 		}
@@ -168,8 +168,8 @@ namespace Minevan.Core.UI
 
 		public void AddTableStylesFromChildren()
 		{
-			foreach (DataGridTableStyle tAdded in mChildDataGridTableStyles) {
-				TableStyles.Add(tAdded);
+			foreach (DataGridTableStyle tStyle in mChildDataGridTableStyles) {
+				TableStyles.Add(tStyle);
 			}
 		}
 
@@ -333,9 +333,9 @@ namespace Minevan.Core.UI
 			return GetChildDataTable(aChildTableIndex).Columns;
 		}
 
-		public DataColumnCollection GetChildTableColumns(string aChildTableNme)
+		public DataColumnCollection GetChildTableColumns(string aChildTableName)
 		{
-			return GetChildDataTable(aChildTableNme).Columns;
+			return GetChildDataTable(aChildTableName).Columns;
 		}
 
 		public int ChildTableColumnsCount {
