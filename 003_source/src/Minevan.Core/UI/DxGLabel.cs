@@ -39,37 +39,37 @@ namespace Minevan.Core.UI
 		}
         
 		#region Public Properties
-		private System.Drawing.Color _bkgcolo1=System.Drawing.Color.FromArgb(159,191,236);
+		private System.Drawing.Color mBackColor1=System.Drawing.Color.FromArgb(159,191,236);
 		[
 		Category("Gradient Colors"),
 		Description("Starting color of Gradient")
 		]
 		public System.Drawing.Color BackColor1 
 		{
-			get {return _bkgcolo1;}
+			get {return mBackColor1;}
 			set 
 			{
-				if(_bkgcolo1!=value)
+				if(mBackColor1!=value)
 				{
-					_bkgcolo1=value;
+					mBackColor1=value;
 					this.Invalidate();
 				}
 			}
 		}
 
-		private System.Drawing.Color _bkgcolo2=System.Drawing.Color.FromArgb(54,102,187);
+		private System.Drawing.Color mBackColor2=System.Drawing.Color.FromArgb(54,102,187);
 		[
 		Category("Gradient Colors"),
 		Description("Ending color of Gradient")
 		]
 		public System.Drawing.Color	BackColor2 
 		{
-			get {return _bkgcolo2;}
+			get {return mBackColor2;}
 			set 
 			{
-				if(_bkgcolo2!=value)
+				if(mBackColor2!=value)
 				{
-					_bkgcolo2=value;
+					mBackColor2=value;
 					this.Invalidate();
 				}
 			}
