@@ -14,7 +14,7 @@ namespace Minevan.Core.UI {
 		protected bool mAllowControlValidation;
 		protected bool mValidEmail;
 		protected bool mAllowControlLength;
-		protected ArrayList mCertainChars=new ArrayList(new char[] {'"','&','/','$','ª','º','´','{','`','`','*'});
+		protected ArrayList mInvalidChars=new ArrayList(new char[] {'"','&','/','$','ª','º','´','{','`','`','*'});
 		protected int mLengthPassword;	
 		protected bool mAllowTextInput;	
 		protected bool mAllowCertainChars;	
@@ -121,7 +121,7 @@ namespace Minevan.Core.UI {
 				
 		private bool HasInvalidChars(){
 			foreach(char aChar in this.Text)
-				if (mCertainChars.Contains(aChar))
+				if (mInvalidChars.Contains(aChar))
 					return true;
 			return false;
 		}
@@ -181,23 +181,23 @@ namespace Minevan.Core.UI {
 		}
 
 		public void AddValidationChars(char[] aCharacters){		
-			foreach(char aCHaracter in aCharacters)
-				AddValidationChars(aCHaracter);
+			foreach(char lCharacter in aCharacters)
+				AddValidationChars(lCharacter);
 		}		
 
 		public void AddValidationChars(char aCharacter){		
-			if (!mCertainChars.Contains(aCharacter))
-				mCertainChars.Add(aCharacter);
+			if (!mInvalidChars.Contains(aCharacter))
+				mInvalidChars.Add(aCharacter);
 		}		
 		
 		public void RemoveValidationChars(char[] aCharacters){		
-			foreach(char aCHaracter in aCharacters)
-				RemoveValidationChars(aCHaracter);
+			foreach(char lCharacter in aCharacters)
+				RemoveValidationChars(lCharacter);
 		}		
 
 		public void RemoveValidationChars(char aCharacter){		
-			if (mCertainChars.Contains(aCharacter))
-				mCertainChars.Remove(aCharacter);
+			if (mInvalidChars.Contains(aCharacter))
+				mInvalidChars.Remove(aCharacter);
 		}	
 
 		protected override void WndProc(ref Message m) {
