@@ -33,10 +33,9 @@ namespace Minevan.Core.App
 			{
 			}
 			sinkStack.Push (this, null);
-			ServerProcessing processSink = nextSink.ProcessMessage (sinkStack, 
+			return nextSink.ProcessMessage (sinkStack, 
 				requestMsg, requestHeaders, requestStream, 
 				out responseMsg, out responseHeaders, out responseStream);
-			return processSink;
 		}
 		public void AsyncProcessResponse (IServerResponseChannelSinkStack sinkStack, 
 			object state, IMessage msg, 
