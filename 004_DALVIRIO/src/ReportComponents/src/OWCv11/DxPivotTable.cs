@@ -367,7 +367,7 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 
 			int lCurrentSize=mPivotTable.ActiveView.FieldLabelFont.Size;
 			//Increment / decrement percentage
-			double lScale=(double)(((double)percentage)/(double)mCurrentPercentage);
+			double lScale=((double)percentage)/(double)mCurrentPercentage;
 			//set actual percentage
 			mCurrentPercentage = percentage;
 
@@ -496,7 +496,7 @@ namespace Minevan.Core.ReportComponents.OWCv11{
 				{
 					ExcelWorkBook = ExcelApp.Workbooks.Add(Missing.Value);
 					ExcelWorkSheet = (Excel.Worksheet)ExcelWorkBook.Worksheets[1];
-					Excel.Range _Range= (Excel.Range)ExcelWorkSheet.get_Range("A1", Missing.Value);
+					Excel.Range _Range= ExcelWorkSheet.get_Range("A1", Missing.Value);
 					ExcelWorkSheet.Paste(_Range,false);
 					ExcelWorkSheet.UsedRange.Columns.AutoFit();
 					pageSetup = ExcelWorkSheet.PageSetup;
