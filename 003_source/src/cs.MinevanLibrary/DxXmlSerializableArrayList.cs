@@ -22,7 +22,7 @@ namespace Minevan.Core.Data {
 
         public XmlElement Serialize(XmlNode aNode) {
             // First, we gotta find out the node's document
-            XmlDocument mDocument = (aNode.OwnerDocument == null)?(XmlDocument)aNode:(XmlDocument)aNode.OwnerDocument;
+            XmlDocument mDocument = (aNode.OwnerDocument == null)?(XmlDocument)aNode:aNode.OwnerDocument;
 
             // We create our node.
             XmlElement mNode = mDocument.CreateElement(XmlElementName);
