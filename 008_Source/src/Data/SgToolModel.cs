@@ -180,7 +180,7 @@ namespace Minevan.Rentalin.Common.Data {
 				if(lNode.NodeType==XmlNodeType.Element){
 					XmlElement lElem = (XmlElement)lNode;
 					if(lElem.Name=="DatasourceID"){
-						this.mDatasourcesID.Add(Int32.Parse(lElem.GetAttribute("value").ToString()));
+						this.mDatasourcesID.Add(Int32.Parse(lElem.GetAttribute("value")));
 					}
 				}
 			}

@@ -142,7 +142,7 @@ namespace Minevan.Rentalin.Common.Data
 				if (vNode.NodeType != XmlNodeType.Element) continue;
 				XmlElement vElement = (XmlElement)vNode;
 				if (vElement.Name != "Parameter") continue;
-				mParameters.Add(vElement.GetAttribute("name").ToString(), vElement.GetAttribute("value").ToString());
+				mParameters.Add(vElement.GetAttribute("name"), vElement.GetAttribute("value"));
 			}
 		}
 

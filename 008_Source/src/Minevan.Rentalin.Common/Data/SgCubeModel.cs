@@ -314,7 +314,7 @@ namespace Minevan.Rentalin.Common.Data
 					XmlElement lElement = (XmlElement)lNode;
 					if (lElement.Name=="Parameter")
 					{
-						mParameters.Add((String)lElement.GetAttribute("name").ToString(), (String)lElement.GetAttribute("value").ToString());
+						mParameters.Add(lElement.GetAttribute("name"), lElement.GetAttribute("value"));
 					}
 				}
 			}

@@ -214,8 +214,8 @@ namespace Minevan.Rentalin.Common.Data
                     XmlElement lXmlElement = (XmlElement)lXmlNode;
 
                     if (lXmlElement.Name == "Parameter")
-                        mParameters.Add(lXmlElement.GetAttribute("name").ToString(),
-                            lXmlElement.GetAttribute("value").ToString());
+                        mParameters.Add(lXmlElement.GetAttribute("name"),
+                            lXmlElement.GetAttribute("value"));
                 }
             }
         }

@@ -189,7 +189,7 @@ namespace Minevan.Rentalin.Common.Data
 				if ( ( lNode.NodeType == XmlNodeType.Element ) ) {
 					XmlElement lParameter = ( ( XmlElement )( lNode ) );
 					if ( ( lParameter.Name == "Parameter" ) ) {
-						this.mParameters.Add( lParameter.GetAttribute( "name" ).ToString(), lParameter.GetAttribute( "value" ).ToString() );
+						this.mParameters.Add( lParameter.GetAttribute( "name" ), lParameter.GetAttribute( "value" ) );
 					}
 				}
 			}

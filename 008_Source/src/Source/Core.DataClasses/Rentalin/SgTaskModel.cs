@@ -232,7 +232,7 @@ namespace Minevan.Rentalin.Common.Data
 				if ( lNode.NodeType == XmlNodeType.Element ) {
 					XmlElement lParameter = ( XmlElement )lNode;
 					if ( lParameter.Name == "Task" ) {
-						mDependsOn.Add( int.Parse( lParameter.GetAttribute( "id" ).ToString() ), int.Parse( lParameter.GetAttribute( "id" ).ToString() ) );
+						mDependsOn.Add( int.Parse( lParameter.GetAttribute( "id" ) ), int.Parse( lParameter.GetAttribute( "id" ) ) );
 					}
 				}
 			}
@@ -273,7 +273,7 @@ namespace Minevan.Rentalin.Common.Data
 				if ( lNode.NodeType == XmlNodeType.Element ) {
 					XmlElement lParameter = ( XmlElement )lNode;
 					if ( lParameter.Name == "Parameter" ) {
-						mParameters.Add( lParameter.GetAttribute( "name" ).ToString(), lParameter.GetAttribute( "value" ).ToString() );
+						mParameters.Add( lParameter.GetAttribute( "name" ), lParameter.GetAttribute( "value" ) );
 					}
 				}
 			}
