@@ -64,7 +64,7 @@ namespace Minevan.Rentalin.Common.CubeSchema
 
                 foreach (String o in dimensions)
                 {
-                    dimensionName = o.ToString();
+                    dimensionName = o;
                     dimension = new SgDimensionSchema(dimensionName, this);
                     dimension.FillFromModelManager(aCubeID, aCubeSearchTermModelManager, aSearchTermModelManager);
 
@@ -89,7 +89,7 @@ namespace Minevan.Rentalin.Common.CubeSchema
 
                 foreach (String o in dimensions)
                 {
-                    dimensionName = o.ToString();
+                    dimensionName = o;
                     dimension = new SgDimensionSchema(dimensionName, this);
                     dimension.FillFromModelManager(aCubeModel.ID, aCubeSearchTermModelManager, aSearchTermModelManager);
 

@@ -59,7 +59,7 @@ namespace Minevan.Rentalin.Common.CubeSchema
 
             foreach (String o in levels)
             {
-                levelName = o.ToString();
+                levelName = o;
                 level = new SgLevelSchema(levelName, mCube, this);
                 level.FillFromModelManager(aCubeID, aCubeSearchTermModelManager, aSearchTermModelManager);
 
