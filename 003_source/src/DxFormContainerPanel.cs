@@ -111,7 +111,7 @@ namespace Minevan.Core.UI
 
 			if (tControl is IDxControl) {
 				// its ContainerForm is the form that made it (the main form for a report), no contained form: nothing to select
-				((Control)((IDxControl)tControl).ContainerForm).BringToFront();
+				((IDxControl)tControl).ContainerForm.BringToFront();
 			} else {
 				while (!mForms.Contains(tControl) && tControl.Parent != null && tControl.Parent != this)
 					tControl = tControl.Parent;
