@@ -35,8 +35,7 @@ namespace Minevan.Rentalin.Common.Data
 		}
 		public override System.Collections.Hashtable GetAttributes()
 		{
-			System.Collections.Hashtable hashtable = base.GetAttributes();			
-			return hashtable;
+			return base.GetAttributes();
 		}
 		
 		public int SourceRepositoryID
@@ -64,8 +63,7 @@ namespace Minevan.Rentalin.Common.Data
 		
 		public override XmlElement Serialize(XmlNode aNode)
 		{
-			XmlElement anElement = base.Serialize(aNode);
-			return anElement;
+			return base.Serialize(aNode);
 		}
 
 		public override string XmlElementName

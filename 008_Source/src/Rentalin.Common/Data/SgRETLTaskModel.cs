@@ -46,8 +46,7 @@ namespace Minevan.Rentalin.Common.Data
 		
 		public override Hashtable GetAttributes()
 		{
-			Hashtable lAttributes = base.GetAttributes();
-			return lAttributes;
+			return base.GetAttributes();
 		}
 
 		#endregion
@@ -72,8 +71,7 @@ namespace Minevan.Rentalin.Common.Data
 		#region Serialize / XmlElementName
 		public override XmlElement Serialize(XmlNode aNode)
 		{
-			XmlElement lXmlElement = base.Serialize(aNode); 
-			return lXmlElement;
+			return base.Serialize(aNode);
 		}
 
 		public override string XmlElementName
