@@ -20,7 +20,7 @@ namespace Minevan.Rentalin.Common.Data
 		public SgETLTaskModel(XmlElement aElement, SgXmlInstantiator aInstantiator) : base(aElement, aInstantiator)
 		{
 			XmlNode paramNode = null;
-			foreach(XmlNode anXmlNode in ((XmlNode)aElement))
+			foreach(XmlNode anXmlNode in aElement)
 			{
 				if(anXmlNode.Name == "Parameters")
 				{
