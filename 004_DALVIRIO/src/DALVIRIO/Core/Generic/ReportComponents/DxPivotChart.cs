@@ -407,8 +407,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                     if (excel.Version.Equals("11.0"))
                         pageSetup.PaperSize = Excel.XlPaperSize.xlPaperLetter;
 
-                    bool aIsLandscape = aLandscape;
-                    if (aIsLandscape)
+                    if (aLandscape)
                     {
                         pageSetup.Orientation = Excel.XlPageOrientation.xlLandscape;
                     }
@@ -417,8 +416,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                         pageSetup.Orientation = Excel.XlPageOrientation.xlPortrait;
                     }
 
-                    bool aPrintViewPreview = aViewPreview;
-                    if (aPrintViewPreview)
+                    if (aViewPreview)
                     {
                         excel.UserControl = true;
                         excel.Visible = true;
