@@ -93,7 +93,6 @@ namespace Minevan.Core.UI {
 					mRightControls.Remove(aCtrl);
 					break;
 			}
-			int aHeight=aCtrl.Height;
             this.Controls.Remove(aCtrl);
 			mMaxY=0;			
 
