@@ -87,8 +87,7 @@ namespace Minevan.Rentalin.Common.Tools
 			FileVersionInfo lOldVersion =  FileVersionInfo.GetVersionInfo(aPathAssemblyOld);
 			if(aVersionNew.IndexOf(".")<0 && aVersionNew.Length==8){
 				String crcOld = SgCRCReader.GetCRC(aPathAssemblyOld);
-				String crcNew = aVersionNew;
-				if(crcOld != crcNew){
+				if(crcOld != aVersionNew){
 					return true;
 				}
 			}else if(aVersionNew.IndexOf(".")>=0){//the next part is expected new version with the format x.x.x.x in anothers cases return true
