@@ -22,7 +22,7 @@ namespace Minevan.Core.Data {
 
         public XmlElement Serialize(XmlNode aNode) {
             // First, we gotta find out the node's document
-            XmlDocument mDocument = (aNode.OwnerDocument == null)?(XmlDocument)aNode:(XmlDocument)aNode.OwnerDocument;
+            XmlDocument mDocument = (aNode.OwnerDocument == null)?(XmlDocument)aNode:aNode.OwnerDocument;
 
             // We create our node.
             XmlElement mNode = mDocument.CreateElement(XmlElementName);
@@ -33,8 +33,8 @@ namespace Minevan.Core.Data {
             int max = this.Count;
             for (int i = 0; i < max; i++) 
 				if ( this[i] is IDxXmlSerializable ) {
-					IDxXmlSerializable mSearchResult = (IDxXmlSerializable) this[i];
-					mSearchResult.Serialize(mNode);
+					IDxXmlSerializable lItem = (IDxXmlSerializable) this[i];
+					lItem.Serialize(mNode);
 				}
 
             return mNode;

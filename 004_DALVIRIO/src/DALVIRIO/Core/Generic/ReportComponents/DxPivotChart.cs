@@ -223,7 +223,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
         {
             try
             {
-                ADODB.Connection aTest = this.Connection;
+                ADODB.Connection lConnection = this.Connection;
                 this.loaded = true;
             }
             catch (Exception error)
@@ -236,13 +236,13 @@ namespace Minevan.Core.ReportComponents.OWCv11
         public override void Zoom(int percentage)
         {
             this.Dock = DockStyle.None;
-            if (percentage == actual_percentage)
+            if (percentage == mCurrentPercentage)
                 return;
             int tHeight = this.mPivotChart.Height;
             int tWidth = this.mPivotChart.Width;
 
-            double dAuxiliarDelPorcentajeAplicado = ((double)percentage) / ((double)actual_percentage);
-            actual_percentage = percentage;
+            double dAuxiliarDelPorcentajeAplicado = ((double)percentage) / ((double)mCurrentPercentage);
+            mCurrentPercentage = percentage;
 
             double dnHeight = (double)tHeight * dAuxiliarDelPorcentajeAplicado;
             double dnWidth = (double)tWidth * dAuxiliarDelPorcentajeAplicado;
@@ -272,7 +272,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
             Excel.Application excel = new Excel.ApplicationClass();
             Excel.PageSetup pageSetup;
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -295,13 +295,13 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 this.mPivotChart.ChartSpaceLegend.Position = ChartLegendPositionEnum.chLegendPositionBottom;
                 this.mPivotChart.ChartLayout = ChartChartLayoutEnum.chChartLayoutVertical;
 
-                deNumberOfGraph = this.mPivotChart.Charts.Count;
-                this.mPivotChart.ChartWrapCount = deNumberOfGraph;
+                lChartCount = this.mPivotChart.Charts.Count;
+                this.mPivotChart.ChartWrapCount = lChartCount;
 
-                if (deNumberOfGraph > 4)
+                if (lChartCount > 4)
                 {
-                    deNumberOfGraph = 4;
-                    this.mPivotChart.ChartWrapCount = deNumberOfGraph;
+                    lChartCount = 4;
+                    this.mPivotChart.ChartWrapCount = lChartCount;
                 }
             }
 
@@ -315,11 +315,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 System.Drawing.Image aImagenCopia;
 
                 string ChartTitle = "";
-                bool ExistTiteChart = false;
+                bool lHasTitle = false;
                 try
                 {
                     ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                    ExistTiteChart = true;
+                    lHasTitle = true;
                 }
                 catch (Exception)
                 {
@@ -332,11 +332,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                     this.mPivotChart.HasChartSpaceTitle = false;//Change VisualProperties
                     this.mPivotChart.Border.Color = ChartColorIndexEnum.chColorNone;//Change VisualProperties
 
-                    System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, deNumberOfGraph * 620)));
+                    System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, lChartCount * 620)));
                     aImagenCopia = Image.FromStream(aImagenCopiaMemoria);
 
                     this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                    if (ExistTiteChart == true)//Change VisualProperties
+                    if (lHasTitle == true)//Change VisualProperties
                     {
                         this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                         this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
@@ -360,7 +360,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 //Change display properties
                 if (this.mPivotChart.HasMultipleCharts == true)
                 {
-                    deNumberOfGraph = 1;
+                    lChartCount = 1;
                     this.mPivotChart.DisplayFieldButtons = bAuxFieldButtons;
 
                     try
@@ -407,8 +407,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                     if (excel.Version.Equals("11.0"))
                         pageSetup.PaperSize = Excel.XlPaperSize.xlPaperLetter;
 
-                    bool aIsLandscape = aLandscape;
-                    if (aIsLandscape)
+                    if (aLandscape)
                     {
                         pageSetup.Orientation = Excel.XlPageOrientation.xlLandscape;
                     }
@@ -417,8 +416,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                         pageSetup.Orientation = Excel.XlPageOrientation.xlPortrait;
                     }
 
-                    bool aPrintViewPreview = aViewPreview;
-                    if (aPrintViewPreview)
+                    if (aViewPreview)
                     {
                         excel.UserControl = true;
                         excel.Visible = true;
@@ -471,7 +469,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 return;
             }
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -487,11 +485,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
 
             //Perform Capture
             string ChartTitle = "Desconocido";
-            bool ExistTiteChart = false;
+            bool lHasTitle = false;
             try
             {
                 ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                ExistTiteChart = true;
+                lHasTitle = true;
             }
             catch (Exception)
             {
@@ -505,11 +503,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
 
 
                 //Exportar el png
-                mPivotChart.ExportPicture(aDirectorySave + aNameReport + ".png", "png", 792, deNumberOfGraph * 620);
+                mPivotChart.ExportPicture(aDirectorySave + aNameReport + ".png", "png", 792, lChartCount * 620);
                 //Fin exportar png
 
                 this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                if (ExistTiteChart == true)//Change VisualProperties
+                if (lHasTitle == true)//Change VisualProperties
                 {
                     this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                     this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
@@ -541,7 +539,7 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 return;
             }
 
-            int deNumberOfGraph = 1;
+            int lChartCount = 1;
 
             //Preservation of settings
             bool bAuxFieldButtons = this.mPivotChart.DisplayFieldButtons;
@@ -559,11 +557,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
             System.Drawing.Image aImagenCopia;
 
             string ChartTitle = "Desconocido";
-            bool ExistTiteChart = false;
+            bool lHasTitle = false;
             try
             {
                 ChartTitle = this.mPivotChart.ChartSpaceTitle.Caption;
-                ExistTiteChart = true;
+                lHasTitle = true;
             }
             catch (Exception)
             {
@@ -575,11 +573,11 @@ namespace Minevan.Core.ReportComponents.OWCv11
                 this.mPivotChart.HasChartSpaceTitle = false;//Change VisualProperties
                 this.mPivotChart.Border.Color = ChartColorIndexEnum.chColorNone;//Change VisualProperties
 
-                System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, deNumberOfGraph * 620)));
+                System.IO.MemoryStream aImagenCopiaMemoria = new System.IO.MemoryStream((byte[])(this.mPivotChart.GetPicture("png", 792, lChartCount * 620)));
                 aImagenCopia = Image.FromStream(aImagenCopiaMemoria);
 
                 this.mPivotChart.DisplayToolbar = true;//Change VisualProperties
-                if (ExistTiteChart == true)//Change VisualProperties
+                if (lHasTitle == true)//Change VisualProperties
                 {
                     this.mPivotChart.HasChartSpaceTitle = true;//Change VisualProperties
                     this.mPivotChart.ChartSpaceTitle.Caption = ChartTitle;//Change VisualProperties
