@@ -239,7 +239,7 @@ namespace Minevan.Rentalin.Server.Managers
             bool bckExists = false;
             bool folderExists = false;
             bool zipExists = false;
-            bool ganzua = false;
+            bool zipCorrect = false;
             bool resultProcessedParticular = false;
             bool resultNoProcesadoParticular = false;
             try
@@ -263,7 +263,7 @@ namespace Minevan.Rentalin.Server.Managers
 
                             bckExists = System.IO.File.Exists(CubesIndexZipPath + ".bck");
                             zipExists = System.IO.File.Exists(CubesIndexZipPath);
-                            ganzua = (zipExists) ? ProcessCheckZipFile() : zipExists;
+                            zipCorrect = (zipExists) ? ProcessCheckZipFile() : zipExists;
                             resultProcessedParticular = mCubesOperationsList.HasProcessed;
                             resultNoProcesadoParticular = mCubesOperationsList.HasNotProcessed;
 
@@ -275,7 +275,7 @@ namespace Minevan.Rentalin.Server.Managers
                                 mCubesOperationsList = new SgSrvIndexQueueCubeArrayList();
                                 mCubesOperationsList.LoadFromDatabase();
                             }
-                            else if (bckExists == true && folderExists != false && (zipExists == false || ganzua == false) && resultProcessedParticular == true)
+                            else if (bckExists == true && folderExists != false && (zipExists == false || zipCorrect == false) && resultProcessedParticular == true)
                             {
                                 DxApplication.Application.Log.Write(this, "PROCESS 2", DxLogLevel.DebugMessage);
                                 ProcessCompressIndex();
@@ -312,7 +312,7 @@ namespace Minevan.Rentalin.Server.Managers
                             DxApplication.Application.Log.Write(this, "Zip Backup File Created: " + bckExists, DxLogLevel.DebugMessage);
                             DxApplication.Application.Log.Write(this, "Index Folder Exists: " + folderExists, DxLogLevel.DebugMessage);
                             DxApplication.Application.Log.Write(this, "Zip File Exists: " + zipExists, DxLogLevel.DebugMessage);
-                            DxApplication.Application.Log.Write(this, "Zip File Correct: " + ganzua, DxLogLevel.DebugMessage);
+                            DxApplication.Application.Log.Write(this, "Zip File Correct: " + zipCorrect, DxLogLevel.DebugMessage);
                             DxApplication.Application.Log.Write(this, "BD Executed Items Exist: " + resultProcessedParticular, DxLogLevel.DebugMessage);
                             DxApplication.Application.Log.Write(this, "BD Not Executed Items Exist: " + resultNoProcesadoParticular, DxLogLevel.DebugMessage);
                             #endregion
@@ -497,11 +497,11 @@ namespace Minevan.Rentalin.Server.Managers
         {
             string tempDir = System.IO.Path.GetTempPath() + @"\" + System.DateTime.Now.Ticks;
             FastZip descompressor = new FastZip();
-            int ganzuaNumberRepetitions2 = 0;
+            int deleteRetries = 0;
             try
             {
-                int ganzuaCount1 = 0;
-                int ganzuaLimit1 = 3;
+                int extractRetries = 0;
+                int maxExtractRetries = 3;
                 while (true)
                 {
                     try
@@ -510,13 +510,13 @@ namespace Minevan.Rentalin.Server.Managers
                         System.IO.Directory.Delete(tempDir, true);
                         break;
                     }
-                    catch (Exception ganzua2)
+                    catch (Exception extractException)
                     {
-                        SgSrvApplication.Application.Log.Write(this, "Exception:\n" + ganzua2, DxLogLevel.Error);
-                        ganzuaCount1++;
-                        if (ganzuaCount1 == ganzuaLimit1)
+                        SgSrvApplication.Application.Log.Write(this, "Exception:\n" + extractException, DxLogLevel.Error);
+                        extractRetries++;
+                        if (extractRetries == maxExtractRetries)
                         {
-                            throw ganzua2;
+                            throw extractException;
                         }
                         System.Threading.Thread.Sleep(500);
                     }
@@ -535,8 +535,8 @@ namespace Minevan.Rentalin.Server.Managers
                     catch (Exception exx2)
                     {
                         DxApplication.Application.Log.Write(this, "Exception on Zip Index File deleteion:\n" + exx2, DxLogLevel.Error);
-                        ganzuaNumberRepetitions2++;
-                        if (ganzuaNumberRepetitions2 == 10)
+                        deleteRetries++;
+                        if (deleteRetries == 10)
                         {
                             throw exx2;
                         }
@@ -993,10 +993,10 @@ namespace Minevan.Rentalin.Server.Managers
             QueryParser parser = null;
             Query query = null;
             Hits hits = null;
-            int ganzuaCount = 0;
-            bool ignoreDeletion = true;
+            int retries = 0;
+            bool retry = true;
 
-            while (ignoreDeletion)
+            while (retry)
             {
                 try
                 {
@@ -1017,14 +1017,14 @@ namespace Minevan.Rentalin.Server.Managers
                     }
                     if (hits.Length() != 0)
                     {
-                        ignoreDeletion = false;
+                        retry = false;
                     }
                     else
                     {
                         SgSrvApplication.Application.Log.Write(this, "Couldn't find any documents to delete", DxLogLevel.DebugMessage);
-                        SgSrvApplication.Application.Log.Write(this, "Retry: " + (ganzuaCount + 1) + " of 3", DxLogLevel.DebugMessage);
-                        ganzuaCount++;
-                        if (ganzuaCount == 3) ignoreDeletion = false;
+                        SgSrvApplication.Application.Log.Write(this, "Retry: " + (retries + 1) + " of 3", DxLogLevel.DebugMessage);
+                        retries++;
+                        if (retries == 3) retry = false;
                     }
 
                 }
@@ -1058,10 +1058,10 @@ namespace Minevan.Rentalin.Server.Managers
             QueryParser parser = null;
             Query query = null;
             Hits hits = null;
-            int ganza = 0;
-            bool ignoreDeletion = true;
+            int retries = 0;
+            bool retry = true;
 
-            while (ignoreDeletion)
+            while (retry)
             {
                 try
                 {
@@ -1081,14 +1081,14 @@ namespace Minevan.Rentalin.Server.Managers
 
                     if (hits.Length() != 0)
                     {
-                        ignoreDeletion = false;
+                        retry = false;
                     }
                     else
                     {
                         SgSrvApplication.Application.Log.Write(this, "Couldn't find any documents to delete", DxLogLevel.DebugMessage);
-                        SgSrvApplication.Application.Log.Write(this, "Retry: " + (ganza + 1) + " of 3", DxLogLevel.DebugMessage);
-                        ganza++;
-                        if (ganza == 3) ignoreDeletion = false;
+                        SgSrvApplication.Application.Log.Write(this, "Retry: " + (retries + 1) + " of 3", DxLogLevel.DebugMessage);
+                        retries++;
+                        if (retries == 3) retry = false;
                     }
                 }
                 catch (Exception ee)
@@ -1102,8 +1102,8 @@ namespace Minevan.Rentalin.Server.Managers
                     mIndexSearcher = new IndexSearcher(mCubesIndexBaseDirPath + @"\Busqueda");
                     mIndexReader = Lucene.Net.Index.IndexReader.Open(mCubesIndexBaseDirPath + @"\Busqueda");
                     SgSrvApplication.Application.Log.Write(this, "Opened indexsearcher and indexreader", DxLogLevel.Error);
-                    ganza++;
-                    if (ganza >= 3) ignoreDeletion = false;
+                    retries++;
+                    if (retries >= 3) retry = false;
                     System.Threading.Thread.Sleep(10000);
                 }
             }
@@ -1154,7 +1154,7 @@ namespace Minevan.Rentalin.Server.Managers
                         
                             doc.Add(new Field("term", value, Field.Store.YES, Field.Index.TOKENIZED));
 
-                            int ganzuaNRepetitions = 0;
+                            int addRetries = 0;
                             while (true)
                             {
                                 try
@@ -1164,11 +1164,11 @@ namespace Minevan.Rentalin.Server.Managers
                                 }
                                 catch (System.Exception ec)
                                 {
-                                    if (ganzuaNRepetitions >= 10)
+                                    if (addRetries >= 10)
                                     {
                                         break;
                                     }
-                                    ganzuaNRepetitions++;
+                                    addRetries++;
                                     SgSrvApplication.Application.Log.Write(this, "Error on document adding.\n" + ec, DxLogLevel.Error);
                                     System.Threading.Thread.Sleep(5000);
 
@@ -1182,7 +1182,7 @@ namespace Minevan.Rentalin.Server.Managers
 
                 if (deleteTmpFolder)
                 {
-                    int ganzuaNRepetitions2 = 0;
+                    int deleteRetries = 0;
                     while (System.IO.Directory.Exists(cubeFileDirectory + @"\temp"))
                     {
                         try
@@ -1192,11 +1192,11 @@ namespace Minevan.Rentalin.Server.Managers
                         }
                         catch (Exception ex)
                         {
-                            if (ganzuaNRepetitions2 >= 5)
+                            if (deleteRetries >= 5)
                             {
                                 break;
                             }
-                            ganzuaNRepetitions2++;
+                            deleteRetries++;
                             SgSrvApplication.Application.Log.Write(this, "Error on deleting temp dir\n" + ex, DxLogLevel.Error);
                             System.Threading.Thread.Sleep(30000);
                         }

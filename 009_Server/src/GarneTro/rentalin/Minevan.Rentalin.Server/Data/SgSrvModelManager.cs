@@ -323,7 +323,7 @@ namespace Minevan.Rentalin.Server.Data
                                             Analyzer aIndexAnalyzer,
                                             IndexSearcher aIndexSearcher)
     {
-      bool remove = true;
+      bool lRetry = true;
 
       SgSrvApplication.Application.Log.Write(this, "RemoveModelFromIndex:IN", DxLogLevel.eDiagnostic);
 
@@ -337,7 +337,7 @@ namespace Minevan.Rentalin.Server.Data
       Lucene.Net.Search.Query lSearchQuery = null;
       Lucene.Net.Search.Hits lSearchHits = null;
       int retryCount = 0;
-      while (remove) 
+      while (lRetry) 
       {
         try 
         {
@@ -358,17 +358,17 @@ namespace Minevan.Rentalin.Server.Data
             SgSrvApplication.Application.Log.Write(this, "Removed: " + i, DxLogLevel.eDiagnostic);
           }
           if (lSearchHits.Length() != 0) {
-            remove = false;
+            lRetry = false;
           } else {
             SgSrvApplication.Application.Log.Write(this, "Couldn't find any documents to delete", DxLogLevel.eDiagnostic);
             SgSrvApplication.Application.Log.Write(this, "Retry: " + (retryCount + 1) + " of 3", DxLogLevel.eDiagnostic);
             retryCount += 1;
-            if (retryCount == 3) remove = false;
+            if (retryCount == 3) lRetry = false;
           }
         } 
-        catch(System.Exception blaNullPointExc) 
+        catch(System.Exception lException) 
         {
-          SgSrvApplication.Application.Log.Write(this, "Error deleting \n" + blaNullPointExc, DxLogLevel.eError);
+          SgSrvApplication.Application.Log.Write(this, "Error deleting \n" + lException, DxLogLevel.eError);
           SgSrvApplication.Application.Log.Write(this, "Closing indexsearcher and indexreader", DxLogLevel.eError);
           aIndexSearcher.Close();
           aIndexReader.Close();
@@ -379,7 +379,7 @@ namespace Minevan.Rentalin.Server.Data
           aIndexReader = SgSrvApplication.Application.ModelsIndexBuilder.mIndexReader;
           SgSrvApplication.Application.Log.Write(this, "Opened indexsearcher and indexreader", DxLogLevel.eError);
           retryCount += 1;
-          if (retryCount >= 3) remove = false;
+          if (retryCount >= 3) lRetry = false;
           System.Threading.Thread.Sleep(10000);
         }
       }
