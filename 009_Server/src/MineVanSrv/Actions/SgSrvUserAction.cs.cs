@@ -129,8 +129,8 @@ namespace Minevan.Rentalin.Server.Actions
 			XmlDocument lDoc = (XmlDocument)aData;
 			SgUserModel lUserModel = new SgUserModel(lDoc.DocumentElement, null);
 
-			int imnID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("user");
-			lUserModel.ID=imnID;
+			int lNewID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("user");
+			lUserModel.ID=lNewID;
 			SgSrvApplication.Application.SrvMainModel.UserModelManager.AddModel(lUserModel);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.SgServerNewUserUpdate,lUserModel);
 			return lUserModel;

@@ -15,8 +15,8 @@ namespace Minevan.Rentalin.Server.Actions
         {
             XmlDocument lDoc = (XmlDocument)aData;
             SgUserRoleModel lUserRoleModel = new SgUserRoleModel(lDoc.DocumentElement, null);
-            int imnID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("userrole");
-            lUserRoleModel.ID = imnID;
+            int lNewID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("userrole");
+            lUserRoleModel.ID = lNewID;
             SgSrvApplication.Application.SrvMainModel.UserRoleModelManager.AddModel(lUserRoleModel);
             SgSrvApplication.Application.UpdateManager.Add(SgActionName.SgServerNewUserRoleUpdate, lUserRoleModel);
             return lUserRoleModel;

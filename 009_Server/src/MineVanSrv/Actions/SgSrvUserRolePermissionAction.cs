@@ -22,8 +22,8 @@ namespace Minevan.Rentalin.Server.Actions
                 return lUserRolePermissionModel;
             }
 
-            int imnID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("userrolepermission");
-            lUserRolePermissionModel.ID = imnID;
+            int lNewID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("userrolepermission");
+            lUserRolePermissionModel.ID = lNewID;
             SgSrvApplication.Application.SrvMainModel.UserRolePermissionModelManager.AddModel(lUserRolePermissionModel);
             SgSrvApplication.Application.UpdateManager.Add(SgActionName.SgServerNewUserRolePermissionUpdate, lUserRolePermissionModel);
             return lUserRolePermissionModel;
