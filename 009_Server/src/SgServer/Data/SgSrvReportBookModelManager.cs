@@ -48,8 +48,8 @@
 			{
 				// Primero obtener los datos generales del modelo
 				IList lReportBooks = new ArrayList();
-				char    lOmega   = SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
-				System.String lSql = "SELECT * FROM " + lOmega + "reportbook" + lOmega + " WHERE folderid = " + aID;
+				char    lIdentifierQuote = SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
+				System.String lSql = "SELECT * FROM " + lIdentifierQuote + "reportbook" + lIdentifierQuote + " WHERE folderid = " + aID;
 				System.Data.DataSet  lRs = SgSrvApplication.Application.DatabaseManager.ExecuteQuery( lSql );
 				
 				if( lRs.Tables.Count == 0 ) return lReportBooks;
@@ -73,10 +73,10 @@
 				// Primero obtener los datos generales del modelo
 				IList lReportBooks = new ArrayList();
 
-				char    lOmega   = SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
+				char    lIdentifierQuote = SgSrvApplication.Application.DatabaseManager.Connector.ParameterEnclosingChar;
 				char    lQuote   = SgSrvApplication.Application.DatabaseManager.Connector.StringEnclosingChar;
 
-				System.String lSql = "SELECT * FROM " + lOmega + "reportbook" + lOmega + " WHERE folderid = " + aID + " AND accesslevel = " + lQuote + aAccessLevel.ToString() + lQuote;
+				System.String lSql = "SELECT * FROM " + lIdentifierQuote + "reportbook" + lIdentifierQuote + " WHERE folderid = " + aID + " AND accesslevel = " + lQuote + aAccessLevel.ToString() + lQuote;
 				System.Data.DataSet     lRs = SgSrvApplication.Application.DatabaseManager.ExecuteQuery( lSql );
 				
 				if( lRs.Tables.Count == 0 ) return lReportBooks;
