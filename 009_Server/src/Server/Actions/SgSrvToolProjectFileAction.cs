@@ -66,13 +66,13 @@ namespace Minevan.Rentalin.Server.Actions
 				return null;
 		
 			//Make the path of model working directory
-			String lMethsWorkingDir = SgSrvApplication.Application.ConfigurationReader["ToolsWorkingDir"];
+			String lToolsWorkingDir = SgSrvApplication.Application.ConfigurationReader["ToolsWorkingDir"];
 
-			String lBaseDir = Path.GetFullPath((lMethsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\").Replace('\\', Path.DirectorySeparatorChar));
+			String lBaseDir = Path.GetFullPath((lToolsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\").Replace('\\', Path.DirectorySeparatorChar));
 			if(!Path.GetFullPath((lBaseDir + lToolProjectFileModel.FilePath).Replace('\\', Path.DirectorySeparatorChar)).StartsWith(lBaseDir, StringComparison.OrdinalIgnoreCase))
 				return null;
 
-			SgBlockInfoModel lBlockInfoModel = SgBlockInfoModel.CreateInstance(lMethsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\" + lToolProjectFileModel.FilePath, "\\"+lToolProjectFileModel.ID+"\\"+lToolProjectFileModel.FilePath, lToolProjectFileModel.FilePath, lToolProjectFileModel);
+			SgBlockInfoModel lBlockInfoModel = SgBlockInfoModel.CreateInstance(lToolsWorkingDir + @"\" + lToolProjectFileModel.ID + @"\" + lToolProjectFileModel.FilePath, "\\"+lToolProjectFileModel.ID+"\\"+lToolProjectFileModel.FilePath, lToolProjectFileModel.FilePath, lToolProjectFileModel);
 
 			lBlockInfoModel.Description = lToolProjectFileModel.ID.ToString();
 
