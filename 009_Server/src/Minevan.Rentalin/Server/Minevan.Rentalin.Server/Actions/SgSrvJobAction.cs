@@ -53,9 +53,9 @@ namespace Minevan.Rentalin.Server.Actions
 				return null;
 			}
 			IList taskModelList = SgSrvApplication.Application.SrvMainModel.TaskModelManager.GetModelsByJobID(jobModel.ID);
-			foreach(SgTaskModel taskModer in taskModelList)
+			foreach(SgTaskModel taskModel in taskModelList)
 			{
-				SgSrvApplication.Application.ActionController.ExecuteAction(aSource, SgActionName.DELETE_TASK, taskModer.Serialize().OuterXml);
+				SgSrvApplication.Application.ActionController.ExecuteAction(aSource, SgActionName.DELETE_TASK, taskModel.Serialize().OuterXml);
 			}
 
 			SgSrvApplication.Application.SrvMainModel.JobModelManager.RemoveModel(jobModel.ID);
