@@ -577,14 +577,14 @@ namespace Minevan.Rentalin.Server.Actions
 
             string lFileNameToTest = System.IO.Path.GetFileName(lFilename);
 
-            string lLoginDirectory = System.IO.Path.GetDirectoryName(lFilename);
+            string lCubeDirectory = System.IO.Path.GetDirectoryName(lFilename);
 
-            if (!Directory.Exists(lLoginDirectory)) 
+            if (!Directory.Exists(lCubeDirectory)) 
             {
-                Directory.CreateDirectory(lLoginDirectory);
+                Directory.CreateDirectory(lCubeDirectory);
             }
 
-            string lLocationUrlTemp = lLoginDirectory + "\\temp\\" + lFileNameToTest;
+            string lLocationUrlTemp = lCubeDirectory + "\\temp\\" + lFileNameToTest;
             
             int lCountDelete = 0;
             
@@ -608,9 +608,9 @@ namespace Minevan.Rentalin.Server.Actions
                 }
             }
             
-            if (!Directory.Exists(lLoginDirectory + "\\temp"))
+            if (!Directory.Exists(lCubeDirectory + "\\temp"))
             {
-                Directory.CreateDirectory(lLoginDirectory + "\\temp");
+                Directory.CreateDirectory(lCubeDirectory + "\\temp");
             }
 
             lCubePath = "LOCATION=" + lLocationUrlTemp;
@@ -933,35 +933,35 @@ namespace Minevan.Rentalin.Server.Actions
 			string lZipFileName = string.Format("{0}\\{1}", lCubesDir, lFileName).Replace(".cub", ".dxc");
 
             ZipStrings.CodePage = 850;
-            ZipOutputStream criptedFile = new ZipOutputStream(File.Create(lZipFileName));
+            ZipOutputStream lZipStream = new ZipOutputStream(File.Create(lZipFileName));
 
-            criptedFile.SetLevel(9); // 0 - store only to 9 - means best compression
+            lZipStream.SetLevel(9); // 0 - store only to 9 - means best compression
 
             FileInfo lFileToCompress = new FileInfo(lCubesDir + "\\" + lFileName);
 
             ZipEntry lCompressedFile = new ZipEntry(lFileToCompress.Name);
         
-            criptedFile.Password = aPassword;
+            lZipStream.Password = aPassword;
 
-            criptedFile.PutNextEntry(lCompressedFile);
+            lZipStream.PutNextEntry(lCompressedFile);
 
             byte[] lBuffer = new byte[4096];
 
             using (FileStream lSourceFile = File.OpenRead(lCubesDir + "\\" + lFileName))
             {
-                int ln = 0;
+                int lBytesRead = 0;
 
                 do
                 {
-                    ln = lSourceFile.Read(lBuffer, 0, lBuffer.Length);
-                    criptedFile.Write(lBuffer, 0, ln);
+                    lBytesRead = lSourceFile.Read(lBuffer, 0, lBuffer.Length);
+                    lZipStream.Write(lBuffer, 0, lBytesRead);
 
-                } while (ln > 0);
+                } while (lBytesRead > 0);
 
             }
 
-            criptedFile.Finish();
-            criptedFile.Close();
+            lZipStream.Finish();
+            lZipStream.Close();
 
             return lZipFileName;
         }
