@@ -127,11 +127,11 @@ namespace Minevan.Rentalin.Server.Actions
 
 					// Let's create tasks with unique file names
 					DateTime currentDateTime = DateTime.Now;
-					long newCurrentDateTime = Model.ID;
+					long fileSuffix = Model.ID;
 					
-					string xtralSourceTargetFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "SourceTarget_" + newCurrentDateTime + ".xml";
-					string xtralTransformationFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\"+ "Transformation_" + newCurrentDateTime + ".xml";
-					string xtralFilterFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "Filter_" + newCurrentDateTime + ".xml";
+					string xtralSourceTargetFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "SourceTarget_" + fileSuffix + ".xml";
+					string xtralTransformationFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\"+ "Transformation_" + fileSuffix + ".xml";
+					string xtralFilterFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "Filter_" + fileSuffix + ".xml";
 					
 					XmlDocument sourceTargetDoc = new XmlDocument();
 					sourceTargetDoc.LoadXml(xtralSourceTarget);
@@ -471,11 +471,11 @@ namespace Minevan.Rentalin.Server.Actions
 
 			// Let's create tasks with unique file names
 			DateTime currentDateTime = DateTime.Now;
-			long newCurrentDateTime = aETLTaskModel.ID;
+			long fileSuffix = aETLTaskModel.ID;
 					
-			string xtralSourceTargetFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "SourceTarget_" + newCurrentDateTime + ".xml";
-			string xtralTransformationFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\"+ "Transformation_" + newCurrentDateTime + ".xml";
-			string xtralFilterFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "Filter_" + newCurrentDateTime + ".xml";
+			string xtralSourceTargetFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "SourceTarget_" + fileSuffix + ".xml";
+			string xtralTransformationFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\"+ "Transformation_" + fileSuffix + ".xml";
+			string xtralFilterFileName = SgSrvApplication.Application.ConfigurationReader["XmlSavesDir"] + "\\" + "Filter_" + fileSuffix + ".xml";
 					
 			XmlDocument sourceTargetDoc = new XmlDocument();
 			sourceTargetDoc.LoadXml(xtralSourceTarget);
@@ -617,11 +617,11 @@ namespace Minevan.Rentalin.Server.Actions
 
 				// Execute the ETL process in the background
 				AsyncCallback callback = new AsyncCallback(FinishBackgroundTask);
-				BackgroundTaskExecute bTE = new BackgroundTaskExecute(ExecuteTask);
+				BackgroundTaskExecute taskExecutor = new BackgroundTaskExecute(ExecuteTask);
 				// Now the task is added to the hashtable of executing tasks
 				lock(mSyncExecutingTaskList) 
 				{
-					AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
+					AsyncResult result = (AsyncResult) taskExecutor.BeginInvoke(aSource, aData, callback, null);
 					mExecutingTaskList.Add(result);
 					mExecutingTaskIDList.Add(auxTask.ID);
 					SgSrvApplication.Application.Log.Write(this, "New Task AsyncResult added to the list of executing tasks", DxLogLevel.Debug);
@@ -632,7 +632,7 @@ namespace Minevan.Rentalin.Server.Actions
 			else
 			{
 				SgTaskModel task = aTaskModel;
-				bool depends = false;
+				bool dependencyFailed = false;
 				#region verify for dependant tasks 
 				if (task.DependsOn.Count > 0)
 				{
@@ -644,14 +644,14 @@ namespace Minevan.Rentalin.Server.Actions
 						{
 							if (taskhistory.TaskState == SgTaskState.FAIL)
 							{
-								depends = true;
+								dependencyFailed = true;
 								break;
 							}
 						}
 					}
 				}
 				#endregion
-				if (depends)
+				if (dependencyFailed)
 				{
 					#region if there are dependant tasks indicate the task ready and fail it
 					task.State = SgTaskState.READY;
@@ -716,15 +716,15 @@ namespace Minevan.Rentalin.Server.Actions
 		{
 			SgSrvApplication.Application.Log.Write(this, "Entering CheckOperations", DxLogLevel.Debug);
 			// parallelProcs is zero?
-			bool exec = false;
+			bool noTaskRunning = false;
 			lock(mSyncExecutingTaskList)
 			{
 				if (mExecutingTaskList.Count == 0)
 				{
-					exec = true;
+					noTaskRunning = true;
 				}
 			}
-			if (exec == true)
+			if (noTaskRunning == true)
 			{
 				SgSrvApplication.Application.Log.Write(this, "There weren't found any Pending task", DxLogLevel.Debug);
 				
@@ -833,8 +833,8 @@ namespace Minevan.Rentalin.Server.Actions
 					// if there are free slots.
 					SgSrvApplication.Application.Log.Write(this, "While", DxLogLevel.Debug);
 					
-					object aSource = null;
-					object aData = null;
+					object source = null;
+					object data = null;
 					int taskID = 0;
 					lock(mSyncExecutingTaskList)
 					{
@@ -842,8 +842,8 @@ namespace Minevan.Rentalin.Server.Actions
 						if (mTaskExecutionQueue.Count == 0)
 							break;
 						int key = (int) mTaskExecutionQueue.Dequeue();
-						aSource = mTaskSourceTable[key];
-						aData = mTaskDataTable[key];
+						source = mTaskSourceTable[key];
+						data = mTaskDataTable[key];
 						taskID = (int) mTaskIDTable[key];
 						mTaskIDTable.Remove(key);
 						mTaskSourceTable.Remove(key);
@@ -874,11 +874,11 @@ namespace Minevan.Rentalin.Server.Actions
 						}
 						// Execute the ETL process in the background
 						AsyncCallback callback = new AsyncCallback(FinishBackgroundTask);
-						BackgroundTaskExecute bTE = new BackgroundTaskExecute(ExecuteTask);
+						BackgroundTaskExecute taskExecutor = new BackgroundTaskExecute(ExecuteTask);
 						// Now the task is added to the hashtable of executing tasks
 						lock(mSyncExecutingTaskList) 
 						{
-							AsyncResult result = (AsyncResult) bTE.BeginInvoke(aSource, aData, callback, null);
+							AsyncResult result = (AsyncResult) taskExecutor.BeginInvoke(source, data, callback, null);
 							mExecutingTaskList.Add(result);
 							mExecutingTaskIDList.Add(taskID);
 							SgSrvApplication.Application.Log.Write(this, "New Task AsyncResult added to the list of executing tasks", DxLogLevel.Debug);
