@@ -28,7 +28,6 @@ namespace Minevan.Rentalin.Server.Managers
     using Lucene.Net.QueryParsers;
     using Lucene.Net.Search;
     using ICSharpCode.SharpZipLib.Zip;
-	using Tokens = System.Collections.ArrayList;
 	using Hashtable = System.Collections.Hashtable;
 	#endregion //Usings
 
@@ -173,8 +172,8 @@ namespace Minevan.Rentalin.Server.Managers
 
         protected void InitializeIndexer()
         {
-            bool extractDone = false,
-                exists = false,
+            bool folderExists = false,
+                bckExists = false,
                 zipExists = false,
                 zipCorrect,
                 hasProcessed,
@@ -195,16 +194,16 @@ namespace Minevan.Rentalin.Server.Managers
                         {
                             mCubesOperationsList.LoadFromDatabase();
 
-                            extractDone = LoadIndexingObjects();
+                            folderExists = LoadIndexingObjects();
                             UnloadIndexingObjects(true);
                             //
-                            exists = File.Exists(this.CubesIndexZipPath + ".bck");
+                            bckExists = File.Exists(this.CubesIndexZipPath + ".bck");
                             zipExists = File.Exists(this.CubesIndexZipPath);
                             zipCorrect = zipExists && ProcessCheckZipFile();
 							hasProcessed = mCubesOperationsList.HasProcessed;
                             hasNotProcessed = mCubesOperationsList.HasNotProcessed;
 
-                            if (!exists && extractDone != false && zipExists != false && hasProcessed != false)
+                            if (!bckExists && folderExists != false && zipExists != false && hasProcessed != false)
                             {
                                 App.SgSrvApplication.Application.Log.Write(this, "PROCESS 1", DxLogLevel.Debug);
                                 this.ProcessUncompressIndex();
@@ -214,8 +213,8 @@ namespace Minevan.Rentalin.Server.Managers
                             }
                             else
                             {
-                                if (exists
-                                    && extractDone != false && (!zipExists || !zipCorrect) && hasProcessed != false)
+                                if (bckExists
+                                    && folderExists != false && (!zipExists || !zipCorrect) && hasProcessed != false)
                                 {
                                     App.SgSrvApplication.Application.Log.Write(this, "PROCESS 2", DxLogLevel.Debug);
                                     this.ProcessCompressIndex();
@@ -226,7 +225,7 @@ namespace Minevan.Rentalin.Server.Managers
                                 }
                                 else
                                 {
-                                    if (exists && extractDone != false && zipExists != false && hasProcessed != false)
+                                    if (bckExists && folderExists != false && zipExists != false && hasProcessed != false)
                                     {
                                         App.SgSrvApplication.Application.Log.Write(this, "PROCESS 3", DxLogLevel.Debug);
                                         this.ProcessEraseBdExecutedItems();
@@ -234,14 +233,14 @@ namespace Minevan.Rentalin.Server.Managers
                                         this.mCubesOperationsList = new SgSrvIndexQueueCubeArrayList(SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager);
                                         this.mCubesOperationsList.LoadFromDatabase();
                                     }
-                                    else if (exists && extractDone != false && zipExists != false && !hasProcessed)
+                                    else if (bckExists && folderExists != false && zipExists != false && !hasProcessed)
                                     {
                                         App.SgSrvApplication.Application.Log.Write(this, "PROCESS 4", DxLogLevel.Debug);
                                         this.ProcessEraseBckFile();
                                         this.mCubesOperationsList = new SgSrvIndexQueueCubeArrayList(SgSrvMainModel.MainModel.IndexQueueCubeDataModelManager);
                                         this.mCubesOperationsList.LoadFromDatabase();
                                     }
-                                    else if (!exists && extractDone != false && zipExists != false && !hasProcessed)
+                                    else if (!bckExists && folderExists != false && zipExists != false && !hasProcessed)
                                     {
                                         App.SgSrvApplication.Application.Log.Write(this, "PROCESS 5", DxLogLevel.Debug);
                                     }
@@ -253,8 +252,8 @@ namespace Minevan.Rentalin.Server.Managers
                                 }
                             }
 
-                            App.SgSrvApplication.Application.Log.Write(this, "Zip Backup File Created: " + exists, DxLogLevel.Debug);
-                            App.SgSrvApplication.Application.Log.Write(this, "Index Folder Exists: " + extractDone, DxLogLevel.Debug);
+                            App.SgSrvApplication.Application.Log.Write(this, "Zip Backup File Created: " + bckExists, DxLogLevel.Debug);
+                            App.SgSrvApplication.Application.Log.Write(this, "Index Folder Exists: " + folderExists, DxLogLevel.Debug);
                             App.SgSrvApplication.Application.Log.Write(this, "Zip File Exists: " + zipExists, DxLogLevel.Debug);
                             App.SgSrvApplication.Application.Log.Write(this, "Zip File Correct: " + zipCorrect, DxLogLevel.Debug);
                             App.SgSrvApplication.Application.Log.Write(this, "BD Executed Items Exist: "
@@ -365,9 +364,9 @@ namespace Minevan.Rentalin.Server.Managers
 				string[] files = Directory.GetFiles(this.CubesIndexDirPath);
 				ZipStrings.CodePage = 850;
 				//
-				using (ZipOutputStream memStream = new ZipOutputStream(File.Create(this.CubesIndexZipPath)))
+				using (ZipOutputStream zipStream = new ZipOutputStream(File.Create(this.CubesIndexZipPath)))
 				{
-					memStream.SetLevel(9);
+					zipStream.SetLevel(9);
 					byte[] buffer = new byte[4096];
 				
 					//
@@ -377,14 +376,14 @@ namespace Minevan.Rentalin.Server.Managers
 						{
 							ZipEntry entry = new ZipEntry("Busqueda/" + Path.GetFileName(files[i]));
 							entry.DateTime = DateTime.Now;
-							memStream.PutNextEntry(entry);
+							zipStream.PutNextEntry(entry);
 							using (FileStream fileStream = File.OpenRead(files[i]))
 							{
 								int sourceBytes;
 								do
 								{
 									sourceBytes = fileStream.Read(buffer, 0, buffer.Length);
-									memStream.Write(buffer, 0, sourceBytes);
+									zipStream.Write(buffer, 0, sourceBytes);
 								} while (sourceBytes > 0);
 
 								fileStream.Close();
@@ -392,8 +391,8 @@ namespace Minevan.Rentalin.Server.Managers
 						}
 					}
 					//
-					memStream.Finish();
-					memStream.Close();
+					zipStream.Finish();
+					zipStream.Close();
 				}
 
 				//
@@ -1100,7 +1099,7 @@ namespace Minevan.Rentalin.Server.Managers
 				SgCubeModel aModel = cubeModel;
 				int counter = 0;
 
-				Tokens tokens = SgIndexingTools.GetCubeSchemaTerms(aSchema, aModel.CubeName, this.mIndexAnalyzer);
+				ArrayList tokens = SgIndexingTools.GetCubeSchemaTerms(aSchema, aModel.CubeName, this.mIndexAnalyzer);
 
 				for (int count = 0; count < tokens.Count; count++)
 				{
@@ -1238,8 +1237,8 @@ namespace Minevan.Rentalin.Server.Managers
 			if (!File.Exists(tempPath))
 			{
 				string cubesPath = CubesDir;
-				string pieceLock = "" + cubeModel.ID + cubeModel.Name;
-				pieceLock = SgMD5Encrypter.Encode(pieceLock);
+				string zipPassword = "" + cubeModel.ID + cubeModel.Name;
+				zipPassword = SgMD5Encrypter.Encode(zipPassword);
 
 				string pieceDirPath = cubesPath + @"\" + cubeModel.ID;
 				string cubeFilePath = pieceDirPath + @"\" + cubeModel.Name + ".dxc";
@@ -1249,7 +1248,7 @@ namespace Minevan.Rentalin.Server.Managers
 				{
 					try
 					{
-						ExtractZipCubeFile(cubeFilePath, pieceDirPath + @"\temp", "", pieceLock);
+						ExtractZipCubeFile(cubeFilePath, pieceDirPath + @"\temp", "", zipPassword);
 					}
 					catch (Exception e)
 					{
@@ -1469,11 +1468,11 @@ namespace Minevan.Rentalin.Server.Managers
 			TokenStream tokenStream = analyzer.TokenStream("terminos", reader);
 			try
 			{
-				Token firstToken = tokenStream.Next();
-				while (firstToken != null)
+				Token token = tokenStream.Next();
+				while (token != null)
 				{
 					counter++;
-					firstToken = tokenStream.Next(); ;
+					token = tokenStream.Next(); ;
 				}
 			}
 			finally
