@@ -89,12 +89,12 @@ namespace Minevan.Rentalin.Server.Actions
 			XmlDocument xmlDocument = (XmlDocument)aData;
 			SgDataMartModel dataMartModel = new SgDataMartModel(xmlDocument.DocumentElement, null);
 			DataSet dataMartTables = SgSrvApplication.Application.DatabaseManager.ExecuteQuery("Select * from datamarttable where datamartid = " + dataMartModel.ID);
-			int I = 0;
+			int tableIndex = 0;
 			if (dataMartTables.Tables.Count > 1)
 			{
-				I++;
+				tableIndex++;
 			}
-			DataTable table = dataMartTables.Tables[I];
+			DataTable table = dataMartTables.Tables[tableIndex];
 			int rowCount = table.Rows.Count;
 			string aDBVendor = SgSrvApplication.Application.ConfigurationReader["RETLDBVendor"];
 			string aServerName = SgSrvApplication.Application.ConfigurationReader["RETLDBServerName"];
@@ -104,7 +104,7 @@ namespace Minevan.Rentalin.Server.Actions
 			int aTimeout = int.Parse(SgSrvApplication.Application.ConfigurationReader["RETLDBTimeOut"]);			
 			aPassWord = SgCryptographyTools.DecryptText(aPassWord);
 			DateTime dateTimeNow = DateTime.Now;
-			XTPostgreSQLConnectionManager dateMartConnectionManager = new XTPostgreSQLConnectionManager(aServerName,aBDName,aUserName,aPassWord);
+			XTPostgreSQLConnectionManager dataMartConnectionManager = new XTPostgreSQLConnectionManager(aServerName,aBDName,aUserName,aPassWord);
 
 			SgDataMartUpdateModel dataMartUpdateModel = new SgDataMartUpdateModel(0);
 			dataMartUpdateModel.DataMartID = dataMartModel.ID;			
@@ -119,9 +119,9 @@ namespace Minevan.Rentalin.Server.Actions
 			SgDataBufferModel aDataBufferModel = new SgDataBufferModel(15);
 			for (int i = 0; i < rowCount; i++)
 			{
-				AddInsertStatements(dataMartModel,table.Rows[i]["datamarttablename"].ToString() , dataMartUpdateModel, dateMartConnectionManager);
-				AddUpdateStatements(dataMartModel, table.Rows[i]["datamarttablename"].ToString(), dataMartUpdateModel, dateMartConnectionManager);
-				AddCreateTableStatements(dataMartModel, table.Rows[i]["datamarttablename"].ToString(), dataMartUpdateModel, dateMartConnectionManager);
+				AddInsertStatements(dataMartModel,table.Rows[i]["datamarttablename"].ToString() , dataMartUpdateModel, dataMartConnectionManager);
+				AddUpdateStatements(dataMartModel, table.Rows[i]["datamarttablename"].ToString(), dataMartUpdateModel, dataMartConnectionManager);
+				AddCreateTableStatements(dataMartModel, table.Rows[i]["datamarttablename"].ToString(), dataMartUpdateModel, dataMartConnectionManager);
 			}
 			XmlDocument dataMartUpdatemodelSerialize = dataMartUpdateModel.Serialize();
 			String tempFile = Path.GetTempPath() + (int)DateTime.Now.Ticks;
@@ -156,20 +156,20 @@ namespace Minevan.Rentalin.Server.Actions
 			queryToRun = "SELECT * from "+QuoteTableName(aTableName) +" WHERE fecha_creacion < '"+ultimaFechaActualizacion.ToString("yyyy-MM-dd")+"' AND fecha_modificacion >='"+ultimaFechaActualizacion.ToString("yyyy-MM-dd") + "'";
 			SgSrvApplication.Application.Log.Write("Remote Server", "This is SELECT statement:"+queryToRun, DxLogLevel.DxLogLevelDebug);
 			resultSet = connectionManager.CreateDataSet(queryToRun);
-			int I = 0;
+			int tableIndex = 0;
 			if (resultSet.DataSet.Tables.Count > 1)
 			{
-				I++;
+				tableIndex++;
 			}
 			XTTableMetaData aTableMetadata = connectionManager.GetTableMetaData(aTableName);
-			dataMartResultValues = resultSet.DataSet.Tables[I];
-			int rowCount = resultSet.DataSet.Tables[I].Rows.Count;
+			dataMartResultValues = resultSet.DataSet.Tables[tableIndex];
+			int rowCount = resultSet.DataSet.Tables[tableIndex].Rows.Count;
 			for (j = 0; j < dataMartResultValues.Rows.Count; j++)
 			{
 				anUpdateStatement = new XTUpdateStatement(new XTPostgreSQLSymbol());
 				anUpdateStatement.Table = aTableName;
 				aConditionBuilder = new XTConditionBuilder();
-				for (int i = 0; i < resultSet.DataSet.Tables[I].Columns.Count; i++)
+				for (int i = 0; i < resultSet.DataSet.Tables[tableIndex].Columns.Count; i++)
 				{
 					aColumn = aColumnBuilder.CreateColumn(dataMartResultValues.Columns[i].ColumnName, aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType);
 					XTColumnMetaData columnMetaData = aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName);
@@ -220,19 +220,19 @@ namespace Minevan.Rentalin.Server.Actions
 			SgSrvApplication.Application.Log.Write("Remote Server", "This is SELECT statement:"+queryToRun, DxLogLevel.DxLogLevelDebug);
 			resultSet = connectionManager.CreateDataSet(queryToRun);	
 			XTTableMetaData aTableMetadata = connectionManager.GetTableMetaData(aTableName);
-			int I = 0;
+			int tableIndex = 0;
 			if (resultSet.DataSet.Tables.Count > 1)
 			{
-				I++;
+				tableIndex++;
 			}
-			dataMartResultValues = resultSet.DataSet.Tables[I];
-			int rowCount = resultSet.DataSet.Tables[I].Rows.Count;
+			dataMartResultValues = resultSet.DataSet.Tables[tableIndex];
+			int rowCount = resultSet.DataSet.Tables[tableIndex].Rows.Count;
 			for (int j = 0; j < dataMartResultValues.Rows.Count; j++)
 			{
 				anInsertStatement = new XTInsertStatement(new XTPostgreSQLSymbol());
 				anInsertStatement.Table = aTableName;
 				XTConditionBuilder aConditionBuilder = new XTConditionBuilder();
-				for (int i = 0; i < resultSet.DataSet.Tables[I].Columns.Count; i++)
+				for (int i = 0; i < resultSet.DataSet.Tables[tableIndex].Columns.Count; i++)
 				{
 					aColumn = aColumnBuilder.CreateColumn(dataMartResultValues.Columns[i].ColumnName, aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName).DataType);
 					XTColumnMetaData columnMetaData = aTableMetadata.GetColumnMetadata(dataMartResultValues.Columns[i].ColumnName);
@@ -263,17 +263,17 @@ namespace Minevan.Rentalin.Server.Actions
 			resultSet = connectionManager.CreateDataSet(queryToRun);
 			XTTableMetaData aTableMetadata = connectionManager.GetTableMetaData(aTableName);
 			aCreateStatement.Table = aTableName;
-			int I = 0;
+			int tableIndex = 0;
 			if (resultSet.DataSet.Tables.Count > 1)
 			{
-				I++;
+				tableIndex++;
 			}
-			int columnCount = resultSet.DataSet.Tables[I].Columns.Count;
+			int columnCount = resultSet.DataSet.Tables[tableIndex].Columns.Count;
 			string aColumnName;
 			XTColumn aColumn;
 			for (int i = 0; i < columnCount; i++)
 			{
-				aColumnName = resultSet.DataSet.Tables[I].Columns[i].ColumnName;
+				aColumnName = resultSet.DataSet.Tables[tableIndex].Columns[i].ColumnName;
 				aColumn =  new XTColumn();
 				aColumn.Column = aColumnName;
 				XTColumnMetaData columnMetadata = aTableMetadata.GetColumnMetadata(aColumnName);			
