@@ -170,13 +170,13 @@ namespace Minevan.Rentalin.Server.Actions
 				}
 			}
 			// Save the report book id.
-			int tNewReportBookID = tReportBookModel.ID;
-			int tReportBookReportID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("reportbook");
-			tReportBookModel.ID = tReportBookReportID;
+			int tSourceReportBookID = tReportBookModel.ID;
+			int tNewReportBookID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("reportbook");
+			tReportBookModel.ID = tNewReportBookID;
 			tReportBookModel.AccessLevel = SgAccessLevel.PROTECTED;
 			SgSrvApplication.Application.SrvMainModel.ReportBookModelManager.AddModel(tReportBookModel);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.NewReportBookItem, (SgModel)tReportBookModel);
-			IList tReportModelList = SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetReportsByReportBookID(tNewReportBookID);
+			IList tReportModelList = SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetReportsByReportBookID(tSourceReportBookID);
 			IList tReportList = tReportModelList;
 			if (tReportModelModelList.Count > 0)
 			{
@@ -185,7 +185,7 @@ namespace Minevan.Rentalin.Server.Actions
 			Hashtable tIDTable = new Hashtable();
 			foreach (SgReportModel tReportModel in tReportList)
 			{
-				if (tReportModel.ReportBookID == tNewReportBookID && (!tReportModel.DataSourceType.Equals(SgReportDataSourceType.SUBREPORT)))
+				if (tReportModel.ReportBookID == tSourceReportBookID && (!tReportModel.DataSourceType.Equals(SgReportDataSourceType.SUBREPORT)))
 				{
 					SgReportModel tNewReportModel = (SgReportModel)tReportModel.Clone();
 					tNewReportModel.AccessLevel = SgAccessLevel.PROTECTED;
@@ -202,7 +202,7 @@ namespace Minevan.Rentalin.Server.Actions
 			}
 			foreach (SgReportModel tReportModel in tReportList)
 			{
-				if (tReportModel.ReportBookID == tNewReportBookID && (tReportModel.DataSourceType.Equals(SgReportDataSourceType.SUBREPORT)))
+				if (tReportModel.ReportBookID == tSourceReportBookID && (tReportModel.DataSourceType.Equals(SgReportDataSourceType.SUBREPORT)))
 				{
 					SgReportModel tNewReportModel = (SgReportModel)tReportModel.Clone();
 					tNewReportModel.AccessLevel = SgAccessLevel.PROTECTED;
@@ -282,12 +282,12 @@ namespace Minevan.Rentalin.Server.Actions
 				}
 			}
 			// Save the report book id.
-			int tNewReportBookID = tReportBookModel.ID;
-			int tReportBookReportID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("reportbook");
-			tReportBookModel.ID = tReportBookReportID;
+			int tSourceReportBookID = tReportBookModel.ID;
+			int tNewReportBookID = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("reportbook");
+			tReportBookModel.ID = tNewReportBookID;
 			SgSrvApplication.Application.SrvMainModel.ReportBookModelManager.AddModel(tReportBookModel);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.NewReportBookItem, (SgModel)tReportBookModel);
-			IList tReportModelList = SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetReportsByReportBookID(tNewReportBookID);
+			IList tReportModelList = SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetReportsByReportBookID(tSourceReportBookID);
 			IList tReportList = tReportModelList;
 			if (tReportModelModelList.Count > 0)
 			{
