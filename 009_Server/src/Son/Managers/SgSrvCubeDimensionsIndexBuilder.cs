@@ -43,7 +43,7 @@ namespace Minevan.Rentalin.Server.Managers
             mIndexBuilded?.Invoke(this, new EventArgs());
         }
 
-        protected bool mDownloading = false;
+        protected bool mRebuildRunning = false;
 
         public SgSrvCubeDimensionsIndexBuilder()
         {
@@ -161,7 +161,7 @@ namespace Minevan.Rentalin.Server.Managers
             string directory = System.IO.Path.GetDirectoryName(apath);
             string filepath = directory + "\\temp\\" + filename;
             /* Descompress the zip file */
-            bool dispose = false;
+            bool deleteTempDir = false;
             if (!File.Exists(filepath))
             {
                 string CubesDirBase = SgSrvApplication.Application.ConfigurationReader["CubesDir"];
@@ -170,7 +170,7 @@ namespace Minevan.Rentalin.Server.Managers
                 string lBaseDir = CubesDirBase + "\\" + cubeModel.ID;
                 string aZipFilePath = lBaseDir + "\\" + cubeModel.Name + ".dxc";
                 ExtractZipCubeFile(aZipFilePath, lBaseDir + "\\temp", "", aPassword);
-                dispose = true;
+                deleteTempDir = true;
             }
             cubeSchema.FillFromCubeFileSchema(cubeModel.ID, filepath);
             SgSrvApplication.Application.Log.Write(this, "Information retrieved from cube", DxLogLevel.Debug);
@@ -252,7 +252,7 @@ namespace Minevan.Rentalin.Server.Managers
             SgSrvApplication.Application.Log.Write(this, "Closing writer", DxLogLevel.Debug);
 
             /* Eliminamos la descompresion */
-            if (dispose)
+            if (deleteTempDir)
             {
                 int retriesCount = 0;
                 while (true)
@@ -262,7 +262,7 @@ namespace Minevan.Rentalin.Server.Managers
                         if (Directory.Exists(directory + "\\temp"))
                         {
                             Directory.Delete(directory + "\\temp", true);
-                            dispose = false;
+                            deleteTempDir = false;
                         }
                         break;
                     }
@@ -522,7 +522,7 @@ namespace Minevan.Rentalin.Server.Managers
         {
             lock (lockModelsHashtable) 
             {
-                if (!mDownloading && mCubesToDeleteHashTable.Keys.Count > 0) 
+                if (!mRebuildRunning && mCubesToDeleteHashTable.Keys.Count > 0) 
                 {
                     int aCubeId = -1;
                     foreach (int key in mCubesToDeleteHashTable.Keys)
@@ -536,7 +536,7 @@ namespace Minevan.Rentalin.Server.Managers
                         System.Threading.ThreadStart start = new ThreadStart(handler.Run);
                         System.Threading.Thread thread = new System.Threading.Thread(start);
                         thread.Name = "Index Rebuild thread: " + ((SgCubeModel)lCubeModel).Name;
-                        mDownloading = true;
+                        mRebuildRunning = true;
                         thread.Start();
                     }
                 }
@@ -619,7 +619,7 @@ namespace Minevan.Rentalin.Server.Managers
                 {
                     mCubesToDeleteHashTable.Remove(indexToRemove);
                 }
-                mDownloading = false;
+                mRebuildRunning = false;
             }
             StartRemovingFromQueue();
         }
