@@ -71,8 +71,8 @@ namespace Minevan.Rentalin.Server.Data
       for(int l = 0;l<lCount;l++)
       {
         lRow = lSet.Tables[i].Rows[l];
-        DxModel lGroup = GetModelFromDataRow(lRow);
-        if(lGroup==null)
+        DxModel lModel = GetModelFromDataRow(lRow);
+        if(lModel==null)
         {
           DxApplication.Application.Log.Write(this, String.Format("Row with data can't get model\n{0}",lRow), DxLogLevel.WARNING);
           continue;
@@ -128,13 +128,13 @@ namespace Minevan.Rentalin.Server.Data
     public override string GetObjectPath(int aID)
     {
       string lpath = "";
-      SgDataSourceModel lDataMartModel = (SgDataSourceModel)GetModelByID(aID);
-      if(lDataMartModel==null)
+      SgDataSourceModel lDataSourceModel = (SgDataSourceModel)GetModelByID(aID);
+      if(lDataSourceModel==null)
       {
         SgSrvApplication.Application.Log.Write(this, "Null datasource model founded with ID:" + aID, DxLogLevel.WARNING );
         return lpath;
       }
-      int lThisFolderID = lDataMartModel.FolderID;
+      int lThisFolderID = lDataSourceModel.FolderID;
       while(lThisFolderID!=0)
       {
         SgFolderModel lFolderModel = (SgFolderModel)SgSrvMainModel.MainModel.FolderModelManager.GetModelByID(lThisFolderID);
