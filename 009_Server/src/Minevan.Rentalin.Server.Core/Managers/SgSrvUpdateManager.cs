@@ -18,7 +18,7 @@ namespace Minevan.Rentalin.Server.Managers
             this.Add(aActionName, aModel, null);
         }
 
-        public void Add(SgActionName aActionName, SgModel aModel, SgSessionModel aException)
+        public void Add(SgActionName aActionName, SgModel aModel, SgSessionModel aExcludedSession)
         {
             IList l;
 
@@ -26,19 +26,19 @@ namespace Minevan.Rentalin.Server.Managers
 
             foreach (SgSessionModel lModel in l)
             {
-                if (aException == null || lModel.ID != aException.ID)
+                if (aExcludedSession == null || lModel.ID != aExcludedSession.ID)
                 {
                     lModel.EnqueueUpdate(aActionName, aModel);
                 }
             }
         }
 
-        public void Add(SgActionName aActionName, SgModel aModel, int aExceptionID)
+        public void Add(SgActionName aActionName, SgModel aModel, int aExcludedSessionID)
         {
             this.Add(
                 aActionName,
                 aModel,
-                (SgSessionModel)SgSrvApplication.Application.SrvMainModel.SessionModelManager.GetModelByID(aExceptionID));
+                (SgSessionModel)SgSrvApplication.Application.SrvMainModel.SessionModelManager.GetModelByID(aExcludedSessionID));
         }
 
         public void AddBlock(SgBlockInfoModel aModel)
