@@ -58,10 +58,10 @@ namespace Minevan.Rentalin.Server.Managers
 
 			string result = mRemoteConnector.ExecuteAction(mSessionModel == null ? 0 : mSessionModel.ID, aActionName, sparameters);
 
-			XmlDocument restxt = new XmlDocument();
-			restxt.LoadXml(result);
+			XmlDocument resultDocument = new XmlDocument();
+			resultDocument.LoadXml(result);
 
-			return restxt;
+			return resultDocument;
 		}
 
 		/// <summary>
@@ -77,12 +77,12 @@ namespace Minevan.Rentalin.Server.Managers
 				SgSrvApplication.Application.Log.Write(this, "Creating new session", DxLogLevel.DL3);
 				string sparameters		= usermodel.Serialize().DocumentElement.OuterXml;
 				string result			= mRemoteConnector.ExecuteAction(0, SgActionName.SgSrvBeginSession, sparameters);
-				XmlDocument restxt		= new XmlDocument();
-				restxt.LoadXml(result);
-				SgSrvApplication.Application.Log.Write(this, "Session: [0]", DxLogLevel.DL3, restxt.OuterXml);
+				XmlDocument resultDocument		= new XmlDocument();
+				resultDocument.LoadXml(result);
+				SgSrvApplication.Application.Log.Write(this, "Session: [0]", DxLogLevel.DL3, resultDocument.OuterXml);
 
 				// get session model
-				mSessionModel			= new SgSessionModel(restxt.DocumentElement);
+				mSessionModel			= new SgSessionModel(resultDocument.DocumentElement);
 			}
 			else
 			{
