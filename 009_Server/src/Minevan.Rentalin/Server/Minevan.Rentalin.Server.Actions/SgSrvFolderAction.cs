@@ -16,8 +16,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ProcessNew(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgFolderModel folderModel = new SgFolderModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgFolderModel folderModel = new SgFolderModel(xmlDocument.DocumentElement, null);
 			int id = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("folder");
 			folderModel.ID = id;
 			SgSrvApplication.Application.SrvMainModel.FolderModelManager.AddModel(folderModel);
@@ -27,8 +27,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ProcessProperties(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgFolderModel parameterFolderModel = new SgFolderModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgFolderModel parameterFolderModel = new SgFolderModel(xmlDocument.DocumentElement, null);
 			SgSrvApplication.Application.SrvMainModel.FolderModelManager.UpdateModel(parameterFolderModel);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.PROPERTIES_FOLDER, parameterFolderModel);
 			return parameterFolderModel;
@@ -36,8 +36,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ProcessDelete(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgFolderModel folderModel = new SgFolderModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgFolderModel folderModel = new SgFolderModel(xmlDocument.DocumentElement, null);
 			SgSrvApplication.Application.SrvMainModel.FolderModelManager.RemoveModel(folderModel.ID);
 			SgSrvApplication.Application.UpdateManager.Add(SgActionName.DELETE_FOLDER, folderModel);
 

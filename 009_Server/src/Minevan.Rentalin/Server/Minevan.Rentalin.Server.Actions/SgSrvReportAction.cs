@@ -18,8 +18,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteNewReportAction(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgReportModel reportModel = new SgReportModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgReportModel reportModel = new SgReportModel(xmlDocument.DocumentElement, null);
 			int id = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("report");
 			reportModel.ID = id;
 			reportModel.OwcXmlData = FixOwcXmlData(reportModel.OwcXmlData);
@@ -31,8 +31,8 @@ namespace Minevan.Rentalin.Server.Actions
 		protected override object ExecuteUpdateAction(object aSource, object aData)
 		{
 			SgSessionModel sessionModel = SgSrvRegistrationHelper.GetSessionModel(aSource);
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgReportModel reportModel = new SgReportModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgReportModel reportModel = new SgReportModel(xmlDocument.DocumentElement, null);
 			if (SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetModelByID(reportModel.ID) == null)
 			{
 				return null;
@@ -45,8 +45,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteDeleteAction(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgReportModel reportModel = new SgReportModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgReportModel reportModel = new SgReportModel(xmlDocument.DocumentElement, null);
 			if (SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetModelByID(reportModel.ID) == null)
 			{
 				return null;
@@ -69,8 +69,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecutePropertiesAction(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgReportModel reportModel = new SgReportModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgReportModel reportModel = new SgReportModel(xmlDocument.DocumentElement, null);
 			if (SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetModelByID(reportModel.ID) == null)
 			{
 				return null;

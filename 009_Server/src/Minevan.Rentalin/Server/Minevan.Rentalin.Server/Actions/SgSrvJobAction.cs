@@ -20,8 +20,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteNew(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 			int id = SgSrvApplication.Application.DatabaseManager.GetNewIDFromTable("job");
 			jobModel.ID = id;
 			SgSrvApplication.Application.SrvMainModel.JobModelManager.AddModel(jobModel);
@@ -32,8 +32,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteProperties(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 			if(SgSrvApplication.Application.SrvMainModel.JobModelManager.GetModelByID(jobModel.ID) == null)
 			{
 				return null;
@@ -46,8 +46,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteDelete(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 			if (SgSrvApplication.Application.SrvMainModel.JobModelManager.GetModelByID(jobModel.ID) == null)
 			{
 				return null;
@@ -66,16 +66,16 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteJobNow(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 			SgSrvApplication.Application.ActionController.ExecuteAction(0, SgActionName.EXECUTE_CLIENT_JOB, jobModel.Serialize().OuterXml);
 			return null;
 		}
 
 		protected override object ExecuteJob(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 			jobModel.State = SgJobState.EXECUTED;
 
 			SgSrvApplication.Application.SrvMainModel.JobModelManager.UpdateModel(jobModel);
@@ -132,8 +132,8 @@ namespace Minevan.Rentalin.Server.Actions
 
 		protected override object ExecuteJob2(object aSource, object aData)
 		{
-			XmlDocument srvNodeModel = (System.Xml.XmlDocument)aData;
-			SgJobModel jobModel = new SgJobModel(srvNodeModel.DocumentElement, null);
+			XmlDocument xmlDocument = (System.Xml.XmlDocument)aData;
+			SgJobModel jobModel = new SgJobModel(xmlDocument.DocumentElement, null);
 
 			IList taskModelList = SgSrvApplication.Application.SrvMainModel.TaskModelManager.GetModelsByJobID(jobModel.ID);
 			foreach (SgTaskModel taskModel in taskModelList)
