@@ -40,18 +40,18 @@ namespace Minevan.Rentalin.Server.Actions {
             DataSet lDataSet = SgSrvApplication.Application.DatabaseManager.ExecuteQuery(lQuery);
             if (lDataSet.Tables.Count == 0)
                 return null;
-            int lTableCount = 0;
+            int lTableIndex = 0;
             if (lDataSet.Tables.Count > 1)
-                lTableCount++;
-            int lResultCount = lDataSet.Tables[lTableCount].Rows.Count;
+                lTableIndex++;
+            int lResultCount = lDataSet.Tables[lTableIndex].Rows.Count;
             if (lResultCount == 0)
                 return null;
             DataRow lRow;
-            int lLen;
+            int lRowIndex;
             string lID, lConnString, lUpdate, lUpdateReport;
 
-            for (lLen = 0; lLen < lResultCount; lLen++) {
-                lRow = lDataSet.Tables[lTableCount].Rows[lLen];
+            for (lRowIndex = 0; lRowIndex < lResultCount; lRowIndex++) {
+                lRow = lDataSet.Tables[lTableIndex].Rows[lRowIndex];
                 lID = lRow["id"].ToString();
                 lConnString = lRow["dbConnectionString"].ToString();
                 if (lConnString.ToLower().IndexOf(lSearch.ToLower()) >= 0) {
@@ -79,16 +79,16 @@ namespace Minevan.Rentalin.Server.Actions {
             lDataSet = SgSrvApplication.Application.DatabaseManager.ExecuteQuery(lQuery);
             if (lDataSet.Tables.Count == 0)
                 return null;
-            lTableCount = 0;
+            lTableIndex = 0;
             if (lDataSet.Tables.Count > 1)
-                lTableCount++;
+                lTableIndex++;
             
-            lResultCount = lDataSet.Tables[lTableCount].Rows.Count;
+            lResultCount = lDataSet.Tables[lTableIndex].Rows.Count;
             if (lResultCount == 0)
                 return null;
 
-            for (lLen = 0; lLen < lResultCount; lLen++) {
-                lRow = lDataSet.Tables[lTableCount].Rows[lLen];
+            for (lRowIndex = 0; lRowIndex < lResultCount; lRowIndex++) {
+                lRow = lDataSet.Tables[lTableIndex].Rows[lRowIndex];
                 lID = lRow["id"].ToString();
                 lConnString = lRow["owcXmlData"].ToString();
                 if (lConnString.ToLower().IndexOf(lSearch.ToLower()) >= 0) {
