@@ -123,18 +123,18 @@ namespace Minevan.Rentalin.Server.Data
 			if(oDM==null) { SgSrvApplication.Application.Log.Write(this, "Null datamart model founded with ID:"+oJob.DataMartID, DxLogLevel.Warning); return path; }
 			path=oDM.Name+@"\"+oJob.Name;
 			//Folder 
-			int i=oDM.FolderID;
-			while(i!=0) 
+			int folderID=oDM.FolderID;
+			while(folderID!=0) 
 			{
-				SgFolderModel oFolder=(SgFolderModel) SgSrvMainModel.MainModel.FolderModelManager.GetModelByID(i);
+				SgFolderModel oFolder=(SgFolderModel) SgSrvMainModel.MainModel.FolderModelManager.GetModelByID(folderID);
 				if(oFolder==null) 
 				{
-					SgSrvApplication.Application.Log.Write(this, "Null folder model founded with ID:"+i, DxLogLevel.Warning); 
+					SgSrvApplication.Application.Log.Write(this, "Null folder model founded with ID:"+folderID, DxLogLevel.Warning); 
 					break;
 				}
 				path=oFolder.Name+@"\"+path;
 				if(oFolder.ParentFolderID==0) break;
-				i=oFolder.ParentFolderID;
+				folderID=oFolder.ParentFolderID;
 			}
 			return path;
 		}
