@@ -253,7 +253,7 @@ namespace Minevan.Rentalin.Server.Data
 			SgSearchResults searchResults = base.SearchModels(aSearchParameters);
 			int i;
 			int j;
-			int s;
+			int cubeID;
 
 			if(!((bool)aSearchParameters.GetValue("mGetReports")))
 				return searchResults;
@@ -266,10 +266,10 @@ namespace Minevan.Rentalin.Server.Data
 					SgSrvApplication.Application.SrvMainModel.ReportModelManager.GetReportIDsByCubeID((int)cubeIDs[i]);
 				for(j=0;j<reportIDs.Count;j++)
 				{
-					s = (int)cubeIDs[i];
+					cubeID = (int)cubeIDs[i];
 					searchResults.AddResult(
 						(SgSearchItemType.Report).ToString(),
-						s.ToString(),
+						cubeID.ToString(),
 						reportIDs[j]
 						);
 				}
