@@ -17,7 +17,7 @@ namespace Minevan.Rentalin.Server.Collections {
 //	VARIABLEN
 //
 //###################################################################
-		protected SgSrvIndexQueueCubeModelManager manager = null;
+		protected SgSrvIndexQueueCubeModelManager mManager = null;
 
 //###################################################################
 //
@@ -25,9 +25,9 @@ namespace Minevan.Rentalin.Server.Collections {
 //
 //###################################################################
 		/// <summary>Construktor.</summary>
-		public SgSrvIndexQueueCubeArrayList(SgSrvIndexQueueCubeModelManager _manager)
+		public SgSrvIndexQueueCubeArrayList(SgSrvIndexQueueCubeModelManager aManager)
 		{
-			manager=_manager;
+			mManager=aManager;
 		}
 
 //###################################################################
@@ -64,7 +64,7 @@ namespace Minevan.Rentalin.Server.Collections {
 		{
 			lock(this)
 			{
-				manager.DeleteAll();
+				mManager.DeleteAll();
 			}
 		}
 
@@ -109,7 +109,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				List.Add(aIndexCube);
 
 				//Add to datafabric
-				manager.AddModel(aIndexCube);
+				mManager.AddModel(aIndexCube);
 			}
 		}
 		protected override void OnRemove(int index,object value)
@@ -120,7 +120,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				Core.Data.DxModel oModel = (Core.Data.DxModel) value;
 
 				//Remove from datafabric
-				manager.RemoveModel(oModel.ID);
+				mManager.RemoveModel(oModel.ID);
 
 				//Remove from collection
 				base.OnRemove(index,value);
@@ -210,7 +210,7 @@ namespace Minevan.Rentalin.Server.Collections {
 			lock(this)
 			{
 				//Fill collection
-				System.Collections.IList list=manager.GetModels();
+				System.Collections.IList list=mManager.GetModels();
 				foreach(SgSrvIndexQueueCubeModel m in list)
 				{
 					List.Add(m);
