@@ -251,7 +251,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		#endregion IDxXmlSerializable Members
 
-        public SgSessionModel CreateSessionModel(SgUserModel mUserModel)
+        public SgSessionModel CreateSessionModel(SgUserModel aUserModel)
         {
             int mID=0;
             using (RandomNumberGenerator mRandom = RandomNumberGenerator.Create())
@@ -264,14 +264,14 @@ namespace Minevan.Rentalin.Server.Data
                 } while (mSessionHashTable.ContainsKey(mID));
             }
             SgSessionModel mModel = new SgSessionModel(mID);
-            mModel.UserID = mUserModel.ID;
+            mModel.UserID = aUserModel.ID;
             return mModel;
         }
 
-        public SgSessionModel CreateSessionModel(SgUserModel mUserModel, string mIPAddress)
+        public SgSessionModel CreateSessionModel(SgUserModel aUserModel, string aIPAddress)
         {
-            SgSessionModel mModel = CreateSessionModel(mUserModel);
-            mModel.IPAddress = mIPAddress;
+            SgSessionModel mModel = CreateSessionModel(aUserModel);
+            mModel.IPAddress = aIPAddress;
             return mModel;
         }
 
