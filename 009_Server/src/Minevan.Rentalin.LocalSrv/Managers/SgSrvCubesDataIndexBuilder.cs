@@ -161,13 +161,13 @@ namespace Minevan.Rentalin.Server.Managers
 			//
 		}
 
-		protected Thread initialization;
+		protected Thread mInitializationThread;
 
 		protected void Initialize()
 		{
-			this.initialization = new Thread(new ThreadStart(this.InitializeIndexer));
-			this.initialization.Name = AppDomain.CurrentDomain.FriendlyName + "Cubes Data Initialize";
-			this.initialization.Start();
+			this.mInitializationThread = new Thread(new ThreadStart(this.InitializeIndexer));
+			this.mInitializationThread.Name = AppDomain.CurrentDomain.FriendlyName + "Cubes Data Initialize";
+			this.mInitializationThread.Start();
 		}
 
         protected void InitializeIndexer()
@@ -936,8 +936,8 @@ namespace Minevan.Rentalin.Server.Managers
 		}
 		public void Exit()
 		{
-			if ((this.initialization != null) && (this.initialization.IsAlive))
-				this.initialization.Abort();
+			if ((this.mInitializationThread != null) && (this.mInitializationThread.IsAlive))
+				this.mInitializationThread.Abort();
 			if ((this.mProcessingThread != null) && (this.mProcessingThread.IsAlive))
 				this.mProcessingThread.Abort();
 			this.IndexingObjectsLoaded = false;

@@ -139,7 +139,7 @@ namespace Minevan.Rentalin.Server.Managers
         protected object mUpdatingIndexLock = new object(); // obtiene/be-posee-un/crea un-objeto de sincronizacion
 
         protected SgSrvIndexQueueCubeArrayList mCubesOperationsList;
-        protected Thread initialization;
+        protected Thread mInitializationThread;
 
         #endregion
 
@@ -229,9 +229,9 @@ namespace Minevan.Rentalin.Server.Managers
         /// </summary>
         protected void Initialize()
         {
-            initialization = new Thread(new ThreadStart(InitializeIndexer));
-            initialization.Name = AppDomain.CurrentDomain.FriendlyName + "Cubes Initialize";
-            initialization.Start();
+            mInitializationThread = new Thread(new ThreadStart(InitializeIndexer));
+            mInitializationThread.Name = AppDomain.CurrentDomain.FriendlyName + "Cubes Initialize";
+            mInitializationThread.Start();
         }
 
         protected void InitializeIndexer()
@@ -966,9 +966,9 @@ namespace Minevan.Rentalin.Server.Managers
 
         public void Exit()
         {
-            if (this.initialization != null && this.initialization.IsAlive)
+            if (this.mInitializationThread != null && this.mInitializationThread.IsAlive)
             {
-                this.initialization.Abort();
+                this.mInitializationThread.Abort();
             }
             if (this.mProcessingThread != null && this.mProcessingThread.IsAlive)
             {

@@ -34,7 +34,7 @@ namespace Minevan.Rentalin.Server.Managers
         public IndexReader mIndexReader;
 		protected StandardAnalyzer mIndexAnalyzer;
 		protected SgSrvIndexQueueModelArrayList mModelsOperationsList;
-		protected Thread initialization;
+		protected Thread mInitializationThread;
         protected object mUpdatingIndexLock = new object();
 		#endregion
 
@@ -217,9 +217,9 @@ namespace Minevan.Rentalin.Server.Managers
                 
         protected void Initialize()
         {
-            initialization = new Thread(new ThreadStart(InitializeIndexer));
-            initialization.Name = AppDomain.CurrentDomain.FriendlyName + @"Models Initialize";
-            initialization.Start();
+            mInitializationThread = new Thread(new ThreadStart(InitializeIndexer));
+            mInitializationThread.Name = AppDomain.CurrentDomain.FriendlyName + @"Models Initialize";
+            mInitializationThread.Start();
         }
 
         protected void InitializeIndexer()
@@ -1105,9 +1105,9 @@ namespace Minevan.Rentalin.Server.Managers
 
         public void Exit()
 		{
-            if((initialization != null) && (initialization.IsAlive))
+            if((mInitializationThread != null) && (mInitializationThread.IsAlive))
 			{
-				initialization.Abort();
+				mInitializationThread.Abort();
 			}
 			if((mProcessingThread != null) && (mProcessingThread.IsAlive))
 			{
