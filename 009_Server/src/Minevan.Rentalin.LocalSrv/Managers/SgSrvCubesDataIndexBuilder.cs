@@ -135,9 +135,9 @@ namespace Minevan.Rentalin.Server.Managers
 			this.ReadConfigSettings();
 			this.Initialize();
 			//
-			((SgSrvCubeModelManager)(object)SgSrvMainModel.MainModel.CubeModelManager).CubeBuilded				+= new DxModelUpdateEventHandler(CubeBuildedEvent);
+			((SgSrvCubeModelManager)SgSrvMainModel.MainModel.CubeModelManager).CubeBuilded				+= new DxModelUpdateEventHandler(CubeBuildedEvent);
 			SgSrvApplication.Application.SrvMainModel.CubeModelManager.ModelRemoved		+= new DxModelUpdateEventHandler(CubeModelRemovedEvent);			
-			((SgSrvCubeModelManager)(object)SgSrvMainModel.MainModel.CubeModelManager).CubeInfoModified += new DxModelUpdateEventHandler(CubeModelRemovedEvent);
+			((SgSrvCubeModelManager)SgSrvMainModel.MainModel.CubeModelManager).CubeInfoModified += new DxModelUpdateEventHandler(CubeModelRemovedEvent);
         }
 		#endregion //Constructor
 

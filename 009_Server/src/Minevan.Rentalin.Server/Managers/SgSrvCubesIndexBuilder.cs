@@ -159,7 +159,7 @@ namespace Minevan.Rentalin.Server.Managers
             mQueueProccessingSecondsInterval = 20;
             ReadConfigSettings();
             Initialize();
-            ((SgSrvCubeModelManager)(object)SgSrvMainModel.MainModel.CubeModelManager).CubeBuilded += new DxModelUpdateEventHandler(CubeBuildedEvent);
+            ((SgSrvCubeModelManager)SgSrvMainModel.MainModel.CubeModelManager).CubeBuilded += new DxModelUpdateEventHandler(CubeBuildedEvent);
             SgSrvMainModel.MainModel.CubeModelManager.ModelRemoved += new DxModelUpdateEventHandler(CubeModelRemovedEvent);
         }
 
@@ -616,7 +616,7 @@ namespace Minevan.Rentalin.Server.Managers
         protected void ProcessIndexingAllModels()
         {
             this.IndexingObjectsLoaded = true;
-            SgSrvModelManager auxCubeModelManager = (SgSrvModelManager)(object)SgSrvMainModel.MainModel.CubeModelManager;
+            SgSrvModelManager auxCubeModelManager = (SgSrvModelManager)SgSrvMainModel.MainModel.CubeModelManager;
             while (!auxCubeModelManager.Initialized)
             {
                 DxApplication.Application.Log.Write(this, "Waiting 5 seconds to retry...", DxLogLevel.DebugMessage);

@@ -61,29 +61,29 @@ namespace Minevan.Rentalin.Server.Actions
             switch (tSearchParameters.SearchItemType)
             {
 				case SgSearchItemType.REPORTBOOK:
-					return ((SgSrvModelManager)(object)this.MainModel.ReportBookModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.ReportBookModelManager).SearchModels(tDocument);
 				case SgSearchItemType.REPORT:
-					return ((SgSrvModelManager)(object)this.MainModel.ReportModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.ReportModelManager).SearchModels(tDocument);
 				case SgSearchItemType.CUBE:
-					return ((SgSrvModelManager)(object)this.MainModel.CubeModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.CubeModelManager).SearchModels(tDocument);
                 case SgSearchItemType.DATAMART:
-					return ((SgSrvModelManager)(object)this.MainModel.DataMartModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.DataMartModelManager).SearchModels(tDocument);
 				case SgSearchItemType.DATASOURCE:
-					return ((SgSrvModelManager)(object)this.MainModel.DataSourceModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.DataSourceModelManager).SearchModels(tDocument);
                 case SgSearchItemType.JOB:
-					return ((SgSrvModelManager)(object)this.MainModel.JobModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.JobModelManager).SearchModels(tDocument);
                 case SgSearchItemType.REPOSITORY:
-					return ((SgSrvModelManager)(object)this.MainModel.RepositoryModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.RepositoryModelManager).SearchModels(tDocument);
                 case SgSearchItemType.TASK:
-					return ((SgSrvModelManager)(object)this.MainModel.TaskModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.TaskModelManager).SearchModels(tDocument);
 				case SgSearchItemType.TOOL:
-					return ((SgSrvModelManager)(object)this.MainModel.ToolModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.ToolModelManager).SearchModels(tDocument);
 				case SgSearchItemType.TOOLFILE:
-					return ((SgSrvModelManager)(object)this.MainModel.ToolFileModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.ToolFileModelManager).SearchModels(tDocument);
 				case SgSearchItemType.USER:
-					return ((SgSrvModelManager)(object)this.MainModel.UserModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.UserModelManager).SearchModels(tDocument);
                 case SgSearchItemType.USERROLE:
-					return ((SgSrvModelManager)(object)this.MainModel.UserRoleModelManager).SearchModels(tDocument);
+					return ((SgSrvModelManager)this.MainModel.UserRoleModelManager).SearchModels(tDocument);
                 default:
                     return null;
             }
