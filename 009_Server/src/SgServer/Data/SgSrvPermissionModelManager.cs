@@ -43,7 +43,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgPermissionModel((System.Xml.XmlElement)aElement);
+				return new SgPermissionModel(aElement);
 			}
 			#endregion
 

@@ -116,7 +116,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgReportBookModel((System.Xml.XmlElement)aElement);
+				return new SgReportBookModel(aElement);
 			}
 			#endregion
 

@@ -114,7 +114,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgReportModel((System.Xml.XmlElement)aElement);
+				return new SgReportModel(aElement);
 			}
 
 			#endregion

@@ -70,7 +70,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgReportParameterModel((System.Xml.XmlElement)aElement);
+				return new SgReportParameterModel(aElement);
 			}
 			#endregion
 		}

@@ -43,7 +43,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgRepositoryModel((System.Xml.XmlElement)aElement);
+				return new SgRepositoryModel(aElement);
 			}
 			#endregion
 
