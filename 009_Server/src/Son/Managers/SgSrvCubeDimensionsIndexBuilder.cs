@@ -153,7 +153,7 @@ namespace Minevan.Rentalin.Server.Managers
         private void AddToIndex(SgCubeModel aCubeModel)
         {
             SgSrvApplication.Application.Log.Write(this, "Before retrieving information from cube\nID:" + aCubeModel.ID + "\nName:" + aCubeModel.Name, DxLogLevel.Debug);
-            SgCubeModel cubeModel = (SgCubeModel)aCubeModel;
+            SgCubeModel cubeModel = aCubeModel;
             SgCubeSchema cubeSchema = new SgCubeSchema();
             string apath = String.Format("{0}", SgSrvApplication.Application.ConfigurationReader["CubesDir"]);
             apath = apath + cubeModel.Location;
@@ -487,9 +487,9 @@ namespace Minevan.Rentalin.Server.Managers
         {
             lock (this)
             {
-                SgCubeModel cubeModel = (SgCubeModel)aCubeModel;
+                SgCubeModel cubeModel = aCubeModel;
                 SgSrvApplication.Application.Log.Write(this, "Before removing cube from IndexDir ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
-                DeleteFromIndex((SgCubeModel)aCubeModel);
+                DeleteFromIndex(aCubeModel);
                 SgSrvApplication.Application.Log.Write(this, "After removing cube from IndexDir ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
                 SgSrvApplication.Application.Log.Write(this, "Before compressing IndexDir after deleting cube ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
                 this.Compress();
@@ -532,10 +532,10 @@ namespace Minevan.Rentalin.Server.Managers
                     if (aCubeId != -1)
                     {
                         SgCubeModel lCubeModel = (SgCubeModel)mCubesToDeleteHashTable[aCubeId];
-                        SgSrvIndexBuildThreadHandler handler = new SgSrvIndexBuildThreadHandler((SgCubeModel)lCubeModel,IndexBuildOperation.Rebuild);
+                        SgSrvIndexBuildThreadHandler handler = new SgSrvIndexBuildThreadHandler(lCubeModel,IndexBuildOperation.Rebuild);
                         System.Threading.ThreadStart start = new ThreadStart(handler.Run);
                         System.Threading.Thread thread = new System.Threading.Thread(start);
-                        thread.Name = "Index Rebuild thread: " + ((SgCubeModel)lCubeModel).Name;
+                        thread.Name = "Index Rebuild thread: " + lCubeModel.Name;
                         mRebuildRunning = true;
                         thread.Start();
                     }
@@ -608,7 +608,7 @@ namespace Minevan.Rentalin.Server.Managers
                     foreach (int key in mCubesToDeleteHashTable.Keys)
                     {
                         lCubeModel = (SgCubeModel)mCubesToDeleteHashTable[key];
-                        if (lCubeModel.ID == ((SgCubeModel)aCubeModel).ID)
+                        if (lCubeModel.ID == aCubeModel.ID)
                         {
                             indexToRemove = key;
                             break;
