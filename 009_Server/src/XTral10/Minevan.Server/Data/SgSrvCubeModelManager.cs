@@ -57,7 +57,7 @@ namespace Minevan.Rentalin.Server.Data
 		{
 			string cubesDir,filePath;
 		    IList cubes = GetModels();
-            cubesDir = (string)SgSrvApplication.Application.ConfigurationReader["CubesDir"] ;
+            cubesDir = SgSrvApplication.Application.ConfigurationReader["CubesDir"] ;
 			string crc;
 			filePath = "";
             string cubePass;
