@@ -180,7 +180,7 @@ namespace Minevan.Rentalin.Server.Actions
 			IList tReportList = tReportModelList;
 			if (tReportModelModelList.Count > 0)
 			{
-				tReportList = tReportModelModelList as IList;
+				tReportList = tReportModelModelList;
 			}
 			Hashtable tIDTable = new Hashtable();
 			foreach (SgReportModel tReportModel in tReportList)
@@ -291,7 +291,7 @@ namespace Minevan.Rentalin.Server.Actions
 			IList tReportList = tReportModelList;
 			if (tReportModelModelList.Count > 0)
 			{
-				tReportList = tReportModelModelList as IList;
+				tReportList = tReportModelModelList;
 			}
 			Hashtable tIDTable = new Hashtable();
 			foreach (SgReportModel tReportModel in tReportList)
