@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{
-				SgPermissionModel lModel = new SgPermissionModel(aRow);
-				return lModel;
+				return new SgPermissionModel(aRow);
 			}
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)

@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{
-				SgReportBookModel lModel = new SgReportBookModel(aRow);
-				return lModel;
+				return new SgReportBookModel(aRow);
 			}
 
 			#endregion

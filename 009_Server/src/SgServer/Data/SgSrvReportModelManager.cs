@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{				
-				SgReportModel lModel = new SgReportModel( aRow );
-				return lModel;
+				return new SgReportModel( aRow );
 			}
 			#endregion
 

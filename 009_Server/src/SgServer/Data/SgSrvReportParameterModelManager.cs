@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{				
-				SgReportParameterModel lModel  = new SgReportParameterModel( aRow );
-				return lModel;
+				return new SgReportParameterModel( aRow );
 			}
 			#endregion
 

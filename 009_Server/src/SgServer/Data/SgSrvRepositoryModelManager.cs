@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{		
-				SgRepositoryModel lModel = new SgRepositoryModel( aRow );
-				return lModel;
+				return new SgRepositoryModel( aRow );
 			}
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)

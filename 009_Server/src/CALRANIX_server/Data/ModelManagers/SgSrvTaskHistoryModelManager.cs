@@ -78,8 +78,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		public override DxModel GetModelFromDataRow(DataRow aRow)
 		{
-			SgTaskHistoryModel mModel = new SgTaskHistoryModel(aRow);
-			return mModel;
+			return new SgTaskHistoryModel(aRow);
 		}
 
 		public override SgModel GetModelFromXmlElement(XmlElement aElement)

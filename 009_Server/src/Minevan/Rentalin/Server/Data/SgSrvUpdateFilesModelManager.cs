@@ -41,8 +41,7 @@ namespace Minevan.Rentalin.Server.Data
 		
 		public override DxModel GetModelFromDataRow(DataRow aRow)
 		{
-			SgModelUpdateFile oModel=new SgModelUpdateFile(aRow);
-			return oModel;
+			return new SgModelUpdateFile(aRow);
 		}
 		
 		public override void AddModel(DxModel aModel)

@@ -175,14 +175,12 @@ namespace Minevan.Rentalin.Server.Data
 		//------------------------------------------------------------
 		public override DxModel GetModelFromDataRow(DataRow aRow)
 		{
-			DxModel zModel = new SgSrvIndexQueueItemModel(aRow);
-			return zModel;
+			return new SgSrvIndexQueueItemModel(aRow);
 		}
 
 		public override SgModel GetModelFromXmlElement(XmlElement aElement)
 		{
-			SgModel zModel = new SgSrvIndexQueueItemModel(aElement,null);			
-			return zModel;
+			return new SgSrvIndexQueueItemModel(aElement,null);
 		}
 		#endregion
 

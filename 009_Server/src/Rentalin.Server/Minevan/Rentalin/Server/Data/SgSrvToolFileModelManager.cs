@@ -26,8 +26,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		public override DxModel GetModelFromDataRow(DataRow aRow)
 		{
-			SgToolFileModel oModel=new SgToolFileModel(aRow);
-			return oModel;
+			return new SgToolFileModel(aRow);
 		}
 
 		public override SgModel GetModelFromXmlElement(XmlElement aElement)

@@ -26,8 +26,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		public override DxModel GetModelFromDataRow(DataRow aRow)
 		{
-			SgToolModel oModel=new SgToolModel(aRow);
-			return oModel;
+			return new SgToolModel(aRow);
 		}
 
 		public override SgModel GetModelFromXmlElement(XmlElement aElement)
