@@ -212,8 +212,7 @@ namespace Minevan.Rentalin.Server.Actions
             SgSessionModel lSessionModel = SgSrvApplication.Application.SrvMainModel.SessionModelManager.CreateSessionModel(lUserModel, lIP.ToString());
             lSessionModel.BlockInfoModelAdd = true;
             SgSrvApplication.Application.SrvMainModel.SessionModelManager.AddModel(lSessionModel);            
-            XmlDocument lXmlDocument = lSessionModel.Serialize();
-            return lXmlDocument;
+            return lSessionModel.Serialize();
         }  
 
         public override Object ExecuteCheckCubesIndexFile(object aSource, Object aData)

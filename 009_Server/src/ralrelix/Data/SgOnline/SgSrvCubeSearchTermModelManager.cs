@@ -178,8 +178,7 @@ namespace Minevan.Rentalin.Server.Data
       for(int l = 0;l<lCount;l++)
       {
         lRow = lSet.Tables[i].Rows[l];
-        int lResult = Convert.ToInt32(lRow[0]);
-        return lResult;
+        return Convert.ToInt32(lRow[0]);
       }
       return 0;
     }

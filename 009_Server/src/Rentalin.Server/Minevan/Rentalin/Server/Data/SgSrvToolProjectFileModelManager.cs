@@ -72,9 +72,7 @@ namespace Minevan.Rentalin.Server.Data
 
 		private string GetToolsDir()
 		{
-			string path;
-			path=SgSrvApplication.Application.ConfigurationReader["ToolsDir"];
-			return path;
+			return SgSrvApplication.Application.ConfigurationReader["ToolsDir"];
 		}
 
 		public IList CreateToolFileProjects(IList toolFileModelList, SgToolProjectModel aToolProjectModel)

@@ -855,9 +855,7 @@ namespace Minevan.Rentalin.Server.Actions
             string lCubesDir = SgSrvApplication.Application.ConfigurationReader["CubesDir"];
 			string lCubeLocated = string.Format("{0}\\{1}\\{2}.cub", lCubesDir, lCubeModel.ID, lCubeModel.Name);
 
-			SgPhysicalCubeInfoModel lCubeInfo = new SgPhysicalCubeInfoModel(lCubeModel.ID, lCubeLocated);
-
-            return lCubeInfo;
+            return new SgPhysicalCubeInfoModel(lCubeModel.ID, lCubeLocated);
         }
 
         protected override object ExecuteGetPhysicalCube(object aSource, object aData)
