@@ -108,7 +108,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Add to collection
 				List.Add(aIndexCube);
 
-				//Add to datafabric
+				//Add to the queue file
 				mManager.AddModel(aIndexCube);
 			}
 		}
@@ -119,7 +119,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Get Model
 				Core.Data.DxModel oModel = (Core.Data.DxModel) value;
 
-				//Remove from datafabric
+				//Remove from the queue file
 				mManager.RemoveModel(oModel.ID);
 
 				//Remove from collection

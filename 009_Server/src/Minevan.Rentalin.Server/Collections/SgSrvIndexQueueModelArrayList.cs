@@ -91,7 +91,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Add to collection
 				List.Add(aIndexItem);
 
-				//Add to datafabric
+				//Add to the queue file
 				SgSrvMainModel.MainModel.IndexQueueItemModelManager.AddModel(aIndexItem);
 			}
 		}
@@ -102,7 +102,7 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Get Model
 				Core.Data.DxModel oModel = (Core.Data.DxModel) value;
 
-				//Remove from datafabric
+				//Remove from the queue file
 				SgSrvMainModel.MainModel.IndexQueueItemModelManager.RemoveModel(oModel.ID);
 
 				//Remove from collection
