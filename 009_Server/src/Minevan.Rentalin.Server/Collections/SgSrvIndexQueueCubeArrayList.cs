@@ -17,7 +17,7 @@ namespace Minevan.Rentalin.Server.Collections {
 //	VARIABLEN
 //
 //###################################################################
-		protected SgSrvIndexQueueCubeModelManager manager = null;
+		protected SgSrvIndexQueueCubeModelManager mManager = null;
 
 //###################################################################
 //
@@ -25,9 +25,9 @@ namespace Minevan.Rentalin.Server.Collections {
 //
 //###################################################################
 		/// <summary>Construktor.</summary>
-		public SgSrvIndexQueueCubeArrayList(SgSrvIndexQueueCubeModelManager _manager)
+		public SgSrvIndexQueueCubeArrayList(SgSrvIndexQueueCubeModelManager aManager)
 		{
-			manager=_manager;
+			mManager=aManager;
 		}
 
 //###################################################################
@@ -64,7 +64,7 @@ namespace Minevan.Rentalin.Server.Collections {
 		{
 			lock(this)
 			{
-				manager.DeleteAll();
+				mManager.DeleteAll();
 			}
 		}
 
@@ -108,8 +108,8 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Add to collection
 				List.Add(aIndexCube);
 
-				//Add to datafabric
-				manager.AddModel(aIndexCube);
+				//Add to the queue file
+				mManager.AddModel(aIndexCube);
 			}
 		}
 		protected override void OnRemove(int index,object value)
@@ -119,8 +119,8 @@ namespace Minevan.Rentalin.Server.Collections {
 				//Get Model
 				Core.Data.DxModel oModel = (Core.Data.DxModel) value;
 
-				//Remove from datafabric
-				manager.RemoveModel(oModel.ID);
+				//Remove from the queue file
+				mManager.RemoveModel(oModel.ID);
 
 				//Remove from collection
 				base.OnRemove(index,value);
@@ -210,7 +210,7 @@ namespace Minevan.Rentalin.Server.Collections {
 			lock(this)
 			{
 				//Fill collection
-				System.Collections.IList list=manager.GetModels();
+				System.Collections.IList list=mManager.GetModels();
 				foreach(SgSrvIndexQueueCubeModel m in list)
 				{
 					List.Add(m);

@@ -37,13 +37,12 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{
-				SgPermissionModel lModel = new SgPermissionModel(aRow);
-				return lModel;
+				return new SgPermissionModel(aRow);
 			}
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgPermissionModel((System.Xml.XmlElement)aElement);
+				return new SgPermissionModel(aElement);
 			}
 			#endregion
 

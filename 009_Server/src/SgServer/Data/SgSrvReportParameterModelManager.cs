@@ -37,8 +37,7 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{				
-				SgReportParameterModel lModel  = new SgReportParameterModel( aRow );
-				return lModel;
+				return new SgReportParameterModel( aRow );
 			}
 			#endregion
 
@@ -70,7 +69,7 @@
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgReportParameterModel((System.Xml.XmlElement)aElement);
+				return new SgReportParameterModel(aElement);
 			}
 			#endregion
 		}

@@ -37,13 +37,12 @@
 
 			public override Core.Data.DxModel GetModelFromDataRow(System.Data.DataRow aRow)
 			{		
-				SgRepositoryModel lModel = new SgRepositoryModel( aRow );
-				return lModel;
+				return new SgRepositoryModel( aRow );
 			}
 
 			public override SgModel GetModelFromXmlElement(XmlElement aElement)
 			{
-				return new SgRepositoryModel((System.Xml.XmlElement)aElement);
+				return new SgRepositoryModel(aElement);
 			}
 			#endregion
 

@@ -43,7 +43,7 @@ namespace Minevan.Rentalin.Server.Managers
             mIndexBuilded?.Invoke(this, new EventArgs());
         }
 
-        protected bool mDownloading = false;
+        protected bool mRebuildRunning = false;
 
         public SgSrvCubeDimensionsIndexBuilder()
         {
@@ -153,7 +153,7 @@ namespace Minevan.Rentalin.Server.Managers
         private void AddToIndex(SgCubeModel aCubeModel)
         {
             SgSrvApplication.Application.Log.Write(this, "Before retrieving information from cube\nID:" + aCubeModel.ID + "\nName:" + aCubeModel.Name, DxLogLevel.Debug);
-            SgCubeModel cubeModel = (SgCubeModel)aCubeModel;
+            SgCubeModel cubeModel = aCubeModel;
             SgCubeSchema cubeSchema = new SgCubeSchema();
             string apath = String.Format("{0}", SgSrvApplication.Application.ConfigurationReader["CubesDir"]);
             apath = apath + cubeModel.Location;
@@ -161,7 +161,7 @@ namespace Minevan.Rentalin.Server.Managers
             string directory = System.IO.Path.GetDirectoryName(apath);
             string filepath = directory + "\\temp\\" + filename;
             /* Descompress the zip file */
-            bool dispose = false;
+            bool deleteTempDir = false;
             if (!File.Exists(filepath))
             {
                 string CubesDirBase = SgSrvApplication.Application.ConfigurationReader["CubesDir"];
@@ -170,7 +170,7 @@ namespace Minevan.Rentalin.Server.Managers
                 string lBaseDir = CubesDirBase + "\\" + cubeModel.ID;
                 string aZipFilePath = lBaseDir + "\\" + cubeModel.Name + ".dxc";
                 ExtractZipCubeFile(aZipFilePath, lBaseDir + "\\temp", "", aPassword);
-                dispose = true;
+                deleteTempDir = true;
             }
             cubeSchema.FillFromCubeFileSchema(cubeModel.ID, filepath);
             SgSrvApplication.Application.Log.Write(this, "Information retrieved from cube", DxLogLevel.Debug);
@@ -252,7 +252,7 @@ namespace Minevan.Rentalin.Server.Managers
             SgSrvApplication.Application.Log.Write(this, "Closing writer", DxLogLevel.Debug);
 
             /* Eliminamos la descompresion */
-            if (dispose)
+            if (deleteTempDir)
             {
                 int retriesCount = 0;
                 while (true)
@@ -262,7 +262,7 @@ namespace Minevan.Rentalin.Server.Managers
                         if (Directory.Exists(directory + "\\temp"))
                         {
                             Directory.Delete(directory + "\\temp", true);
-                            dispose = false;
+                            deleteTempDir = false;
                         }
                         break;
                     }
@@ -487,9 +487,9 @@ namespace Minevan.Rentalin.Server.Managers
         {
             lock (this)
             {
-                SgCubeModel cubeModel = (SgCubeModel)aCubeModel;
+                SgCubeModel cubeModel = aCubeModel;
                 SgSrvApplication.Application.Log.Write(this, "Before removing cube from IndexDir ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
-                DeleteFromIndex((SgCubeModel)aCubeModel);
+                DeleteFromIndex(aCubeModel);
                 SgSrvApplication.Application.Log.Write(this, "After removing cube from IndexDir ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
                 SgSrvApplication.Application.Log.Write(this, "Before compressing IndexDir after deleting cube ID: " + cubeModel.ID + " Name: " + cubeModel.Name, DxLogLevel.Debug);
                 this.Compress();
@@ -522,7 +522,7 @@ namespace Minevan.Rentalin.Server.Managers
         {
             lock (lockModelsHashtable) 
             {
-                if (!mDownloading && mCubesToDeleteHashTable.Keys.Count > 0) 
+                if (!mRebuildRunning && mCubesToDeleteHashTable.Keys.Count > 0) 
                 {
                     int aCubeId = -1;
                     foreach (int key in mCubesToDeleteHashTable.Keys)
@@ -532,11 +532,11 @@ namespace Minevan.Rentalin.Server.Managers
                     if (aCubeId != -1)
                     {
                         SgCubeModel lCubeModel = (SgCubeModel)mCubesToDeleteHashTable[aCubeId];
-                        SgSrvIndexBuildThreadHandler handler = new SgSrvIndexBuildThreadHandler((SgCubeModel)lCubeModel,IndexBuildOperation.Rebuild);
+                        SgSrvIndexBuildThreadHandler handler = new SgSrvIndexBuildThreadHandler(lCubeModel,IndexBuildOperation.Rebuild);
                         System.Threading.ThreadStart start = new ThreadStart(handler.Run);
                         System.Threading.Thread thread = new System.Threading.Thread(start);
-                        thread.Name = "Index Rebuild thread: " + ((SgCubeModel)lCubeModel).Name;
-                        mDownloading = true;
+                        thread.Name = "Index Rebuild thread: " + lCubeModel.Name;
+                        mRebuildRunning = true;
                         thread.Start();
                     }
                 }
@@ -608,7 +608,7 @@ namespace Minevan.Rentalin.Server.Managers
                     foreach (int key in mCubesToDeleteHashTable.Keys)
                     {
                         lCubeModel = (SgCubeModel)mCubesToDeleteHashTable[key];
-                        if (lCubeModel.ID == ((SgCubeModel)aCubeModel).ID)
+                        if (lCubeModel.ID == aCubeModel.ID)
                         {
                             indexToRemove = key;
                             break;
@@ -619,7 +619,7 @@ namespace Minevan.Rentalin.Server.Managers
                 {
                     mCubesToDeleteHashTable.Remove(indexToRemove);
                 }
-                mDownloading = false;
+                mRebuildRunning = false;
             }
             StartRemovingFromQueue();
         }
