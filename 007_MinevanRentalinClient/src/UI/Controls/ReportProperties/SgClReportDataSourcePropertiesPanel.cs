@@ -110,8 +110,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportProperties
 			SgCubeModel lCubeModel=null;
 			if (mReportModel.DataSourceType == SgReportDataSourceType.LookupTable) 
 			{
-				SgDataSourceModel lDZRS = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
-				lCubeModel = (SgCubeModel) SgMainModel.MainModel.CubeModelManager.GetModelByID(lDZRS.CubeID);
+				SgDataSourceModel lDataSourceModel = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
+				lCubeModel = (SgCubeModel) SgMainModel.MainModel.CubeModelManager.GetModelByID(lDataSourceModel.CubeID);
 			} 
 			
 			mCubeConfigPanel=new SgClCubeConfigPanel(mContainerForm, lCubeModel);
@@ -123,21 +123,21 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportProperties
 			
 			if (mReportModel.DataSourceType == SgReportDataSourceType.LookupTable) 
 			{
-				SgDataSourceModel lDZRS = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
-				lCubeModel = (SgCubeModel) SgMainModel.MainModel.CubeModelManager.GetModelByID(lDZRS.CubeID);
+				SgDataSourceModel lDataSourceModel = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
+				lCubeModel = (SgCubeModel) SgMainModel.MainModel.CubeModelManager.GetModelByID(lDataSourceModel.CubeID);
 				mCubeConfigPanel.DataMartCubeTreeView.SetSelectedNode(mCubeConfigPanel.DataMartCubeTreeView.GetNodeByTag(lCubeModel));
 			} 
 		}
 
 		protected void InitializeDataSourceConfigPanel()
 		{
-			SgDataSourceModel lReportModel=null;
+			SgDataSourceModel lDataSourceModel=null;
 			if(mReportModel.DataSourceType == SgReportDataSourceType.Sql) 
 			{
-				lReportModel= (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);				
+				lDataSourceModel= (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);				
 			}
 					
-			mDataSourceConfigPanel=new SgClDataSourceConfigPanel(mContainerForm, lReportModel);
+			mDataSourceConfigPanel=new SgClDataSourceConfigPanel(mContainerForm, lDataSourceModel);
 			mDataSourceConfigPanel.Dock = DockStyle.Fill;
 			mDataSourceConfigPanel.Top = mContainerPanel.Top + mContainerPanel.Height + 15;
 			mCurrentPanel=mDataSourceConfigPanel; 
@@ -146,8 +146,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportProperties
 			
 			if (mReportModel.DataSourceType == SgReportDataSourceType.Sql) 
 			{
-				lReportModel = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);				
-				mDataSourceConfigPanel.DataSourceComboBox.SelectedValue = lReportModel;
+				lDataSourceModel = (SgDataSourceModel) SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);				
+				mDataSourceConfigPanel.DataSourceComboBox.SelectedValue = lDataSourceModel;
 			}	
 		}
 
