@@ -88,48 +88,48 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				Minevan.Rentalin.Client.App.SgClApplication.Application.Log.Write(this, "When closing the report there was an exception, due to wrong data on the ActiveX\n" + ex, DxLogLevel.Error);
 			}
 
-			SgDataSourceModel tObject=(SgDataSourceModel)SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
-			if (tObject == null)
+			SgDataSourceModel lDataSourceModel=(SgDataSourceModel)SgMainModel.MainModel.DataSourceModelManager.GetModelByID(mReportModel.DataSourceID);
+			if (lDataSourceModel == null)
 			{
 				this.mClosed = true;
 				return;
 			}
 
-			string lDirection = Minevan.Rentalin.Client.App.SgClApplication.Application.ConfigurationReader["CubesDir"] + tObject.DbIPAddress;
+			string lCubePath = Minevan.Rentalin.Client.App.SgClApplication.Application.ConfigurationReader["CubesDir"] + lDataSourceModel.DbIPAddress;
 			
 			try
 			{
 				//Delete the local copy of the cube file and extract it again from the ZIP file
 
-				SgCubeModel tCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(tObject.CubeID);
+				SgCubeModel tCube = (SgCubeModel)SgMainModel.MainModel.CubeModelManager.GetModelByID(lDataSourceModel.CubeID);
 				string tPass = tCube.ID + tCube.Name;
 				tPass = SgMD5Encrypter.Encode(tPass);
-				string ZipDirection = lDirection.Replace(".cub", ".dxc");
-				string BakDirection = lDirection.Replace(".cub", ".bak");
-				string lDirection2 = lDirection;
+				string lZipPath = lCubePath.Replace(".cub", ".dxc");
+				string lBakPath = lCubePath.Replace(".cub", ".bak");
+				string lLocalCubePath = lCubePath;
 
 				string fileName =
-					Path.GetFileName(lDirection2);
+					Path.GetFileName(lLocalCubePath);
 				string baseName =
-					Path.GetFileName(BakDirection);
+					Path.GetFileName(lBakPath);
 				string zipName =
-					Path.GetFileName(ZipDirection);
-				lDirection2 = mPath +@"\"+ tCube.ID +@"\"+ fileName;
+					Path.GetFileName(lZipPath);
+				lLocalCubePath = mPath +@"\"+ tCube.ID +@"\"+ fileName;
 
 
 				//if the .bak exists, it means that the cube needs to
 				//be restored from the .dxc file
-				if (File.Exists(BakDirection))
+				if (File.Exists(lBakPath))
 				{
 					try
 					{
 						//Delete the local .cub file in order to generate a new version of it
-						File.Delete(lDirection2);
+						File.Delete(lLocalCubePath);
 
 						//Extract the .dxc file into a new .cub file
-						ExtractZipCubeFile(ZipDirection,tCube.ID.ToString(),fileName,tPass);
+						ExtractZipCubeFile(lZipPath,tCube.ID.ToString(),fileName,tPass);
 
-						File.Delete(BakDirection);
+						File.Delete(lBakPath);
 					}
 					catch
 					{
