@@ -140,11 +140,11 @@ namespace Minevan.Rentalin.Client.UI.Controls
 		/// <since>2.0</since>
 		private void form_Closed(object sender, EventArgs e)
 		{
-			DxForm tabPage = (DxForm)sender;
-			SgClReportPanel reportPanel = (SgClReportPanel)tabPage.Tag;
+			DxForm lContainedForm = (DxForm)sender;
+			SgClReportPanel reportPanel = (SgClReportPanel)lContainedForm.Tag;
 			reportPanel.Close();
 			mReportBookTabPage.RemoveReport(reportPanel.ReportModel, true);
-			tabPage.Dispose();
+			lContainedForm.Dispose();
 		}
 
 		/// <since>2.0</since>
