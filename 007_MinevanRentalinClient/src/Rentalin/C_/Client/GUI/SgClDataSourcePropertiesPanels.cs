@@ -14,7 +14,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 	/// </summary>
 	public class SgClDataSourceRelationalPanel : DxPanel, ISgClDataSourceParameters
 	{
-		protected DxIDETabControl					mParentTabPage;
+		protected DxIDETabControl					mParentTabControl;
 		protected SgDataSourceModel					mDataSourceModel;
 		protected DxLabel							mServerLabel;
 		protected DxTextBox							mServerTextBox;
@@ -40,7 +40,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 
 		private void InitControl()
 		{
-			mParentTabPage = ((SgClPropertiesForm)ContainerForm).TabControl;
+			mParentTabControl = ((SgClPropertiesForm)ContainerForm).TabControl;
 			// server
 			mServerLabel = new DxLabel(mContainerForm);
 			mServerLabel.Text = "Servidor:";
@@ -240,7 +240,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		{
 			get
 			{
-				foreach(DxIDETabPage lPage in mParentTabPage.TabPages)
+				foreach(DxIDETabPage lPage in mParentTabControl.TabPages)
 					if (lPage is SgClDataSourceConsultTabPage)
 						return ((SgClDataSourceConsultTabPage)lPage).QueryTextArea.Text;
 				return "";

@@ -21,7 +21,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		/// <summary>
 		/// Tab Control en donde estan las paginas de propiedades de la fuente de datos.
 		/// </summary>
-		protected DxIDETabControl mParentTabPage;
+		protected DxIDETabControl mParentTabControl;
 		/// <summary>
 		/// Model de la fuente de datos.
 		/// </summary>
@@ -71,7 +71,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		private void InitControl()
 		{
 			// Crea y agrega la pagina al TabControl
-			mParentTabPage = ((SgClPropertiesForm)ContainerForm).TabControl;
+			mParentTabControl = ((SgClPropertiesForm)ContainerForm).TabControl;
         
 			// Crea controles de la pagina de "General Propiedades de la Fuente de datos"
 			// Boton para buscar el path del archivo Access
@@ -291,7 +291,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                foreach (DxIDETabPage lPage in mParentTabPage.TabPages)
+                foreach (DxIDETabPage lPage in mParentTabControl.TabPages)
                 {
                     if (lPage is SgClDataSourceConsultTabPage)
                     {

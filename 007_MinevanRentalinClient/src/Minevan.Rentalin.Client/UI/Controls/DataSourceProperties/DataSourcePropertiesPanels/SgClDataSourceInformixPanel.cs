@@ -19,7 +19,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		/// <summary>
 		/// Tab Control en donde estan las paginas de propiedades de la fuente de datos.
 		/// </summary>
-		protected DxIDETabControl mParentTabPage;
+		protected DxIDETabControl mParentTabControl;
 		/// <summary>
 		/// Model de la fuente de datos.
 		/// </summary>
@@ -105,7 +105,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		private void InitControl()
 		{
 			// Crea y agrega la pagina al TabControl
-			mParentTabPage = ((SgClPropertiesForm)ContainerForm).TabControl;
+			mParentTabControl = ((SgClPropertiesForm)ContainerForm).TabControl;
 
 			// Crea controles de la pagina de "Propiedades de la Fuente de datos"
 			// Label para el Host
@@ -407,7 +407,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                foreach (DxIDETabPage lPage in mParentTabPage.TabPages)
+                foreach (DxIDETabPage lPage in mParentTabControl.TabPages)
                 {
                     if (lPage is SgClDataSourceConsultTabPage)
                     {

@@ -12,7 +12,7 @@ using Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardPanel
 namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePropertiesPanels {
     public class SgClDataSourcePostgresqlPanel : DxPanel, ISgClDataSourceParameters
     {
-        protected DxIDETabControl mParentTabPage;
+        protected DxIDETabControl mParentTabControl;
 
         protected SgDataSourceModel mDataSourceModel;
 
@@ -40,7 +40,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         }
 
         private void InitControl() {
-            mParentTabPage = ((SgClPropertiesForm)this.ContainerForm).TabControl;
+            mParentTabControl = ((SgClPropertiesForm)this.ContainerForm).TabControl;
 
             this.mServerLabel = new DxLabel(mContainerForm);
             this.mServerLabel.Text = "Servidor:";
@@ -224,7 +224,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 
         public string CsCommandText {
             get {
-                foreach (DxIDETabPage page in mParentTabPage.TabPages) {
+                foreach (DxIDETabPage page in mParentTabControl.TabPages) {
                     if (page is SgClDataSourceConsultTabPage) {
                         return ((SgClDataSourceConsultTabPage)page).QueryTextArea.Text;
                     }

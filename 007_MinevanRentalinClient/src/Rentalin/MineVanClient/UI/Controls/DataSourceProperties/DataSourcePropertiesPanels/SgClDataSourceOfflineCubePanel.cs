@@ -12,7 +12,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 {
     public class SgClDataSourceOfflineCubePanel : DxPanel, ISgClDataSourceParameters
     {
-		protected DxIDETabControl mParentTabPage;
+		protected DxIDETabControl mParentTabControl;
 		protected SgDataSourceModel mDataSourceModel;
 
         protected DxLabel mCubeFileLabel;
@@ -32,7 +32,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         }
         private void InitControl()
         {
-            mParentTabPage = ((SgClPropertiesForm) this.ContainerForm).TabControl;
+            mParentTabControl = ((SgClPropertiesForm) this.ContainerForm).TabControl;
 
 			mCubeFileLabel = new DxLabel(mContainerForm);
             mCubeFileLabel.Text = "Archivo del cubo:";

@@ -12,7 +12,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 {
     public class SgClDataSourceOlapCubePanel : DxPanel, ISgClDataSourceParameters
     {
-		protected DxIDETabControl mParentTabPage;
+		protected DxIDETabControl mParentTabControl;
 		protected SgDataSourceModel mDataSourceModel;
 
         protected DxLabel mServerLabel;
@@ -37,7 +37,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 
         private void InitControl()
         {
-            mParentTabPage = ((SgClPropertiesForm) this.ContainerForm).TabControl;
+            mParentTabControl = ((SgClPropertiesForm) this.ContainerForm).TabControl;
 
 			mServerLabel = new DxLabel(mContainerForm);
             mServerLabel.Text = "Servidor:";

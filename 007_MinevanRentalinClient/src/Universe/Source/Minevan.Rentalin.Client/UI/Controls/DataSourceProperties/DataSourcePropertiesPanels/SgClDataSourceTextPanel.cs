@@ -15,7 +15,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 	/// </summary>
 	public class SgClDataSourceTextPanel : DxPanel, ISgClDataSourceParameters
 	{
-		protected DxIDETabControl mParentTabPage = null;
+		protected DxIDETabControl mParentTabControl = null;
 		protected SgDataSourceModel mDataSourceModel = null;
 		
 		protected DxLabel mFileLabel = null;
@@ -39,7 +39,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		
 		private void InitControl() 
 		{
-			mParentTabPage = ((SgClPropertiesForm)base.ContainerForm).TabControl;
+			mParentTabControl = ((SgClPropertiesForm)base.ContainerForm).TabControl;
       
       		//Archivo de texto
 			mFileLabel = new DxLabel(mContainerForm);
@@ -230,7 +230,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		public string CsDataMember 
 		{
 			get {
-				foreach (DxIDETabPage aPage in this.mParentTabPage.TabPages) 							
+				foreach (DxIDETabPage aPage in this.mParentTabControl.TabPages) 							
 					if (aPage is SgClDataSourceConsultTabPage)
 						return ((SgClDataSourceConsultTabPage) aPage).QueryTextArea.Text;
 				return "";
