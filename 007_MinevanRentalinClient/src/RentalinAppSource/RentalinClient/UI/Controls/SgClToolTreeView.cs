@@ -381,12 +381,12 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				return;
 
 			SgToolProjectModel						lToolProjectModel		= ( SgToolProjectModel ) aEvent.Model;
-			int										lTollID					= lToolProjectModel.ToolID;
+			int										lToolID					= lToolProjectModel.ToolID;
 
 			DxTreeNode lToolTreeNode = null;
 
 			// primero obtengo la herramienta del proyecto
-			SgToolModel lSgToolModelToSearch = ( SgToolModel ) SgMainModel.MainModel.ToolModelManager.GetModelByID( lTollID );
+			SgToolModel lSgToolModelToSearch = ( SgToolModel ) SgMainModel.MainModel.ToolModelManager.GetModelByID( lToolID );
 
 			for ( int i = 0 ; i < Nodes[ 0 ].Nodes.Count ; i++ )
 			{
@@ -411,8 +411,8 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			if ( ! ( aEvent.Model is SgToolProjectModel ) )
 				return;
 
-			SgToolProjectModel						lToolModel			= ( SgToolProjectModel ) aEvent.Model;
-			DxTreeNode								lToolProjectNode	= ( DxTreeNode ) GetNodeByTag( lToolModel );
+			SgToolProjectModel						lToolProjectModel			= ( SgToolProjectModel ) aEvent.Model;
+			DxTreeNode								lToolProjectNode	= ( DxTreeNode ) GetNodeByTag( lToolProjectModel );
 
 			RemoveTreeNode( lToolProjectNode );
 		}
@@ -444,33 +444,33 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 			DxTreeNode lToolProjectsNode												= ( DxTreeNode ) GetNodeByTag( lToolProjectModel );
 			
-			DxTreeNode lLeave															= new DxTreeNode( ContainerForm, lToolProjectFileModel.FilePath );
-			lLeave.Tag																	= lToolProjectFileModel;
+			DxTreeNode lLeaf															= new DxTreeNode( ContainerForm, lToolProjectFileModel.FilePath );
+			lLeaf.Tag																	= lToolProjectFileModel;
 
 			if ( lToolProjectFileModel.CurrentUserID > 0 )
-				SetCheckoutNodeImage( lLeave );
+				SetCheckoutNodeImage( lLeaf );
 			else
-				SetCheckinNodeImage( lLeave );    
+				SetCheckinNodeImage( lLeaf );    
 
-			ToolProjectNodeAdd( lToolProjectsNode , lLeave );
+			ToolProjectNodeAdd( lToolProjectsNode , lLeaf );
 		}
 
-		private delegate void AddToolProjectNodeInvoker( TreeNode root , TreeNode leave );
-		public void ToolProjectNodeAdd( TreeNode root , TreeNode leave )
+		private delegate void AddToolProjectNodeInvoker( TreeNode root , TreeNode leaf );
+		public void ToolProjectNodeAdd( TreeNode root , TreeNode leaf )
 		{
 			if( this.InvokeRequired )
 			{
 				AddToolProjectNodeInvoker					  lDelegate		= new AddToolProjectNodeInvoker( ProcessToolProjectNodeAdd );
-				this.Invoke( lDelegate, new object[ ] { root, leave } );
+				this.Invoke( lDelegate, new object[ ] { root, leaf } );
 				return;
 			}
 
-			ProcessToolProjectNodeAdd( root, leave );
+			ProcessToolProjectNodeAdd( root, leaf );
 		}
 
-		private void ProcessToolProjectNodeAdd( TreeNode root, TreeNode leave )
+		private void ProcessToolProjectNodeAdd( TreeNode root, TreeNode leaf )
 		{
-			root.Nodes.Add( leave );
+			root.Nodes.Add( leaf );
 		}				
 		#endregion
 		
