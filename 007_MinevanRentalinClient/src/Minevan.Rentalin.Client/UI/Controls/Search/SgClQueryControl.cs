@@ -109,17 +109,17 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 			if ( aItemTypes.Count == mOptionsGroupBoxes.Count )
 			{
 				// tengo que eliminar los que están de más y agregar los que faltan.
-				ArrayList sossSearchItemTypeToDrop = new ArrayList();
-				ArrayList sossSearchItemTypeToAdd = new ArrayList();
+				ArrayList searchItemTypesToDrop = new ArrayList();
+				ArrayList searchItemTypesToAdd = new ArrayList();
 				// 1ero elimino los que están de más.
 				foreach ( SgSearchItemType searchItemType in mOptionsGroupBoxes.Keys )
 				{
 					if ( aItemTypes.Contains( searchItemType ) == false )
 					{
-						sossSearchItemTypeToDrop.Add( searchItemType );
+						searchItemTypesToDrop.Add( searchItemType );
 					}
 				}
-				foreach ( SgSearchItemType searchItemType in sossSearchItemTypeToDrop )
+				foreach ( SgSearchItemType searchItemType in searchItemTypesToDrop )
 				{
 					this.RemoveItemTypeOfSearch( searchItemType );
 				}
@@ -128,10 +128,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 				{
 					if ( mOptionsGroupBoxes.ContainsKey( searchItemType ) == false )
 					{
-						sossSearchItemTypeToAdd.Add( searchItemType );
+						searchItemTypesToAdd.Add( searchItemType );
 					}
 				}
-				foreach ( SgSearchItemType searchItemType in sossSearchItemTypeToAdd )
+				foreach ( SgSearchItemType searchItemType in searchItemTypesToAdd )
 				{
 					this.AddItemTypeToSearch( searchItemType );
 				}
