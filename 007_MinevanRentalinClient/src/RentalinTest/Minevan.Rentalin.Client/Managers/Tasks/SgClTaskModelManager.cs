@@ -107,11 +107,11 @@ namespace Minevan.Rentalin.Client.Data
 				{
 					oList.Add(task.ExecutionOrder);
 				}
-				Array lones = oList.ToArray();
-				Array loneslist = lList.ToArray();
+				Array lExecutionOrders = oList.ToArray();
+				Array lSortedTasks = lList.ToArray();
 
-				Array.Sort(lones,loneslist);
-				return loneslist;
+				Array.Sort(lExecutionOrders,lSortedTasks);
+				return lSortedTasks;
 			}
 		}
 
