@@ -269,40 +269,40 @@ namespace Minevan.Rentalin.Client.Managers
 
         public void Initialize()
         {
-            bool active2 = false;
+            bool lIndexOutdated = false;
             if (!File.Exists(this.IndexZipPath))
-                active2 = true;
+                lIndexOutdated = true;
             else
             {
-                Hashtable ht1 = Minevan.Rentalin.Common.Tools.SgCRCReader.GetCRCsFromZIP(this.IndexZipPath);
-                XmlDocument xd = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.GetSearchCubesIndexCheck, null, false);
-                DxParameterCollection dpc1 = new DxParameterCollection(xd.DocumentElement);
-                if (ht1.Count != dpc1.Count)
-                    active2 = true;
+                Hashtable lLocalCrcs = Minevan.Rentalin.Common.Tools.SgCRCReader.GetCRCsFromZIP(this.IndexZipPath);
+                XmlDocument lServerCrcsDocument = SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.GetSearchCubesIndexCheck, null, false);
+                DxParameterCollection lServerCrcs = new DxParameterCollection(lServerCrcsDocument.DocumentElement);
+                if (lLocalCrcs.Count != lServerCrcs.Count)
+                    lIndexOutdated = true;
                 else
                 {
-                    foreach (string key in ht1.Keys)
+                    foreach (string key in lLocalCrcs.Keys)
                     {
-                        string nom2 = (string)ht1[key];
-                        if (dpc1.ContainsKey(nom2))
+                        string lFileName = (string)lLocalCrcs[key];
+                        if (lServerCrcs.ContainsKey(lFileName))
                         {
-                            DxParameter dp = (DxParameter)dpc1.Get(nom2);
+                            DxParameter dp = (DxParameter)lServerCrcs.Get(lFileName);
                             string val = (string)dp.Value;
                             if (val != key)
                             {
-                                active2 = true;
+                                lIndexOutdated = true;
                                 break;
                             }
                         }
                         else
                         {
-                            active2 = true;
+                            lIndexOutdated = true;
                             break;
                         }
                     }
                 }
             }
-            if (active2)
+            if (lIndexOutdated)
                 SgClApplication.Application.CommunicationManager.ExecuteAction(SgActionName.UpdateSearchCubesIndex, null, false);
         }
         #endregion
@@ -644,18 +644,18 @@ namespace Minevan.Rentalin.Client.Managers
             TokenStream tokenStream = null;
             tokenStream = this.mSearchAnalyzer.TokenStream("nombre", new
                 StringReader(reportModel.Name));
-            DxSearchResult some = new DxSearchResult(reportModel.ID,
+            DxSearchResult reportResult = new DxSearchResult(reportModel.ID,
                 SgSearchItemType.Report.ToString());
             string bestFrag = highlighter.GetBestFragment(tokenStream, reportModel.Name);
             if (bestFrag == null)
-                some.AddPreview(new DxPreview("name", reportModel.Name));
+                reportResult.AddPreview(new DxPreview("name", reportModel.Name));
             else
-                some.AddPreview(new DxPreview("name", bestFrag));
+                reportResult.AddPreview(new DxPreview("name", bestFrag));
             foreach (DxPreview preview in cubeResult.PreviewsList)
             {
-                some.AddPreview(preview);
+                reportResult.AddPreview(preview);
             }
-            return some;
+            return reportResult;
         }
         #endregion
 
@@ -749,18 +749,18 @@ namespace Minevan.Rentalin.Client.Managers
         {
             Hashtable returnTable = new Hashtable();
 
-            Term wort = new Term("todo", text);
-            TermEnum terms = this.mSearchTermReader.Terms(wort);
+            Term term = new Term("todo", text);
+            TermEnum terms = this.mSearchTermReader.Terms(term);
             maxFreq = 0;
             do
             {
-                wort = terms.Term();
-                if (wort == null)
+                term = terms.Term();
+                if (term == null)
                     break;
-                string someText = wort.Text();
+                string someText = term.Text();
                 if (!someText.StartsWith(text))
                     break;
-                if (wort.Field() != "todo")
+                if (term.Field() != "todo")
                     break;
                 if (!returnTable.ContainsKey(someText) && !excludedWords.Contains(someText))
                 {
@@ -939,12 +939,12 @@ namespace Minevan.Rentalin.Client.Managers
             BooleanQuery someQuery = new BooleanQuery();
             IList wordsLists = (IList)wordsBoosts[0];
             IList boostsLists = (IList)wordsBoosts[1];
-            Hashtable some = new Hashtable(128);
+            Hashtable notFounded = new Hashtable(128);
             for (int i = 0; i < wordsLists.Count; i++)
             {
                 IList wordsList = (IList)wordsLists[i];
                 IList boostsList = (IList)boostsLists[i];
-                this.SetQueryForWords(someQuery, wordsList, boostsList, some);
+                this.SetQueryForWords(someQuery, wordsList, boostsList, notFounded);
             }
             return someQuery;
         }
@@ -1052,7 +1052,7 @@ namespace Minevan.Rentalin.Client.Managers
             string[] words, ArrayList wordsResults, ArrayList boostsResults,
             float initialBoost, float ponderation)
         {
-            ArrayList some = new ArrayList(words);
+            ArrayList givenWords = new ArrayList(words);
             int length = wordsResults.Count - words.Length;
             float gBoost = ponderation / (float)length;
             ArrayList resultBcs = new ArrayList(length);
@@ -1060,10 +1060,10 @@ namespace Minevan.Rentalin.Client.Managers
             {
                 string word_i = (string)wordsResults[i];
                 float boost_i = (float)boostsResults[i];
-                if (some.Contains(word_i))
+                if (givenWords.Contains(word_i))
                     continue;
-                Term wort = new Term("todo", word_i);
-                TermQuery tQuery = new TermQuery(wort);
+                Term term = new Term("todo", word_i);
+                TermQuery tQuery = new TermQuery(term);
                 tQuery.SetBoost((float)Math.Round((boost_i * gBoost + initialBoost), 2));
                 BooleanClause bc = new BooleanClause(tQuery, BooleanClause.Occur.MUST);
                 resultBcs.Add(bc);
@@ -1076,8 +1076,8 @@ namespace Minevan.Rentalin.Client.Managers
             PhraseQuery query = new PhraseQuery();
             for (int i = 0; i < words.Length; i++)
             {
-                Term wort = new Term("todo", words[i]);
-                query.Add(wort);
+                Term term = new Term("todo", words[i]);
+                query.Add(term);
             }
             query.SetBoost((float)Math.Round((boost * 0.75f + initialBoost), 2));
             BooleanClause bc = new BooleanClause(query, BooleanClause.Occur.MUST);
@@ -1258,8 +1258,8 @@ namespace Minevan.Rentalin.Client.Managers
             Lucene.Net.Index.IndexReader searchTermReader = this.mSearchTermReader;
             Hashtable returnTable = new Hashtable();
             string field = "todo";
-            Lucene.Net.Index.Term wort = new Term(field, text);
-            Lucene.Net.Index.TermEnum terms = searchTermReader.Terms(wort);
+            Lucene.Net.Index.Term term = new Term(field, text);
+            Lucene.Net.Index.TermEnum terms = searchTermReader.Terms(term);
             do
             {
                 Lucene.Net.Index.Term currentTerm = terms.Term();
