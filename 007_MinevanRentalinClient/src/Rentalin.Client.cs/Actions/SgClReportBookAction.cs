@@ -708,8 +708,8 @@ namespace Minevan.Rentalin.Client.Actions
 
 			IList vAL = SgMainModel.MainModel.ReportModelManager.GetReportsByReportBookID(vReportBookModel.ID);
 			int vCount = vAL == null? 0 : vAL.Count;
-			bool vBoo = false;
-			bool vBoo2 = false;
+			bool vHasDatabaseReport = false;
+			bool vFileExists = false;
 			if(vCount == 0)
 			{
 				MessageBox.Show("El libro de reportes no tiene reportes para poder ser exportado." , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Information);
@@ -719,11 +719,11 @@ namespace Minevan.Rentalin.Client.Actions
 			{
 				if(vRm.DataSourceType.Equals(SgReportDataSourceType.Database))
 				{
-					vBoo = true;
+					vHasDatabaseReport = true;
 					break;
 				}
 			}
-			if(! vBoo)
+			if(! vHasDatabaseReport)
 			{
 				MessageBox.Show("Sólo se pueden exportar libros de reportes que tengan reportes de bases de datos." , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Information);
 				return null;
@@ -741,7 +741,7 @@ namespace Minevan.Rentalin.Client.Actions
 			{
 				if(File.Exists(vFileDialog.FileName))
 				{
-					vBoo2 = true;
+					vFileExists = true;
 				}
 			}
 			else
@@ -750,7 +750,7 @@ namespace Minevan.Rentalin.Client.Actions
 			}
 			
 			SgClMainModelCopy vMm = null;
-			if(!vBoo2)
+			if(!vFileExists)
 			{
 				vMm = ((SgClMainModel)SgMainModel.MainModel).GetEmptyMainModel();
 			}
@@ -760,7 +760,7 @@ namespace Minevan.Rentalin.Client.Actions
 
 				vMm = ((SgClMainModel)SgMainModel.MainModel).GetEmptyMainModel();
 			}
-			bool vBoo3 = false;
+			bool vIsOpen = false;
 			SgClReportBookIDETabPage vReportBookIDETabPage = null;
 			SgClMainForm vMainForm = SgClApplication.Application.MainForm;
 			ICollection vTabPages = vMainForm.MainIDETabControl.TabPages;
@@ -772,12 +772,12 @@ namespace Minevan.Rentalin.Client.Actions
 					if(vReportBookIDETabPage2.ReportBookModel.ID == vReportBookModel.ID)
 					{
 						vReportBookIDETabPage = vReportBookIDETabPage2;
-						vBoo3 = true;
+						vIsOpen = true;
 						break;
 					}
 				}
 			}
-			if(vBoo3)
+			if(vIsOpen)
 			{
 				if(vReportBookIDETabPage.ReportPanelHashtable.Values.Count > 0)
 				{
@@ -909,7 +909,7 @@ namespace Minevan.Rentalin.Client.Actions
 				MessageBox.Show("Archivo de exportación corrupto" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
 				return null;
 			}
-			bool vBoo = false;
+			bool vMissingModel = false;
 			foreach(SgCubeModel vCm in vMm.CubeModelManager.GetModels())
 			{
 				if(((SgClCubeModelManager)SgMainModel.MainModel.CubeModelManager).ContainsModelByID(vCm.ID))
@@ -920,22 +920,22 @@ namespace Minevan.Rentalin.Client.Actions
 						{
 							continue;
 						}
-						vBoo = true;
+						vMissingModel = true;
 						break;
 					}
 				}
 				else
 				{
-					vBoo = true;
+					vMissingModel = true;
 					break;
 				}
 			}
-			if(vBoo)
+			if(vMissingModel)
 			{
 				MessageBox.Show("Importación cancelada por no existir la base de datos del(los) reporte(s)" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
 				return null;
 			}
-			vBoo = false;
+			vMissingModel = false;
 			foreach(SgDataSourceModel vDsm in vMm.DataSourceModelManager.GetModels())
 			{
 				if(((SgClDataSourceModelManager)SgMainModel.MainModel.DataSourceModelManager).ContainsModelByID(vDsm.ID))
@@ -946,17 +946,17 @@ namespace Minevan.Rentalin.Client.Actions
 						{
 							continue;
 						}
-						vBoo = true;
+						vMissingModel = true;
 						break;
 					}
 				}
 				else
 				{
-					vBoo = true;
+					vMissingModel = true;
 					break;
 				}
 			}
-			if(vBoo)
+			if(vMissingModel)
 			{
 				MessageBox.Show("Importación cancelada por no existir la fuente de datos del(los) reporte(s)" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
 				return null;
@@ -1043,7 +1043,7 @@ namespace Minevan.Rentalin.Client.Actions
 				SgClMainForm vMainForm = SgClApplication.Application.MainForm;
 
 				ICollection vTabPages = vMainForm.MainIDETabControl.TabPages;
-				bool vBo = false;
+				bool vAlreadyOpen = false;
 				foreach(SgClMainIDETabPage vMainIDETabPage in vTabPages)
 				{
 					if(vMainIDETabPage is SgClReportBookIDETabPage)
@@ -1052,11 +1052,11 @@ namespace Minevan.Rentalin.Client.Actions
 						if(vReportBookIDETabPage.ReportBookModel.ID == vReportBookModelAux.ID)
 						{
 							vMainForm.MainIDETabControl.SelectedTab = vReportBookIDETabPage;
-							vBo = true;
+							vAlreadyOpen = true;
 						}
 					}
 				}
-				if(vBo)
+				if(vAlreadyOpen)
 				{
 					ExecuteClose(aSource , aData);
 				}
@@ -1100,7 +1100,7 @@ namespace Minevan.Rentalin.Client.Actions
 				MessageBox.Show("Archivo de exportación corrupto" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
 				return null;
 			}
-			bool vBoo = false;
+			bool vMissingModel = false;
 			foreach(SgCubeModel vCm in vMm.CubeModelManager.GetModels())
 			{
 				if(((SgClCubeModelManager)SgMainModel.MainModel.CubeModelManager).ContainsModelByID(vCm.ID))
@@ -1111,23 +1111,23 @@ namespace Minevan.Rentalin.Client.Actions
 						{
 							continue;
 						}
-						vBoo = true;
+						vMissingModel = true;
 						break;
 					}
 				}
 				else
 				{
-					vBoo = true;
+					vMissingModel = true;
 					break;
 				}
 			}
-			if(vBoo)
+			if(vMissingModel)
 			{
 				SgClApplication.Application.MainForm.Cursor = Cursors.Default;
 				MessageBox.Show("Importación cancelada por no existir la base de datos del(los) reporte(s)" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
 				return null;
 			}
-			vBoo = false;
+			vMissingModel = false;
 			foreach(SgDataSourceModel vDsm in vMm.DataSourceModelManager.GetModels())
 			{
 				if(((SgClDataSourceModelManager)SgMainModel.MainModel.DataSourceModelManager).ContainsModelByID(vDsm.ID))
@@ -1138,17 +1138,17 @@ namespace Minevan.Rentalin.Client.Actions
 						{
 							continue;
 						}
-						vBoo = true;
+						vMissingModel = true;
 						break;
 					}
 				}
 				else
 				{
-					vBoo = true;
+					vMissingModel = true;
 					break;
 				}
 			}
-			if(vBoo)
+			if(vMissingModel)
 			{
 				SgClApplication.Application.MainForm.Cursor = Cursors.Default;
 				MessageBox.Show("Importación cancelada por no existir la fuente de datos del(los) reporte(s)" , "Aviso" , MessageBoxButtons.OK , MessageBoxIcon.Error);
