@@ -569,7 +569,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
         private string FillHeader()
         {
-            string sb = "\r\n<HTML>\r\n\t<HEAD>\r\n\t\t<TITLE></TITLE>\r\n\t\t<META http-equiv=\"content-type\" content=\"text/html; charset=UTF-8\">\r\n\t\t<STYLE>\r\n\t\t\tBODY { FONT-FAMILY: arial,sans-serif }\r\n\t\t\tDIV { COLOR: #000 }\r\n\t\t\tA { COLOR: #00c }\r\n\t\t\tTD { COLOR: #000 }"
+            string html = "\r\n<HTML>\r\n\t<HEAD>\r\n\t\t<TITLE></TITLE>\r\n\t\t<META http-equiv=\"content-type\" content=\"text/html; charset=UTF-8\">\r\n\t\t<STYLE>\r\n\t\t\tBODY { FONT-FAMILY: arial,sans-serif }\r\n\t\t\tDIV { COLOR: #000 }\r\n\t\t\tA { COLOR: #00c }\r\n\t\t\tTD { COLOR: #000 }"
             + "\r\n\t\t\t.f { font-size: small;font-family: arial,sans-serif;line-height: 1.2;color:#36C;font-weight: normal;}"
             + "\r\n\t\t\t.g { MARGIN: 1em 0px }\r\n\t\t\t.g2 { MARGIN: 1em 0px; PADDING-LEFT: 2em }"
             + "\r\n\t\t\t.r { FONT-WEIGHT: normal; MARGIN: 0px; WIDTH: 50em; PADDING-LEFT: 0em; FONT-SIZE: 1em }\r\n\t\t\t.ln2 {color:#676767}"
@@ -586,12 +586,12 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
             + "\r\n      \t</tr>"
             + "\r\n      </table>"
             + "\r\n      <DIV id=\"" + HtmlMainID + "\">\r\n\t\t\t";
-            return sb;
+            return html;
         }
 
         private string FillFooter()
         {
-            string sb = "\r\n      </DIV>"
+            string html = "\r\n      </DIV>"
                        + "\r\n      <table border=\"0\" cellpadding=\"0\" cellspacing=\"0\" width=\"100%\" class=\"t bt\" ID=\"Table3\">"
                         + "\r\n      \t<tr>"
                          + "\r\n      \t\t<td nowrap><span id=\"" + HtmlBottomResultPagesID + "\"></span></td>"
@@ -599,27 +599,27 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
                            + "\r\n      \t</tr>"
                             + "\r\n      </table>"
                        + "\r\n  </BODY>\r\n</HTML>\r\n\t\t\t";
-            return sb;
+            return html;
         }
 
         private string FillEmptyHeader()
         {
-            string sb = "\r\n<HTML>\r\n\t<HEAD>\r\n\t</HEAD>\r\n  <BODY bgColor=\"#ffffff\" topMargin=\"3\" marginheight=\"3\">\r\n\t\t\t";
-            return sb;
+            string html = "\r\n<HTML>\r\n\t<HEAD>\r\n\t</HEAD>\r\n  <BODY bgColor=\"#ffffff\" topMargin=\"3\" marginheight=\"3\">\r\n\t\t\t";
+            return html;
         }
 
         private string FillEmptyFooter()
         {
-            string sb = "\r\n  </BODY>\r\n</HTML>\r\n\t\t\t";
-            return sb;
+            string html = "\r\n  </BODY>\r\n</HTML>\r\n\t\t\t";
+            return html;
         }
 
         private string FillWaitingHeader()
         {
-            string sb = "\r\n<HTML>\r\n\t<HEAD>\r\n\t\t<style>"
+            string html = "\r\n<HTML>\r\n\t<HEAD>\r\n\t\t<style>"
             + "\r\n\t\tbody { background: url(\"file:///" + SgClApplication.Application.ConfigurationReader["ImagesPath"] + "/Busqueda.gif\") 50% 50% no-repeat; }"
             + "\r\n\t\t</style>\r\n\t</HEAD>\r\n  <BODY bgColor=\"#ffffff\" topMargin=\"3\" marginheight=\"3\">\r\n\t\t\t";
-            return sb;
+            return html;
         }
 
         private string FillWaitingFooter()
@@ -769,71 +769,71 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
             }
 
-            string sb = "";
+            string html = "";
             bool first = true;
             if (showFirstPages)
             {
                 for (int iterator = 1; iterator <= firstPagesShow; iterator++)
                 {
-                    sb += this.GetSimpleResult(ref first, true, iterator);
+                    html += this.GetSimpleResult(ref first, true, iterator);
                 }
             }
             if (showFirstCut)
             {
-                sb += ",&nbsp;...";
+                html += ",&nbsp;...";
             }
             if (showBeforePages)
             {
                 for (int iterator = aPage - beforePagesToShow; iterator < aPage; iterator++)
                 {
-                    sb += this.GetSimpleResult(ref first, true, iterator);
+                    html += this.GetSimpleResult(ref first, true, iterator);
                 }
             }
-            sb += this.GetSimpleResult(ref first, false, aPage);
+            html += this.GetSimpleResult(ref first, false, aPage);
             if (showAfterPages)
             {
 
                 for (int iterator = aPage + 1; iterator <= (aPage + afterPagesToShow); iterator++)
                 {
-                    sb += this.GetSimpleResult(ref first, true, iterator);
+                    html += this.GetSimpleResult(ref first, true, iterator);
                 }
             }
             if (showAfterCut)
             {
-                sb += ",&nbsp;...";
+                html += ",&nbsp;...";
             }
             if (showLastPages)
             {
                 for (int iterator = totalPages - lastPagesShow + 1; iterator <= totalPages; iterator++)
                 {
-                    sb += this.GetSimpleResult(ref first, true, iterator);
+                    html += this.GetSimpleResult(ref first, true, iterator);
                 }
             }
 
 
-            return sb;
+            return html;
         }
         private string GetSimpleResult(ref bool aIsFirst, bool aIsLink, int aPage)
         {
-            string sb = "";
+            string html = "";
             if (aIsFirst)
             {
                 aIsFirst = false;
             }
             else
             {
-                sb += ",&nbsp;";
+                html += ",&nbsp;";
             }
 
             if (aIsLink)
             {
-                sb += "<font size=\"-1\"><A style=\"font-size: x-small; text-decoration: underline; cursor: hand\" repaintresults=\"" + aPage + "\">" + aPage + "</A></font>";
+                html += "<font size=\"-1\"><A style=\"font-size: x-small; text-decoration: underline; cursor: hand\" repaintresults=\"" + aPage + "\">" + aPage + "</A></font>";
             }
             else
             {
-                sb += "<font size=\"-1\"><A style=\"font-size: small\"><B>" + aPage + "</B></A></font>";
+                html += "<font size=\"-1\"><A style=\"font-size: small\"><B>" + aPage + "</B></A></font>";
             }
-            return sb;
+            return html;
         }
         protected string GetUnicodeString(string aString)
         {
@@ -851,29 +851,29 @@ namespace Minevan.Rentalin.Client.UI.Controls.Search
 
         private  string FillPreElement()
         {
-            string sb = "\r\n<DIV class=\"g\">\r\n<H2 class=\"r\"><IMG alt=\"\" src=\"file:///$icofilepath$\">&nbsp;\r\n"
+            string html = "\r\n<DIV class=\"g\">\r\n<H2 class=\"r\"><IMG alt=\"\" src=\"file:///$icofilepath$\">&nbsp;\r\n"
                         + "<A style=\"text-decoration: underline\" class=\"l\" onmousedown=\"\">$objectname$</A></H2>\r\n"
                         + "<TABLE cellSpacing=\"0\" cellPadding=\"0\" border=\"0\" ID=\"Table6\"><TBODY><TR><TD class=\"j\">\r\n"
                         + " <FONT size=\"-1\">$objectdescription$\r\n <BR>\r\n <SPAN class=\"a\">$objectpath$</SPAN> - \r\n <NOBR>\r\n\t\t\t";
-            return sb;
+            return html;
         }
 
         private  string FillPosElement()
         {
-            string sb = "\r\n </NOBR>\r\n </FONT>\r\n</TD></TR></TBODY></TABLE>\r\n</DIV>\r\n\t\t\t";
-            return sb;
+            string html = "\r\n </NOBR>\r\n </FONT>\r\n</TD></TR></TBODY></TABLE>\r\n</DIV>\r\n\t\t\t";
+            return html;
         }
 
         private  string FillAction()
         {
-            string sb = "\r\n <A class=\"fl\" href=\"\">$objectaction$</A>\r\n\t\t\t";
-            return sb;
+            string html = "\r\n <A class=\"fl\" href=\"\">$objectaction$</A>\r\n\t\t\t";
+            return html;
         }
 
         private  string FillActionSeparator()
         {
-            string sb = "\r\n - \r\n\t\t\t";
-            return sb;
+            string html = "\r\n - \r\n\t\t\t";
+            return html;
         }
 
         protected string GetCubeObjectPath(int aID)
