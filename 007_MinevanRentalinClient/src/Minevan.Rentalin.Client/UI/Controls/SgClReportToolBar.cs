@@ -34,7 +34,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
     protected DxToolBarButton mCubePropertiesButton;
 
     protected bool mShowCreateChartButton = false;
-    private bool _create_added = false;
+    private bool mCreateChartButtonsAdded = false;
 
     private bool mEnableSaveReportButton = true;
 
@@ -222,7 +222,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
 
     public bool EnableCreateChartButton {
       set {
-        if (_create_added) {
+        if (mCreateChartButtonsAdded) {
           mCreateChartButton.Enabled = value;
           mCreateIndependentChartButton.Enabled = value;
         }
@@ -238,19 +238,19 @@ namespace Minevan.Rentalin.Client.UI.Controls {
         mShowCreateChartButton = value;
 
         if (this.mShowCreateChartButton) {
-          if (!_create_added) {
+          if (!mCreateChartButtonsAdded) {
             this.AddItem(mCreateChartSeparator);
             this.AddItem(mCreateChartButton);
             this.AddItem(mCreateIndependentChartButton);
-            _create_added = true;
+            mCreateChartButtonsAdded = true;
           }
         }
         else {
-          if (_create_added) {
+          if (mCreateChartButtonsAdded) {
             this.RemoveItem(mCreateIndependentChartButton);
             this.RemoveItem(mCreateChartButton);
             this.RemoveItem(mCreateChartSeparator);
-            _create_added = false;
+            mCreateChartButtonsAdded = false;
           }
         }
 
