@@ -64,44 +64,44 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties
 			switch (mDataSourceModel.DbType)
 			{
 				case SgDataSourceDbType.DbType_OfflineCube:
-					SgClDataSourceOfflineCubePanel panelo = new SgClDataSourceOfflineCubePanel(this.ContainerForm, mDataSourceModel);
-					this.mParameters = panelo;
-					this.Controls.Add(panelo);
+					SgClDataSourceOfflineCubePanel lOfflineCubePanel = new SgClDataSourceOfflineCubePanel(this.ContainerForm, mDataSourceModel);
+					this.mParameters = lOfflineCubePanel;
+					this.Controls.Add(lOfflineCubePanel);
 				break;
 				case SgDataSourceDbType.DbType_Relational:
 					switch (mDataSourceModel.DbDbms)
 					{
 						case SgDataSourceDbDbms.Dbms_Access:
-							SgClDataSourceAccessPanel panela = new SgClDataSourceAccessPanel(this.ContainerForm, mDataSourceModel);
-							this.mParameters = panela;
-							this.Controls.Add(panela);
+							SgClDataSourceAccessPanel lAccessPanel = new SgClDataSourceAccessPanel(this.ContainerForm, mDataSourceModel);
+							this.mParameters = lAccessPanel;
+							this.Controls.Add(lAccessPanel);
 							break;
 						case SgDataSourceDbDbms.Dbms_Informix:
-							SgClDataSourceInformixPanel paneli = new SgClDataSourceInformixPanel(this.ContainerForm, mDataSourceModel);
-							this.mParameters = paneli;
-							this.Controls.Add(paneli);
+							SgClDataSourceInformixPanel lInformixPanel = new SgClDataSourceInformixPanel(this.ContainerForm, mDataSourceModel);
+							this.mParameters = lInformixPanel;
+							this.Controls.Add(lInformixPanel);
 							break;
 						case SgDataSourceDbDbms.Dbms_Postgresql:
-							SgClDataSourcePostgresqlPanel panelp = new SgClDataSourcePostgresqlPanel(this.ContainerForm, mDataSourceModel);
-							this.mParameters = panelp;
-							this.Controls.Add(panelp);
+							SgClDataSourcePostgresqlPanel lPostgresqlPanel = new SgClDataSourcePostgresqlPanel(this.ContainerForm, mDataSourceModel);
+							this.mParameters = lPostgresqlPanel;
+							this.Controls.Add(lPostgresqlPanel);
 							break;
 						case SgDataSourceDbDbms.Dbms_Text:
-							SgClDataSourceTextPanel panelt = new SgClDataSourceTextPanel(this.ContainerForm, mDataSourceModel);
-							this.mParameters = panelt;
-							this.Controls.Add(panelt);
+							SgClDataSourceTextPanel lTextPanel = new SgClDataSourceTextPanel(this.ContainerForm, mDataSourceModel);
+							this.mParameters = lTextPanel;
+							this.Controls.Add(lTextPanel);
 							break;
 						default:
-							SgClDataSourceRelationalPanel panelr = new SgClDataSourceRelationalPanel(this.ContainerForm, mDataSourceModel);
-							this.mParameters = panelr;
-							this.Controls.Add(panelr);
+							SgClDataSourceRelationalPanel lRelationalPanel = new SgClDataSourceRelationalPanel(this.ContainerForm, mDataSourceModel);
+							this.mParameters = lRelationalPanel;
+							this.Controls.Add(lRelationalPanel);
 							break;
 					}
 				break;
 				case SgDataSourceDbType.DbType_OlapCube:
-					SgClDataSourceOlapCubePanel panelc = new SgClDataSourceOlapCubePanel(this.ContainerForm, mDataSourceModel);
-					this.mParameters = panelc;
-					this.Controls.Add(panelc);
+					SgClDataSourceOlapCubePanel lOlapCubePanel = new SgClDataSourceOlapCubePanel(this.ContainerForm, mDataSourceModel);
+					this.mParameters = lOlapCubePanel;
+					this.Controls.Add(lOlapCubePanel);
 				break;
 			}
 		}
