@@ -70,7 +70,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             lPage.Title = "Creación";
             lPage.Dock = DockStyle.Fill;
 
-            this.mCreateCubeLabel = new DxLabel((DxForm)this.mContainerForm);
+            this.mCreateCubeLabel = new DxLabel(this.mContainerForm);
             this.mCreateCubeLabel.Text = "Sentencia de\ncreación de cubo:";
             this.mCreateCubeLabel.Top = 18;
             this.mCreateCubeLabel.Left = 8;
@@ -78,7 +78,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mCreateCubeLabel.Height += 5;
             lPage.Controls.Add(this.mCreateCubeLabel);
 
-            this.mCreateCubeTextArea = new DxTextArea((DxForm)this.mContainerForm);
+            this.mCreateCubeTextArea = new DxTextArea(this.mContainerForm);
             this.mCreateCubeTextArea.MaxLength = int.MaxValue;
             this.mCreateCubeTextArea.AcceptsReturn = true;
             this.mCreateCubeTextArea.AcceptsTab = true;
@@ -92,7 +92,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mCreateCubeTextArea.Mandatory = true;
             lPage.Controls.Add(this.mCreateCubeTextArea);
 
-            this.mFormatInformationLabel = new DxLabel((DxForm)this.mContainerForm);
+            this.mFormatInformationLabel = new DxLabel(this.mContainerForm);
             this.mFormatInformationLabel.Text = "El formato de hechos debe ser:\n(.) decimales\n(,) miles\n($) monedas\n";
             this.mFormatInformationLabel.Left = 8;
             this.mFormatInformationLabel.Height += 50;
@@ -106,7 +106,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             lPage.Title = "Inserción";
             lPage.Dock = DockStyle.Fill;
 
-            this.mInsertIntoLabel = new DxLabel((DxForm)this.mContainerForm);
+            this.mInsertIntoLabel = new DxLabel(this.mContainerForm);
             this.mInsertIntoLabel.Text = "Sentencia de\ninserción de datos\ndel cubo:";
             this.mInsertIntoLabel.Top = 18;
             this.mInsertIntoLabel.Left = 8;
@@ -114,7 +114,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mInsertIntoLabel.Height += 20;
             lPage.Controls.Add(this.mInsertIntoLabel);
 
-            this.mInsertIntoTextArea = new DxTextArea((DxForm)this.mContainerForm);
+            this.mInsertIntoTextArea = new DxTextArea(this.mContainerForm);
             this.mInsertIntoTextArea.MaxLength = int.MaxValue;
             this.mInsertIntoTextArea.AcceptsReturn = true;
             this.mInsertIntoTextArea.AcceptsTab = true;
@@ -134,7 +134,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             lPage.Title = "Selección";
             lPage.Dock = DockStyle.Fill;
 
-            this.mSelectFromLabel = new DxLabel((DxForm)this.mContainerForm);
+            this.mSelectFromLabel = new DxLabel(this.mContainerForm);
             this.mSelectFromLabel.Text = "Sentencia de\nselección de datos:";
             this.mSelectFromLabel.Top = 18;
             this.mSelectFromLabel.Left = 8;
@@ -142,7 +142,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mSelectFromLabel.Height += 20;
             lPage.Controls.Add(this.mSelectFromLabel);
 
-            this.mSelectFromTextArea = new DxTextArea((DxForm)this.mContainerForm);
+            this.mSelectFromTextArea = new DxTextArea(this.mContainerForm);
             this.mSelectFromTextArea.MaxLength = int.MaxValue;
             this.mSelectFromTextArea.Left = 128;
             this.mSelectFromTextArea.AcceptsReturn = true;
@@ -169,7 +169,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             DxPanel lCubeIdentificationPanel = new DxPanel(this.mContainerForm);
             lCubeIdentificationPanel.Dock = DockStyle.Bottom;
 
-            this.mCubeNameLabel = new DxLabel((DxForm)this.mContainerForm);
+            this.mCubeNameLabel = new DxLabel(this.mContainerForm);
             this.mCubeNameLabel.Text = "Nombre interno del cubo:";
             this.mCubeNameLabel.Top = 0;
             this.mCubeNameLabel.Left = 8;
@@ -177,7 +177,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mCubeNameLabel.Height += 5;
             lCubeIdentificationPanel.Controls.Add(this.mCubeNameLabel);
 
-            this.mCubeNameTextBox = new DxTextBox((DxForm)this.mContainerForm);
+            this.mCubeNameTextBox = new DxTextBox(this.mContainerForm);
             this.mCubeNameTextBox.Left = 128;
             this.mCubeNameTextBox.Top = mCubeNameLabel.Top;
             this.mCubeNameTextBox.Width = 300;
@@ -186,7 +186,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.CubeWizard.CubeWizardPanels
             this.mCubeNameTextBox.AllowCertainChars = false;
             lCubeIdentificationPanel.Controls.Add(this.mCubeNameTextBox);
 
-            this.mPhysicalCubeCheckBox = new DxCheckBox((DxForm)this.mContainerForm);
+            this.mPhysicalCubeCheckBox = new DxCheckBox(this.mContainerForm);
             this.mPhysicalCubeCheckBox.Text = "Crear la base de datos físicamente, tiene que estar seguro que existen datos para su creación.";
             this.mPhysicalCubeCheckBox.Left = 8;
             this.mPhysicalCubeCheckBox.Top = this.mCubeNameLabel.Top + this.mCubeNameLabel.Height + 2;

@@ -86,7 +86,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
         public void RemoveReportBookModelTabPage(SgReportBookModel aReportBookModel)
         {
-            SgReportBookModel lModel          = (SgReportBookModel) aReportBookModel;
+            SgReportBookModel lModel          = aReportBookModel;
             SgClReportBookIDETabPage lIDETabPage = this.GetTabPageByReportBookModel(lModel);
 
             if (lIDETabPage != null)

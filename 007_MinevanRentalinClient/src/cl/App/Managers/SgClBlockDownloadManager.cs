@@ -63,7 +63,7 @@ namespace Minevan.Rentalin.Client.Managers
                 SgClApplication.Application.Log.Write(this, "Adding the BlockInfoModel to the download queue", DxLogLevel.Debug);
                 mModelsHashtable.Add(aModel.ID, aModel);
                 mDelegetasHashtable.Add(aModel.ID, aBlockHandler);
-                mStatusHashtable.Add(aModel.ID, (int) 0);
+                mStatusHashtable.Add(aModel.ID, 0);
                 mStateHashtable.Add(aModel.ID, State.Queue);
 
             }

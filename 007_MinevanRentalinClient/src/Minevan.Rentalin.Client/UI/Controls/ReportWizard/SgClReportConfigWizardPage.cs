@@ -77,12 +77,12 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard
 			mDataSourceListView.FullRowSelect = true;
 			
 			
-			ListViewItem aListViewItem = new ListViewItem("Tabla pivote",(int) 0);
+			ListViewItem aListViewItem = new ListViewItem("Tabla pivote",0);
 			aListViewItem.Tag = SgReportType.TableReport;
 			aListViewItem.Selected = true;
 			mDataSourceListView.Items.Add(aListViewItem);
 			
-			ListViewItem aListViewItem2 = new ListViewItem("Gráfico",(int) 1);
+			ListViewItem aListViewItem2 = new ListViewItem("Gráfico",1);
 			aListViewItem2.Tag = SgReportType.ChartReport;
 			mDataSourceListView.Items.Add(aListViewItem2);
 			

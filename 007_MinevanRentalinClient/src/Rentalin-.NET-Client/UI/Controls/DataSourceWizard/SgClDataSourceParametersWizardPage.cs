@@ -15,7 +15,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 		public SgClDataSourceParametersWizardPage( SgClDataSourceWizardControl aControl ): base(aControl)
 		{
 			aWizardControl = aControl;
-			mSelected = new SgClDataSourceAccessPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+			mSelected = new SgClDataSourceAccessPanel(aWizardControl, mContainerForm);
 			this.Controls.Add((SgClDataSourceAccessPanel)mSelected);
 			//  Evento que permite redefinir os paineis
 			aControl.SelectedPageChanged += new EventHandler(aControl_SelectedPageChanged);
@@ -60,7 +60,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceTextPanel)this.mSelected);
 						}
 
-						this.mSelected = new SgClDataSourceRelationalPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceRelationalPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceRelationalPanel)mSelected);
 						break;
 					case "MySql":
@@ -96,7 +96,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceTextPanel)this.mSelected);
 						}
 
-						this.mSelected = new SgClDataSourceRelationalPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceRelationalPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceRelationalPanel)mSelected);
 						break;
 					case "Informix":
@@ -128,7 +128,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourceInformixPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceInformixPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceInformixPanel)mSelected);
 						break;
 					case "PostgreSql":
@@ -160,7 +160,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourcePostgresqlPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourcePostgresqlPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourcePostgresqlPanel)mSelected);
 						break;
 					case "Access":
@@ -191,7 +191,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourceAccessPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceAccessPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceAccessPanel)mSelected);
 						break;
 					case "Cubo OLAP":
@@ -222,7 +222,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourceOlapCubePanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceOlapCubePanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceOlapCubePanel)mSelected);
 						break;
 					case "Cubo Offline":
@@ -253,7 +253,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourceOfflineCubePanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceOfflineCubePanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceOfflineCubePanel)mSelected);
 						break;
 					case "Texto":
@@ -284,7 +284,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 							this.Controls.Remove((SgClDataSourceRelationalPanel)this.mSelected);
 						}
 						
-						this.mSelected = new SgClDataSourceTextPanel((SgClDataSourceWizardControl)aWizardControl, mContainerForm);
+						this.mSelected = new SgClDataSourceTextPanel(aWizardControl, mContainerForm);
 						this.Controls.Add((SgClDataSourceTextPanel)mSelected);
 						break;
 				}
@@ -446,7 +446,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard
 		{
 			get
 			{
-				return ((SgClDataSourceWizardControl)this.aWizardControl).NamePage.NameTextBox.Text;
+				return this.aWizardControl.NamePage.NameTextBox.Text;
 			}
 		}
 

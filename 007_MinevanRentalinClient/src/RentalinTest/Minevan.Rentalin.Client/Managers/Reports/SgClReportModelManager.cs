@@ -256,7 +256,7 @@ namespace Minevan.Rentalin.Client.Data
 		{
             if (aSearchParameters == null)
                 return null;
-            SgSearchParameters sp = (SgSearchParameters)aSearchParameters;
+            SgSearchParameters sp = aSearchParameters;
             // the reports whose name or description hold the words (models index sent by the server)
             DxSearchResults2 sresult = base.SearchModels(aSearchParameters, aSearchResults);
             ArrayList lFoundIDs = new ArrayList();

@@ -188,7 +188,7 @@ public class SgModelSearchResultPanel : SgClSearchResultControl
 	{
 		get
 		{
-			return (SgClModelManager) mModelManager;
+			return mModelManager;
 		}
 	}
 

@@ -52,7 +52,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
             this.mServerTextBox.Top = this.mServerLabel.Top;
             this.mServerTextBox.Left = 128;
             this.mServerTextBox.Width = 250;
-            this.mServerTextBox.Text = ((SgDataSourceModel)mDataSourceModel).DbIPAddress;
+            this.mServerTextBox.Text = mDataSourceModel.DbIPAddress;
             this.mServerTextBox.AllowCertainChars = false;
             this.mServerTextBox.MaxLength = 100;
             this.mServerTextBox.TextChanged += new EventHandler(this.ChanceText);

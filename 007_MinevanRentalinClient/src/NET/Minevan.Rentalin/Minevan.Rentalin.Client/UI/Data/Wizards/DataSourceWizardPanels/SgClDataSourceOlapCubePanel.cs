@@ -308,7 +308,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		private void LoadOlapDatabaseList(MsOlap.Connection objConnection)
 		{
 			//Open Schema rowset
-			MsOlap.Recordset objRS = (MsOlap.Recordset)objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCatalogs, null, System.Reflection.Missing.Value);
+			MsOlap.Recordset objRS = objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCatalogs, null, System.Reflection.Missing.Value);
 			mDataBaseComboBox.Items.Clear();
 			mDataBaseComboBox.Enabled = true;
 			while(!objRS.EOF) 
@@ -329,7 +329,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 
 		private void LoadOlapCubeList(MsOlap.Connection objConnection)
 		{
-				MsOlap.Recordset objRS = (MsOlap.Recordset)objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCubes, null, System.Reflection.Missing.Value);
+				MsOlap.Recordset objRS = objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCubes, null, System.Reflection.Missing.Value);
 				mCatalogComboBox.Items.Clear();
 				mCatalogComboBox.Enabled = true;
 				while(!objRS.EOF) 
