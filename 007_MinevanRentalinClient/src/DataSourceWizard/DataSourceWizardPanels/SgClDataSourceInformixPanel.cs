@@ -275,9 +275,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		{
 			get
 			{
-				int port = -1;
-				
-				return port;
+				return -1;
 			}
 		}
 

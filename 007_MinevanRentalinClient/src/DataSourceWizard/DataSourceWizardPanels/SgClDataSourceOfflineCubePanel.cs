@@ -363,9 +363,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		
 		private string BuildConnectionString(string Location, string DataSource, string InitialCatalog)
 		{
-			string aConnectionString = "Provider=MSOLAP;Location=" + Location + ";Data Source=" + DataSource +";Initial Catalog=" + InitialCatalog  ;
-
-			return aConnectionString;
+			return "Provider=MSOLAP;Location=" + Location + ";Data Source=" + DataSource +";Initial Catalog=" + InitialCatalog  ;
 		}
 
 		

@@ -26,9 +26,7 @@ namespace Minevan.Rentalin.Client.Actions
 			XmlDocument xmlDocument = SgClApplication.Application.CommunicationManager.ExecuteAction (SgActionName.SEARCH_PERFORM,
 	                          searchParameters, false);
 
-			SgSearchResults searchResults = new SgSearchResults (xmlDocument.DocumentElement);
-
-			return searchResults;
+			return new SgSearchResults (xmlDocument.DocumentElement);
 		}
 	}
 }

@@ -39,8 +39,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Report.Search
 
         public override IDxControl GetAdvancedSearchOptionsControl(DxForm aContainerForm)
         {
-            SgClReportModelAdvancedOptionsGroupBox lOptionsGroupBox = new SgClReportModelAdvancedOptionsGroupBox(this.mName, aContainerForm);
-            return lOptionsGroupBox;
+            return new SgClReportModelAdvancedOptionsGroupBox(this.mName, aContainerForm);
         }
 
         public override ArrayList GetSearchOptionsTabPages(DxIDETabControl aTabControl)

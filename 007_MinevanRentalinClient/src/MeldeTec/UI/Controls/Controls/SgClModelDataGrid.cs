@@ -94,9 +94,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
 			lResourceName = SgClModelUITools.ModelUITools.GetModelSmallImageResourceName(aModel);
             
-			Image lImage = lResources.GetImage(lResourceName);
-
-			return lImage;
+			return lResources.GetImage(lResourceName);
 		}
         
 		protected override DxContextMenu GetContextMenu()

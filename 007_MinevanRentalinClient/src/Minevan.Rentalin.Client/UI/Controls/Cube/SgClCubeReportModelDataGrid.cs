@@ -222,8 +222,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 			DxResourceManager lResManager  = new DxResourceManager(typeof(SgClMainForm));
 			string lResourceName = "ChartView16";
 			lResourceName = SgClModelUITools.ModelUITools.GetModelSmallImageResourceName(aModel);
-			Image lModelImage = lResManager.GetImage(lResourceName);
-			return lModelImage;
+			return lResManager.GetImage(lResourceName);
 		}
 
 		/// <summary>
@@ -238,8 +237,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube
 
 			if(lSelectedData[0] is SgModel)
 			{
-				DxContextMenu lMenu = SgClModelUITools.ModelUITools.GetContextMenuForModel(ContainerForm, (SgModel)lSelectedData[0]);
-				return lMenu;
+				return SgClModelUITools.ModelUITools.GetContextMenuForModel(ContainerForm, (SgModel)lSelectedData[0]);
 			}
 
 			return null;

@@ -457,12 +457,11 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 				catch (Exception)
 				{}
 			}
-			string sql = "Provider="+p_Provider+";Data Source="
+			return "Provider="+p_Provider+";Data Source="
 				+ p_DataSource
 				+ ";Network Library=DBMSSOCN"
 				+ s1
 				+ s2;
-			return sql;
 		}
 
 		// lista las bases de datos en sqlserver

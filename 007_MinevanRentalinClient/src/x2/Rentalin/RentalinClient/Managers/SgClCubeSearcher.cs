@@ -1080,8 +1080,7 @@ namespace Minevan.Rentalin.Client.Managers
                 query.Add(term);
             }
             query.SetBoost((float)Math.Round((boost * 0.75f + initialBoost), 2));
-            BooleanClause bc = new BooleanClause(query, BooleanClause.Occur.MUST);
-            return bc;
+            return new BooleanClause(query, BooleanClause.Occur.MUST);
         }
 
         private static void Combinations(
@@ -1138,8 +1137,7 @@ namespace Minevan.Rentalin.Client.Managers
                     wordsResults.Add(lists);
             }
             wordsResults = this.GetWordCombinations(wordsResults);
-            BooleanQuery combinationQuery = this.GetCombinationQuery(wordsResults);
-            return combinationQuery;
+            return this.GetCombinationQuery(wordsResults);
         }
 
         protected BooleanQuery CombineQueries(IList queries, IList ids, int n, BooleanQuery oldQuery, int combinationNumber)

@@ -59,8 +59,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.Cube.Search
 		/// <returns></returns>
 		public override IDxControl GetAdvancedSearchOptionsControl(DxForm aContainerForm)
 		{
-			SgClCubeModelAdvancedOptionsGroupBox lOptionsGroupBox = new SgClCubeModelAdvancedOptionsGroupBox("Base de datos", aContainerForm);
-			return lOptionsGroupBox;
+			return new SgClCubeModelAdvancedOptionsGroupBox("Base de datos", aContainerForm);
 		}
 
 		/// <summary>

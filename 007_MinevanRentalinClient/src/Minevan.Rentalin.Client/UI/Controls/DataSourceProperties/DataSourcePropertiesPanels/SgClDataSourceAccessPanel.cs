@@ -368,11 +368,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		/// <returns>Cadena que contiene el ConnectionString</returns>
 		private string BuildConnectionString(string fileLocation, string dbPassword)
 		{
-            string lRes = "Provider=" + "Microsoft.Jet.OLEDB.4.0" +
+            return "Provider=" + "Microsoft.Jet.OLEDB.4.0" +
 				";Data Source=" + fileLocation +
 				";Jet OLEDB:Database Password=" + dbPassword +
 				";";
-            return lRes;
         }
 		#endregion
     }

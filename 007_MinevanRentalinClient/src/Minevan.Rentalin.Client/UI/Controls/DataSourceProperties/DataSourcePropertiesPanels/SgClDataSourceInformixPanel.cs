@@ -350,10 +350,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                string lRes = mServiceTextBox.Text + ";"
+                return mServiceTextBox.Text + ";"
                             + mServerTextBox.Text + ";"
                             + mHostTextBox.Text;
-                return lRes;
             }
         }
 		/// <summary>
@@ -363,8 +362,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                int lRes = -1;
-                return lRes;
+                return -1;
             }
         }
 		/// <summary>

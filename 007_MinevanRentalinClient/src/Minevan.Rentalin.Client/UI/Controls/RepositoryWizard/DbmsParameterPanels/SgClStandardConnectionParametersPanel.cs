@@ -595,9 +595,8 @@ namespace Minevan.Rentalin.Client.UI.Controls.RepositoryWizard.DbmsParameterPane
                 }
             }
 
-            string lstrConnection = "Provider=" + p_Provider + ";Data Source=" + p_DataSource
+            return "Provider=" + p_Provider + ";Data Source=" + p_DataSource
                 + ";Network Library=DBMSSOCN" + lstrDatabase + lstrUserPasswd;
-            return lstrConnection;
         }//end of BuildSQLConnectionString(string p_Provider, string p_DataSource, bool p_IsWinAuth, string p_UserID, string p_Password)
 		
 

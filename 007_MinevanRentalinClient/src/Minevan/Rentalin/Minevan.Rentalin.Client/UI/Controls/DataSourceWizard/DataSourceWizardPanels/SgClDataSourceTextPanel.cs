@@ -120,8 +120,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 			get 
 			{
 				int iLastIndex = mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
-				string sBBDD = mFileTextBox.Text.Substring(0, iLastIndex + 1);
-				return sBBDD;
+				return mFileTextBox.Text.Substring(0, iLastIndex + 1);
 			}
 		}
 
@@ -130,8 +129,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 			get 
 			{
 				int iLastIndex = mFileTextBox.Text.LastIndexOfAny(new char[] { '\\', '/' });
-				string sDbCatalog = mFileTextBox.Text.Substring(iLastIndex + 1);
-				return sDbCatalog;
+				return mFileTextBox.Text.Substring(iLastIndex + 1);
 			}
 		}
 

@@ -244,9 +244,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				node.AppendChild(nodeText);
 			}
 
-			string newXmlData = xmlDocument.OuterXml;
-
-			return newXmlData;
+			return xmlDocument.OuterXml;
 		}
 
 
