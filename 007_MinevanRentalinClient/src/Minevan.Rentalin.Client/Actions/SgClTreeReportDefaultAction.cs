@@ -24,7 +24,7 @@ namespace Minevan.Rentalin.Client.Actions
             if (aData is ISgDataMartModelManager) return null;
             if (aData is SgDataMartModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(36)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.DataMartProperties)))
                 {
                     return dxController.GetActionByName(SgActionName.OpenDataMart).Execute(aSource, aData);
                 }
@@ -42,7 +42,7 @@ namespace Minevan.Rentalin.Client.Actions
 
                 if (folder.Type == SgFolderType.Directory)
                 {
-                    if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(11)))
+                    if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.ReportBookFolderProperties)))
                     {
                         return dxController.GetActionByName(SgActionName.OpenFolder).Execute(aSource, aData);
                     }
@@ -59,7 +59,7 @@ namespace Minevan.Rentalin.Client.Actions
 
             if (aData is SgReportBookModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(4)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.ReportBookOpen)))
                 {
                     return dxController.GetActionByName(SgActionName.OpenReportBook).Execute(aSource, aData);
                 }
@@ -72,7 +72,7 @@ namespace Minevan.Rentalin.Client.Actions
             if (aData is ISgJobModelManager) return null;
             if (aData is SgJobModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(41)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.DataMartJobProperties)))
                 {
                     return dxController.GetActionByName(SgActionName.OpenModifyJob).Execute(aSource, aData);
                 }
@@ -85,7 +85,7 @@ namespace Minevan.Rentalin.Client.Actions
             if (aData is ISgUserModelManager) return null;
             if (aData is SgUserModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(50)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.AdministrationUserProperties)))
                 {
                     return dxController.GetActionByName(SgActionName.ModifyUser).Execute(aSource, aData);
                 }
@@ -98,7 +98,7 @@ namespace Minevan.Rentalin.Client.Actions
             if (aData is ISgUserRoleModelManager) return null;
             if (aData is SgUserRoleModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(53)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.AdministrationRoleProperties)))
                 {
                     return dxController.GetActionByName(SgActionName.OpenRole).Execute(aSource, aData);
                 }
@@ -110,7 +110,7 @@ namespace Minevan.Rentalin.Client.Actions
 
             if (aData is SgToolProjectFileModel)
             {
-                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(24)))
+                if (Managers.SgClUserRolePermissionManager.UserHasPermission((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)Managers.SgClUserRolePermissionManager.Permission.ToolProjectFileOpen)))
                 {
                     return dxController.GetActionByName(SgActionName.ImportExportXmlRepresentation).Execute(aSource, aData);
                 }

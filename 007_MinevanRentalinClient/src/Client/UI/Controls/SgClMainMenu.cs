@@ -127,7 +127,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             mNewReportMenuItem = new SgClPMenuItem(mContainerForm);
             mNewReportMenuItem.Text = "&Reporte";
             mNewReportMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateReportBook);
-            mNewReportMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+            mNewReportMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
             mNewReportMenuItem.Tag = null;
             mNewMenuItem.MenuItems.Add(mNewReportMenuItem);
 
@@ -136,13 +136,13 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 mNewDataSourceMenuItem = new SgClPMenuItem(mContainerForm);
                 mNewDataSourceMenuItem.Text = "&Fuente de datos";
                 mNewDataSourceMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateDataSource);
-                mNewDataSourceMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(17);
+                mNewDataSourceMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceNew);
                 mNewMenuItem.MenuItems.Add(mNewDataSourceMenuItem);
 
                 mNewUserMenuItem = new SgClPMenuItem(mContainerForm);
                 mNewUserMenuItem.Text = "&Usuario";
                 mNewUserMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateUser);
-                mNewUserMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(48);
+                mNewUserMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserNew);
                 mNewMenuItem.MenuItems.Add(mNewUserMenuItem);
 
                 mFileMenuItem.MenuItems.Add(mNewMenuItem);
@@ -153,7 +153,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             mPrivateCopyMenuItem = new SgClPMenuItem(mContainerForm);
             mPrivateCopyMenuItem.Text = lPrivateMenuItemText;
             mPrivateCopyMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateReportBookPrivateCopy);
-            mPrivateCopyMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(10);
+            mPrivateCopyMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCloneToPrivateReport);
             mPrivateCopyMenuItem.Click += new EventHandler(ProcessPrivateCopyClick);
             mFileMenuItem.MenuCommands.Add(mPrivateCopyMenuItem);
 
@@ -162,7 +162,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 mPublicCopyMenuItem = new SgClPMenuItem(mContainerForm);
                 mPublicCopyMenuItem.Text = "Guardar como público";
                 mPublicCopyMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateReportBookPublicCopy);
-                mPublicCopyMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(2);
+                mPublicCopyMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookPublish);
                 mPublicCopyMenuItem.Click += new EventHandler(ProcessPublicCopyClick);
                 mFileMenuItem.MenuCommands.Add(mPublicCopyMenuItem);
             }
@@ -170,7 +170,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             mShowCubeDownloadMenuItem = new SgClPMenuItem(mContainerForm);
             mShowCubeDownloadMenuItem.Text = "Mostrar descarga de &bases de datos";
             mShowCubeDownloadMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.ShowCubeDownload);
-            mShowCubeDownloadMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(61);
+            mShowCubeDownloadMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookShowCubeDownload);
             mFileMenuItem.MenuItems.Add(mShowCubeDownloadMenuItem);
 
             if (SgClApplication.Application.Edition == SgEdition.Professional)
@@ -178,7 +178,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 mImportReportMenuItem = new SgClPMenuItem(mContainerForm);
                 mImportReportMenuItem.Text = "Importar &reportes";
                 mImportReportMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.ShowImportReport);
-                mImportReportMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(63);
+                mImportReportMenuItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookImport);
                 mFileMenuItem.MenuItems.Add(mImportReportMenuItem);
             }
 
@@ -292,7 +292,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             mViewTaskHistoryItem = new SgClPMenuItem(mContainerForm);
             mViewTaskHistoryItem.Text = "Ver histórico de tareas";
             mViewTaskHistoryItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.ShowTaskHistory);
-            mViewTaskHistoryItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(60);
+            mViewTaskHistoryItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.TaskShowHistory);
             mHelpMenuItem.MenuItems.Add(mViewTaskHistoryItem);
 
             mHelpMenuItem.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));

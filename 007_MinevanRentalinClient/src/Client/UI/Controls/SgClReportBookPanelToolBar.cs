@@ -10,6 +10,7 @@ using Minevan.Rentalin.Common.Data;
 
 using Minevan.Rentalin.Client;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Client.UI.Controls;
 using Minevan.Rentalin.Client.App;
 
@@ -67,7 +68,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mSaveButton.Tag = mReportBookPanel.ReportBookModel;
       mSaveButton.ToolTipText = "Salvar posición de reportes";
       mSaveButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SAVE_REPORT_BOOK_POSITIONS);
-      mSaveButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(15);
+      mSaveButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookSave);
       mSaveButton.VerifyPermission();
 
       AddItem(new DxToolBarSeparator(mContainerForm), DxToolBar.ControlPosition.Right);

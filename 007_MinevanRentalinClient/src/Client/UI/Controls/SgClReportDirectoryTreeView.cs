@@ -7,6 +7,7 @@ using Minevan.Core.UI;
 
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Actions;
@@ -74,7 +75,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 
           SgClPMenuItem lMenuItem = new SgClPMenuItem(mContainerForm);
           lMenuItem.Action = (SgClApplication.Application.ActionController.GetActionByName(SgActionName.NEW_REPORT_BOOK));
-          lMenuItem.Permission = ((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(1));
+          lMenuItem.Permission = ((SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreate));
           lMenuItem.VerifyPermission();
 
           lMenuItem.Text = "Nuevo libro de reportes";

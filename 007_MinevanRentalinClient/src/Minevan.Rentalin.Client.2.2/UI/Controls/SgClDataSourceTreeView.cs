@@ -9,6 +9,7 @@ using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 namespace Minevan.Rentalin.Client.UI.Controls
 {
@@ -119,14 +120,14 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem = new SgClPMenuItem(mContainerForm);
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewFolderModel);
 				vMenuItem.Text = "Carpeta";
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(19);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceFolderNew);
 				vMenuItem.VerifyPermission();
 				vMenuItem.Tag = SelectedNode.Tag;
 				vNewCommand.MenuItems.Add(vMenuItem);
 				vMenuItem = new SgClPMenuItem(mContainerForm);
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewDataSourceModel);
 				vMenuItem.Text = "Fuente de datos";
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(17);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceNew);
 				vMenuItem.VerifyPermission();
 				vMenuItem.Tag = SelectedNode.Tag;
 				vNewCommand.MenuItems.Add(vMenuItem);
@@ -134,7 +135,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem = new SgClPMenuItem(mContainerForm);
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.RemoveFolderModel);
 				vMenuItem.Text = "Eliminar";
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(20);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceDeleteFolder);
 				vMenuItem.VerifyPermission();
 				vMenuItem.Tag = SelectedNode.Tag;
 				mFolderModelContextMenu.MenuItems.Add(vMenuItem);
@@ -142,7 +143,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem = new SgClPMenuItem(mContainerForm);
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.EditFolderModel);
 				vMenuItem.Text = "Propiedades";
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(21);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceFolderProperties);
 				vMenuItem.VerifyPermission();
 				vMenuItem.Tag = SelectedNode.Tag;
 				mFolderModelContextMenu.MenuItems.Add(vMenuItem);
@@ -159,7 +160,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem = new SgClPMenuItem(mContainerForm);
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewFolderModel);
 				vMenuItem.Text = "Nueva carpeta";
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(19);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceFolderNew);
 				vMenuItem.VerifyPermission();
 				vMenuItem.Tag = SelectedNode.Tag;
 				mDataSourceModelManagerContextMenu.MenuItems.Add(vMenuItem);
@@ -177,7 +178,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.RemoveDataSourceModel);
 				vMenuItem.Text = "Eliminar";
 				vMenuItem.Tag = SelectedNode.Tag;
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(22);
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceDelete);
 				vMenuItem.VerifyPermission();
 				mDataSourceModelContextMenu.MenuItems.Add(vMenuItem);
 				mDataSourceModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -185,7 +186,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				vMenuItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.EditDataSourceModel);
 				vMenuItem.Text = "Propiedades";
 				vMenuItem.Tag = SelectedNode.Tag;
-				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(18);;
+				vMenuItem.Permission = (Minevan.Rentalin.Common.Data.SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceProperties);;
 				vMenuItem.VerifyPermission();
 				mDataSourceModelContextMenu.MenuItems.Add(vMenuItem);
 				return mDataSourceModelContextMenu;

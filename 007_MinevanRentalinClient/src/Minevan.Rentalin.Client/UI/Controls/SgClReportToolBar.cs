@@ -5,6 +5,7 @@ using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 namespace Minevan.Rentalin.Client.UI.Controls {
 
@@ -55,7 +56,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mSaveReportButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SaveExistingReport);
       mSaveReportButton.Image = SgClApplication.Application.MainForm.ResourceManager.GetImage("Save16");
       mSaveReportButton.Tag = mReportPanel;
-      mSaveReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(16);
+      mSaveReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookSaveReport);
       mSaveReportButton.VerifyPermission();
       this.Width += mSaveReportButton.Width;
       this.AddItem(mSaveReportButton);
@@ -65,7 +66,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mSaveAsReportButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SaveReportAs);
       mSaveAsReportButton.Image = SgClApplication.Application.MainForm.ResourceManager.GetImage("SaveAs16");
       mSaveAsReportButton.Tag = mReportPanel;
-      mSaveAsReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(16);
+      mSaveAsReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookSaveReport);
       mSaveAsReportButton.VerifyPermission();
       this.Width += mSaveAsReportButton.Width;
       this.AddItem(mSaveAsReportButton);
@@ -76,7 +77,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mPropertiesButton.ToolTipText = "Propiedades";
       mPropertiesButton.Tag = mReportPanel.ReportModel;
       mPropertiesButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.ShowReportProperties);
-      mPropertiesButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(7);
+      mPropertiesButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookReportProperties);
       mPropertiesButton.VerifyPermission();
       this.Width += mPropertiesButton.Width;
       this.AddItem(mPropertiesButton);
@@ -87,7 +88,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mRemoveButton.ToolTipText = "Eliminar";
       mRemoveButton.Tag = mReportPanel.ReportModel;
       mRemoveButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.RemoveReport);
-      mRemoveButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(6);
+      mRemoveButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDeleteReport);
       mRemoveButton.VerifyPermission();
       this.Width += mRemoveButton.Width;
       this.AddItem(mRemoveButton);
@@ -107,7 +108,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mCreateChartButton.ToolTipText = "Crear chart asociado a esta tabla";
       mCreateChartButton.Tag = mReportPanel.ReportModel;
       mCreateChartButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateReportChart);
-      mCreateChartButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+      mCreateChartButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
       mCreateChartButton.VerifyPermission();
       this.Width += mCreateChartButton.Width;
 
@@ -117,7 +118,7 @@ namespace Minevan.Rentalin.Client.UI.Controls {
       mCreateIndependentChartButton.ToolTipText = "Crear chart independiente a partir de esta tabla";
       mCreateIndependentChartButton.Tag = mReportPanel.ReportModel;
       mCreateIndependentChartButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.CreateReportIndependentChart);
-      mCreateIndependentChartButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+      mCreateIndependentChartButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
       mCreateIndependentChartButton.VerifyPermission();
       this.Width += mCreateIndependentChartButton.Width;
 

@@ -4,6 +4,7 @@ using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Common.Data;
 
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 namespace Minevan.Rentalin.Client.UI.Controls.ReportBookWizard
 {
@@ -31,7 +32,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportBookWizard
             mCreateReportCheckBox.Width = mCreateReportCheckBox.Width + mDescriptionTextArea.Width;
             mCreateReportCheckBox.Checked = true;
 
-            mCreateReportCheckBox.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+            mCreateReportCheckBox.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
             mCreateReportCheckBox.UserHasNotPermissionCheckboxState = SgClPCheckBox.CheckBoxStatePermission.Unchecked;
             mCreateReportCheckBox.VerifyPermission();
             this.Controls.Add(mCreateReportCheckBox);

@@ -74,7 +74,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportBookWizard
 			mCreateReportCheckBox.Text = "Crear reporte inmediatamente";
 			mCreateReportCheckBox.Width +=100;
 			mCreateReportCheckBox.Checked = true;
-			mCreateReportCheckBox.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID(5) as SgPermissionModel;
+			mCreateReportCheckBox.Permission = SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport) as SgPermissionModel;
 			mCreateReportCheckBox.UserHasNotPermissionCheckboxState = SgClPCheckBox.CheckBoxStatePermission.Unchecked;
 			mCreateReportCheckBox.VerifyPermission();
 			this.Controls.Add(mCreateReportCheckBox);

@@ -11,6 +11,7 @@ using Minevan.Rentalin.Common;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Client.Data;
 
 namespace Minevan.Rentalin.Client.UI.Controls
@@ -61,7 +62,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 			mNewReportButton.ToolTipText = "Nuevo Reporte";
 			mNewReportButton.Image = mContainerForm.ResourceManager.GetImage("ViewNew16");
 			mNewReportButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewReportTP);
-			mNewReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+			mNewReportButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
 			AddItem(mNewReportButton);
 			//NUEVO REPORTE
 			mNewViewButton = new DxToolBarButton(mContainerForm);
@@ -74,7 +75,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				mNewDataSourceButton.ToolTipText = "Nueva fuente de datos";
 				mNewDataSourceButton.Image = mContainerForm.ResourceManager.GetImage("DataSourceNew16");
 				mNewDataSourceButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewDataSource);
-				mNewDataSourceButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(17);
+				mNewDataSourceButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceNew);
 				AddItem(mNewDataSourceButton);
 				//NUEVA HERRAMIENTA
 				mNewToolProjectButton = new DxToolBarButton(mContainerForm);
@@ -85,7 +86,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				mNewUserButton.ToolTipText = "Nuevo usuario";
 				mNewUserButton.Image = mContainerForm.ResourceManager.GetImage("UserNew16");
 				mNewUserButton.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.NewUser);
-				mNewUserButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(48);
+				mNewUserButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserNew);
 				AddItem(mNewUserButton);
 				//NUEVO ROL DE USUARIO
 				mNewUserRoleButton = new DxToolBarButton(mContainerForm);

@@ -546,7 +546,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             if (lModel != null && lModel is SgReportBookModel)
             {
                 if (SgClUserRolePermissionManager.UserHasPermission(
-                    (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(4)))
+                    (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen)))
                 {
                     IDxAction lAction = SgClApplication.Application.ActionController
                         .GetActionByName(SgActionName.OpenSelectedReportBook);
@@ -556,7 +556,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
             else if (lModel != null && lModel is SgReportModel)
             {
                 if (SgClUserRolePermissionManager.UserHasPermission(
-                    (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(14)))
+                    (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpenReport)))
                 {
                     IDxAction lAction = SgClApplication.Application.ActionController
                         .GetActionByName(SgActionName.OpenReport);
@@ -618,21 +618,21 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lAddFolderMenuItem.Action = SgClApplication.Application.ActionController.
                         GetActionByName(SgActionName.AddFolder);
                     lAddFolderMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(8);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateFolder);
                     lAddFolderMenuItem.Text = "Carpeta";
                     lAddMenuItem.MenuItems.Add(lAddFolderMenuItem);
                     SgClPMenuItem lAddReportBookMenuItem = new SgClPMenuItem(mContainerForm);
                     lAddReportBookMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddReportBook);
                     lAddReportBookMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(1);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreate);
                     lAddReportBookMenuItem.Text = "Libro de reportes";
                     lAddMenuItem.MenuItems.Add(lAddReportBookMenuItem);
                     SgClPMenuItem lAddReportMenuItem = new SgClPMenuItem(mContainerForm);
                     lAddReportMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddReport);
                     lAddReportMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
                     lAddReportMenuItem.Text = "Reporte";
                     lAddMenuItem.MenuItems.Add(lAddReportMenuItem);
                 }
@@ -701,7 +701,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lAddFolderMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddFolder);
                     lAddFolderMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(8);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateFolder);
                     lAddFolderMenuItem.Text = "Carpeta";
                     lAddMenuItem.Tag = lFolderModel;
                     lAddMenuItem.MenuItems.Add(lAddFolderMenuItem);
@@ -709,14 +709,14 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lAddReportBookMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddReportBook);
                     lAddReportBookMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(1);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreate);
                     lAddReportBookMenuItem.Text = "Libro de reportes";
                     lAddMenuItem.MenuItems.Add(lAddReportBookMenuItem);
                     SgClPMenuItem lAddReportMenuItem = new SgClPMenuItem(mContainerForm);
                     lAddReportMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddReport);
                     lAddReportMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
                     lAddReportMenuItem.Text = "Reporte";
                     lAddMenuItem.MenuItems.Add(lAddReportMenuItem);
                     mFolderModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -724,7 +724,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lDeleteMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.DeleteFolder);
                     lDeleteMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(13);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDeleteFolder);
                     lDeleteMenuItem.Text = "Eliminar";
                     lAddMenuItem.Tag = lFolderModel;
                     mFolderModelContextMenu.MenuItems.Add(lDeleteMenuItem);
@@ -733,7 +733,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lEditMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.EditFolder);
                     lEditMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(11);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookFolderProperties);
                     lEditMenuItem.Text = "Propiedades";
                     lEditMenuItem.Tag = lFolderModel;
                     mFolderModelContextMenu.MenuItems.Add(lEditMenuItem);
@@ -802,14 +802,14 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lOpenMenuItem.Action = SgClApplication.Application.ActionController
                         .GetActionByName(SgActionName.OpenSelectedReportBook);
                     lOpenMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(4);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen);
                     lOpenMenuItem.Text = "Abrir";
                     mReportBookModelContextMenu.MenuItems.Add(lOpenMenuItem);
                     SgClPMenuItem lCloseMenuItem = new SgClPMenuItem(mContainerForm);
                     lCloseMenuItem.Action = SgClApplication.Application.ActionController
                         .GetActionByName(SgActionName.CloseSelectedReportBook);
                     lCloseMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(9);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCloseReport);
                     lCloseMenuItem.Text = "Cerrar";
                     mReportBookModelContextMenu.MenuItems.Add(lCloseMenuItem);
                     mReportBookModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -817,7 +817,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lAddReportMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.AddReport);
                     lAddReportMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(5);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCreateReport);
                     lAddReportMenuItem.Text = "Añadir reporte al libro";
                     mReportBookModelContextMenu.MenuItems.Add(lAddReportMenuItem);
                     mReportBookModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -828,7 +828,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                             SgClApplication.Application.ActionController.GetActionByName
                             (SgActionName.CopyRBToPublic);
                         lCopyToPublicMenuItem.Permission =
-                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(2);
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookPublish);
                         lCopyToPublicMenuItem.Text = "Publicar";
                         mReportBookModelContextMenu.MenuItems.Add(lCopyToPublicMenuItem);
                     }
@@ -836,7 +836,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lSaveAsMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.ReportBookSaveAs);
                     lSaveAsMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(10);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookCloneToPrivateReport);
                     lSaveAsMenuItem.Text =
                         SgClApplication.Application.Edition == SgEdition.SGEF ? "Clonar a privado" : "Guardar como";
                     mReportBookModelContextMenu.MenuItems.Add(lSaveAsMenuItem);
@@ -845,7 +845,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lDeleteMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.DeleteReportBook);
                     lDeleteMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(12);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDelete);
                     lDeleteMenuItem.Text = "Eliminar";
                     mReportBookModelContextMenu.MenuItems.Add(lDeleteMenuItem);
                     if (SgClApplication.Application.Edition == SgEdition.SGEF)
@@ -854,7 +854,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                         lExportarMenuItem.Action =
                             SgClApplication.Application.ActionController.GetActionByName(SgActionName.transferTask);
                         lExportarMenuItem.Permission =
-                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(62);
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookExport);
                         lExportarMenuItem.Text = "Exportar";
                         mReportBookModelContextMenu.MenuItems.Add(lExportarMenuItem);
                         mReportBookModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -862,7 +862,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                         lloadTask.Action =
                             SgClApplication.Application.ActionController.GetActionByName(SgActionName.loadTaskOffline);
                         lloadTask.Permission =
-                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(64);
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOfflineImport);
                         lloadTask.Text = "Actualizar de archivo fuera de linea guardado";
                         mReportBookModelContextMenu.MenuItems.Add(lloadTask);
                     }
@@ -871,7 +871,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lEditMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.EditReportBook);
                     lEditMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(3);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookProperties);
                     lEditMenuItem.Text = "Propiedades";
                     mReportBookModelContextMenu.MenuItems.Add(lEditMenuItem);
                 }
@@ -981,7 +981,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lDeleteMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.DeleteReport);
                     lDeleteMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(6);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookDeleteReport);
                     lDeleteMenuItem.Text = "Eliminar";
                     mReportModelContextMenu.MenuItems.Add(lDeleteMenuItem);
                     mReportModelContextMenu.MenuItems.Add(new DxMenuItemSeparator(mContainerForm));
@@ -989,7 +989,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     lEditMenuItem.Action =
                         SgClApplication.Application.ActionController.GetActionByName(SgActionName.EditReport);
                     lEditMenuItem.Permission =
-                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(7);
+                        (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookReportProperties);
                     lEditMenuItem.Text = "Propiedades";
                     mReportModelContextMenu.MenuItems.Add(lEditMenuItem);
                 }
@@ -1078,7 +1078,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     if (SelectedNode.Tag is SgReportBookModel)
                     {
                         if (SgClUserRolePermissionManager.UserHasPermission(
-                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(4)))
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen)))
                         {
                             IDxAction lOpenSelectedReportBookAction =
                                 SgClApplication.Application.ActionController
@@ -1089,7 +1089,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     else
                     {
                         if (SgClUserRolePermissionManager.UserHasPermission(
-                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(14)))
+                            (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpenReport)))
                         {
                             IDxAction lOpenAction =
                                 SgClApplication.Application.ActionController.GetActionByName(SgActionName.OpenReport);

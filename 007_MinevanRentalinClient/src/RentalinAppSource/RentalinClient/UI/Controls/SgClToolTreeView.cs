@@ -15,6 +15,7 @@ using Minevan.Rentalin.Client.Actions;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 namespace Minevan.Rentalin.Client.UI.Controls
 {
@@ -179,7 +180,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				SgClPMenuItem					 lNewModelMenuItem			= new SgClPMenuItem( mContainerForm );
 				lNewModelMenuItem.Action									= SgClApplication.Application.ActionController.GetActionByName( SgActionName.NEW_SG_TOOL_ACTION );
 				lNewModelMenuItem.Text										= "Nueva herramienta";
-				lNewModelMenuItem.Permission								= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 54 );
+				lNewModelMenuItem.Permission								= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolToolNew );
 				lNewModelMenuItem.VerifyPermission( );
 				lNewModelMenuItem.Tag										= SelectedNode.Tag;
 
@@ -202,7 +203,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				SgClPMenuItem					 lModelMenuItem				= new SgClPMenuItem( mContainerForm );				
 				lModelMenuItem.Action										= SgClApplication.Application.ActionController.GetActionByName( SgActionName.NEW_SG_TOOL_PROJECT_ACTION );
 				lModelMenuItem.Text											= "Nuevo Proyecto";
-				lModelMenuItem.Permission									= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 23 );
+				lModelMenuItem.Permission									= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolNewProject );
 				lModelMenuItem.VerifyPermission( );
 				lModelMenuItem.Tag											= SelectedNode.Tag;
 				mToolProjectModelManagerContextMenu.MenuItems.Add( lModelMenuItem );
@@ -216,7 +217,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				lModelMenuItem												= new SgClPMenuItem( mContainerForm );							
 				lModelMenuItem.Text											= "Propiedades";
 				lModelMenuItem.Action										= SgClApplication.Application.ActionController.GetActionByName( SgActionName.PROPIERTIES_SG_TOOL_PROJEC_MODEL_ACTION );
-				lModelMenuItem.Permission									= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 55 );
+				lModelMenuItem.Permission									= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolToolProperties );
 				lModelMenuItem.VerifyPermission( );
 				lModelMenuItem.Tag											= SelectedNode.Tag;
 				mToolProjectModelManagerContextMenu.MenuItems.Add( lModelMenuItem );
@@ -249,7 +250,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				SgClPMenuItem					 lModelMenuItem					= new SgClPMenuItem( mContainerForm );				
 				lModelMenuItem.Text												= "Abrir";
 				lModelMenuItem.Action											= SgClApplication.Application.ActionController.GetActionByName( SgActionName.OPEN_SG_TOOL_PROJECT_FILE_ACTION );
-				lModelMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 24 );
+				lModelMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolProjectFileOpen );
 				lModelMenuItem.VerifyPermission( );
 				lModelMenuItem.Tag												= SelectedNode.Tag;
 				mToolProjectFileModelManagerContextMenu.MenuItems.Add( lModelMenuItem );
@@ -263,7 +264,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				lModelMenuItem													= new SgClPMenuItem( mContainerForm );
 				lModelMenuItem.Text												= "Apropiar";
 				lModelMenuItem.Action											= SgClApplication.Application.ActionController.GetActionByName( SgActionName.CHECK_OUT_SG_TOOL_PROJECT_FILE_ACTION );
-				lModelMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 25 );
+				lModelMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolProjectFileCheckout );
 				lModelMenuItem.VerifyPermission( );
 				lModelMenuItem.Tag												= SelectedNode.Tag;
 				mToolProjectFileModelManagerContextMenu.MenuItems.Add( lModelMenuItem );
@@ -272,7 +273,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				SgClPMenuItem					 lCheckInMenuItem				= new SgClPMenuItem( mContainerForm );
 				lCheckInMenuItem.Text											= "Publicar";
 				lCheckInMenuItem.Action											= SgClApplication.Application.ActionController.GetActionByName( SgActionName.CHECK_IN_SG_TOOL_PROJECT_FILE_ACTION );
-				lCheckInMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 26 );
+				lCheckInMenuItem.Permission										= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolProjectFileCheckin );
 				lCheckInMenuItem.VerifyPermission( );
 				lCheckInMenuItem.Tag											= SelectedNode.Tag;
 				mToolProjectFileModelManagerContextMenu.MenuItems.Add( lCheckInMenuItem );
@@ -286,7 +287,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
 				SgClPMenuItem				    lModelProjectFileMenuItem		= new SgClPMenuItem( mContainerForm );							
 				lModelProjectFileMenuItem.Text									= "Propiedades";
 				lModelProjectFileMenuItem.Action								= SgClApplication.Application.ActionController.GetActionByName( SgActionName.PROPIERTIES_SG_TOOL_PROJECT_FILE_ACTION );
-				lModelProjectFileMenuItem.Permission							= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( 27 );
+				lModelProjectFileMenuItem.Permission							= ( SgPermissionModel ) SgMainModel.MainModel.PermissionModelManager.GetModelByID( (int)SgClUserRolePermissionManager.Permission.ToolProjectFileProperties );
 				lModelProjectFileMenuItem.VerifyPermission( );
 				lModelProjectFileMenuItem.Tag									= SelectedNode.Tag;
 				mToolProjectFileModelManagerContextMenu.MenuItems.Add( lModelProjectFileMenuItem );

@@ -9,6 +9,7 @@ using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Client.App;
 using System.Windows.Forms;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 using Crownwood.Magic.Menus;
 
 namespace Minevan.Rentalin.Client.UI.Controls
@@ -198,7 +199,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     SgClPMenuItem lItem = new SgClPMenuItem(this.mContainerForm);
                     lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SHOW_USER_NEW_DIALOG);
                     lItem.Text = "Nuevo";
-                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(48);
+                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserNew);
                     lItem.VerifyPermission();
                     lItem.Tag = this.SelectedNode.Tag;
 
@@ -219,7 +220,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.REMOVE_USER_MODEL);
                 lItem.Text = "Eliminar";
                 lItem.Tag = this.SelectedNode.Tag;
-                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(49);
+                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserDelete);
                 lItem.VerifyPermission();
                 this.mUserModelContextMenu.MenuItems.Add(lItem);
 
@@ -229,7 +230,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SHOW_USER_EDIT_DIALOG);
                 lItem.Text = "Propiedades";
                 lItem.Tag = this.SelectedNode.Tag;
-                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(50);
+                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationUserProperties);
                 lItem.VerifyPermission();
                 this.mUserModelContextMenu.MenuItems.Add(lItem);
                 
@@ -248,7 +249,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                     SgClPMenuItem lItem = new SgClPMenuItem(this.mContainerForm);
                     lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SHOW_USER_ROLE_NEW_DIALOG);
                     lItem.Text = "Nuevo";
-                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(51);
+                    lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationRoleNew);
                     lItem.VerifyPermission();
                     this.mUserRoleModelManagerContextMenu.MenuItems.Add(lItem);
                 }
@@ -267,7 +268,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.REMOVE_USER_ROLE_MODEL);
                 lItem.Text = "Eliminar";
                 lItem.Tag = this.SelectedNode.Tag;
-                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(52);
+                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationRoleDelete);
                 lItem.VerifyPermission();
                 this.mUserRoleModelContextMenu.MenuItems.Add(lItem);
 
@@ -277,7 +278,7 @@ namespace Minevan.Rentalin.Client.UI.Controls
                 lItem.Action = SgClApplication.Application.ActionController.GetActionByName(SgActionName.SHOW_USER_ROLE_EDIT_DIALOG);
                 lItem.Text = "Propiedades";
                 lItem.Tag = this.SelectedNode.Tag;
-                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(53);
+                lItem.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.AdministrationRoleProperties);
                 lItem.VerifyPermission();
                 this.mUserRoleModelContextMenu.MenuItems.Add(lItem);
                 

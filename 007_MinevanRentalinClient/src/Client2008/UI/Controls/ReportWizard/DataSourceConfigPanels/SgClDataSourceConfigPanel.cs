@@ -1,6 +1,7 @@
 using Minevan.Core.UI;
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 using Minevan.Rentalin.Client.UI.Forms;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
@@ -110,7 +111,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.ReportWizard.DataSourceConfigPanel
 			mNewDataSourceButton.Left = 125;
 			mNewDataSourceButton.Text = "Nueva fuente de datos";
 			mNewDataSourceButton.Click += new EventHandler(ProcessNewDataSource);
-			mNewDataSourceButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID(17);
+			mNewDataSourceButton.Permission = (SgPermissionModel)SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.DataSourceNew);
 			mNewDataSourceButton.VerifyPermission();
 			mHeaderPanel.Controls.Add(mNewDataSourceButton);
 

@@ -8,6 +8,7 @@ using Minevan.Rentalin.Client.Data;
 using Minevan.Rentalin.Common.Actions;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Client.UI.Controls.Permissions;
+using Minevan.Rentalin.Client.Managers;
 
 namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties
 {
@@ -50,7 +51,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties
 			mOpenReportBookButton.Text = "Abrir";
 			mOpenReportBookButton.Top = mReportBooksListView.Top + mReportBooksListView.Height + 5;
 			mOpenReportBookButton.Left = mReportBooksListView.Left + mReportBooksListView.Width - mOpenReportBookButton.Width;
-			mOpenReportBookButton.Permission = (SgPermissionModel) SgMainModel.MainModel.PermissionModelManager.GetModelByID(4);
+			mOpenReportBookButton.Permission = (SgPermissionModel) SgMainModel.MainModel.PermissionModelManager.GetModelByID((int)SgClUserRolePermissionManager.Permission.ReportBookOpen);
 			mOpenReportBookButton.VerifyPermission();
 			mOpenReportBookButton.Click += new EventHandler(OpenReportBook);
 			Controls.Add(mOpenReportBookButton);
