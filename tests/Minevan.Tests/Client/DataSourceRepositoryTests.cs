@@ -19,7 +19,7 @@ using Xunit;
 namespace Minevan.Tests.Client
 {
 	/// <summary>
-	/// Data sources and repositories (gap_client_ui.md §4 C–D) through the client's own trees, actions and forms:
+	/// Data sources and repositories through the client's own trees, actions and forms:
 	/// the client runs in its own AppDomain against the test server, a job clicks the tree's context menu and
 	/// fills the wizard or properties dialog it opens, as a user would. Connection tests and catalog lists reach
 	/// the PostgreSQL and MariaDB of scripts/setup.sh (127.0.0.1, minevan/minevan) through the ADODB stand-in.

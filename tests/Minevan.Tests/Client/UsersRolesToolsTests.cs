@@ -22,7 +22,7 @@ using Xunit;
 namespace Minevan.Tests.Client
 {
 	/// <summary>
-	/// Users, roles, permissions and tools (gap_client_ui.md §4 F–G) through the client's own trees, menus, actions
+	/// Users, roles, permissions and tools through the client's own trees, menus, actions
 	/// and forms: the client runs in its own AppDomain against the test server, logs in through its login form in
 	/// the full edition (the edition the user and role actions are gated on, set by the test's own client class),
 	/// and a job clicks a context menu and fills the dialog it opens, as a user would.

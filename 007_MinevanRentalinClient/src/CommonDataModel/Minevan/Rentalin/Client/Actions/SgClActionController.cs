@@ -17,9 +17,6 @@ namespace Minevan.Rentalin.Client.Actions
 
 		protected void AddActions()
 		{
-			// A commented-out line registers an action class that is left out of the build (see the csproj)
-			// until its job area brings it in.
-
 			// Start: InitializeMainModel, ShowFirstForm (the log-in) and its OK button
 			AddAction(new SgClModelAction(SgActionName.ModelGetMainModel));
 			AddAction(new SgClUserAction(SgActionName.UserLogin));
