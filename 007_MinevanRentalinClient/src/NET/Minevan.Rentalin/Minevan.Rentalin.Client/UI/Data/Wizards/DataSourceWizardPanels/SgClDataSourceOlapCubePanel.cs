@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Data;
-using MsOlap=ADODB;
 using Minevan.Core.UI;
 using Minevan.Rentalin.Common.Data;
 using Minevan.Rentalin.Common.Tools;
@@ -254,7 +253,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		private void GetOlapCubes()
 		{
 			string lConnectionString = BuildConnectionString("", this.mServerTextBox.Text, (string) mDataBaseComboBox.SelectedItem);
-			MsOlap.Connection lConnection = new MsOlap.ConnectionClass();
+			ADODB.Connection lConnection = new ADODB.ConnectionClass();
 			lConnection.ConnectionString = lConnectionString;
 			lConnection.ConnectionTimeout = 15;
 
@@ -276,7 +275,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 		private void getOlapServerDataBasesList()
 		{
 			string lConnectionString = BuildConnectionString("", this.mServerTextBox.Text, "");
-			MsOlap.Connection lConnection = new MsOlap.ConnectionClass();
+			ADODB.Connection lConnection = new ADODB.ConnectionClass();
 			lConnection.ConnectionString = lConnectionString;
 			lConnection.ConnectionTimeout = 15;
 
@@ -305,10 +304,10 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 			getOlapServerDataBasesList();
 		}
 
-		private void LoadOlapDatabaseList(MsOlap.Connection objConnection)
+		private void LoadOlapDatabaseList(ADODB.Connection objConnection)
 		{
 			//Open Schema rowset
-			MsOlap.Recordset objRS = objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCatalogs, null, System.Reflection.Missing.Value);
+			ADODB.Recordset objRS = objConnection.OpenSchema(ADODB.SchemaEnum.adSchemaCatalogs, null, System.Reflection.Missing.Value);
 			mDataBaseComboBox.Items.Clear();
 			mDataBaseComboBox.Enabled = true;
 			while(!objRS.EOF) 
@@ -327,9 +326,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceWizard.DataSourceWizardP
 			objRS.Close();
 		}
 
-		private void LoadOlapCubeList(MsOlap.Connection objConnection)
+		private void LoadOlapCubeList(ADODB.Connection objConnection)
 		{
-				MsOlap.Recordset objRS = objConnection.OpenSchema(MsOlap.SchemaEnum.adSchemaCubes, null, System.Reflection.Missing.Value);
+				ADODB.Recordset objRS = objConnection.OpenSchema(ADODB.SchemaEnum.adSchemaCubes, null, System.Reflection.Missing.Value);
 				mCatalogComboBox.Items.Clear();
 				mCatalogComboBox.Enabled = true;
 				while(!objRS.EOF) 
