@@ -19,7 +19,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		/// <summary>
 		/// Tab Control en donde estan las paginas de propiedades de la fuente de datos.
 		/// </summary>
-		protected DxIDETabControl mParentTabPage;
+		protected DxIDETabControl mParentTabControl;
 		/// <summary>
 		/// Model de la fuente de datos.
 		/// </summary>
@@ -105,7 +105,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
 		private void InitControl()
 		{
 			// Crea y agrega la pagina al TabControl
-			mParentTabPage = ((SgClPropertiesForm)ContainerForm).TabControl;
+			mParentTabControl = ((SgClPropertiesForm)ContainerForm).TabControl;
 
 			// Crea controles de la pagina de "Propiedades de la Fuente de datos"
 			// Label para el Host
@@ -350,10 +350,9 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                string lRes = mServiceTextBox.Text + ";"
+                return mServiceTextBox.Text + ";"
                             + mServerTextBox.Text + ";"
                             + mHostTextBox.Text;
-                return lRes;
             }
         }
 		/// <summary>
@@ -363,8 +362,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                int lRes = -1;
-                return lRes;
+                return -1;
             }
         }
 		/// <summary>
@@ -407,7 +405,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                foreach (DxIDETabPage lPage in mParentTabPage.TabPages)
+                foreach (DxIDETabPage lPage in mParentTabControl.TabPages)
                 {
                     if (lPage is SgClDataSourceConsultTabPage)
                     {
