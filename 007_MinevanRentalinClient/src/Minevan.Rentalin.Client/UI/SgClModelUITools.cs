@@ -351,7 +351,6 @@ namespace Minevan.Rentalin.Client.UI
         protected DxContextMenu GetReportContextMenu(DxForm aContainerForm, SgModel aModel)
         {
             // Disponer los elementos del menú contextual en un orden lógico
-            // Ver: Req. 29909: TI-UX2.7.3 Orden ítems menú
             DxContextMenu lContextMenu = new DxContextMenu(aContainerForm);
 
 			// Ítem 'Abrir'
@@ -392,7 +391,6 @@ namespace Minevan.Rentalin.Client.UI
         protected DxContextMenu GetToolProjectManagerContextMenu(DxForm aContainerForm, SgModel aModel)
         {
             // Disponer los elementos del menú contextual en un orden lógico
-            // Ver: Req. 29909: TI-UX2.7.3 Orden ítems menú
             DxContextMenu lContextMenu = new DxContextMenu(aContainerForm);
 
             SgClPMenuItem lMenuItem = new SgClPMenuItem(aContainerForm, aModel);
@@ -424,7 +422,6 @@ namespace Minevan.Rentalin.Client.UI
         protected DxContextMenu GetToolProjectFileModelManagerContextMenu(DxForm aContainerForm, SgModel aModel)
         {
             // Disponer los elementos del menú contextual en un orden lógico
-            // Ver: Req. 29909: TI-UX2.7.3 Orden ítems menú
             DxContextMenu lContextMenu = new DxContextMenu(aContainerForm);
 
             // Pestaña 'Archivos de proyecto', menú 'abrir'
