@@ -4,8 +4,8 @@
 set -e
 cd "$(dirname "$0")/.."
 mkdir -p /tmp/minevan/client/log /tmp/minevan/client/cubes /tmp/minevan/client/cubesdata /tmp/minevan/client/index /tmp/minevan/client/images
-dotnet build -v q -nologo 007_MinevanRentalinClient/Minevan.Rentalin.Client.csproj
-cd 007_MinevanRentalinClient/bin/Debug/net48
+dotnet build -v q -nologo Minevan.Rentalin.Client/Minevan.Rentalin.Client.csproj
+cd Minevan.Rentalin.Client/bin/Debug/net48
 export MONO_IOMAP=all
 if [ -n "$DISPLAY" ]; then exec mono Minevan.Rentalin.Client.exe; fi
 exec xvfb-run -a -s "-screen 0 1280x1024x24" mono Minevan.Rentalin.Client.exe

@@ -1,5 +1,5 @@
 // Stand-in for the Office Web Components 11 type library (Interop.OWC11, COM; not served by any registry):
-// the event interfaces, helper interfaces and enumerations that 001's AxInterop code and 004 name.
+// the event interfaces, helper interfaces and enumerations that the AxInterop.OWC11 code and the report components name.
 
 namespace OWC11
 {

@@ -1,6 +1,6 @@
 // Stand-in for the AxOWC11.AxChartSpace ActiveX wrapper (aximp output over the OWC11 ChartSpace; COM, Windows
 // only, not served by any registry): a Control wrapping OWC11.ChartSpaceClass. Its events reach handlers
-// through 001's AxChartSpaceEventMulticaster while EnableEvents is true.
+// through AxInterop.OWC11's AxChartSpaceEventMulticaster while EnableEvents is true.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,7 +1,7 @@
 // Stand-in for the AxOWC11 ActiveX wrappers (aximp output over the OWC11 controls; COM, Windows only, not
 // served by any registry). Mono's AxHost cannot create a window (and stops its container's handles), so the
 // stand-ins derive from Control, wrap the managed OWC11 component (GetOcx) and draw a plain placeholder.
-// Compiled into 001's AxInterop.OWC11 assembly, next to the event classes and multicasters they use.
+// Compiled into the AxInterop.OWC11 assembly, next to the event classes and multicasters they use.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -1,6 +1,6 @@
 // Stand-in for the AxOWC11.AxPivotTable ActiveX wrapper (aximp output over the OWC11 PivotTable; COM, Windows
 // only, not served by any registry): a Control wrapping OWC11.PivotTableClass. Its events reach handlers
-// through 001's AxPivotTableEventMulticaster, as with the real wrapper.
+// through AxInterop.OWC11's AxPivotTableEventMulticaster, as with the real wrapper.
 using System;
 using System.ComponentModel;
 using System.Runtime.InteropServices;

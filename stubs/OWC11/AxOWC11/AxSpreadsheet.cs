@@ -1,6 +1,6 @@
 // Stand-in for the AxOWC11.AxSpreadsheet ActiveX wrapper (aximp output over the OWC11 Spreadsheet; COM, Windows
 // only, not served by any registry): a Control wrapping OWC11.SpreadsheetClass (definition only; no
-// calculation engine here), with the ISpreadsheetEventSink event classes that 001's delegates name.
+// calculation engine here), with the ISpreadsheetEventSink event classes that AxInterop.OWC11's delegates name.
 using System;
 
 namespace AxOWC11

@@ -10,7 +10,7 @@ using Xunit;
 namespace Minevan.Tests.Reports
 {
 	/// <summary>
-	/// The report components (004) over the OWC11 stand-ins (run under Xvfb).
+	/// The report components (Minevan.Core.ReportComponents) over the OWC11 stand-ins (run under Xvfb).
 	/// </summary>
 	public class ReportComponentsTests
 	{

@@ -12,7 +12,7 @@ namespace Minevan.Tests.Server
 {
 	/// <summary>
 	/// The server on the other metadata databases it codes: DBVendor=MYSQL on MariaDB (127.0.0.1:3306, user
-	/// minevan, scripts/setup.sh) with 009_Server/sql/mysql.sql, and DBVendor=SQLITE with 009_Server/sql/sqlite.sql.
+	/// minevan, scripts/setup.sh) with Minevan.Rentalin.Server/sql/mysql.sql, and DBVendor=SQLITE with Minevan.Rentalin.Server/sql/sqlite.sql.
 	/// </summary>
 	public class BackEndTests
 	{
@@ -99,15 +99,15 @@ namespace Minevan.Tests.Server
 			}
 		}
 
-		/// <summary>A schema file of 009_Server/sql, found above the test assembly.</summary>
+		/// <summary>A schema file of Minevan.Rentalin.Server/sql, found above the test assembly.</summary>
 		private static string Schema(string aName)
 		{
 			string lDir = Path.GetDirectoryName(new Uri(typeof(BackEndTests).Assembly.CodeBase).LocalPath);
-			while (lDir != null && !File.Exists(Path.Combine(lDir, "009_Server", "sql", aName)))
+			while (lDir != null && !File.Exists(Path.Combine(lDir, "Minevan.Rentalin.Server", "sql", aName)))
 				lDir = Path.GetDirectoryName(lDir);
 			if (lDir == null)
-				throw new FileNotFoundException("009_Server/sql/" + aName + " not found above the test assembly");
-			return Path.Combine(lDir, "009_Server", "sql", aName);
+				throw new FileNotFoundException("Minevan.Rentalin.Server/sql/" + aName + " not found above the test assembly");
+			return Path.Combine(lDir, "Minevan.Rentalin.Server", "sql", aName);
 		}
 	}
 }

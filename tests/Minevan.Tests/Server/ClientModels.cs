@@ -7,7 +7,7 @@ using Minevan.Rentalin.Common.Tools;
 namespace Minevan.Tests.Server
 {
 	/// <summary>
-	/// Models filled and sent the way the client's actions do (007 SgCl*Action), for tests that need one to work on.
+	/// Models filled and sent the way the client's actions do (the SgCl*Action classes), for tests that need one to work on.
 	/// Each method sends the model and returns the server's answer as a model (with its new id).
 	/// </summary>
 	public static class ClientModels

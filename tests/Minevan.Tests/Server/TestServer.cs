@@ -22,7 +22,7 @@ using Xunit;
 namespace Minevan.Tests.Server
 {
 	/// <summary>
-	/// One running server for the tests: a fresh PostgreSQL database made from 009_Server/sql/postgresql.sql,
+	/// One running server for the tests: a fresh PostgreSQL database made from Minevan.Rentalin.Server/sql/postgresql.sql,
 	/// the built Minevan.Analyze.Service.exe copied to a temp folder with its own exe.config (that database, free
 	/// TCP/HTTP ports, absolute data folders) and started as a child process (`mono … console`, MONO_IOMAP=all).
 	/// Use it as an xunit collection fixture: <c>[Collection(TestServer.Collection)]</c> on the test class and a
@@ -332,13 +332,13 @@ namespace Minevan.Tests.Server
 		private void CreateDatabase()
 		{
 			string lDir = BuildFolder;
-			while (lDir != null && !File.Exists(Path.Combine(lDir, "009_Server", "sql", "postgresql.sql")))
+			while (lDir != null && !File.Exists(Path.Combine(lDir, "Minevan.Rentalin.Server", "sql", "postgresql.sql")))
 				lDir = Path.GetDirectoryName(lDir);
 			if (lDir == null)
-				throw new FileNotFoundException("009_Server/sql/postgresql.sql not found above the test assembly");
+				throw new FileNotFoundException("Minevan.Rentalin.Server/sql/postgresql.sql not found above the test assembly");
 			RunSql(BuildConnectionString("postgres"), "DROP DATABASE IF EXISTS \"" + DatabaseName + "\" WITH (FORCE)");
 			RunSql(BuildConnectionString("postgres"), "CREATE DATABASE \"" + DatabaseName + "\"");
-			RunSql(ConnectionString, File.ReadAllText(Path.Combine(lDir, "009_Server", "sql", "postgresql.sql")));
+			RunSql(ConnectionString, File.ReadAllText(Path.Combine(lDir, "Minevan.Rentalin.Server", "sql", "postgresql.sql")));
 		}
 
 		private static int FreePort()
