@@ -3,6 +3,7 @@ namespace Minevan.Rentalin.Server.Actions
 	using System;
 	using System.IO;
 	using System.Threading;
+	using System.Text.RegularExpressions;
 	using System.Collections;
 	using System.Runtime.Remoting.Messaging;
 	using System.Xml;
@@ -550,7 +551,7 @@ namespace Minevan.Rentalin.Server.Actions
 
                     if (!viewQuery.Equals("NOT")){
                         lDbConnector.ExecuteNonQuery(viewQuery, false);
-                        lCubeModel.SelectFromStatement = lCubeModel.SelectFromStatement.Replace(oldTable, oldTable + "_view");
+                        lCubeModel.SelectFromStatement = Regex.Replace(lCubeModel.SelectFromStatement, @"\b" + Regex.Escape(oldTable) + @"\b", oldTable + "_view");
                     }
                 }
 

@@ -240,20 +240,8 @@ namespace Minevan.Tests.Server
 			SgSessionModel lSession = mServer.Login();
 			try
 			{
-				SgDataMartModel lMart = NewDataMart(lSession, NewRepository(lSession, lWarehouse).ID);
-				SgCubeModel lCube = new SgCubeModel(0);
-				ClientModels.Stamp(lCube, lSession);
-				lCube.Name = "Ventas";
-				lCube.Description = "";
-				lCube.CubeName = "Ventas";
-				lCube.DataMartID = lMart.ID;
-				lCube.Code = "code";
-				lCube.CreateCubeStatement = "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,";
-				lCube.InsertIntoStatement = "[Producto].[Producto], [Measures].[Monto],";
-				lCube.SelectFromStatement = "SELECT producto, monto FROM hechos";
-				lCube = new SgCubeModel(mServer.Execute(lSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
-
-				lCube = new SgCubeModel(mServer.Execute(lSession.ID, SgActionName.CubeCreatePhysical, lCube).DocumentElement, null);
+				SgCubeModel lCube = BuildCube(lSession, lWarehouse, "DIMENSION [Producto], LEVEL [Producto], MEASURE [Monto] FUNCTION SUM,",
+					"[Producto].[Producto], [Measures].[Monto],", "SELECT producto, monto FROM hechos");
 				Assert.Equal(SgCubeState.OK, lCube.CubeState);
 
 				SgBlockInfoModel lBlock = new SgBlockInfoModel(mServer.Execute(lSession.ID, SgActionName.CubeGetPhysicalCube, lCube).DocumentElement, null);
@@ -263,6 +251,32 @@ namespace Minevan.Tests.Server
 				XmlNodeList lMembers = lDocument.SelectNodes("/LocalCube/Cube[@Name='Ventas']/Dimension[@Name='Producto']//Level[@Name='Producto']/Member/@Name");
 				Assert.Equal(new string[] { "Pan", "Leche" }, new string[] { lMembers[0].Value, lMembers[1].Value });
 				Assert.NotNull(lDocument.SelectSingleNode("/LocalCube/Cube/Measure[@Name='Monto']"));
+			}
+			finally
+			{
+				Logout(lSession);
+				Warehouse.Drop(lWarehouse);
+			}
+		}
+
+		/// <summary>
+		/// The encrypted dimension tables are read through the decrypting views the build makes, also when one table's
+		/// name begins another's (dim_cuenta_financiera, dim_cuenta_financiera_estrat).
+		/// </summary>
+		[Fact]
+		public void CubeBuildReadsDimensionTablesThroughTheirViews()
+		{
+			string lColumns = "nombre bytea, fecha_creacion date, fecha_modificacion date);";
+			string lWarehouse = Warehouse.Create("cubeviews", "CREATE EXTENSION pgcrypto; CREATE TABLE dim_calificacion (nombre bytea);" +
+				"CREATE TABLE dim_cuenta_financiera (id_cuenta_financiera int, id_scbm int, parent_level_0 bytea, parent_level_1 bytea, parent_level_2 bytea, parent_level_3 bytea, " + lColumns +
+				"CREATE TABLE dim_cuenta_financiera_estrat (id_cuenta_financiera_estrat int, level_0 bytea, level_1 bytea, level_2 bytea, level_3 bytea, " + lColumns +
+				"INSERT INTO dim_cuenta_financiera (id_cuenta_financiera, id_scbm) VALUES (1, 10); INSERT INTO dim_cuenta_financiera_estrat (id_cuenta_financiera_estrat) VALUES (7);");
+			SgSessionModel lSession = mServer.Login();
+			try
+			{
+				SgCubeModel lCube = BuildCube(lSession, lWarehouse, "DIMENSION [Cuenta], LEVEL [Cuenta], MEASURE [Estrato] FUNCTION SUM,", "[Cuenta].[Cuenta], [Measures].[Estrato],",
+					"SELECT dim_cuenta_financiera.id_scbm, dim_cuenta_financiera_estrat.id_cuenta_financiera_estrat FROM dim_cuenta_financiera, dim_cuenta_financiera_estrat");
+				Assert.Equal(SgCubeState.OK, lCube.CubeState);
 			}
 			finally
 			{
@@ -338,6 +352,23 @@ namespace Minevan.Tests.Server
 			lMart.TargetRepositoryID = aTargetRepositoryID;
 			lMart.LastDataMartUpdateDate = 20000101;
 			return new SgDataMartModel(mServer.Execute(aSession.ID, SgActionName.DataMartNew, lMart).DocumentElement, null);
+		}
+
+		/// <summary>A cube named Ventas on a data mart over aWarehouse, stored and then built by the server.</summary>
+		private SgCubeModel BuildCube(SgSessionModel aSession, string aWarehouse, string aCreate, string aInsert, string aSelect)
+		{
+			SgCubeModel lCube = new SgCubeModel(0);
+			ClientModels.Stamp(lCube, aSession);
+			lCube.Name = "Ventas";
+			lCube.Description = "";
+			lCube.CubeName = "Ventas";
+			lCube.DataMartID = NewDataMart(aSession, NewRepository(aSession, aWarehouse).ID).ID;
+			lCube.Code = "code";
+			lCube.CreateCubeStatement = aCreate;
+			lCube.InsertIntoStatement = aInsert;
+			lCube.SelectFromStatement = aSelect;
+			lCube = new SgCubeModel(mServer.Execute(aSession.ID, SgActionName.CubeNew, lCube).DocumentElement, null);
+			return new SgCubeModel(mServer.Execute(aSession.ID, SgActionName.CubeCreatePhysical, lCube).DocumentElement, null);
 		}
 
 		private SgJobModel NewJob(SgSessionModel aSession, int aDataMartID, SgScheduleType aSchedule, DateTime aStart)
