@@ -67,6 +67,10 @@ namespace Minevan.Tests.Client
 			Assert.Equal(lCube, lRow["dbipaddress"]);
 			Assert.Equal("Ventas", lRow["dbcatalog"]);
 			Assert.Equal(Path.GetFileNameWithoutExtension(lCube.Replace('\\', '/')), lRow["dbname"]);
+
+			// renamed in its properties, it stays a cube of an OLAP server
+			lLog = RunJob("RenameDataSource", lRow["id"].ToString(), "OlapNuevo" + mSuffix);
+			Assert.Equal(SgDataSourceDbType.OLAP, Parse<SgDataSourceDbType>(Row("datasource", "OlapNuevo" + mSuffix, lLog)["dbtype"]));
 		}
 
 		[Fact]
@@ -742,6 +746,16 @@ namespace Minevan.Tests.Client
 				aWizard.WizardControl.DataSourceConsultWizardPage.QueryText.Text = "SELECT SCHEMA_NAME FROM SCHEMATA";
 				DataSourceRepositoryDialogs.Click(DataSourceRepositoryDialogs.Button(lPage, "Conectarse"));
 				DataSourceRepositoryDialogs.Click(aWizard.ButtonPanel.FinishButton);
+			});
+			ClickTreeMenu(aMainForm.DataSourceDockablePane.DataSourceTreeView, DataSource(aArgs[0]), "Propiedades");
+		}
+
+		public static void RenameDataSource(SgClMainForm aMainForm, string[] aArgs)
+		{
+			DataSourceRepositoryDialogs.Expect<SgClDataSourcePropertiesForm>(delegate(SgClDataSourcePropertiesForm aForm)
+			{
+				aForm.GeneralTabPage.NameTextBox.Text = aArgs[1];
+				DataSourceRepositoryDialogs.Click(aForm.ButtonPanel.OkButton);
 			});
 			ClickTreeMenu(aMainForm.DataSourceDockablePane.DataSourceTreeView, DataSource(aArgs[0]), "Propiedades");
 		}

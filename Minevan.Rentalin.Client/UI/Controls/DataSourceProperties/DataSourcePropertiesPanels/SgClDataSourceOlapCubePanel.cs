@@ -197,7 +197,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                return SgDataSourceDbType.OfflineCube;
+                return SgDataSourceDbType.OLAP;
             }
         }
 
@@ -205,7 +205,7 @@ namespace Minevan.Rentalin.Client.UI.Controls.DataSourceProperties.DataSourcePro
         {
             get
             {
-                return SgDataSourceDbDbms.OfflineCube;
+                return SgDataSourceDbDbms.OLAP;
             }
         }
 
