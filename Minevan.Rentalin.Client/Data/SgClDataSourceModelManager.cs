@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections;
+using System.Net;
 using Minevan.Core.Data;
 using Minevan.Core.App;
 using Minevan.Rentalin.Common.Data;
@@ -81,7 +82,7 @@ namespace Minevan.Rentalin.Client.Data
 			}
 			if(path.Length > 0)
 			{
-				path = "<SPAN class=\"a\">" + path + "</SPAN>" + this.FillActionSeparator();
+				path = "<SPAN class=\"a\">" + WebUtility.HtmlEncode(path) + "</SPAN>" + this.FillActionSeparator();
 			}
 			return path;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Net;
 
 using Minevan.Rentalin.Client.App;
 using Minevan.Rentalin.Common.Actions;
@@ -62,7 +63,7 @@ namespace Minevan.Rentalin.Client.Data {
                 lFolderID = lFolderModel.ParentFolderID;
 			}
 			if (lPath.Length > 0) {
-				lPath = "<SPAN class=\"a\">" + lPath + "</SPAN>" + FillActionSeparator();
+				lPath = "<SPAN class=\"a\">" + WebUtility.HtmlEncode(lPath) + "</SPAN>" + FillActionSeparator();
 			}
 			return lPath;
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Net;
 using System.Xml;
 using Minevan.Rentalin.Client.App;
 using Minevan.Core.Data;
@@ -281,8 +282,8 @@ namespace Minevan.Rentalin.Client.Data
 
             //Reemplazo elementos
             xResult = xResult.Replace(SgClSearchResultsPanel.IconPathReplaceString, this.GetIconPath(aID));
-            xResult = xResult.Replace(SgClSearchResultsPanel.NameReplaceString, xModel.Name);
-            xResult = xResult.Replace(SgClSearchResultsPanel.DescriptionReplaceString, xModel.Description);
+            xResult = xResult.Replace(SgClSearchResultsPanel.NameReplaceString, WebUtility.HtmlEncode(xModel.Name));
+            xResult = xResult.Replace(SgClSearchResultsPanel.DescriptionReplaceString, WebUtility.HtmlEncode(xModel.Description));
             xResult = xResult.Replace(SgClSearchResultsPanel.PathReplaceString, this.GetObjectPath(aID));
 
            return xResult;
@@ -439,7 +440,7 @@ namespace Minevan.Rentalin.Client.Data
                 if((xSort.StartsWith("19") || xSort.StartsWith("20")) && xSort.Length>=8) {
                     xDateAndSortString+="-&nbsp;"+xSort.Substring(6,2)+"/"+xSort.Substring(4,2)+"/"+xSort.Substring(0,4);
                     } else {
-                    xDateAndSortString+="-&nbsp;"+xSort;
+                    xDateAndSortString+="-&nbsp;"+WebUtility.HtmlEncode(xSort);
                 }
             }
             if(xDateAndSortString.Length <= 0)  return "";
@@ -479,7 +480,7 @@ namespace Minevan.Rentalin.Client.Data
             string xResultPreviewNameValue=this.GetResultPreviewNameValue(aResult);
             if(xResultPreviewNameValue==null) 
             {
-                xResult = xResult.Replace(SgClSearchResultsPanel.NameReplaceString, this.FillDefaultAction(aResult.ID, xModel.Name));
+                xResult = xResult.Replace(SgClSearchResultsPanel.NameReplaceString, this.FillDefaultAction(aResult.ID, WebUtility.HtmlEncode(xModel.Name)));
             }
             else 
             {
@@ -600,7 +601,7 @@ namespace Minevan.Rentalin.Client.Data
             }
 
             if(xPath.Length > 0)
-                xPath = "<SPAN class=\"a\">" + xPath + "</SPAN>" + this.FillActionSeparator();
+                xPath = "<SPAN class=\"a\">" + WebUtility.HtmlEncode(xPath) + "</SPAN>" + this.FillActionSeparator();
 
             return xPath;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Net;
 using System.Windows.Forms;
 
 using Minevan.Rentalin.Client.App;
@@ -128,7 +129,7 @@ namespace Minevan.Rentalin.Client.Data {
 					break;
 			}
 			if (lPath.Length > 0) {
-				lPath = "<SPAN class=\"a\">" + lPath + "</SPAN>" + FillActionSeparator();
+				lPath = "<SPAN class=\"a\">" + WebUtility.HtmlEncode(lPath) + "</SPAN>" + FillActionSeparator();
 			}
 			return lPath;
 		}

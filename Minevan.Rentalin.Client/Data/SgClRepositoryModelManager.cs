@@ -1,6 +1,7 @@
 using System;
 using System.Xml;
 using System.Collections;
+using System.Net;
 
 using Minevan.Core.Data;
 
@@ -131,7 +132,7 @@ namespace Minevan.Rentalin.Client.Data
 			}
 			if (lPath.Length > 0)
 			{
-				lPath = @"<SPAN class=""a"">" + lPath + @"</SPAN>" + FillActionSeparator();
+				lPath = @"<SPAN class=""a"">" + WebUtility.HtmlEncode(lPath) + @"</SPAN>" + FillActionSeparator();
 			}
 			return lPath;
 		}

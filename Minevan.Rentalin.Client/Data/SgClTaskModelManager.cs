@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Net;
 using System.Xml;
 
 using Minevan.Core.Data;
@@ -170,7 +171,7 @@ namespace Minevan.Rentalin.Client.Data
 
 			if (lPath.Length > 0)
 			{
-				lPath = @"<SPAN class=""a"">" + lPath + @"</SPAN>" + FillActionSeparator();
+				lPath = @"<SPAN class=""a"">" + WebUtility.HtmlEncode(lPath) + @"</SPAN>" + FillActionSeparator();
 			}
 			return lPath;
 		}

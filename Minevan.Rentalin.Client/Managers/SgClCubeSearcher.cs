@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Net;
 using System.Security.Cryptography;
 using System.Collections;
 using System.Xml;
@@ -386,7 +387,7 @@ namespace Minevan.Rentalin.Client.Managers
 
                 SimpleHTMLFormatter simpleHTMLFormatter = new SimpleHTMLFormatter("<B>", "</B>");
                 Highlighter highlighter =
-                    new Highlighter(simpleHTMLFormatter, new QueryScorer(query.Rewrite(this.mSearchTermReader)));
+                    new Highlighter(simpleHTMLFormatter, new SimpleHTMLEncoder(), new QueryScorer(query.Rewrite(this.mSearchTermReader)));
                 highlighter.SetTextFragmenter(new SimpleFragmenter(100));
 
                 int length = hits.Length();
@@ -648,7 +649,7 @@ namespace Minevan.Rentalin.Client.Managers
                 SgSearchItemType.Report.ToString());
             string bestFrag = highlighter.GetBestFragment(tokenStream, reportModel.Name);
             if (bestFrag == null)
-                reportResult.AddPreview(new DxPreview("name", reportModel.Name));
+                reportResult.AddPreview(new DxPreview("name", WebUtility.HtmlEncode(reportModel.Name)));
             else
                 reportResult.AddPreview(new DxPreview("name", bestFrag));
             foreach (DxPreview preview in cubeResult.PreviewsList)

@@ -19,6 +19,12 @@ namespace Lucene.Net.Highlight
         internal abstract LHighlight.IScorer Lucene48 { get; }
     }
 
+    /// <summary>Encodes the text of a fragment around the marked-up words.</summary>
+    public abstract class Encoder
+    {
+        internal abstract LHighlight.IEncoder Lucene48 { get; }
+    }
+
     /// <summary>Splits text into fragments.</summary>
     public abstract class Fragmenter
     {
@@ -36,6 +42,14 @@ namespace Lucene.Net.Highlight
         }
 
         internal override LHighlight.IFormatter Lucene48 { get { return mFormatter; } }
+    }
+
+    /// <summary>Writes the text as HTML (markup characters as entities).</summary>
+    public class SimpleHTMLEncoder : Encoder
+    {
+        private readonly LHighlight.SimpleHTMLEncoder mEncoder = new LHighlight.SimpleHTMLEncoder();
+
+        internal override LHighlight.IEncoder Lucene48 { get { return mEncoder; } }
     }
 
     /// <summary>Scores fragments by the query's terms (of any field) that they hold.</summary>
@@ -73,6 +87,11 @@ namespace Lucene.Net.Highlight
         public Highlighter(Formatter aFormatter, Scorer aScorer)
         {
             mHighlighter = new LHighlight.Highlighter(aFormatter.Lucene48, aScorer.Lucene48);
+        }
+
+        public Highlighter(Formatter aFormatter, Encoder aEncoder, Scorer aScorer)
+        {
+            mHighlighter = new LHighlight.Highlighter(aFormatter.Lucene48, aEncoder.Lucene48, aScorer.Lucene48);
         }
 
         public void SetTextFragmenter(Fragmenter aFragmenter)

@@ -53,7 +53,8 @@ namespace Minevan.Tests.Client
 
 		/// <summary>
 		/// A report another session makes is found by the search tab, in the models index the client downloads
-		/// from the server, and its "Abrir" link opens its report book.
+		/// from the server, its name shown as written (the '<' of a name is no markup), and its "Abrir" link opens its
+		/// report book.
 		/// </summary>
 		[Fact]
 		public void SearchFindsAReportMadeOnTheServerAndItsLinkOpensIt()
@@ -67,7 +68,7 @@ namespace Minevan.Tests.Client
 			{
 				SgFolderModel lFolder = ClientModels.NewFolder(mServer, lSession, "Buscados " + lWord, SgFolderType.Report);
 				lBook = ClientModels.NewReportBook(mServer, lSession, "Libro " + lWord, lFolder.ID);
-				lReport = ClientModels.NewReport(mServer, lSession, ClientModels.Report(lSession, lWord, lBook, SgReportDataSourceType.Fuente, 0));
+				lReport = ClientModels.NewReport(mServer, lSession, ClientModels.Report(lSession, lWord + " <Norte>", lBook, SgReportDataSourceType.Fuente, 0));
 			}
 			finally
 			{
@@ -77,6 +78,7 @@ namespace Minevan.Tests.Client
 
 			List<string> lLines = RunClient("Search", false, lWord + "|" + lReport.ID + "|" + lBook.Name);
 			Assert.Contains("found|" + lReport.ID, lLines);
+			Assert.Contains("name|" + lReport.Name, lLines);
 			Assert.Contains("opened|" + lBook.Name, lLines);
 			Assert.Contains("Finishing the delegate launched after finishing the UpdateActionGetModelsIndexFile", mLog);
 		}
@@ -492,6 +494,7 @@ namespace Minevan.Tests.Client
 				});
 			}
 			mLines.Add("found|" + lReportID);
+			mLines.Add(Ui(() => "name|" + lLink.innerText));
 
 			UiLater(lLink.click);
 			WaitUntil(delegate
