@@ -48,6 +48,7 @@ namespace Minevan.Rentalin.Common.Data {
 			this.Add("License", typeof(SgLicenseModel));
 			this.Add("UserRole", typeof(SgUserRoleModel));
 			this.Add("UserRolePermission", typeof(SgUserRolePermissionModel));
+			this.Add("UserRolePermissionGroup", typeof(SgUserRolePermissionGroupModel));
 			this.Add("DataMartUpdate", typeof(SgDataMartUpdateModel));
 			this.Add("BlockInfo", typeof(SgBlockInfoModel));
 			this.Add("DataBuffer", typeof(SgDataBufferModel));

@@ -79,6 +79,13 @@ namespace Minevan.Tests.Common
 			Assert.Equal("ventas", lBack.Name);
 			Assert.Equal("dw", lBack.DbName);
 			Assert.Equal(SgDataSourceDbDbms.PostgreSql, lBack.Type);
+
+			SgUserRolePermissionGroupModel lGroup = new SgUserRolePermissionGroupModel(3);
+			lGroup.Name = "Reportes";
+			lGroup.Description = "";
+			lGroup.UserRolePermissionGroupId = 2;
+			SgUserRolePermissionGroupModel lGroupBack = (SgUserRolePermissionGroupModel)new SgXmlInstantiator().GetInstance(lGroup.Serialize());
+			Assert.Equal(2, lGroupBack.UserRolePermissionGroupId);
 		}
 
 		class AnswerAction : IDxAction
